@@ -1,0 +1,12 @@
+using ConcreteSharedLogic.src.Items;
+using ExportLib;
+
+namespace SharedLogic.ConcreteSharedLogic.src.Items
+{
+    [GooglePageRef("PUSH")]
+    public class PushConfig
+    {
+        public string Id;
+        public long Offset;
+    }
+}

@@ -1,0 +1,12 @@
+using ExportLib;
+
+namespace SharedLogic.ConcreteSharedLogic.src.Items
+{
+    [GooglePageRef("RANDOMISLAND")]
+    public class RandomIslandConfig
+    {
+        public string IslandName;
+        public int LifeTime;
+        public bool CanReachInTime;
+    }
+}

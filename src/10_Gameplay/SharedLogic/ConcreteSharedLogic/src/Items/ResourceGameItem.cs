@@ -1,0 +1,11 @@
+using ConcreteSharedLogic.src.Items;
+using ExportLib;
+
+namespace SharedLogic.ConcreteSharedLogic.src.Items
+{
+    [GooglePageRef("RESOURCES")]
+    public class ResourceGameItem : GameItem
+    {
+        public int BaseFuelTime;
+    }
+}

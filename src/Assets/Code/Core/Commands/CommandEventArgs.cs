@@ -1,0 +1,12 @@
+namespace Core
+{
+    public class CommandEventArgs
+    {
+        public CommandEventArgs(string info)
+        {
+            Info = info;
+        }
+
+        public string Info { get; protected set; }
+    }
+}

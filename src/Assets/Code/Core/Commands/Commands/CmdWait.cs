@@ -1,0 +1,118 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace Core.Commands
+{
+    public class CmdWait : MonoCommand
+    {
+        
+        private CmdWaitData _data;
+        private Action OnComplete;
+        private Action OnExecute;
+        private Action OnFail;
+        private Func<bool> FailCondition;
+        private float _executionTime;
+        private float _tempExec;
+
+        private bool _destroyAfterComplete;
+
+        public float EstimateInSeconds => _executionTime - _tempExec;
+        public float ExecutedTime => _tempExec;
+        public float Progress => Mathf.Clamp01(_tempExec / _executionTime);
+
+        public enum CMDState
+        {
+            Inited,
+            Running,
+            Paused,
+            Complete,
+            Fail
+        }
+
+        public CMDState CurrentState { get; private set; }
+
+        public void Construct(CmdWaitData data)
+        {
+            _data = data;
+            OnComplete = _data.OnComplete;
+            OnExecute = _data.OnExecute;
+            OnFail = _data.OnFail;
+            FailCondition = _data.FailCondition;
+            _executionTime = _data.ExecutionTime;
+            _destroyAfterComplete = _data.DestroyAfterComplete;
+            _tempExec = 0;
+
+            CurrentState = CMDState.Inited;
+        }
+
+        public override void Execute()
+        {
+            if (CurrentState != CMDState.Inited || CurrentState == CMDState.Paused) return;
+
+            StartCoroutine(WaitCoroutine());
+        }
+
+        private void Fail()
+        {
+            StopAllCoroutines();
+            CurrentState = CMDState.Fail;
+            OnFail?.Invoke();
+        }
+
+        public void Pause()
+        {
+            StopAllCoroutines();
+            CurrentState = CMDState.Paused;
+        }
+
+        public void SetExecutedTime(float time)
+        {
+            _tempExec = time;
+        }
+
+        private IEnumerator WaitCoroutine()
+        {
+            CurrentState = CMDState.Running;
+
+            while (_tempExec < _executionTime)
+            {
+                if (FailCondition?.Invoke() == true)
+                {
+                    Fail();
+                }
+
+                OnExecute?.Invoke();
+
+                SetExecutedTime(_tempExec + Time.deltaTime);
+
+                yield return null;
+            }
+
+            CurrentState = CMDState.Complete;
+
+            OnComplete?.Invoke();
+
+            if (_destroyAfterComplete) Destroy(gameObject);
+        }
+
+        public override void Undo()
+        {
+            StopAllCoroutines();
+            CurrentState = CMDState.Inited;
+            _tempExec = 0;
+        }
+
+        public static CmdWait Get(CmdWaitData data)
+        {
+            var go = new GameObject($"cmdWait_exectionTime:{data.ExecutionTime}");
+            var wait = go.AddComponent<CmdWait>();
+            wait.Construct(data);
+            if (data.KeepAlive)
+            {
+                DontDestroyOnLoad(go);
+            }
+            return wait;
+        }
+    }
+}

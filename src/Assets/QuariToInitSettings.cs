@@ -1,0 +1,9 @@
+namespace PelteTra.Unity.Api
+{
+    public class QuariToInitSettings
+    {
+        public string apiKey = string.Empty;
+        public bool isDebug = false;
+    }
+
+}

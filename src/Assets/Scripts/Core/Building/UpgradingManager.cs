@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Core.Building
+{
+    public class UpgradingManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Restarter : MonoBehaviour
+{
+    public void RestartScene()
+    {
+	    Application.LoadLevel(Application.loadedLevel);
+    }
+}

@@ -1,0 +1,17 @@
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+
+[ExecuteInEditMode]
+public class EquipSlot : BaseSlot
+{
+    public EquipReference equip;
+
+    public override void InitializeSlot(int id, int count)
+    {
+        base.InitializeSlot(id, count);
+        SetActiveCountText(false);
+        image.color = Color.white;
+        image.sprite = DB_Core.GetItemSprite(id);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BreakCraftView
+{
+    public string cmd;
+    public ItemDataInfo[] data;
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Rating {
+	public class CachedRating {
+		public GetRatingInfo[] RatingInfo;
+		public RatingType RType;
+		public DateTime CacheTime;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Core.Building
+{
+    public abstract class AbstractStability : MonoBehaviour
+    {
+        public abstract float GetStability();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AimIndicator : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

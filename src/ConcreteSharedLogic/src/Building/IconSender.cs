@@ -1,0 +1,8 @@
+namespace Core.Building
+{
+    using UnityEngine;
+
+    public class IconSender : MonoBehaviour
+    {
+    }
+}

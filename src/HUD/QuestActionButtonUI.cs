@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class QuestActionButtonUI : MonoBehaviour
+{
+    
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+
+   
+}

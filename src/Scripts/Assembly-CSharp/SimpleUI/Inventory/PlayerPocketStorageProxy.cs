@@ -1,0 +1,6 @@
+namespace SimpleUI.Inventory
+{
+    public class PlayerPocketStorageProxy
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace IslandGeneration
+{
+    public class ChainManager : MonoBehaviour
+    {
+        [SerializeField] private ChainUnit[] _units;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace IslandGeneration
+{
+    [System.Serializable]
+    public class ChainUnit
+    {
+        public virtual void Generate()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using MessagePack;
+using SharedLogic;
+
+namespace SharedLogic
+{
+    public class SafeShort
+    {
+    }
+}

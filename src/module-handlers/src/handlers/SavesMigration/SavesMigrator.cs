@@ -1,0 +1,33 @@
+using System.Collections.Concurrent;
+using ConcreteSharedLogic.Core;
+
+namespace SharedLogic.ConcreteSharedLogic.src.Modules.SavesMigrationsData
+{
+    public class SavesMigrator
+    {
+        public static void Migrate(ConcurrentDictionary<int, byte[]> saves, ushort savedVersion)
+        {
+            if (savedVersion < 1)
+            {
+                VersionOneMigrator.Migrate(saves);
+            }
+
+            if (savedVersion < 2)
+            {
+                VersionTwoMigrator.Migrate(saves);
+            }
+
+            if (savedVersion < 4)
+            {
+                VersionFourMigrator.Migrate(saves);
+            }
+
+            if (savedVersion < 5)
+            {
+                VersionFiveMigrator.Migrate(saves);
+            }
+
+            System.GC.Collect();
+        }
+    }
+}
