@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine: UnityEngine.Bounds.
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            this.size = size;
+        }
+
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; }
+    }
+}
