@@ -9,7 +9,7 @@ using DevToDev;
 using UnityEngine.SceneManagement;
 
 [System.Serializable]
-public class Localization : MonoBehaviour
+public partial class Localization : MonoBehaviour
 {
 	#region variables
 

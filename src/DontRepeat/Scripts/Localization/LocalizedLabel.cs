@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Localization
+public partial class Localization
 {
 	public class LocalizedLabel : MonoBehaviour
 	{

@@ -2,12 +2,6 @@ using System.Text;
 using UnityEngine;
 using System.IO;
 
-[System.Serializable]
-public class CreateNewPersonInfoView : ErrorInfoView
-{
-    public CreateNewPersonInfo[] data;
-}
-
 /// <summary>
 /// Создание персонажа
 /// </summary>
