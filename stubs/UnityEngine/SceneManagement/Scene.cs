@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine: UnityEngine.SceneManagement.Scene.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        private readonly SceneData _data;
+
+        internal Scene(SceneData data)
+        {
+            _data = data;
+        }
+
+        public string name
+        {
+            get { return _data != null ? _data.Name : null; }
+        }
+
+        public bool isLoaded
+        {
+            get { return _data != null && _data.IsLoaded; }
+        }
+    }
+}
