@@ -18,7 +18,7 @@ namespace UnityEngine
 
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private WaitKind _kind;
-        private float _resumeTime;
+        private double _resumeTime;
         private int _yieldFrame;
         private Coroutine _awaited;
         private AsyncOperation _operation;
@@ -59,7 +59,7 @@ namespace UnityEngine
             switch (_kind)
             {
                 case WaitKind.Seconds:
-                    return Time.time >= _resumeTime;
+                    return Time.HasReached(_resumeTime, false);
                 case WaitKind.Coroutine:
                     return _awaited.IsDone;
                 case WaitKind.Operation:
@@ -106,7 +106,7 @@ namespace UnityEngine
                 if (current is WaitForSeconds wait)
                 {
                     _kind = WaitKind.Seconds;
-                    _resumeTime = Time.time + wait._seconds;
+                    _resumeTime = Time.TimeAsDouble + wait._seconds;
                 }
                 else if (current is WaitForEndOfFrame)
                 {

@@ -16,7 +16,7 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public string Method;
-            public float Time;
+            public double Time;
             public float Rate;
             public bool Cancelled;
         }
@@ -24,7 +24,7 @@ namespace UnityEngine
         private sealed class TimedDestroy
         {
             public Object Target;
-            public float Time;
+            public double Time;
         }
 
         private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
@@ -304,7 +304,7 @@ namespace UnityEngine
                 Debug.LogError("Invoke repeat rate has to be larger than 0.00001F");
                 return;
             }
-            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.time + time, Rate = repeatRate });
+            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.TimeAsDouble + time, Rate = repeatRate });
         }
 
         internal static void CancelInvokes(MonoBehaviour owner)
@@ -331,7 +331,7 @@ namespace UnityEngine
                     entry.Cancelled = true;
                     continue;
                 }
-                if (Time.time < entry.Time)
+                if (!Time.HasReached(entry.Time, false))
                 {
                     continue;
                 }
@@ -358,7 +358,7 @@ namespace UnityEngine
         {
             if (delay > 0f)
             {
-                _timedDestroys.Add(new TimedDestroy { Target = target, Time = Time.time + delay });
+                _timedDestroys.Add(new TimedDestroy { Target = target, Time = Time.TimeAsDouble + delay });
             }
             else if (!_destroyQueue.Contains(target))
             {
@@ -370,7 +370,7 @@ namespace UnityEngine
         {
             for (int i = _timedDestroys.Count - 1; i >= 0; i--)
             {
-                if (Time.time >= _timedDestroys[i].Time)
+                if (Time.HasReached(_timedDestroys[i].Time, false))
                 {
                     QueueDestroy(_timedDestroys[i].Target, 0f);
                     _timedDestroys.RemoveAt(i);

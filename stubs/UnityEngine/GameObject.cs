@@ -34,6 +34,11 @@ namespace UnityEngine
 
         public Transform transform { get; internal set; }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public bool activeSelf
         {
             get { return _activeSelf; }

@@ -7,15 +7,23 @@ namespace UnityEngine
     {
         private static float _timeScale = 1f;
         private static float _fixedDeltaTime = 0.02f;
-        private static float _levelLoadTime;
+        private static double _time;
+        private static double _realtime;
+        private static double _levelLoadTime;
 
-        public static float time { get; private set; }
+        public static float time
+        {
+            get { return (float)_time; }
+        }
 
         public static float deltaTime { get; private set; }
 
         public static float unscaledDeltaTime { get; private set; }
 
-        public static float realtimeSinceStartup { get; private set; }
+        public static float realtimeSinceStartup
+        {
+            get { return (float)_realtime; }
+        }
 
         public static int frameCount { get; private set; }
 
@@ -26,7 +34,7 @@ namespace UnityEngine
 
         public static float timeSinceLevelLoad
         {
-            get { return time - _levelLoadTime; }
+            get { return (float)(_time - _levelLoadTime); }
         }
 
         public static float timeScale
@@ -41,30 +49,47 @@ namespace UnityEngine
             set { _fixedDeltaTime = value; }
         }
 
+        // Game time and unscaled time kept in double, so that timers over many frames don't drift.
+        internal static double TimeAsDouble
+        {
+            get { return _time; }
+        }
+
+        internal static double RealtimeAsDouble
+        {
+            get { return _realtime; }
+        }
+
+        // Whether a moment of game time (or unscaled time) has come, allowing for rounding.
+        internal static bool HasReached(double moment, bool realtime)
+        {
+            return (realtime ? _realtime : _time) >= moment - 1e-5;
+        }
+
         internal static void Advance(float step)
         {
             frameCount++;
             unscaledDeltaTime = step;
-            realtimeSinceStartup += step;
+            _realtime += step;
             deltaTime = step * _timeScale;
-            time += deltaTime;
+            _time += (double)step * _timeScale;
         }
 
         internal static void MarkLevelLoad()
         {
-            _levelLoadTime = time;
+            _levelLoadTime = _time;
         }
 
         internal static void Reset()
         {
-            time = 0f;
+            _time = 0.0;
+            _realtime = 0.0;
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
-            realtimeSinceStartup = 0f;
             frameCount = 0;
             _timeScale = 1f;
             _fixedDeltaTime = 0.02f;
-            _levelLoadTime = 0f;
+            _levelLoadTime = 0.0;
         }
     }
 }

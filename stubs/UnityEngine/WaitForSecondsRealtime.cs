@@ -3,16 +3,16 @@ namespace UnityEngine
 {
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        private readonly float _waitUntil;
+        private readonly double _waitUntil;
 
         public WaitForSecondsRealtime(float time)
         {
-            _waitUntil = Time.realtimeSinceStartup + time;
+            _waitUntil = Time.RealtimeAsDouble + time;
         }
 
         public override bool keepWaiting
         {
-            get { return Time.realtimeSinceStartup < _waitUntil; }
+            get { return !Time.HasReached(_waitUntil, true); }
         }
     }
 }
