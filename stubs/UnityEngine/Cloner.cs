@@ -78,6 +78,8 @@ namespace UnityEngine
             }
             else
             {
+                rootTransform._localPosition = sourceRoot.transform.position;
+                rootTransform._localRotation = sourceRoot.transform.rotation;
                 SceneManager.AddRoot(root);
             }
             if (hasPose)

@@ -157,7 +157,12 @@ namespace UnityEngine
             {
                 return;
             }
-            SceneManagement.SceneManager.MoveToDontDestroyOnLoad(go.transform.root.gameObject);
+            if (!ReferenceEquals(go.transform.parent, null))
+            {
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                return;
+            }
+            SceneManagement.SceneManager.MoveToDontDestroyOnLoad(go);
         }
 
         public static T FindObjectOfType<T>() where T : Object

@@ -64,7 +64,7 @@ namespace UnityEngine
 
         private static bool IsSerializedField(FieldInfo field)
         {
-            if (field.IsNotSerialized)
+            if (field.IsDefined(typeof(NonSerializedAttribute), false))
             {
                 return false;
             }
@@ -106,7 +106,7 @@ namespace UnityEngine
         // A class or struct marked [Serializable] that is not the framework's own (as Dictionary) and no delegate.
         internal static bool IsSerializableClass(Type type)
         {
-            if (!type.IsSerializable || type.IsInterface || type.IsPrimitive || type.IsEnum || type.ContainsGenericParameters)
+            if (!type.IsDefined(typeof(SerializableAttribute), false) || type.IsInterface || type.IsPrimitive || type.IsEnum || type.ContainsGenericParameters)
             {
                 return false;
             }

@@ -4,15 +4,12 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandlerScript
     {
-        private readonly byte[] _preallocatedBuffer;
-
         public DownloadHandlerScript()
         {
         }
 
         public DownloadHandlerScript(byte[] preallocatedBuffer)
         {
-            _preallocatedBuffer = preallocatedBuffer;
         }
 
         protected virtual byte[] GetData()
