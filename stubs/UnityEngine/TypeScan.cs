@@ -8,6 +8,7 @@ namespace UnityEngine
     internal static class TypeScan
     {
         private static readonly Dictionary<string, Type> _behaviourByName = new Dictionary<string, Type>();
+        private static int _assemblyCount;
 
         internal static IEnumerable<Type> GameTypes()
         {
@@ -48,6 +49,12 @@ namespace UnityEngine
         {
             lock (_behaviourByName)
             {
+                int assemblyCount = AppDomain.CurrentDomain.GetAssemblies().Length;
+                if (assemblyCount != _assemblyCount)
+                {
+                    _behaviourByName.Clear();
+                    _assemblyCount = assemblyCount;
+                }
                 if (_behaviourByName.TryGetValue(name, out Type cached))
                 {
                     return cached;
@@ -61,10 +68,7 @@ namespace UnityEngine
                         break;
                     }
                 }
-                if (found != null)
-                {
-                    _behaviourByName[name] = found;
-                }
+                _behaviourByName[name] = found;
                 return found;
             }
         }

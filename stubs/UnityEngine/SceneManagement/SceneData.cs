@@ -5,14 +5,11 @@ namespace UnityEngine.SceneManagement
 {
     internal sealed class SceneData
     {
-        internal SceneData(int handle, string name, int buildIndex)
+        internal SceneData(string name, int buildIndex)
         {
-            Handle = handle;
             Name = name;
             BuildIndex = buildIndex;
         }
-
-        internal int Handle { get; }
 
         internal string Name { get; }
 

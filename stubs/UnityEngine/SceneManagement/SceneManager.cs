@@ -22,7 +22,6 @@ namespace UnityEngine.SceneManagement
         private static readonly List<Action> _deferred = new List<Action>();
         private static SceneData _active;
         private static SceneData _dontDestroyOnLoad;
-        private static int _lastHandle;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -34,7 +33,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (_active == null)
                 {
-                    _active = new SceneData(++_lastHandle, "Untitled", -1);
+                    _active = new SceneData("Untitled", -1);
                     _active.IsLoaded = true;
                     _loaded.Add(_active);
                 }
@@ -142,7 +141,7 @@ namespace UnityEngine.SceneManagement
                     Unload(old);
                 }
             }
-            SceneData scene = new SceneData(++_lastHandle, sceneName, buildIndex);
+            SceneData scene = new SceneData(sceneName, buildIndex);
             scene.IsLoaded = true;
             _loaded.Add(scene);
             if (mode == LoadSceneMode.Single)
@@ -272,7 +271,7 @@ namespace UnityEngine.SceneManagement
         {
             if (_dontDestroyOnLoad == null)
             {
-                _dontDestroyOnLoad = new SceneData(++_lastHandle, DontDestroyOnLoadName, -1);
+                _dontDestroyOnLoad = new SceneData(DontDestroyOnLoadName, -1);
                 _dontDestroyOnLoad.IsLoaded = true;
             }
             if (root._scene == _dontDestroyOnLoad || root._isAsset)
