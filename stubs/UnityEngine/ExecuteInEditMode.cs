@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: UnityEngine.ExecuteInEditMode.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+}
