@@ -11,5 +11,6 @@ namespace UnityEngine
 
         public Vector3 center { get; set; }
         public Vector3 size { get; set; }
+        public Vector3 extents { get { return size * 0.5f; } }
     }
 }

@@ -45,6 +45,124 @@ namespace UnityEngine
             return Euler(euler.x, euler.y, euler.z);
         }
 
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized;
+            return AxisAngle(n.x, n.y, n.z, angle * Mathf.Deg2Rad);
+        }
+
+        // The rotation whose forward (z) axis looks along the given direction, with y as close to world up as possible.
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            Vector3 z = forward.normalized;
+            if (z == Vector3.zero)
+            {
+                return identity;
+            }
+            Vector3 x = Cross(Vector3.up, z);
+            if (x.sqrMagnitude < 1E-10f)
+            {
+                x = Cross(Vector3.forward, z);
+            }
+            x = x.normalized;
+            Vector3 y = Cross(z, x);
+            return FromBasis(x, y, z);
+        }
+
+        // Normalized linear interpolation along the shorter arc, t clamped to [0, 1].
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float sign = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0f ? -1f : 1f;
+            Quaternion q = new Quaternion(
+                a.x + (b.x * sign - a.x) * t,
+                a.y + (b.y * sign - a.y) * t,
+                a.z + (b.z * sign - a.z) * t,
+                a.w + (b.w * sign - a.w) * t);
+            return Normalize(q);
+        }
+
+        // Euler angles in degrees, each in [0, 360), for the Z, X, Y order that Euler uses.
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float m12 = 2f * (y * z - w * x);
+                float ex;
+                float ey;
+                float ez;
+                if (Math.Abs(m12) < 0.99999f)
+                {
+                    ex = (float)Math.Asin(-m12);
+                    ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
+                    ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+                }
+                else
+                {
+                    ex = m12 < 0f ? (float)(Math.PI / 2.0) : (float)(-Math.PI / 2.0);
+                    ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
+                    ez = 0f;
+                }
+                return new Vector3(WrapDegrees(ex * Mathf.Rad2Deg), WrapDegrees(ey * Mathf.Rad2Deg), WrapDegrees(ez * Mathf.Rad2Deg));
+            }
+        }
+
+        private static float WrapDegrees(float angle)
+        {
+            angle %= 360f;
+            if (angle < 0f)
+            {
+                angle += 360f;
+            }
+            return angle >= 360f ? 0f : angle;
+        }
+
+        private static Vector3 Cross(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        }
+
+        private static Quaternion Normalize(Quaternion q)
+        {
+            float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            if (n < 1E-06f)
+            {
+                return identity;
+            }
+            return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+        }
+
+        // Rotation from an orthonormal basis given as the images of the x, y and z axes.
+        private static Quaternion FromBasis(Vector3 bx, Vector3 by, Vector3 bz)
+        {
+            float m00 = bx.x, m01 = by.x, m02 = bz.x;
+            float m10 = bx.y, m11 = by.y, m12 = bz.y;
+            float m20 = bx.z, m21 = by.z, m22 = bz.z;
+            float trace = m00 + m11 + m22;
+            Quaternion q;
+            if (trace > 0f)
+            {
+                float s = (float)Math.Sqrt(trace + 1f) * 2f;
+                q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+            }
+            else if (m00 > m11 && m00 > m22)
+            {
+                float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
+                q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+            }
+            else if (m11 > m22)
+            {
+                float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
+                q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+            }
+            else
+            {
+                float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
+                q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+            }
+            return Normalize(q);
+        }
+
         private static Quaternion AxisAngle(float ax, float ay, float az, float angle)
         {
             float s = (float)Math.Sin(angle * 0.5f);

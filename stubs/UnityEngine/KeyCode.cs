@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: UnityEngine.KeyCode (the keys the game reads).
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Space = 32
+    }
+}

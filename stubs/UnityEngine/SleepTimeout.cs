@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine: UnityEngine.SleepTimeout.
+namespace UnityEngine
+{
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+}
