@@ -5,6 +5,6 @@ namespace UnityEngine
     {
         public TextAnchor alignment { get; set; }
         public int fontSize { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
     }
 }

@@ -114,7 +114,7 @@ namespace UnityEngine
             {
                 angle += 360f;
             }
-            return angle >= 360f ? 0f : angle;
+            return angle >= 360f || angle == 0f ? 0f : angle;
         }
 
         private static Vector3 Cross(Vector3 a, Vector3 b)
