@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Bounds.
+using Newtonsoft.Json;
+
 namespace UnityEngine
 {
     public struct Bounds
@@ -11,6 +13,7 @@ namespace UnityEngine
 
         public Vector3 center { get; set; }
         public Vector3 size { get; set; }
+        [JsonIgnore]
         public Vector3 extents { get { return size * 0.5f; } }
     }
 }

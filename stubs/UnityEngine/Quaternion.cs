@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Quaternion.
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -83,6 +84,7 @@ namespace UnityEngine
         }
 
         // Euler angles in degrees, each in [0, 360), for the Z, X, Y order that Euler uses.
+        [JsonIgnore]
         public Vector3 eulerAngles
         {
             get

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Rect.
+using Newtonsoft.Json;
+
 namespace UnityEngine
 {
     public struct Rect
@@ -16,6 +18,7 @@ namespace UnityEngine
             this.height = height;
         }
 
+        [JsonIgnore]
         public Vector2 size { get { return new Vector2(width, height); } }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Vector2.
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -18,9 +19,12 @@ namespace UnityEngine
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
         public static Vector2 up { get { return new Vector2(0f, 1f); } }
 
+        [JsonIgnore]
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+        [JsonIgnore]
         public float sqrMagnitude { get { return x * x + y * y; } }
 
+        [JsonIgnore]
         public Vector2 normalized
         {
             get

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Vector3.
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -30,9 +31,12 @@ namespace UnityEngine
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 
+        [JsonIgnore]
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+        [JsonIgnore]
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 
+        [JsonIgnore]
         public Vector3 normalized
         {
             get
