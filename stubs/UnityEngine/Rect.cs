@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Rect.
+using Newtonsoft.Json;
+
 namespace UnityEngine
 {
     public struct Rect
@@ -15,5 +17,8 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
+
+        [JsonIgnore]
+        public Vector2 size { get { return new Vector2(width, height); } }
     }
 }

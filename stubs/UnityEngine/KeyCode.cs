@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine: UnityEngine.KeyCode (the keys the game reads).
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        Space = 32
+    }
+}
