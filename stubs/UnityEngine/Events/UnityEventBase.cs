@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine: UnityEngine.Events.UnityEventBase.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public abstract class UnityEventBase
+    {
+        private readonly List<Delegate> _listeners = new List<Delegate>();
+
+        public void RemoveAllListeners()
+        {
+            _listeners.Clear();
+        }
+
+        protected void AddDelegate(Delegate call)
+        {
+            if (call != null)
+            {
+                _listeners.Add(call);
+            }
+        }
+
+        protected void RemoveDelegate(Delegate call)
+        {
+            int index = _listeners.IndexOf(call);
+            if (index >= 0)
+            {
+                _listeners.RemoveAt(index);
+            }
+        }
+
+        protected Delegate[] Snapshot()
+        {
+            return _listeners.ToArray();
+        }
+    }
+}
