@@ -6,5 +6,7 @@ namespace UnityEngine
         public int width { get; protected set; }
 
         public int height { get; protected set; }
+
+        public TextureWrapMode wrapMode { get; set; }
     }
 }

@@ -28,8 +28,16 @@ namespace UnityEngine
             {
                 return default(Color);
             }
-            x = Math.Clamp(x, 0, width - 1);
-            y = Math.Clamp(y, 0, height - 1);
+            if (wrapMode == TextureWrapMode.Repeat)
+            {
+                x = ((x % width) + width) % width;
+                y = ((y % height) + height) % height;
+            }
+            else
+            {
+                x = Math.Clamp(x, 0, width - 1);
+                y = Math.Clamp(y, 0, height - 1);
+            }
             return _pixels[y * width + x];
         }
 

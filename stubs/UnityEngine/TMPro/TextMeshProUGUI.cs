@@ -1,6 +1,4 @@
-// Stand-in for the Unity engine: TextMesh Pro, TMPro.TextMeshProUGUI.
-using UnityEngine.UI;
-
+// Stand-in for TextMesh Pro: TMPro.TextMeshProUGUI.
 namespace TMPro
 {
     public class TextMeshProUGUI : TMP_Text

@@ -3,7 +3,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
+        public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
     }
 }

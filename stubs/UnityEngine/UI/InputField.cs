@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine: UnityEngine.UI.InputField.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
     public class InputField : Selectable
     {
+        public string text { get; set; } = string.Empty;
     }
 }

@@ -5,5 +5,8 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour
     {
+        public bool interactable { get; set; } = true;
+
+        public Graphic targetGraphic { get; set; }
     }
 }

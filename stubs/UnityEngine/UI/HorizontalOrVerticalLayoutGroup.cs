@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine: UnityEngine.UI.HorizontalOrVerticalLayoutGroup.
+namespace UnityEngine.UI
+{
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing { get; set; }
+
+        public bool childForceExpandWidth { get; set; } = true;
+
+        public bool childForceExpandHeight { get; set; } = true;
+
+        public bool childControlWidth { get; set; } = true;
+
+        public bool childControlHeight { get; set; } = true;
+    }
+}
