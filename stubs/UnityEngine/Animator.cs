@@ -118,12 +118,12 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(null, null, 0f);
+            return new AnimatorStateInfo();
         }
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(null, null, 0f);
+            return new AnimatorStateInfo();
         }
 
         // The bone is the descendant named after it; a blank child of that name is made when there is none.

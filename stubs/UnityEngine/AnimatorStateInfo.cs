@@ -1,28 +1,22 @@
-// Stand-in for the Unity engine: UnityEngine.AnimatorStateInfo.
+// Stand-in for the Unity engine: UnityEngine.AnimatorStateInfo. No state machine runs, so an animator is never
+// in a named or tagged state and its state lasts no time.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        private readonly string _name;
-        private readonly string _tag;
-
-        internal AnimatorStateInfo(string name, string tag, float length)
+        public float length
         {
-            _name = name;
-            _tag = tag;
-            this.length = length;
+            get { return 0f; }
         }
-
-        public float length { get; }
 
         public bool IsName(string name)
         {
-            return _name != null && _name == name;
+            return false;
         }
 
         public bool IsTag(string tag)
         {
-            return _tag != null && _tag == tag;
+            return false;
         }
     }
 }

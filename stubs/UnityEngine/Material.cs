@@ -10,9 +10,8 @@ namespace UnityEngine
         private readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
         private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
 
-        public Material(Shader shader)
+        internal Material()
         {
-            this.shader = shader;
             color = new Color(1f, 1f, 1f, 1f);
         }
 

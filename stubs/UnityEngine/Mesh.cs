@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.Mesh (keeps its arrays).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -61,8 +60,6 @@ namespace UnityEngine
             get { return _subMeshes.Count; }
         }
 
-        public Bounds bounds { get; private set; }
-
         public int[] GetTriangles(int submesh)
         {
             return (int[])_subMeshes[submesh].Clone();
@@ -103,21 +100,9 @@ namespace UnityEngine
             _normals = sums;
         }
 
+        // Nothing reads the bounds of a mesh here, so none are kept.
         public void RecalculateBounds()
         {
-            if (_vertices.Length == 0)
-            {
-                bounds = new Bounds(new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f));
-                return;
-            }
-            Vector3 min = _vertices[0];
-            Vector3 max = _vertices[0];
-            foreach (Vector3 v in _vertices)
-            {
-                min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
-                max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
-            }
-            bounds = new Bounds((min + max) / 2f, max - min);
         }
     }
 }

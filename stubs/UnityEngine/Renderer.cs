@@ -3,10 +3,14 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        private Material[] _materials = { new Material((Shader)null) { name = "Default-Material" } };
+        private Material[] _materials = { new Material() { name = "Default-Material" } };
         private bool _instanced;
 
         public bool enabled { get; set; } = true;
+
+        public int lightmapIndex { get; set; } = -1;
+
+        public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
 
         public Material sharedMaterial
         {

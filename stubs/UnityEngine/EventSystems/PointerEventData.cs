@@ -3,11 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem)
-            : base(eventSystem)
-        {
-        }
-
         public Vector2 position { get; set; }
 
         public Vector2 delta { get; set; }
