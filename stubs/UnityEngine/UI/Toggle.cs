@@ -40,6 +40,27 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
+        // As in Unity, an enabled toggle is a member of its group and a disabled one is not.
+        private void OnEnable()
+        {
+            if (_group != null)
+            {
+                _group.RegisterToggle(this);
+                if (_isOn)
+                {
+                    _group.NotifyToggleOn(this);
+                }
+            }
+        }
+
+        private void OnDisable()
+        {
+            if (_group != null)
+            {
+                _group.UnregisterToggle(this);
+            }
+        }
+
         internal void Set(bool value, bool sendCallback)
         {
             if (_isOn == value)
