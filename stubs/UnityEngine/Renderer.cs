@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        private Material[] _materials = { new Material() { name = "Default-Material" } };
+        private Material[] _materials = { new Material { name = "Default-Material" } };
         private bool _instanced;
 
         public bool enabled { get; set; } = true;

@@ -27,7 +27,7 @@ namespace UnityEngine.UI
                 }
                 if (_defaultMaterial == null)
                 {
-                    _defaultMaterial = new Material() { name = "Default UI Material" };
+                    _defaultMaterial = new Material { name = "Default UI Material" };
                 }
                 return _defaultMaterial;
             }
