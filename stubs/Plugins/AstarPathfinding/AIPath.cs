@@ -1,4 +1,4 @@
-// Stand-in for the A* Pathfinding Project plug-in: Pathfinding.AIPath, the agent that follows paths. No destination is ever given to it, so it stands still.
+// Stand-in for the A* Pathfinding Project plug-in: Pathfinding.AIPath, the movement script that follows paths. No destination is ever given to it, so it stands still.
 using UnityEngine;
 
 namespace Pathfinding

@@ -1,4 +1,4 @@
-// Stand-in for the A* Pathfinding Project plug-in: Pathfinding.RVO.RVOController, local avoidance of an agent; no agent moves here.
+// Stand-in for the A* Pathfinding Project plug-in: Pathfinding.RVO.RVOController, local avoidance between moving characters; nothing moves along paths here.
 using UnityEngine;
 
 namespace Pathfinding.RVO
