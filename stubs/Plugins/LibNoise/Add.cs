@@ -1,5 +1,4 @@
 // Stand-in for the LibNoise.Unity library: LibNoise.Unity.Operator.Add, the sum of two noise modules.
-using LibNoise.Unity;
 
 namespace LibNoise.Unity.Operator
 {

@@ -1,6 +1,5 @@
 // Stand-in for the LibNoise.Unity library: LibNoise.Unity.Generator.Voronoi, cells around random seed points, each cell with its own value.
 using System;
-using LibNoise.Unity;
 
 namespace LibNoise.Unity.Generator
 {
