@@ -1,5 +1,4 @@
 // Stand-in for the LibNoise.Unity library: LibNoise.Unity.Generator.Perlin, fractal gradient noise summed over octaves.
-
 namespace LibNoise.Unity.Generator
 {
     public class Perlin : ModuleBase
