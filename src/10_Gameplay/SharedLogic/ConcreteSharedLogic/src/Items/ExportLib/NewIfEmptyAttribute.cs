@@ -1,0 +1,9 @@
+using System;
+
+namespace ExportLib
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class NewIfEmptyAttribute : Attribute
+    {
+    }
+}

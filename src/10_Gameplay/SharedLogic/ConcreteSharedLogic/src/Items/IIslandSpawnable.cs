@@ -1,0 +1,9 @@
+namespace SharedLogic.ConcreteSharedLogic.src.Items
+{
+    public interface IIslandSpawnable
+    {
+        string GetId();
+
+        string GetPrefabName();
+    }
+}

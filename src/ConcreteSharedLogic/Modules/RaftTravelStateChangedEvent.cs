@@ -1,0 +1,12 @@
+namespace ConcreteSharedLogic.Modules
+{
+    public struct RaftTravelStateChangedEvent
+    {
+        public RaftTravelStateChangedEvent(bool isTravel)
+        {
+            IsTravel = isTravel;
+        }
+
+        public bool IsTravel { get; private set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace SharedLogic.ConcreteSharedLogic.src.Items
+{
+    public enum FurnitureType : byte
+    {
+        unknown,
+        box,
+        oven,
+        factory,
+        decor,
+        mailStorageBox
+    }
+}

@@ -1,0 +1,6 @@
+namespace ConcreteSharedLogic.src.Items
+{
+    public interface IUsable
+    {
+    }
+}

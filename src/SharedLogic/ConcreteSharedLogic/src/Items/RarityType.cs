@@ -1,0 +1,10 @@
+namespace ConcreteSharedLogic.src.Items
+{
+    public enum RarityType : byte
+    {
+        norarity,
+        uncommon,
+        rare,
+        mythical
+    }
+}

@@ -1,0 +1,12 @@
+namespace SharedLogic.ConcreteSharedLogic.src.Modules
+{
+    public enum EquipType : byte
+    {
+        helm,
+        shirt,
+        pants,
+        boots,
+        weapon,
+        fastslot
+    }
+}

@@ -1,0 +1,11 @@
+namespace SharedLogic.Core
+{
+    internal interface IModule
+    {
+        void SetState(byte[] data);
+
+        void MakeDefaultState();
+
+        byte[] GetState();
+    }
+}

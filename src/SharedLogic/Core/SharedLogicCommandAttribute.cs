@@ -1,0 +1,9 @@
+using System;
+
+namespace SharedLogic.Core
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    public class SharedLogicCommandAttribute : Attribute
+    {
+    }
+}
