@@ -6,7 +6,6 @@ using SharedLogic;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.Core;
 using SharedLogic.SharedLogic.src.Core;
-using SharedLogic.SharedLogic.src.Items;
 using System;
 
 namespace SharedLogic.ConcreteSharedLogic.src.Modules

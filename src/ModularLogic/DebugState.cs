@@ -1,5 +1,4 @@
 using SharedLogic.Core;
-using SharedLogic.SharedLogic.src.Items;
 using MessagePack;
 using SharedLogic.SharedLogic.src.Core;
 using ConcreteSharedLogic.src.Items;

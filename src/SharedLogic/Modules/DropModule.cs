@@ -428,6 +428,11 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
         {
             _rnd = new SharedRandom(_rnd.Seed, step);
         }
+
+        protected override float GetRandomValue(float totalWeight)
+        {
+            return _rnd.NextFloat(0.0f, totalWeight);
+        }
     }
 
     public sealed class RootDiceTable : AbstractDropTable<RootDiceUnit>

@@ -1,8 +1,6 @@
 using SharedLogic;
 using SharedLogic.Core;
-using SharedLogic.Core.src.ModulesLogic;
 using MessagePack;
-using ModulesLogic;
 using System.Collections.Generic;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 

@@ -7,7 +7,6 @@ using ConcreteSharedLogic.Modules;
 using Newtonsoft.Json;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.Core;
-using SharedLogic.Core.src.ModulesLogic;
 using SharedLogic.Extensions;
 
 namespace SharedLogic.ConcreteSharedLogic.src.Modules

@@ -1,6 +1,5 @@
 using ConcreteSharedLogic.src.Items;
 using SharedLogic;
-using SharedLogic.Chat;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.Core;
 using SharedLogic.SharedLogic.src.Core;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MessagePack;
 using SharedLogic;
 using SharedLogic.Core;
+using ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.SharedLogic.src.Core;
 

@@ -1,4 +1,3 @@
-using ConcreteSharedLogic.Core;
 using MessagePack;
 
 namespace SharedLogic.ConcreteSharedLogic.src.Modules

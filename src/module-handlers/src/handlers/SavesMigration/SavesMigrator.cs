@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using ConcreteSharedLogic.Core;
 
 namespace SharedLogic.ConcreteSharedLogic.src.Modules.SavesMigrationsData
 {
