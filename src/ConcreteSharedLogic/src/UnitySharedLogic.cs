@@ -28,7 +28,7 @@ namespace ConcreteSharedLogic.src
 
         public string InfoStatus { get; private set; }
 
-        private static string SavePath
+        internal static string SavePath
         {
             get { return Path.Combine(Application.persistentDataPath, SaveFileName); }
         }

@@ -41,7 +41,7 @@ namespace MiniMap
 		{
 			if (_sprite == null)
 			{
-				_sprite = SharedLogic.ConcreteSharedLogic.src.Items.Definitions.GetAll<SharedLogic.ConcreteSharedLogic.src.Items.ToolsGameItem>()[0].LoadIcon();
+				_sprite = ConcreteSharedLogic.src.Items.Definitions.GetAll<ConcreteSharedLogic.src.Items.ToolsGameItem>()[0].LoadIcon();
 			}
 			var go = new GameObject(String.Empty);
 			_rectTrans = go.AddComponent<RectTransform>();

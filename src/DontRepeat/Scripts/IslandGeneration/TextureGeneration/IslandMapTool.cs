@@ -54,7 +54,7 @@ namespace IslandGeneration
 				return;
 			}
 			
-			var spawnableItem = SharedLogic.ConcreteSharedLogic.src.Items.Definitions.GetIIslandSpawnable(data.ConfigID);
+			var spawnableItem = ConcreteSharedLogic.src.Items.Definitions.GetIIslandSpawnable(data.ConfigID);
 			
 			var spawnObject = Resources.Load(spawnableItem.GetPrefabName());
 			var go = Instantiate(spawnObject) as GameObject;
@@ -68,7 +68,7 @@ namespace IslandGeneration
 
 			if (Application.isPlaying)
 			{
-				var module = SharedLogic.ConcreteSharedLogic.src.UnitySharedLogic.Instance.SharedLogic.Get<SharedLogic.ConcreteSharedLogic.src.Modules.IslandObjectsModule>();
+				var module = ConcreteSharedLogic.src.UnitySharedLogic.Instance.SharedLogic.Get<SharedLogic.ConcreteSharedLogic.src.Modules.IslandObjectsModule>();
 				var sceneName = SceneNames.CurrentScene;
 
 				var islandMap = SharedLogic.ConcreteSharedLogic.src.Items.InslandsMapping.GetMap(sceneName);
@@ -98,7 +98,7 @@ namespace IslandGeneration
 
 		public Transform GetRootForSphere(string configID)
 		{
-			var spawnableItem = SharedLogic.ConcreteSharedLogic.src.Items.Definitions.GetIIslandSpawnable(configID);
+			var spawnableItem = ConcreteSharedLogic.src.Items.Definitions.GetIIslandSpawnable(configID);
 			var rootName = spawnableItem.GetType();
 			var spAtrootParent = GetOrCreateRoot($"{rootName.Name}_parent", this.transform);
 			return GetOrCreateRoot($"{configID}_parent", spAtrootParent);

@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace SharedLogic.ConcreteSharedLogic.src.Modules
+{
+    [MessagePackObject]
+    public class ConcreteFabriqueState
+    {
+        [Key(0)]
+        public FabriqueState StateOfFabrique;
+    }
+}
