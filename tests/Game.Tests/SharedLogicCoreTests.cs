@@ -212,7 +212,7 @@ namespace Game.Tests
             };
             var mail = new MailStorageObjectOld
             {
-                MailObjects = new List<MailObjectOld> { new MailObjectOld { ItemId = "coins", Count = 30, StartTime = now, lifeTime = 3600 } }
+                MailObjects = new List<MailObjectOld> { new MailObjectOld { ItemId = "coins", Count = 30, StartTime = now, lifeTime = 86400000 } }
             };
             WriteSave(new ConcurrentDictionary<int, byte[]>
             {

@@ -12,6 +12,7 @@ using Tutorial;
 using UI;
 using UI.PlayerControls;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.SceneManagement;
 using Anal;
 using UnityEngine.Events;
