@@ -11,7 +11,7 @@ namespace ConcreteSharedLogic.src.Items
         [Key(0)]
         public List<GameItemsStack> Stacks;
 
-        private event Action OnChange = () => { };
+        private Action _onChange = () => { };
 
         public static GameItemStorage CreateByCapacity(int capacity)
         {
@@ -219,17 +219,17 @@ namespace ConcreteSharedLogic.src.Items
 
         public void InvokeChange()
         {
-            OnChange();
+            _onChange();
         }
 
         public void AddListener(Action onChange)
         {
-            OnChange += onChange;
+            _onChange += onChange;
         }
 
         public void RemoveListener(Action onChange)
         {
-            OnChange -= onChange;
+            _onChange -= onChange;
         }
     }
 }

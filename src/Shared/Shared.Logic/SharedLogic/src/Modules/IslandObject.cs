@@ -13,8 +13,6 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
         public bool AlreadyInteracted;
         [Key(3)]
         public int StorageId = -1;
-        [Key(4)]
-        public long InteractionTimestamp;
 
         public static IslandObject CreateById(int id, int configHash)
         {

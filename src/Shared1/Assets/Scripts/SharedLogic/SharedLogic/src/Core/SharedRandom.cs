@@ -2,7 +2,7 @@ using System;
 
 namespace SharedLogic.SharedLogic.src.Core
 {
-  // A random sequence given by its seed: the value at a step is the same on every machine,
+  // A random sequence given by its seed: the values from a step on are the same on every machine,
   // so the client and the server roll the same drops.
   public class SharedRandom : Random
   {
@@ -17,37 +17,19 @@ namespace SharedLogic.SharedLogic.src.Core
     public SharedRandom(int seed, ulong step)
     {
       this.Seed = seed;
-      this.Step = step;
       this._state = (ulong) (uint) seed + step * SharedRandom.Gamma;
     }
 
     public int Seed { get; private set; }
 
-    public ulong Step { get; private set; }
-
-    protected override double Sample() => (double) (this.NextULong() >> 11) * (1.0 / 9007199254740992.0);
-
-    public override double NextDouble() => this.Sample();
-
-    public override int Next() => (int) (this.Sample() * int.MaxValue);
-
-    public override int Next(int maxValue) => this.Next(0, maxValue);
-
-    public override int Next(int minValue, int maxValue)
+    protected override double Sample()
     {
-      if (minValue > maxValue)
-        throw new ArgumentOutOfRangeException(nameof (minValue));
-      return minValue + (int) (this.Sample() * ((long) maxValue - minValue));
-    }
-
-    private ulong NextULong()
-    {
-      ++this.Step;
       this._state += SharedRandom.Gamma;
       ulong z = this._state;
       z = (z ^ z >> 30) * 0xBF58476D1CE4E5B9UL;
       z = (z ^ z >> 27) * 0x94D049BB133111EBUL;
-      return z ^ z >> 31;
+      z ^= z >> 31;
+      return (double) (z >> 11) * (1.0 / 9007199254740992.0);
     }
   }
 }
