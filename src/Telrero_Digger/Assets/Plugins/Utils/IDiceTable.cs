@@ -1,0 +1,8 @@
+namespace GALMEZA
+{
+    public interface IDiceTable<T>
+        where T : IDiceUnit
+    {
+        T Dice();
+    }
+}
