@@ -15,6 +15,11 @@ namespace UnityEngine
             return 0f;
         }
 
+        public static bool GetButton(string buttonName)
+        {
+            return false;
+        }
+
         public static Touch GetTouch(int index)
         {
             throw new ArgumentException("Index out of bounds.");
