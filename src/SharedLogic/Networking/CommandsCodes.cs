@@ -1,0 +1,6 @@
+namespace Networking
+{
+    public enum CommandsCodes : byte
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace Networking
+{
+    public enum ResponseStatus : byte
+    {
+        Success,
+        BadCommand,
+        BadVersion,
+        BadToken,
+        OtherGameStarted,
+        ReceiptInProcess,
+        Flush
+    }
+}
