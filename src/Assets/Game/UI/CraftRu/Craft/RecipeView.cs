@@ -4,6 +4,7 @@ using Anal;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
+using ConcreteSharedLogic.src.Modules;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using JM.LinqFaster;
