@@ -7,5 +7,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
     {
         [Key(0)]
         public FabriqueState StateOfFabrique;
+        [Key(1)]
+        public string FactoryId;
     }
 }

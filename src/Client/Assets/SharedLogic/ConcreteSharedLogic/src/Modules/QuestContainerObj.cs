@@ -1,5 +1,5 @@
 using MessagePack;
-using QuestModule;
+using static ConcreteSharedLogic.Modules.QuestModule;
 using System.Collections.Generic;
 
 namespace ConcreteSharedLogic.Modules

@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace SharedLogic.ConcreteSharedLogic.src.Modules
+{
+    [MessagePackObject]
+    public class IslandObjectsInteractionResolverState
+    {
+    }
+}
