@@ -139,7 +139,6 @@ namespace ConcreteSharedLogic.Modules
                 .ToList();
         }
 
-        [SharedLogicCommand]
         public bool CheckQuestCompleted(Quest quest)
         {
             var obj = Find(quest.QuestId);

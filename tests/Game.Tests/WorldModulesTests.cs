@@ -1,0 +1,386 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
+using ConcreteSharedLogic.src.Modules;
+using SharedLogic;
+using SharedLogic.ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using SharedLogic.Extensions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class WorldModulesTests
+    {
+        private static SharedLogicCore StartFresh()
+        {
+            var logic = Start();
+            logic.DeleteSave();
+            return logic.SharedLogic;
+        }
+
+        private static SharedLogicCore Restart()
+        {
+            return Start().SharedLogic;
+        }
+
+        private static UnitySharedLogic Start()
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            return logic;
+        }
+
+        // Saves the running state, changes one module's saved state as time passing would, and writes it back.
+        private static void ChangeSavedState<TModule, TState>(Action<TState> change)
+        {
+            UnitySharedLogic.Instance.Save();
+            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
+            var key = typeof(TModule).ComputeHash();
+            var state = Serializer.Deserialize<TState>(save._savedSates[key]);
+            change(state);
+            save._savedSates[key] = Serializer.Serialize(state);
+            File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(save));
+        }
+
+        private static List<T> Collect<T>(SharedLogicCore core)
+        {
+            var events = new List<T>();
+            core.EventManager.SubscribeTo<T>(events.Add);
+            return events;
+        }
+
+        [Fact]
+        public void AQuestIsTakenCompletedByItsCountedActionsAndItsRewardCollectedOnce()
+        {
+            var core = StartFresh();
+            var quests = core.Get<QuestModule>();
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsTaken, "quest_first_axe"));
+            Assert.Contains(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
+            Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
+
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
+
+            Assert.True(quests.CollectReward("quest_first_axe"));
+            Assert.False(quests.CollectReward("quest_first_axe"));
+            Assert.Equal(50f, core.Get<ExperienceModule>().GetXP());
+            Assert.Equal(20, (int)core.Get<MoneyModule>().GetMoneyAmount());
+            Assert.Equal(5, core.Get<MailStorageModule>().GetItemCountByID("wood"));
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
+            Assert.DoesNotContain(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
+        }
+
+        [Fact]
+        public void AQuestWaitsForItsRequirementCountsOnlyActionsAfterItIsTakenAndRewardsItselfWhenAuto()
+        {
+            var core = StartFresh();
+            var quests = core.Get<QuestModule>();
+            var statistic = core.Get<StatisticModule>();
+            var taken = Collect<QuestTakedEvent>(core);
+            statistic.StoreStatitic(ActionType.Interact, "palm_tree", 2);
+            Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsTaken, "quest_chop"));
+            Assert.False(quests.CollectReward("quest_first_axe"));
+
+            statistic.StoreStatitic(ActionType.Craft, "axe_stone", 1);
+            quests.CollectReward("quest_first_axe");
+            Assert.Equal("quest_chop", Assert.Single(taken).Quest.QuestId);
+            var chop = quests.GetQuestByID("quest_chop");
+            var condition = chop.QuestConditions.Single();
+            Assert.Equal(2, quests.GetQuestStartCounters("quest_chop", condition.Key));
+
+            quests.SetQuestState(QuestModule.QuestParameterType.IsTracked, "quest_chop", true);
+            Assert.Same(chop, quests.GetTrackedQuest());
+            statistic.StoreStatitic(ActionType.Interact, "palm_tree", 2);
+            Assert.False(quests.CheckQuestCompleted(chop));
+
+            statistic.StoreStatitic(ActionType.Interact, "palm_tree", 1);
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_chop"));
+            Assert.Equal(150f, core.Get<ExperienceModule>().GetXP());
+            Assert.Null(quests.GetTrackedQuest());
+        }
+
+        [Fact]
+        public void ATradeTakesTheTradersItemsFromTheInventoryAndTheMailStorageAndCompletes()
+        {
+            var core = StartFresh();
+            var trades = core.Get<ItemsTradeModule>();
+            var changes = Collect<ItemsTradeChangeEvent>(core);
+            var inventory = core.Get<PlayerInventoryModule>();
+            var mail = core.Get<MailStorageModule>();
+            inventory.Add("wood", 4);
+            mail.AddItem("wood", 5, "test");
+
+            var tradeId = trades.RegisterTrade(Definitions.GetAll<TradeConfig>().First().TradeId);
+            var needed = trades.GetInfo(tradeId)["wood".ComputeHash()];
+            Assert.Equal(6, needed.Needed);
+
+            trades.AddItemsFromPlayerInvetory(tradeId, 0);
+            Assert.Equal(4, needed.Added);
+            Assert.Equal(0, inventory.Count("wood"));
+            Assert.False(trades.CompleteTrade(tradeId));
+
+            trades.AutoAddItemsFromMailStorage(tradeId);
+            Assert.Equal(6, needed.Added);
+            Assert.Equal(3, mail.GetItemCountByID("wood"));
+            Assert.True(trades.IsCompleted(tradeId));
+
+            Assert.True(trades.CompleteTrade(tradeId));
+            Assert.False(trades.Exist(tradeId));
+            Assert.All(changes, c => Assert.Equal(tradeId, c.TradeID));
+            Assert.Equal(4, changes.Count);
+        }
+
+        [Fact]
+        public void AFabriqueRegistersBreaksAndIsFoundForItsTrade()
+        {
+            var core = StartFresh();
+            var fabriques = core.Get<FabriquesModule>();
+            var broken = core.Get<BrokenFabriquesModule>();
+            var trades = core.Get<ItemsTradeModule>();
+            var working = fabriques.RegisterNew("oven_stone", FabriqueState.Normal);
+            var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
+            Assert.NotEqual(working, fabrique);
+            Assert.Equal(-1, broken.GetTradeIdByFabrique(working));
+
+            var tradeId = broken.GetTradeIdByFabrique(fabrique);
+            Assert.Equal(tradeId, broken.GetTradeIdByFabrique(fabrique));
+            Assert.Equal(4, trades.GetInfo(tradeId)["plank".ComputeHash()].Needed);
+            Assert.True(fabriques.IsFabriqueEmpty(fabrique));
+
+            core.Get<PlayerInventoryModule>().Add("plank", 4);
+            trades.AddItemsFromPlayerInvetory(tradeId, 0);
+            Assert.False(fabriques.IsFabriqueEmpty(fabrique));
+
+            var changes = Collect<FabriqueStateChangeEvent>(core);
+            Assert.True(trades.CompleteTrade(tradeId));
+            Assert.Equal(FabriqueState.Normal, fabriques.GetConcreteFabriqueinfo(fabrique).StateOfFabrique);
+            Assert.Single(changes);
+            Assert.Equal(-1, broken.GetTradeIdByFabrique(fabrique));
+        }
+
+        [Fact]
+        public void RemovingABrokenFabriqueDropsItsTrade()
+        {
+            var core = StartFresh();
+            var fabriques = core.Get<FabriquesModule>();
+            var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
+            var tradeId = core.Get<BrokenFabriquesModule>().GetTradeIdByFabrique(fabrique);
+
+            fabriques.UnRegisterFabrique(fabrique);
+            Assert.Null(fabriques.GetConcreteFabriqueinfo(fabrique));
+            Assert.False(core.Get<ItemsTradeModule>().Exist(tradeId));
+        }
+
+        [Fact]
+        public void ThePlayersDeathIsRegisteredWithItsPlaceAndCorpseTimeAndResurrectedForBlackMarks()
+        {
+            var core = StartFresh();
+            var islands = core.Get<IslandObjectsModule>();
+            var inventory = core.Get<PlayerInventoryModule>();
+            var deaths = 0;
+            islands.OnDeathRegistration += () => deaths++;
+            islands.EnterIsland("Island_1");
+            inventory.Add("wood", 10);
+
+            islands.RegisterDeath(SharedVector3.FromVector(new Vector3(1, 2, 3)));
+            var dieInfo = islands.GetDieInfo();
+            Assert.Equal("Island_1", dieInfo.IslandName);
+            Assert.Equal(new Vector3(1, 2, 3), dieInfo.DieCoords.ToVector3());
+            Assert.Equal(1, deaths);
+            Assert.Equal(0, inventory.Count("wood"));
+            Assert.Equal(10, core.Get<StoragesModule>().Count(dieInfo.InventoryId, "wood"));
+            Assert.InRange(islands.GetSecondsForCorpAlive(), IslandObjectsModule.CorpseLifeTimeSeconds - 2, IslandObjectsModule.CorpseLifeTimeSeconds);
+
+            Assert.False(islands.RessurectByBlackLabel());
+            core.Get<BlackMarkModule>().AddMark(1);
+            Assert.True(islands.RessurectByBlackLabel());
+            Assert.Equal(0, (int)core.Get<BlackMarkModule>().GetMarksAmount());
+            Assert.Equal(10, inventory.Count("wood"));
+            Assert.Null(islands.GetDieInfo());
+            Assert.False(core.Get<StoragesModule>().Contains(dieInfo.InventoryId));
+        }
+
+        [Fact]
+        public void AfterAFreeResurrectionTheCorpseWaitsItsTimeExceptAtHome()
+        {
+            var core = StartFresh();
+            var islands = core.Get<IslandObjectsModule>();
+            islands.EnterIsland("Island_1");
+            islands.RegisterDeath(SharedVector3.FromVector(Vector3.zero));
+            islands.RessurectForFree();
+            Assert.False(islands.GetDieInfo().NotFinished);
+
+            ChangeSavedState<IslandObjectsModule, IslandObjectState>(s => s.DieInfo.TimeStamp -= (IslandObjectsModule.CorpseLifeTimeSeconds + 1) * 1000L);
+            var expired = Restart().Get<IslandObjectsModule>();
+            Assert.Equal(0, expired.GetSecondsForCorpAlive());
+            Assert.Null(expired.GetDieInfo());
+
+            expired.EnterIsland(IslandObjectsModule.HomeIsland);
+            expired.RegisterDeath(SharedVector3.FromVector(Vector3.zero));
+            ChangeSavedState<IslandObjectsModule, IslandObjectState>(s => s.DieInfo.TimeStamp -= 86400000L);
+            Assert.NotNull(Restart().Get<IslandObjectsModule>().GetDieInfo());
+        }
+
+        [Fact]
+        public void IslandObjectsAreRegisteredUpdatedAndResetByANewMap()
+        {
+            var islands = StartFresh().Get<IslandObjectsModule>();
+            Assert.Null(islands.GetIslandObjectInfo("Island_1", 7));
+            var chest = IslandObject.CreateById(7, 99);
+            islands.RegisterObjectInfo("Island_1", 7, chest, 1);
+            chest.AlreadyInteracted = true;
+            islands.UpdateObjectInfo("Island_1", 7, chest, false);
+            UnitySharedLogic.Instance.Save();
+
+            var reloaded = Restart().Get<IslandObjectsModule>();
+            Assert.True(reloaded.GetIslandObjectInfo("Island_1", 7).AlreadyInteracted);
+            reloaded.RegisterObjectInfo("Island_1", 8, IslandObject.CreateById(8, 99), 2);
+            Assert.Null(reloaded.GetIslandObjectInfo("Island_1", 7));
+            Assert.False(reloaded.IsFirstIslandExitted());
+            reloaded.ExitIsland("Island_1");
+            Assert.True(reloaded.IsFirstIslandExitted());
+        }
+
+        [Fact]
+        public void ARaftTripToAnIslandByItsRouteTakesItsTimeAndEnergyAndArrives()
+        {
+            var core = StartFresh();
+            var travel = core.Get<RaftTravelModule>();
+            var route = travel.TravelRoute("island_palm");
+
+            Assert.True(travel.StartTravelTo("island_palm"));
+            Assert.Equal(100 - route.EnergyNeeded, core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.True(travel.GetIsTravel());
+            Assert.InRange(travel.GetTimeLeft(), route.Distance - 2, route.Distance);
+            Assert.Equal("island_home", travel.GetFromTravel());
+            Assert.Equal("island_palm", travel.GetToTravel());
+            Assert.False(travel.StartTravelTo("island_home"));
+
+            ChangeSavedState<RaftTravelModule, RaftTravelPositions>(s => s.EndTravelTime -= route.Distance * RaftTravelModule.MillisecondsPerDistance);
+            var arrivedCore = Restart();
+            var reached = Collect<IslandReachedEvent>(arrivedCore);
+            Assert.False(arrivedCore.Get<RaftTravelModule>().GetIsTravel());
+            Assert.Equal("island_palm", Assert.Single(reached).IslandName);
+            Assert.Equal(1, arrivedCore.Get<StatisticModule>().GetStatisticCount(ActionType.Travel, "island_palm"));
+            Assert.True(arrivedCore.Get<StatisticModule>().GetTempStats(TemporaryStats.LastIsland, "island_palm"));
+        }
+
+        [Fact]
+        public void ARaftTripNeedsARouteAndTheEnergyAndFastTravelArrivesAtOnce()
+        {
+            var core = StartFresh();
+            var travel = core.Get<RaftTravelModule>();
+            var energy = core.Get<EnergyModule>();
+            Assert.False(travel.StartTravelTo("trader_island"));
+
+            Assert.True(energy.SpendEnergy(95));
+            Assert.False(travel.StartTravelTo("island_palm"));
+            Assert.False(travel.GetIsTravel());
+            Assert.False(travel.SetFastTravel(30));
+
+            energy.BuyEnergy(95);
+            var states = Collect<RaftTravelStateChangedEvent>(core);
+            Assert.True(travel.SetFastTravel(30));
+            Assert.True(travel.StartTravelTo("island_event_1"));
+            Assert.Equal(70, energy.GetCurrentEnergy());
+            Assert.False(travel.GetIsTravel());
+            Assert.Equal(new[] { true, false }, states.Select(s => s.IsTravel));
+        }
+
+        [Fact]
+        public void AMapRegionActivates()
+        {
+            var regions = StartFresh().Get<GlobalMapRegionModule>();
+            var name = GlobalMapRegionModule.Areas.Second.ToString();
+            regions.SetRegion(name, false);
+            Assert.False(regions.IsRegionActive(name));
+
+            regions.ActivateDeactivateRegion(name, true);
+            regions.SetRegion(name, false);
+            Assert.True(regions.IsRegionActive(name));
+            UnitySharedLogic.Instance.Save();
+            Assert.True(Restart().Get<GlobalMapRegionModule>().IsRegionActive(name));
+        }
+
+        [Fact]
+        public void FurniturePlacedIsReadBack()
+        {
+            var furniture = StartFresh().Get<FurnitureModule>();
+            Assert.Empty(furniture.GetContainers());
+            furniture.SetContainers(new[]
+            {
+                new FurnitureContainer { LocalPosition = SharedVector3.FromVector(new Vector3(1, 0, 2)), LocalRotation = SharedVector3.FromVector(new Vector3(0, 90, 0)), ID = 3, IntID = 1 },
+                new FurnitureContainer { LocalPosition = SharedVector3.FromVector(new Vector3(4, 0, 5)), LocalRotation = SharedVector3.FromVector(Vector3.zero), ID = 3, IntID = 2 },
+                new FurnitureContainer { LocalPosition = SharedVector3.FromVector(Vector3.one), LocalRotation = SharedVector3.FromVector(Vector3.zero), ID = 5, IntID = 3 }
+            });
+            UnitySharedLogic.Instance.Save();
+
+            var reloaded = Restart().Get<FurnitureModule>();
+            var containers = reloaded.GetContainers();
+            Assert.Equal(3, containers.Length);
+            Assert.Equal(new Vector3(1, 0, 2), containers[0].LocalPosition.ToVector3());
+            Assert.Equal(new Vector3(0, 90, 0), containers[0].LocalRotation.ToVector3());
+            Assert.Equal(new[] { 1, 2, 3 }, containers.Select(c => c.IntID));
+            Assert.Equal(2, reloaded.GetContainersCount(3));
+            Assert.Equal(0, reloaded.GetContainersCount(4));
+        }
+
+        [Fact]
+        public void ARandomIslandAppearsByItsConditionAndExpires()
+        {
+            var core = StartFresh();
+            var generator = core.Get<RandomIslandsGeneratorModule>();
+            var islandCondition = new IslandCondition();
+            var config = Definitions.GetAll<ConditionConfig>().First(c => c.ConditionID == "cond_travel");
+            islandCondition.IslandPool = config.IslandPool;
+            islandCondition.AddToList(config);
+            var condition = islandCondition.Conditions.Single();
+            var island = islandCondition.IslandPool[0];
+            var lifeTime = Definitions.GetAll<RandomIslandConfig>().First(c => c.IslandName == island).LifeTime;
+            Assert.False(generator.CheckConditionByType(condition) || generator.CheckTemporaryByType(condition));
+
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2);
+            Assert.True(generator.CheckConditionByType(condition));
+            var shown = Collect<IslandShowEvent>(core);
+            generator.StartRandomIsland(island, lifeTime, islandCondition.RefreshTimer);
+            Assert.Equal(island, Assert.Single(shown).IslandName);
+            Assert.True(generator.GetIslandActive(island));
+            Assert.InRange(generator.GetTimeLeft(island), lifeTime - 2, lifeTime);
+
+            ChangeSavedState<RandomIslandsGeneratorModule, RandomIslands>(s => s.AllRandomIslands[island.ComputeHash()].StartTime -= (lifeTime + 1) * 1000L);
+            var restarted = Restart();
+            var deactivated = Collect<IslandDeactivateEvent>(restarted);
+            var expired = restarted.Get<RandomIslandsGeneratorModule>();
+            expired.CheckAllIslands();
+            Assert.Equal(island, Assert.Single(deactivated).IslandName);
+            Assert.False(expired.GetIslandActive(island));
+            Assert.Equal(0, expired.GetTimeLeft(island));
+            Assert.InRange(expired.GetTimeToSpawnLeft(island), config.ConditionCooldown - 3, config.ConditionCooldown - 1);
+        }
+
+        [Fact]
+        public void OnlyTraderIslandsAreDeactivatedWhenTheTradeEnds()
+        {
+            var generator = StartFresh().Get<RandomIslandsGeneratorModule>();
+            generator.SetIsland("island_event_1");
+            Assert.False(generator.GetIslandActive("island_event_1"));
+            generator.StartRandomIsland("island_event_1", 3600, 0);
+            generator.StartRandomIsland("trader_island", 3600, 0);
+
+            generator.DeactivateTraderIslands();
+            Assert.True(generator.GetIslandActive("island_event_1"));
+            Assert.False(generator.GetIslandActive("trader_island"));
+            generator.DeactivateRandomIsland("island_event_1");
+            Assert.False(generator.GetIslandActive("island_event_1"));
+        }
+    }
+}
