@@ -196,6 +196,7 @@ namespace Game.Tests
             Assert.Equal("Island_1", dieInfo.IslandName);
             Assert.Equal(new Vector3(1, 2, 3), dieInfo.DieCoords.ToVector3());
             Assert.Equal(1, deaths);
+            Assert.True(core.Get<StatisticModule>().GetTempStats(TemporaryStats.IsDeadLastTime, "Island_1"));
             Assert.Equal(0, inventory.Count("wood"));
             Assert.Equal(10, core.Get<StoragesModule>().Count(dieInfo.InventoryId, "wood"));
             Assert.InRange(islands.GetSecondsForCorpAlive(), IslandObjectsModule.CorpseLifeTimeSeconds - 2, IslandObjectsModule.CorpseLifeTimeSeconds);

@@ -87,6 +87,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
                 TimeStamp = SharedTime.GetTimestamp(),
                 NotFinished = true
             };
+            SharedLogic.Get<StatisticModule>().StoreTempStats(TemporaryStats.IsDeadLastTime, State.CurrentIsland);
 
             OnDeathRegistration?.Invoke();
         }
