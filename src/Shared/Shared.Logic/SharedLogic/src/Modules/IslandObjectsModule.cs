@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ConcreteSharedLogic.src.Modules;
-using SharedLogic.ConcreteSharedLogic.Items;
 using SharedLogic.Core;
 using SharedLogic.SharedLogic.src.Core;
 
