@@ -86,6 +86,11 @@ namespace UnityEngine
                     Stop();
                     return;
                 }
+                if (IsDone)
+                {
+                    // The coroutine stopped itself while it ran.
+                    return;
+                }
                 if (!moved)
                 {
                     _stack.Pop();
