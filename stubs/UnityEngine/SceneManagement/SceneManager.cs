@@ -33,7 +33,8 @@ namespace UnityEngine.SceneManagement
             {
                 if (_active == null)
                 {
-                    _active = new SceneData("Untitled", -1);
+                    // A new scene that was never saved has no name.
+                    _active = new SceneData(string.Empty, -1);
                     _active.IsLoaded = true;
                     _loaded.Add(_active);
                 }
