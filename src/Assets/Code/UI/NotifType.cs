@@ -1,0 +1,9 @@
+namespace UI
+{
+    public enum NotifType
+    {
+        Small,
+        Big,
+        QuestCompleted
+    }
+}
