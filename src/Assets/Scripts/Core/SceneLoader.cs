@@ -274,7 +274,7 @@ namespace Core
             fadeView.Show(2f, () =>
             {
                 fadeView.gameObject.SetActive(false);
-            });
+            }, FadeView.FadeType.FadeOut);
 
             if (_sceneToLoad != "globalMap_1")
             {
