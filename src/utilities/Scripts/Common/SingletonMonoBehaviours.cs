@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -10,25 +9,22 @@ public static class SingletonMonoBehaviours
     // Destroys every live singleton and lets each one be created anew by its next Instance call.
     public static void DestroyAll()
     {
-        var singletonTypes = new List<Type>();
         foreach (var behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            var singletonType = GetSingletonType(behaviour.GetType());
-            if (singletonType == null)
+            if (GetSingletonType(behaviour.GetType()) != null)
+            {
+                UnityEngine.Object.DestroyImmediate(behaviour.gameObject);
+            }
+        }
+
+        foreach (var type in typeof(SingletonMonoBehaviours).Assembly.GetTypes())
+        {
+            var singletonType = GetSingletonType(type);
+            if (singletonType == null || singletonType.ContainsGenericParameters)
             {
                 continue;
             }
 
-            if (!singletonTypes.Contains(singletonType))
-            {
-                singletonTypes.Add(singletonType);
-            }
-
-            UnityEngine.Object.DestroyImmediate(behaviour.gameObject);
-        }
-
-        foreach (var singletonType in singletonTypes)
-        {
             singletonType.GetField("_instance", StaticFields).SetValue(null, null);
             singletonType.GetField("_isDestroyed", StaticFields).SetValue(null, false);
         }
@@ -36,7 +32,7 @@ public static class SingletonMonoBehaviours
 
     private static Type GetSingletonType(Type type)
     {
-        for (var current = type; current != null; current = current.BaseType)
+        for (var current = type.BaseType; current != null; current = current.BaseType)
         {
             if (current.IsGenericType && current.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>))
             {
