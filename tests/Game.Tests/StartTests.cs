@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using ConcreteSharedLogic.src;
+using Core;
+using SharedLogic;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using SharedLogic.Extensions;
+using SimpleUI;
+using UI;
+using UI.PlayerControls;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class StartTests : IDisposable
+    {
+        private const int MaxFrames = 60;
+
+        public StartTests()
+        {
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            Notifications.Queue.Clear();
+            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            File.Delete(UnitySharedLogic.SavePath);
+        }
+
+        public void Dispose()
+        {
+            SceneManager.activeSceneChanged -= CreateRoots;
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            Notifications.Queue.Clear();
+        }
+
+        // What the Host does: the SceneLoader scene with its roots, spawn points and a camera on each island.
+        private static void StartGame()
+        {
+            SceneManager.activeSceneChanged += CreateRoots;
+            SceneManager.LoadScene(SceneNames.LoadingScene);
+        }
+
+        private static void CreateRoots(Scene previous, Scene loaded)
+        {
+            if (loaded.name == SceneNames.LoadingScene)
+            {
+                Placeholders.Create(typeof(SimpleUI.SimpleUI));
+                Placeholders.Create(typeof(SceneLoader));
+            }
+            else if (loaded.name != SceneNames.WorldMap)
+            {
+                Placeholders.Create(null, "PlayerSpawn").tag = "PlayerSpawn";
+                Placeholders.Create(null, "RaftSpawn").tag = "RaftSpawn";
+                Placeholders.Create(typeof(Camera), "MainCamera").tag = "MainCamera";
+            }
+        }
+
+        private static void RunUntilScene(string sceneName)
+        {
+            for (int frame = 0; frame < MaxFrames && SceneManager.GetActiveScene().name != sceneName; frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
+        }
+
+        private static IslandObjectState SavedIslandState()
+        {
+            UnitySharedLogic.Instance.Save();
+            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
+            return Serializer.Deserialize<IslandObjectState>(save._savedSates[typeof(IslandObjectsModule).ComputeHash()]);
+        }
+
+        [Fact]
+        public void ANewPlayerGoesFromTheLoadingSceneToHomeLocation()
+        {
+            StartGame();
+            Assert.Equal(SceneNames.LoadingScene, SceneManager.GetActiveScene().name);
+
+            RunUntilScene(SceneNames.HomeScene);
+
+            Assert.True(UnitySharedLogic.Instance.IsInitialized, UnitySharedLogic.Instance.InfoStatus);
+            Assert.Equal(SceneNames.HomeScene, SavedIslandState().CurrentIsland);
+            Assert.True(SimpleUI.SimpleUI.Instance.Get<HUDView>().gameObject.activeSelf);
+            Assert.True(NotificationsManager.HasInstance);
+        }
+
+        [Fact]
+        public void APlayerWhoHasLeftTheFirstIslandStartsOnTheGlobalMap()
+        {
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            logic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
+            logic.Save();
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+
+            StartGame();
+            RunUntilScene(SceneNames.WorldMap);
+
+            Assert.Null(SimpleUI.SimpleUI.Instance.Get<HUDView>());
+        }
+
+        [Fact]
+        public void AFullReloadStartsTheGameAnewFromTheSave()
+        {
+            StartGame();
+            RunUntilScene(SceneNames.HomeScene);
+            var firstLogic = UnitySharedLogic.Instance;
+            firstLogic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
+            firstLogic.Save();
+
+            SceneLoader.FullReload();
+            Assert.Equal(SceneNames.LoadingScene, SceneManager.GetActiveScene().name);
+            Assert.False(firstLogic);
+
+            RunUntilScene(SceneNames.WorldMap);
+            Assert.NotSame(firstLogic, UnitySharedLogic.Instance);
+            Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<IslandObjectsModule>().IsFirstIslandExitted());
+        }
+
+        [Fact]
+        public void ANotificationWaitsForAnOnScreenControllerOfItsType()
+        {
+            StartGame();
+            RunUntilScene(SceneNames.HomeScene);
+            var viewPrefab = Placeholders.Create(typeof(NotificationView));
+            viewPrefab.SetActive(false);
+            var hud = new GameObject("HudNotifications");
+            hud.SetActive(false);
+            hud.transform.SetParent(SimpleUI.SimpleUI.Instance.GetCanvas().transform, false);
+            var controller = hud.AddComponent<SmallLogNotificationsController>();
+            SetField(controller, "_notifType", NotifType.Small);
+            SetField(controller, "_notificationSettings", new NotificationViewData { ShowTime = 0.2f, DelayTime = 1f, HideTime = 0.2f });
+            SetField(controller, "_notificationsCacheCount", 2);
+            SetField(controller, "_notificationViewPrefab", viewPrefab);
+            SetField(controller, "_notificationContentRoot", hud.transform);
+
+            HUDView.Notify("Axe broken");
+            Notifications.Add(new NotifSettings("New level", null, NotifType.Big));
+            EngineLoop.Frame();
+            Assert.Equal(2, Notifications.Queue.Count);
+
+            hud.SetActive(true);
+            EngineLoop.Frame();
+            var views = hud.GetComponentsInChildren<NotificationView>();
+            Assert.True(views[0].IsShowing);
+            Assert.Equal("Axe broken", views[0].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            Assert.Equal(NotifType.Big, Assert.Single(Notifications.Queue).NotifType);
+
+            SceneLoader.Load(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            Assert.False(views[0].IsShowing);
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+    }
+}
