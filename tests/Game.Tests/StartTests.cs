@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using ConcreteSharedLogic.src;
 using Core;
+using Networking;
 using SharedLogic;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
@@ -13,6 +14,7 @@ using UI;
 using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -107,20 +109,31 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFullReloadStartsTheGameAnewFromTheSave()
+        public void ABadTokenAnswerAsksForAReloadThatStartsTheGameAnewFromTheSave()
         {
             StartGame();
             RunUntilScene(SceneNames.HomeScene);
             var firstLogic = UnitySharedLogic.Instance;
             firstLogic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
             firstLogic.Save();
+            TokenManager.Token = "old-token";
+            var errors = new List<ResponseStatus>();
+            Networking.CommandProcessor.AddCallBack(7, data => { });
+            Networking.CommandProcessor.AddErrorHandler(7, errors.Add);
 
-            SceneLoader.FullReload();
+            Networking.CommandProcessor.Process(new CmdResponse { Time = 7, Status = ResponseStatus.BadToken });
+
+            Assert.Equal(new[] { ResponseStatus.BadToken }, errors);
+            Assert.Equal(string.Empty, TokenManager.Token);
+            Assert.False(firstLogic.CanSave);
+            var dialog = UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>();
+            dialog.transform.Find("_yesButton").GetComponent<Button>().onClick.Invoke();
+
             Assert.Equal(SceneNames.LoadingScene, SceneManager.GetActiveScene().name);
             Assert.False(firstLogic);
-
             RunUntilScene(SceneNames.WorldMap);
             Assert.NotSame(firstLogic, UnitySharedLogic.Instance);
+            Assert.True(UnitySharedLogic.Instance.CanSave);
             Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<IslandObjectsModule>().IsFirstIslandExitted());
         }
 
