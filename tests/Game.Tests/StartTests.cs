@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using Core;
 using Networking;
@@ -155,7 +156,7 @@ namespace Game.Tests
             SetField(controller, "_notificationContentRoot", hud.transform);
 
             HUDView.Notify("Axe broken");
-            Notifications.Add(new NotifSettings("New level", null, NotifType.Big));
+            UnitySharedLogic.Instance.SharedLogic.Get<ExperienceModule>().AddExp(120);
             EngineLoop.Frame();
             Assert.Equal(2, Notifications.Queue.Count);
 
