@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Core.Stats
+{
+    public interface IStatsable
+    {
+        void ProceedDamage(float value, GameObject sender);
+    }
+}

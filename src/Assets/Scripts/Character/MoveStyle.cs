@@ -1,0 +1,9 @@
+namespace Core.Character
+{
+    public enum MoveStyle
+    {
+        Crouch,
+        Walk,
+        Run
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core.Audio
+{
+    [System.Serializable]
+    public class SoundData
+    {
+        public string Name;
+    }
+}

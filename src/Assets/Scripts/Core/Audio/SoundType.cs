@@ -1,0 +1,10 @@
+namespace Core.Audio
+{
+    public enum SoundType
+    {
+        Attack,
+        Hited,
+        Extract,
+        Death
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Core
+{
+    public interface IDamageable
+    {
+        void Damage(float value, GameObject sender);
+
+        bool CanBeDamaged();
+
+        bool CanBeCritical();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Effects
+{
+    public interface IImpactEffect
+    {
+        void Impact(Vector3 pos, Vector3 rot);
+    }
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Core.Character.FirstPersonHands
+{
+    // The first-person hands' attack: the input and the chosen attack/use animation go to the animator; the
+    // animation's events then raise OnAttack and OnUse, which the tool in hand listens to.
+    [RequireComponent(typeof(Animator))]
+    public class FPCharacterAttacker : MonoBehaviour
+    {
+        private static readonly int AttackHash = Animator.StringToHash("Attack");
+        private static readonly int AttackIDHash = Animator.StringToHash("AttackID");
+        private static readonly int UseIDHash = Animator.StringToHash("UseID");
+
+        public UnityEvent OnAttack = new UnityEvent();
+        public UnityEvent OnUse = new UnityEvent();
+
+        private Animator _anim;
+        private bool _isAttack;
+        private int _attackID = -1;
+        private int _useID;
+
+        private void Awake()
+        {
+            _anim = GetComponent<Animator>();
+        }
+
+        public void SetAttackInputs(bool isAttack)
+        {
+            _isAttack = isAttack && _attackID >= 0;
+            _anim.SetBool(AttackHash, _isAttack);
+        }
+
+        public void SetAttackID(int attackID)
+        {
+            _attackID = attackID;
+            _anim.SetInteger(AttackIDHash, attackID);
+        }
+
+        public void SetUseID(int useID)
+        {
+            _useID = useID;
+            _anim.SetInteger(UseIDHash, useID);
+        }
+
+        // Animation event of the attack clip, at the moment of the blow.
+        public void SendEvent()
+        {
+            _isAttack = false;
+            _anim.SetBool(AttackHash, false);
+            OnAttack.Invoke();
+        }
+
+        // Animation event of the use clip, at the moment the tool strikes.
+        public void UseEvent()
+        {
+            OnUse.Invoke();
+        }
+    }
+}
