@@ -4,7 +4,6 @@ using ConcreteSharedLogic.src;
 using Core.Audio;
 using Core.Character.InputSpace;
 using Core.Environments;
-using Core.UI.Notification;
 using UnityEngine;
 using UnityEngine.Events;
 
