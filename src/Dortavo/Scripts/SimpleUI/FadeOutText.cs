@@ -1,5 +1,4 @@
 using System;
-using Core.SharedLogic.Components.MonoComponents;
 using TMPro;
 using UnityEngine;
 
