@@ -64,8 +64,11 @@ namespace Core.Environments
 
             var mobDef = GetMobDef();
             _health = System.Math.Max(0f, _health - value);
-            DamageShower.Notify(GameLocalization.Localize(mobDef.GetNameKey()), _health, mobDef.HP, value,
-                IsAgressive() ? EnemyType.Aggressive : EnemyType.Neutral);
+            if (FindObjectOfType<DamageShower>() != null)
+            {
+                DamageShower.Notify(GameLocalization.Localize(mobDef.GetNameKey()), _health, mobDef.HP, value,
+                    IsAgressive() ? EnemyType.Aggressive : EnemyType.Neutral);
+            }
 
             if (_health <= 0f)
             {
