@@ -133,6 +133,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMobsBlowHurtsThePlayerUntilThePlayerDies()
+        {
+            StartFresh();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            var stats = Placeholders.Create<SharedLogicPlayerStats>();
+            stats.gameObject.AddComponent<Animator>();
+            stats.gameObject.AddComponent<PlayerAutoHarvester>();
+            var receiver = stats.gameObject.AddComponent<DamageReceiver>();
+            EngineLoop.Frame();
+            var mob = Placeholders.Create<AggroIslandMob>();
+            mob.SetMob(Definitions.Get<MobsDef>("shark"));
+            var health = stats.GetHealth();
+
+            receiver.Damage(mob.DamageOfMob, mob.gameObject);
+            Assert.Equal(health - mob.DamageOfMob, stats.GetHealth());
+
+            stats.HeroDie();
+            var dyingHealth = stats.GetHealth();
+            Assert.False(receiver.CanBeDamaged());
+            receiver.Damage(mob.DamageOfMob, mob.gameObject);
+            Assert.Equal(dyingHealth, stats.GetHealth());
+        }
+
+        [Fact]
         public void ThePlayersDeathIsRegisteredAndTheDeadPopUpResurrectsForABlackMark()
         {
             var core = StartFresh();
