@@ -16,9 +16,7 @@ namespace Core.Character.FirstPersonHands
         public UnityEvent OnUse = new UnityEvent();
 
         private Animator _anim;
-        private bool _isAttack;
         private int _attackID = -1;
-        private int _useID;
 
         private void Awake()
         {
@@ -27,8 +25,7 @@ namespace Core.Character.FirstPersonHands
 
         public void SetAttackInputs(bool isAttack)
         {
-            _isAttack = isAttack && _attackID >= 0;
-            _anim.SetBool(AttackHash, _isAttack);
+            _anim.SetBool(AttackHash, isAttack && _attackID >= 0);
         }
 
         public void SetAttackID(int attackID)
@@ -39,14 +36,12 @@ namespace Core.Character.FirstPersonHands
 
         public void SetUseID(int useID)
         {
-            _useID = useID;
             _anim.SetInteger(UseIDHash, useID);
         }
 
         // Animation event of the attack clip, at the moment of the blow.
         public void SendEvent()
         {
-            _isAttack = false;
             _anim.SetBool(AttackHash, false);
             OnAttack.Invoke();
         }
