@@ -1,0 +1,8 @@
+namespace SimpleUI
+{
+	public enum BuildingPanelHeight
+	{
+		Hide,
+		Show
+	}
+}

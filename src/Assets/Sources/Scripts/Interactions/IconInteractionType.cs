@@ -1,0 +1,9 @@
+namespace Core.Interactions
+{
+    public enum IconInteractionType
+    {
+        Default,
+        Upgrade,
+        Destroy
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Interactions
+{
+    public enum InteractionType
+    {
+        Default,
+        Upgrade,
+        Destroy
+    }
+}

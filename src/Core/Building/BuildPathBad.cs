@@ -1,0 +1,14 @@
+namespace Core.Building
+{
+    public enum BuildPathBad : byte
+    {
+        None,
+        Found,
+        Wall,
+        HalfWall,
+        Window,
+        Door,
+        Column,
+        Stair
+    }
+}

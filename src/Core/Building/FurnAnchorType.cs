@@ -1,0 +1,8 @@
+namespace Core.Building
+{
+    public enum FurnAnchorType : byte
+    {
+        Floor,
+        Wall
+    }
+}

@@ -1,0 +1,7 @@
+namespace IslandGeneration
+{
+	public static class foamCamera
+	{
+		public static bool NeedUpdate;
+	}
+}
