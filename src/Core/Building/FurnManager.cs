@@ -1,4 +1,4 @@
-using Core.PlayerControls;
+using UI.PlayerControls;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;

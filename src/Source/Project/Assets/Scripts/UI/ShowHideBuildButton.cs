@@ -1,6 +1,5 @@
 using System;
 using Core.Building;
-using Core.RoleSystem;
 using SimpleUI;
 using UnityEngine;
 using UnityEngine.UI;
