@@ -1,0 +1,279 @@
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
+using ConcreteSharedLogic.src.Modules;
+using Core.Building;
+using Core.Environments;
+using Core.Interactions;
+using Core.Interactions.Concrete;
+using IslandGeneration;
+using SharedLogic.ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using SimpleUI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class BuildingTests
+    {
+        private static SharedLogicCore StartFresh()
+        {
+            var logic = Start();
+            logic.DeleteSave();
+            return logic.SharedLogic;
+        }
+
+        private static UnitySharedLogic Start()
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            return logic;
+        }
+
+        // The furniture prefab as the game keeps it: a root tagged Furniture, the (disabled) FurnUnit on a child.
+        private static GameObject FurniturePrefab(string id)
+        {
+            var prefab = Resources.Load<GameObject>("Furnitures/" + id);
+            if (prefab.GetComponentInChildren<FurnUnit>(true) == null)
+            {
+                var unit = Resources.Load<FurnUnit>("Furnitures/" + id);
+                unit.enabled = false;
+                unit.transform.SetParent(prefab.transform, false);
+                prefab.tag = "Furniture";
+            }
+
+            return prefab;
+        }
+
+        // An inspector value of a prefab's component.
+        private static void SetSerialized(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        // The island's map objects, their prefabs carrying the island object (and for chests the box) components.
+        private static IslandMapTool SpawnIsland(string sceneName)
+        {
+            SceneNames.CurrentScene = sceneName;
+            foreach (var config in InslandsMapping.GetMap(sceneName).Objects.Values)
+            {
+                var spawnable = Definitions.GetIIslandSpawnable(config.ConfigID);
+                var prefab = (GameObject)Resources.Load(spawnable.GetPrefabName());
+                if (prefab.GetComponent<InteractableIslandObject>() == null)
+                {
+                    prefab.AddComponent<InteractableIslandObject>();
+                    if (spawnable is IslandChests)
+                    {
+                        prefab.AddComponent<BoxInteraction>();
+                    }
+                }
+            }
+
+            var tool = Placeholders.Create<IslandMapTool>();
+            EngineLoop.Frame();
+            return tool;
+        }
+
+        [Fact]
+        public void APlacedFurnitureUnitIsSavedThroughFurnSaverAndReadBackAfterARestart()
+        {
+            var core = StartFresh();
+            var placed = Object.Instantiate(FurniturePrefab("chest_wood"));
+            placed.transform.position = new Vector3(1f, 0f, 2f);
+            placed.transform.eulerAngles = new Vector3(0f, 90f, 0f);
+            var unit = placed.GetComponentInChildren<FurnUnit>(true);
+            unit.SetID("chest_wood");
+            unit.Build(Definitions.Get<FurnituresItems>("chest_wood"));
+            Assert.True(core.Get<StoragesModule>().Contains(unit.FurnitureId));
+
+            var saver = Placeholders.Create<FurnSaver>();
+            EngineLoop.Frame();
+            saver.Save();
+            var saved = Assert.Single(core.Get<FurnitureModule>().GetContainers());
+            Assert.Equal((byte)FurnIDEnum.chest_wood, saved.ID);
+            Assert.Equal(unit.FurnitureId, saved.IntID);
+            var storageId = unit.FurnitureId;
+            UnitySharedLogic.Instance.Save();
+
+            Start();
+            FurniturePrefab("chest_wood");
+            Placeholders.Create<FurnSaver>();
+            EngineLoop.Frame();
+
+            var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
+            Assert.Equal(new Vector3(1f, 0f, 2f), loaded.transform.position);
+            Assert.Equal(90f, loaded.transform.eulerAngles.y, 3);
+            var loadedUnit = loaded.GetComponentInChildren<FurnUnit>(true);
+            Assert.Equal(storageId, loadedUnit.FurnitureId);
+            Assert.Equal("chest_wood", loadedUnit.GetID());
+            var box = loadedUnit.GetComponent<BoxInteraction>();
+            Assert.Equal(FurnitureType.box, box.FurnitureType);
+            Assert.Equal(storageId, box.Id);
+        }
+
+        [Fact]
+        public void ABrokenFabriqueShowsItsBrokenMeshAndCannotBeRemovedUntilItsTradeRepairsIt()
+        {
+            var core = StartFresh();
+            var fabriqueId = core.Get<FabriquesModule>().RegisterNew("workbench", FabriqueState.Broken);
+            var prefab = FurniturePrefab("workbench");
+            var prefabUnit = prefab.GetComponentInChildren<FurnUnit>(true);
+            var switcher = prefabUnit.gameObject.AddComponent<FabriqueStateSwitcher>();
+            switcher.NormalMesh = new Mesh { name = "normal" };
+            switcher.BrokenMesh = new Mesh { name = "broken" };
+            prefabUnit.gameObject.AddComponent<MeshFilter>();
+            prefabUnit.gameObject.AddComponent<FurnRemoveInteraction>();
+
+            var unit = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
+            unit.SetupFromSave(fabriqueId, "workbench");
+
+            Assert.Equal("broken", unit.GetComponent<MeshFilter>().mesh.name);
+            Assert.False(unit.GetComponent<FurnRemoveInteraction>().enabled);
+            Assert.Equal(FurnitureType.factory, unit.GetComponent<BoxInteraction>().FurnitureType);
+
+            var broken = core.Get<BrokenFabriquesModule>();
+            var tradeId = broken.GetTradeIdByFabrique(fabriqueId);
+            Assert.NotEqual(-1, tradeId);
+            broken.RepairByTrade(tradeId);
+
+            Assert.Equal(FabriqueState.Normal, core.Get<FabriquesModule>().GetConcreteFabriqueinfo(fabriqueId).StateOfFabrique);
+            Assert.Equal("normal", unit.GetComponent<MeshFilter>().mesh.name);
+            Assert.True(unit.GetComponent<FurnRemoveInteraction>().enabled);
+        }
+
+        [Fact]
+        public void AnIslandsObjectsAreSpawnedFromItsMapAndRegisteredOnce()
+        {
+            var core = StartFresh();
+            var tool = SpawnIsland("HomeLocation");
+            var map = InslandsMapping.GetMap("HomeLocation");
+            var module = core.Get<IslandObjectsModule>();
+
+            var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
+            Assert.Equal(map.Objects.Count, objects.Length);
+            foreach (var config in map.Objects.Values)
+            {
+                var info = module.GetIslandObjectInfo("HomeLocation", config.ObjectID);
+                Assert.Equal(config.ComputeHash(), info.ConfigHash);
+                var spawned = objects.Single(o => o.ObjectInfo == info);
+                Assert.Equal(config.SpawnPosition.ToVector3(), spawned.transform.position);
+                Assert.Equal(config.ConfigID + "_parent", spawned.transform.parent.name);
+            }
+
+            var palm = objects.Single(o => o.GetComponent<BoxInteraction>() == null);
+            Assert.Equal(2, palm.GetDurabilityCost());
+            var chest = objects.Single(o => o.GetComponent<BoxInteraction>() != null);
+            Assert.False(chest.CanDropBePickuped());
+            Assert.True(core.Get<StoragesModule>().Contains(chest.ObjectInfo.StorageId));
+            Assert.True(foamCamera.NeedUpdate);
+
+            var chestInfo = chest.ObjectInfo;
+            tool.SpawnIslandObject(map.Objects[chestInfo.Id], null);
+            Assert.Same(chestInfo, module.GetIslandObjectInfo("HomeLocation", chestInfo.Id));
+        }
+
+        [Fact]
+        public void AMailChestsBoxInteractionDropsItsStorageIntoTheMailAfterItsInteractionTime()
+        {
+            var core = StartFresh();
+            var tool = SpawnIsland("HomeLocation");
+            var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
+            Assert.Equal(FurnitureType.mailStorageBox, box.FurnitureType);
+            var storages = core.Get<StoragesModule>();
+            storages.Add(box.Id, "wood", 3);
+
+            box.Run(null);
+            var ui = SingletonMonoBehaviour<SimpleUI.SimpleUI>.Instance.Get<LongInteractionUI>();
+            Assert.True(ui.IsInteracting);
+            EngineLoop.Frame();
+            Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("wood"));
+
+            var time = Definitions.GetAll<IslandChests>().First(c => c.Id == "pirate_chest").InteractionTime;
+            for (var elapsed = 0f; elapsed <= time + 0.5f; elapsed += Time.deltaTime)
+            {
+                EngineLoop.Frame();
+            }
+
+            Assert.False(ui.IsInteracting);
+            Assert.Equal(3, core.Get<MailStorageModule>().GetItemCountByID("wood"));
+            Assert.False(storages.Contains(box.Id));
+            Assert.True(box.AlreadyInteracted);
+            Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo("HomeLocation", 1).AlreadyInteracted);
+        }
+
+        [Fact]
+        public void AnInteractionStoppedByLosingTheSelectionDoesNotComplete()
+        {
+            var core = StartFresh();
+            var tool = SpawnIsland("HomeLocation");
+            var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
+            core.Get<StoragesModule>().Add(box.Id, "wood", 3);
+
+            box.Run(null);
+            box.SetSelected(false);
+            EngineLoop.Run(300);
+
+            Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("wood"));
+            Assert.False(box.AlreadyInteracted);
+        }
+
+        [Fact]
+        public void BuildingAPrebuildSpendsItsItemsAndRaisesItsLevel()
+        {
+            var core = StartFresh();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var shower = Placeholders.Create<BuildingShower>();
+
+            var prefab = Resources.Load<BuildUnit>("Builds/Found");
+            var levels = new BuildLevel[2];
+            for (var i = 0; i < levels.Length; i++)
+            {
+                levels[i] = new BuildLevel();
+                var body = Resources.Load<GameObject>("Builds/Found_body_" + i);
+                var preBody = Resources.Load<MeshRenderer>("Builds/Found_prebody_" + i).gameObject;
+                SetSerialized(levels[i], "_buildBody", body);
+                SetSerialized(levels[i], "_preBuildBody", preBody);
+            }
+            SetSerialized(prefab, "_levels", levels);
+            var prefabInteraction = prefab.gameObject.AddComponent<BuildInteraction>();
+            SetSerialized(prefabInteraction, "_buildType", BuildType.Found);
+
+            var unit = Object.Instantiate(prefab);
+            EngineLoop.Frame();
+            var inventory = core.Get<PlayerInventoryModule>();
+            inventory.Add("plank", 5);
+
+            unit.GetComponent<BuildInteraction>().Upgrade();
+
+            Assert.Equal(1, inventory.Count("plank"));
+            Assert.Equal(1, unit.GetLevel());
+            Assert.Same(Definitions.GetAll<BuildItem>().Single(b => b.Id == "found_2"), shower.UpgradeUI.Item);
+        }
+
+        [Fact]
+        public void AnUpgradeWithoutEnoughItemsSpendsNothing()
+        {
+            var core = StartFresh();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Placeholders.Create<BuildingShower>();
+            var prefab = Resources.Load<BuildUnit>("Builds/Found");
+            var interaction = prefab.gameObject.AddComponent<BuildInteraction>();
+            SetSerialized(interaction, "_buildType", BuildType.Found);
+            var unit = Object.Instantiate(prefab);
+            var inventory = core.Get<PlayerInventoryModule>();
+            inventory.Add("plank", 3);
+
+            unit.GetComponent<BuildInteraction>().Upgrade();
+
+            Assert.Equal(3, inventory.Count("plank"));
+            Assert.Equal(0, unit.GetLevel());
+        }
+    }
+}
