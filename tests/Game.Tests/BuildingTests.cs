@@ -162,8 +162,7 @@ namespace Game.Tests
             {
                 var info = module.GetIslandObjectInfo("HomeLocation", config.ObjectID);
                 Assert.Equal(config.ComputeHash(), info.ConfigHash);
-                var spawned = objects.Single(o => o.ObjectInfo == info);
-                Assert.Equal(config.SpawnPosition.ToVector3(), spawned.transform.position);
+                var spawned = objects.Single(o => o.transform.position == config.SpawnPosition.ToVector3());
                 Assert.Equal(config.ConfigID + "_parent", spawned.transform.parent.name);
             }
 
@@ -171,12 +170,14 @@ namespace Game.Tests
             Assert.Equal(2, palm.GetDurabilityCost());
             var chest = objects.Single(o => o.GetComponent<BoxInteraction>() != null);
             Assert.False(chest.CanDropBePickuped());
-            Assert.True(core.Get<StoragesModule>().Contains(chest.ObjectInfo.StorageId));
+            var chestInfo = module.GetIslandObjectInfo("HomeLocation", 1);
+            Assert.Equal(chestInfo.StorageId, chest.GetComponent<BoxInteraction>().Id);
+            Assert.True(core.Get<StoragesModule>().Contains(chestInfo.StorageId));
             Assert.True(foamCamera.NeedUpdate);
 
-            var chestInfo = chest.ObjectInfo;
-            tool.SpawnIslandObject(map.Objects[chestInfo.Id], null);
-            Assert.Same(chestInfo, module.GetIslandObjectInfo("HomeLocation", chestInfo.Id));
+            tool.SpawnIslandObject(map.Objects[1], null);
+            Assert.Same(chestInfo, module.GetIslandObjectInfo("HomeLocation", 1));
+            Assert.All(tool.GetComponentsInChildren<BoxInteraction>(), b => Assert.Equal(chestInfo.StorageId, b.Id));
         }
 
         [Fact]
@@ -191,7 +192,7 @@ namespace Game.Tests
 
             box.Run(null);
             var ui = SingletonMonoBehaviour<SimpleUI.SimpleUI>.Instance.Get<LongInteractionUI>();
-            Assert.True(ui.IsInteracting);
+            Assert.True(ui.gameObject.activeSelf);
             EngineLoop.Frame();
             Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("wood"));
 
@@ -201,7 +202,7 @@ namespace Game.Tests
                 EngineLoop.Frame();
             }
 
-            Assert.False(ui.IsInteracting);
+            Assert.False(ui.gameObject.activeSelf);
             Assert.Equal(3, core.Get<MailStorageModule>().GetItemCountByID("wood"));
             Assert.False(storages.Contains(box.Id));
             Assert.True(box.AlreadyInteracted);
@@ -254,7 +255,7 @@ namespace Game.Tests
 
             Assert.Equal(1, inventory.Count("plank"));
             Assert.Equal(1, unit.GetLevel());
-            Assert.Same(Definitions.GetAll<BuildItem>().Single(b => b.Id == "found_2"), shower.UpgradeUI.Item);
+            Assert.Contains("stone x4", shower.UpgradeUI.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
         }
 
         [Fact]

@@ -17,11 +17,8 @@ namespace SimpleUI
 		[SerializeField]
 		private GameObject _upgradeButton;
 
-		public BuildItem Item { get; private set; }
-
 		public void Init(BuildItem item)
 		{
-			Item = item;
 			_upgradeButton.SetActive(item != null);
 			_icon.sprite = item != null ? item.LoadIcon() : null;
 			_icon.color = item != null ? Color.white : Color.clear;

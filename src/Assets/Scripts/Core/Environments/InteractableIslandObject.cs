@@ -11,15 +11,9 @@ namespace Core.Environments
     public class InteractableIslandObject : MonoBehaviour, IIslandObject
     {
         private IIslandSpawnable _config;
-        private IslandObjectConfig _data;
-        private IslandObject _objectInfo;
-
-        public IslandObject ObjectInfo => _objectInfo;
 
         public void SetState(IslandObjectConfig data, IslandObject objectInfo)
         {
-            _data = data;
-            _objectInfo = objectInfo;
             _config = Definitions.GetIIslandSpawnable(data.ConfigID);
 
             var chest = _config as IslandChests;

@@ -30,14 +30,6 @@ namespace Core.Interactions
             Select(null);
         }
 
-        public void Interact()
-        {
-            if (_current != null)
-            {
-                _current.Run(gameObject);
-            }
-        }
-
         private void Update()
         {
             AbstractInteraction nearest = null;

@@ -12,8 +12,6 @@ namespace Core.Interactions
         private float _duration;
         private float _time;
 
-        public bool IsInteracting => _onComplete != null;
-
         public void StartInteraction(Action onComplete, float duration)
         {
             _onComplete = onComplete;
