@@ -149,6 +149,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDetectorSelectsTheNearFurnituresInteractionOfItsModeAndRemovalGivesTheFurnitureBack()
+        {
+            var core = StartFresh();
+            var prefab = FurniturePrefab("chest_wood");
+            prefab.GetComponentInChildren<FurnUnit>(true).gameObject.AddComponent<FurnRemoveInteraction>();
+            var near = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
+            near.transform.position = new Vector3(1f, 0f, 0f);
+            near.SetID("chest_wood");
+            near.Build(Definitions.Get<FurnituresItems>("chest_wood"));
+            var far = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
+            far.transform.position = new Vector3(20f, 0f, 0f);
+            var detector = new GameObject("Player").AddComponent<InteractionDetector>();
+            IInteractiveObject caught = null;
+            detector.OnInterectionCatch.AddListener(o => caught = o);
+
+            EngineLoop.Frame();
+            Assert.Same(near.GetComponent<BoxInteraction>(), caught);
+            detector.SetInteractionType(InteractionType.Destroy);
+            EngineLoop.Frame();
+
+            Assert.Same(near.GetComponent<FurnRemoveInteraction>(), caught);
+            Assert.Same(caught, AbstractInteraction.CurrentSelected);
+            var storageId = near.FurnitureId;
+            core.Get<StoragesModule>().Add(storageId, "wood", 1);
+            AbstractInteraction.CurrentSelected.Run(detector.gameObject);
+            Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("chest_wood"));
+
+            core.Get<StoragesModule>().TakeAllFromToPlayerInventory(storageId);
+            AbstractInteraction.CurrentSelected.Run(detector.gameObject);
+            EngineLoop.Frame();
+            Assert.Equal(1, core.Get<PlayerInventoryModule>().Count("chest_wood"));
+            Assert.False(core.Get<StoragesModule>().Contains(storageId));
+            Assert.True(near == null);
+        }
+
+        [Fact]
         public void AnIslandsObjectsAreSpawnedFromItsMapAndRegisteredOnce()
         {
             var core = StartFresh();
