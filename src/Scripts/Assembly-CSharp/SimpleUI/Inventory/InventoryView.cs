@@ -1,0 +1,165 @@
+using ConcreteSharedLogic.src;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SimpleUI.Inventory.Trading;
+using SimpleUI.Recipies;
+using TMPro;
+using UI.Data;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SimpleUI.Inventory
+{
+    // The inventory screen: the player's inventory beside the player doll, a box, a fabrique or a trade.
+    public class InventoryView : MonoBehaviour
+    {
+        public float TakeAllCloseTimeOffset = 0.5f;
+
+        [SerializeField] private Button _closeButton;
+        [SerializeField] private TextMeshProUGUI _title;
+        [SerializeField] private InventoryElementsController _playerInventory;
+        [SerializeField] private GameObject _playerDoll;
+        [SerializeField] private InventoryElementsController _equipment;
+        [SerializeField] private OtherInventory _otherInventory;
+        [SerializeField] private CommonTrade _commonTrade;
+        [SerializeField] private GameObject _equipingAnim;
+
+        private IGameItemReciever _selected;
+
+        private void Awake()
+        {
+            _closeButton.onClick.AddListener(SimpleUI.Instance.Hide<InventoryView>);
+        }
+
+        private void OnEnable()
+        {
+            _playerInventory.Init(new InventoryStorage(InventoryStorage.PlayerInventoryId), SimpleUI.Instance.transform, this);
+        }
+
+        private void OnDisable()
+        {
+            DeselectAll();
+            _playerInventory.Clear();
+        }
+
+        public void ShowWtihPlayerDoll()
+        {
+            HidePanels();
+            _title.text = GameLocalization.Localize("inventory_title");
+            _equipment.Init(new InventoryStorage(InventoryStorage.EquipmentId), SimpleUI.Instance.transform, this);
+            Show(_playerDoll);
+        }
+
+        public void ShowWithOtherStorage(int storageId, string nameKey)
+        {
+            HidePanels();
+            _title.text = GameLocalization.Localize(nameKey);
+            _otherInventory.ConfigureByStorage(storageId, this);
+            Show(_otherInventory.gameObject);
+        }
+
+        public void ShowWithTrade(int tradeId, string preBuildId)
+        {
+            HidePanels();
+            _title.text = GameLocalization.Localize("trade_title");
+            _commonTrade.ShowFor(tradeId, preBuildId);
+            Show(_commonTrade.gameObject);
+        }
+
+        // A working fabrique: the player's inventory with what the fabrique makes from it.
+        public void ShowWithFabrique(int fabriqueId)
+        {
+            HidePanels();
+            ConcreteFabriqueState fabrique = UnitySharedLogic.Instance.SharedLogic.Get<FabriquesModule>().GetConcreteFabriqueinfo(fabriqueId);
+            _title.text = GameLocalization.Localize("inventory_title");
+            SimpleUI.Instance.Show<InventoryView>();
+            if (fabrique != null)
+            {
+                SimpleUI.Instance.GetOrCreate<ReciepesView>().ShowWithFabriques(fabrique.FactoryId);
+            }
+        }
+
+        public RectTransform GetTakeAllBtnRect()
+        {
+            return _otherInventory.TakeAllBtnRect;
+        }
+
+        public RectTransform GetCloseBtnRect()
+        {
+            return _closeButton.GetComponent<RectTransform>();
+        }
+
+        public void PlayEquipingAnim()
+        {
+            _equipingAnim.SetActive(true);
+        }
+
+        public void StopPlayingEquipingAnim()
+        {
+            _equipingAnim.SetActive(false);
+        }
+
+        // A tap on an item: picks it up, or puts the item picked up before where it can go.
+        public void Touch(IGameItemReciever touched)
+        {
+            IGameItemReciever selected = _selected;
+            DeselectAll();
+            if (selected == null || selected == touched)
+            {
+                if (selected == null)
+                {
+                    Select(touched);
+                }
+
+                return;
+            }
+
+            if (touched.CanRecieve(selected))
+            {
+                touched.RecieveGameItem(selected);
+            }
+            else
+            {
+                Select(touched);
+            }
+        }
+
+        private void Select(IGameItemReciever reciever)
+        {
+            if (reciever.Item == null)
+            {
+                return;
+            }
+
+            _selected = reciever;
+            reciever.SetSelected(true);
+            if (_commonTrade.gameObject.activeSelf)
+            {
+                _commonTrade.Colorise(reciever);
+            }
+        }
+
+        private void DeselectAll()
+        {
+            _selected = null;
+            _playerInventory.DeselectAllAtThis();
+            _equipment.DeselectAllAtThis();
+            _otherInventory.DeselectAll();
+            _commonTrade.DeselectAll();
+        }
+
+        private void HidePanels()
+        {
+            _playerDoll.SetActive(false);
+            _equipment.Clear();
+            _otherInventory.gameObject.SetActive(false);
+            _commonTrade.gameObject.SetActive(false);
+            StopPlayingEquipingAnim();
+        }
+
+        private void Show(GameObject panel)
+        {
+            panel.SetActive(true);
+            SimpleUI.Instance.Show<InventoryView>();
+        }
+    }
+}
