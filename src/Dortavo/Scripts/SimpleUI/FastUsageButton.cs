@@ -1,6 +1,4 @@
-using ConcreteClient.Audio;
 using ConcreteSharedLogic;
-using ConcreteSharedLogic.Items;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;

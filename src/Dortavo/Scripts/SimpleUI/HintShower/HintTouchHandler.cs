@@ -1,4 +1,3 @@
-using ConcreteSharedLogic.Items;
 using ConcreteSharedLogic.src.Items;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -11,8 +11,6 @@ using JM.LinqFaster;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.SharedLogic.src.Core;
-using SharedLogic.src.Core;
-using SimpleUI.Models;
 using TMPro;
 using UI.PlayerControls;
 using UnityEngine;
