@@ -3,7 +3,6 @@ using ConcreteSharedLogic.src.Items;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src.Modules;
 using IngameDebugConsole;
-using SharedLogic.ConcreteSharedLogic.Modules;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI.HintShower;
@@ -61,7 +60,7 @@ namespace SimpleUI.Inventory.Trading
                 _traderText.text = GameLocalization.Localize(Definitions.GetAll<TradeConfig>()
                     .Find(c => c.TradeId == _tradeIslandModule.GetTradeId()).Description);
                 var reward = _tradeIslandModule.FirstReward();
-                var r = Definitions.Get<GameItem>(reward.Key);
+                var r = Definitions.Get<GameItem>(Definitions.ItemsHashMap[reward.Key]);
                 _resulthintTouch.Setup(r,0.6f);
                 _resultImage.sprite = r.LoadIcon();
                 _resultCounter.text = IntToStringCacher.GetString(reward.Value);
