@@ -28,24 +28,19 @@ namespace SimpleUI.Inventory
         private void Awake()
         {
             _closeButton.onClick.AddListener(SimpleUI.Instance.Hide<InventoryView>);
-        }
-
-        private void OnEnable()
-        {
             _playerInventory.Init(new InventoryStorage(InventoryStorage.PlayerInventoryId), SimpleUI.Instance.transform, this);
+            _equipment.Init(new InventoryStorage(InventoryStorage.EquipmentId), SimpleUI.Instance.transform, this);
         }
 
         private void OnDisable()
         {
             DeselectAll();
-            _playerInventory.Clear();
         }
 
         public void ShowWtihPlayerDoll()
         {
             HidePanels();
             _title.text = GameLocalization.Localize("inventory_title");
-            _equipment.Init(new InventoryStorage(InventoryStorage.EquipmentId), SimpleUI.Instance.transform, this);
             Show(_playerDoll);
         }
 
@@ -150,7 +145,6 @@ namespace SimpleUI.Inventory
         private void HidePanels()
         {
             _playerDoll.SetActive(false);
-            _equipment.Clear();
             _otherInventory.gameObject.SetActive(false);
             _commonTrade.gameObject.SetActive(false);
             StopPlayingEquipingAnim();
