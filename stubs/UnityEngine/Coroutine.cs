@@ -86,6 +86,11 @@ namespace UnityEngine
                     Stop();
                     return;
                 }
+                // The routine stopped itself in this step (its object was disabled or destroyed).
+                if (IsDone)
+                {
+                    return;
+                }
                 if (!moved)
                 {
                     _stack.Pop();
