@@ -1,0 +1,200 @@
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Modules;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using SimpleUI.Craft;
+using SimpleUI.Inventory;
+using SimpleUI.Inventory.Trading;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class InventoryScreensTests
+    {
+        private static SharedLogicCore StartFresh()
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            logic.DeleteSave();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            return logic.SharedLogic;
+        }
+
+        private static InventoryElement Element(InventoryView view, int storageIndex, int indexOfStack)
+        {
+            return view.GetComponentsInChildren<InventoryElement>(true)
+                .Single(e => e && e.StorageIndex == storageIndex && e.IndexOfStack == indexOfStack);
+        }
+
+        private static void Tap(Component item)
+        {
+            item.GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+        }
+
+        // The button a prefab holds under the given field name (placeholder children are named after their fields).
+        private static Button ButtonOf(Component screen, string fieldName)
+        {
+            return screen.GetComponentsInChildren<Button>(true).First(b => b.name == fieldName);
+        }
+
+        [Fact]
+        public void TheInventoryScreenOpensWithThePlayersStacksAndRedrawsThem()
+        {
+            var core = StartFresh();
+            var inventory = core.Get<PlayerInventoryModule>();
+            inventory.Add("wood", 5);
+            inventory.Add("axe_stone", 1);
+
+            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
+            view.ShowWtihPlayerDoll();
+
+            Assert.True(view.gameObject.activeInHierarchy);
+            Assert.Equal(inventory.GetMaxCapacity(), view.GetComponentsInChildren<InventoryElement>(true).Count(e => e.StorageIndex == 0));
+            Assert.Equal("wood", Element(view, 0, 0).Item.Id);
+            Assert.Equal("axe_stone", Element(view, 0, 1).Item.Id);
+            Assert.Null(Element(view, 0, 2).Item);
+            Assert.Equal("5", Element(view, 0, 0).GetComponentInChildren<TextMeshProUGUI>(true).text);
+
+            inventory.Add("wood", 2);
+            Assert.Equal("7", Element(view, 0, 0).GetComponentInChildren<TextMeshProUGUI>(true).text);
+        }
+
+        [Fact]
+        public void TappingAToolThenTheWeaponSlotEquipsItAndTappingItBackOnFoodDoesNot()
+        {
+            var core = StartFresh();
+            var inventory = core.Get<PlayerInventoryModule>();
+            var equipment = core.Get<EquipmentModule>();
+            inventory.Add("axe_stone", 1);
+            inventory.Add("wood", 3);
+            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
+            view.ShowWtihPlayerDoll();
+
+            Tap(Element(view, 0, 0));
+            Tap(Element(view, 1, (int)EquipType.helm));
+            Assert.Equal(1, inventory.Count("axe_stone"));
+
+            Tap(Element(view, 0, 0));
+            Tap(Element(view, 1, (int)EquipType.weapon));
+            Assert.Equal(0, inventory.Count("axe_stone"));
+            Assert.Equal("axe_stone", equipment.GetWeaponInfo().Id);
+            Assert.Equal("axe_stone", Element(view, 1, (int)EquipType.weapon).Item.Id);
+
+            // The axe cannot swap with wood: the wood would land in the weapon slot.
+            Tap(Element(view, 1, (int)EquipType.weapon));
+            Tap(Element(view, 0, 1));
+            Assert.True(equipment.IsEquiped("axe_stone"));
+
+            Tap(Element(view, 1, (int)EquipType.weapon));
+            Tap(Element(view, 0, 0));
+            Assert.False(equipment.IsEquiped("axe_stone"));
+            Assert.Equal("axe_stone", inventory.GetAt(0).ItemId);
+        }
+
+        [Fact]
+        public void TakeAllEmptiesABoxIntoTheInventoryAndClosesTheScreenOnceTheTutorialIsOver()
+        {
+            var core = StartFresh();
+            var storages = core.Get<StoragesModule>();
+            var inventory = core.Get<PlayerInventoryModule>();
+            core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
+            var box = storages.RegisterStorage(4);
+            storages.Add(box, "stone", 6);
+            storages.Add(box, "axe_stone", 1);
+
+            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
+            view.ShowWithOtherStorage(box, "chest_wood");
+            Assert.Equal("stone", Element(view, box, 0).Item.Id);
+            Assert.Equal("axe_stone", Element(view, box, 1).Item.Id);
+
+            view.GetTakeAllBtnRect().GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(6, inventory.Count("stone"));
+            Assert.Equal(1, inventory.Count("axe_stone"));
+            Assert.True(storages.IsEmpty(box));
+            Assert.True(view.gameObject.activeSelf);
+
+            EngineLoop.Run(50);
+            Assert.False(view.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ARecipeIsOpenedWithASkillPointAndCraftedThroughTheCraftScreen()
+        {
+            var core = StartFresh();
+            var inventory = core.Get<PlayerInventoryModule>();
+            var craft = core.Get<CraftModule>();
+            core.Get<ExperienceModule>().AddExp(100);
+            core.Get<SkillpointsModule>().AddPoints(1);
+            var points = core.Get<SkillpointsModule>().GetPoints();
+            inventory.Add("wood", 3);
+            inventory.Add("stone", 3);
+
+            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<CraftView>();
+            var craftButton = view.GetRectOfCraftButton().GetComponent<Button>();
+            craftButton.targetGraphic = craftButton.gameObject.AddComponent<Image>();
+            SimpleUI.SimpleUI.Instance.Show<CraftView>();
+            EngineLoop.Frame();
+
+            view.NotifyOnSelect("pickaxe_stone");
+            Assert.False(craft.IsRecipeOpened("pickaxe_stone"));
+            ButtonOf(view, "_openButton").onClick.Invoke();
+            Assert.True(craft.IsRecipeOpened("pickaxe_stone"));
+            Assert.Equal(points - 1, core.Get<SkillpointsModule>().GetPoints());
+
+            craftButton.onClick.Invoke();
+            Assert.Equal("pickaxe_stone", craft.GetState().ActiveProcess.ResultId);
+            Assert.False(craftButton.interactable);
+
+            EngineLoop.Run(300);
+            Assert.Null(craft.GetState().ActiveProcess);
+            Assert.Equal(1, inventory.Count("pickaxe_stone"));
+            Assert.Equal(0, inventory.Count("wood"));
+            Assert.Equal(0, inventory.Count("stone"));
+        }
+
+        [Fact]
+        public void ABrokenFabriquesTradeIsFilledFromTheInventoryAndCompletedOnTheTradeScreen()
+        {
+            var core = StartFresh();
+            var fabriques = core.Get<FabriquesModule>();
+            var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
+            var tradeId = core.Get<BrokenFabriquesModule>().GetTradeIdByFabrique(fabrique);
+            core.Get<PlayerInventoryModule>().Add("plank", 4);
+
+            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
+            // The requirement sample the trade panel's prefab holds.
+            var requirements = view.GetComponentsInChildren<CommonTradeREqurrementsController>(true).Single();
+            var sample = Placeholders.Create<CommonTradeElementWithCount>();
+            sample.gameObject.SetActive(false);
+            typeof(CommonTradeREqurrementsController).GetField("_tradeElementWithCountSample", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(requirements, sample);
+
+            view.ShowWithTrade(tradeId, "prebuild_workbench");
+            var plankRequirement = requirements.GetComponentsInChildren<CommonTradeElementWithCount>(true).Single(e => e != sample);
+            var completeButton = ButtonOf(view, "_completeButton");
+            EngineLoop.Frame();
+            Assert.False(completeButton.enabled);
+
+            Tap(Element(view, 0, 0));
+            Assert.Same(plankRequirement.SelectedBg, plankRequirement.BackGround.sprite);
+            plankRequirement.RecieveGameItem(Element(view, 0, 0));
+            Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("plank"));
+            EngineLoop.Frame();
+            Assert.True(completeButton.enabled);
+
+            completeButton.onClick.Invoke();
+            Assert.Equal(FabriqueState.Normal, fabriques.GetConcreteFabriqueinfo(fabrique).StateOfFabrique);
+            Assert.False(core.Get<ItemsTradeModule>().Exist(tradeId));
+            Assert.False(view.gameObject.activeSelf);
+        }
+    }
+}
