@@ -1,4 +1,6 @@
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI.Inventory.Trading;
 using SimpleUI.Recipies;
@@ -40,7 +42,6 @@ namespace SimpleUI.Inventory
         public void ShowWtihPlayerDoll()
         {
             HidePanels();
-            _title.text = GameLocalization.Localize("inventory_title");
             Show(_playerDoll);
         }
 
@@ -48,6 +49,7 @@ namespace SimpleUI.Inventory
         {
             HidePanels();
             _title.text = GameLocalization.Localize(nameKey);
+            _title.gameObject.SetActive(true);
             _otherInventory.ConfigureByStorage(storageId, this);
             Show(_otherInventory.gameObject);
         }
@@ -55,7 +57,6 @@ namespace SimpleUI.Inventory
         public void ShowWithTrade(int tradeId, string preBuildId)
         {
             HidePanels();
-            _title.text = GameLocalization.Localize("trade_title");
             _commonTrade.ShowFor(tradeId, preBuildId);
             Show(_commonTrade.gameObject);
         }
@@ -65,9 +66,8 @@ namespace SimpleUI.Inventory
         {
             HidePanels();
             ConcreteFabriqueState fabrique = UnitySharedLogic.Instance.SharedLogic.Get<FabriquesModule>().GetConcreteFabriqueinfo(fabriqueId);
-            _title.text = GameLocalization.Localize("inventory_title");
             SimpleUI.Instance.Show<InventoryView>();
-            if (fabrique != null)
+            if (fabrique != null && Definitions.GetAll<FabriqueReciepes>().Exists(r => r.FactoryID == fabrique.FactoryId))
             {
                 SimpleUI.Instance.GetOrCreate<ReciepesView>().ShowWithFabriques(fabrique.FactoryId);
             }
@@ -144,6 +144,7 @@ namespace SimpleUI.Inventory
 
         private void HidePanels()
         {
+            _title.gameObject.SetActive(false);
             _playerDoll.SetActive(false);
             _otherInventory.gameObject.SetActive(false);
             _commonTrade.gameObject.SetActive(false);
