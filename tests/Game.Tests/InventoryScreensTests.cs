@@ -69,7 +69,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingAToolThenTheWeaponSlotEquipsItAndTappingItBackOnFoodDoesNot()
+        public void TappingAToolThenTheWeaponSlotEquipsItAndItGoesBackOnlyWhereNothingUnfitComesInstead()
         {
             var core = StartFresh();
             var inventory = core.Get<PlayerInventoryModule>();
@@ -98,6 +98,31 @@ namespace Game.Tests
             Tap(Element(view, 0, 0));
             Assert.False(equipment.IsEquiped("axe_stone"));
             Assert.Equal("axe_stone", inventory.GetAt(0).ItemId);
+        }
+
+        [Fact]
+        public void TheFastUsageButtonFeedsThePlayerFromTheFastSlotAndCountsDown()
+        {
+            var core = StartFresh();
+            var stats = core.Get<PlayerStatsModule>();
+            var equipment = core.Get<EquipmentModule>();
+            stats.AddHunger(-50);
+            var hunger = stats.GetHunger();
+            equipment.Add("coconut", 2);
+
+            var button = Placeholders.Create<SimpleUI.FastUsageButton>();
+            var tap = button.GetComponentInChildren<Button>(true);
+            var count = button.GetComponentInChildren<TextMeshProUGUI>(true);
+            Assert.Equal("2", count.text);
+
+            tap.onClick.Invoke();
+            Assert.Equal(hunger + 20, stats.GetHunger());
+            Assert.Equal("1", count.text);
+
+            tap.onClick.Invoke();
+            Assert.True(equipment.GetInfo().GetEquip(EquipType.fastslot).IsEmpty());
+            Assert.False(count.gameObject.activeSelf);
+            Assert.False(tap.enabled);
         }
 
         [Fact]
