@@ -199,6 +199,7 @@ namespace Game.Tests
             // The requirement sample the trade panel's prefab holds.
             var requirements = view.GetComponentsInChildren<CommonTradeREqurrementsController>(true).Single();
             var sample = Placeholders.Create<CommonTradeElementWithCount>();
+            sample.gameObject.AddComponent<UIGameItemTouchHandler>();
             sample.gameObject.SetActive(false);
             typeof(CommonTradeREqurrementsController).GetField("_tradeElementWithCountSample", BindingFlags.Instance | BindingFlags.NonPublic)
                 .SetValue(requirements, sample);
@@ -211,7 +212,7 @@ namespace Game.Tests
 
             Tap(Element(view, 0, 0));
             Assert.Same(plankRequirement.SelectedBg, plankRequirement.BackGround.sprite);
-            plankRequirement.RecieveGameItem(Element(view, 0, 0));
+            Tap(plankRequirement);
             Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("plank"));
             EngineLoop.Frame();
             Assert.True(completeButton.enabled);

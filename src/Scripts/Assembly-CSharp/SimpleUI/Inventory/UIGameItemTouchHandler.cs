@@ -17,7 +17,14 @@ namespace SimpleUI.Inventory
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (_view != null)
+            // A receiver that the screen did not set up (a trade requirement) is found on this object.
+            if (_reciever == null)
+            {
+                _reciever = GetComponent<IGameItemReciever>();
+                _view = GetComponentInParent<InventoryView>();
+            }
+
+            if (_view != null && _reciever != null)
             {
                 _view.Touch(_reciever);
             }
