@@ -101,6 +101,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheUseButtonEquipsThePickedItemInItsSlotAndTakesAnEquippedOneOff()
+        {
+            var core = StartFresh();
+            var inventory = core.Get<PlayerInventoryModule>();
+            var equipment = core.Get<EquipmentModule>();
+            inventory.Add("wood", 3);
+            inventory.Add("boots_leather", 1);
+            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
+            view.ShowWtihPlayerDoll();
+            var use = view.GetUseBtnRect().GetComponent<Button>();
+
+            Tap(view.GetRectTransformByName("boots_leather"));
+            Assert.True(view.IsSelectedItemByName("boots_leather"));
+            use.onClick.Invoke();
+            Assert.Equal("boots_leather", equipment.GetInfo().GetEquip(EquipType.boots).ItemId);
+            Assert.Equal(0, inventory.Count("boots_leather"));
+
+            Tap(Element(view, 0, 0));
+            use.onClick.Invoke();
+            Assert.Equal(3, inventory.Count("wood"));
+
+            Tap(Element(view, 1, (int)EquipType.boots));
+            use.onClick.Invoke();
+            Assert.False(equipment.IsEquiped("boots_leather"));
+            Assert.Equal(1, inventory.Count("boots_leather"));
+        }
+
+        [Fact]
         public void TheFastUsageButtonFeedsThePlayerFromTheFastSlotAndCountsDown()
         {
             var core = StartFresh();

@@ -44,6 +44,20 @@ namespace SimpleUI.Inventory
             }
         }
 
+        // The first element holding the item, or null.
+        public InventoryElement Find(string itemId)
+        {
+            foreach (InventoryElement element in _elements)
+            {
+                if (element.Item != null && element.Item.Id == itemId)
+                {
+                    return element;
+                }
+            }
+
+            return null;
+        }
+
         private void Build()
         {
             InventoryElement prefab = _storage.Id == InventoryStorage.EquipmentId

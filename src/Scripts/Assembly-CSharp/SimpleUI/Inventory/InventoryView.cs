@@ -17,6 +17,7 @@ namespace SimpleUI.Inventory
         public float TakeAllCloseTimeOffset = 0.5f;
 
         [SerializeField] private Button _closeButton;
+        [SerializeField] private Button _useButton;
         [SerializeField] private TextMeshProUGUI _title;
         [SerializeField] private InventoryElementsController _playerInventory;
         [SerializeField] private GameObject _playerDoll;
@@ -30,6 +31,7 @@ namespace SimpleUI.Inventory
         private void Awake()
         {
             _closeButton.onClick.AddListener(SimpleUI.Instance.Hide<InventoryView>);
+            _useButton.onClick.AddListener(UseSelected);
             _playerInventory.Init(new InventoryStorage(InventoryStorage.PlayerInventoryId), SimpleUI.Instance.transform, this);
             _equipment.Init(new InventoryStorage(InventoryStorage.EquipmentId), SimpleUI.Instance.transform, this);
         }
@@ -78,6 +80,27 @@ namespace SimpleUI.Inventory
             return _otherInventory.TakeAllBtnRect;
         }
 
+        public RectTransform GetUseBtnRect()
+        {
+            return _useButton.GetComponent<RectTransform>();
+        }
+
+        public int GetOtherInventoryIndex()
+        {
+            return _otherInventory.StorageId;
+        }
+
+        public RectTransform GetRectTransformByName(string itemId)
+        {
+            InventoryElement element = _playerInventory.Find(itemId);
+            return element != null ? element.GetComponent<RectTransform>() : null;
+        }
+
+        public bool IsSelectedItemByName(string itemId)
+        {
+            return _selected != null && _selected.Item != null && _selected.Item.Id == itemId;
+        }
+
         public RectTransform GetCloseBtnRect()
         {
             return _closeButton.GetComponent<RectTransform>();
@@ -115,6 +138,30 @@ namespace SimpleUI.Inventory
             else
             {
                 Select(touched);
+            }
+        }
+
+        // The use button: puts the item picked up on the equipment slot of its kind, or takes an equipped one off.
+        private void UseSelected()
+        {
+            InventoryElement element = _selected as InventoryElement;
+            DeselectAll();
+            if (element == null || element.Item == null)
+            {
+                return;
+            }
+
+            StoragesModule storages = UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>();
+            if (element.StorageIndex == InventoryStorage.EquipmentId)
+            {
+                storages.AddFrom(InventoryStorage.EquipmentId, InventoryStorage.PlayerInventoryId, element.IndexOfStack);
+                return;
+            }
+
+            int slot = InventoryElement.SlotOf(element.Item);
+            if (slot >= 0)
+            {
+                storages.Swap(element.StorageIndex, InventoryStorage.EquipmentId, element.IndexOfStack, slot);
             }
         }
 
