@@ -88,7 +88,7 @@ namespace UnityEngine
                 }
                 if (IsDone)
                 {
-                    // The coroutine stopped itself while it ran.
+                    // The routine stopped itself in this step (StopCoroutine, or its object was disabled or destroyed).
                     return;
                 }
                 if (!moved)
