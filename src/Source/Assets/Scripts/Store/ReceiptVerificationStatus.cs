@@ -1,0 +1,11 @@
+namespace Store
+{
+    public enum ReceiptVerificationStatus
+    {
+        SuccessfullyVerified,
+        SandboxReceipt,
+        InvalidReceipt,
+        InvalidSignature,
+        InvalidKey
+    }
+}

@@ -1,0 +1,4 @@
+public static class EnumSortDirection
+{
+    public const int Ascending = 1;
+}
