@@ -15,6 +15,7 @@ public interface BuyWindowUIBase
 {
   void    Show(ShopResource resource, Sprite defaultBackground, string ridbonText);
   void Reset();
+  void SetEndAction(Action endAction);
 }
 
 public class BuyWindowUI : PopUp, BuyWindowUIBase
