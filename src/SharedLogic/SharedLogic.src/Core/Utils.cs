@@ -5,7 +5,7 @@ public static class SomeUtils
 {
     private static Random _random = new System.Random();
 
-    public static List<T> RandomChilds<T>(List<T> someList)
+    public static List<T> RandomChilds<T>(this List<T> someList)
     {
         var newList = someList;
         for (var i = 0; i < someList.Count; i++)
