@@ -5,7 +5,6 @@ using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
 using DarkTonic.MasterAudio;
-using Sensors.view;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using Store;
 using TMPro;
