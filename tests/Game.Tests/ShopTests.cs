@@ -1,0 +1,187 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using Store;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class ShopTests
+    {
+        private static SharedLogicCore StartFresh()
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            logic.DeleteSave();
+            Placeholders.Create<StoreManager>();
+            Assert.True(StoreManager.Instance.IsInitialized);
+            Placeholders.Create<AdsManager>();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            return logic.SharedLogic;
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        private static void SetField(object owner, string name, object value)
+        {
+            owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
+        }
+
+        private static GameObject Prefab<T>() where T : Component
+        {
+            return Resources.Load<GameObject>("UI/Shop/" + typeof(T).Name);
+        }
+
+        // The slots a chest window flies its rolled items to.
+        private static void AddChestSlots(Component window)
+        {
+            var slots = Field<Transform>(window, "_chestContentTransform");
+            for (var i = 0; i < 8; i++)
+            {
+                new GameObject("Slot" + i).AddComponent<RectTransform>().SetParent(slots, false);
+            }
+        }
+
+        // The shop screen as its prefab wires it: one tab with a scroll content for each shop type.
+        private static ShopManagerUI OpenShop()
+        {
+            var shop = Placeholders.Create(typeof(ShopManagerUI)).GetComponent<ShopManagerUI>();
+            SetField(shop, "_resourcePackObject", Prefab<ShopContentObject>());
+            SetField(shop, "_resourceObject", Prefab<ResourceContentObject>());
+            SetField(shop, "_mailObject", Prefab<MailShopObject>());
+            SetField(Prefab<ShopContentObject>().GetComponent<ShopContentObject>(), "_contentPrefab", Prefab<ResourceUIElement>());
+            SetField(Prefab<ShopContentObject>().GetComponent<ShopContentObject>(), "_andMorePrefab", Prefab<ResourceUIElement>());
+            var lootboxShop = Placeholders.Create<LootboxShopUI>();
+            SetField(lootboxShop, "_lootboxGameObject", Prefab<LootBoxObject>());
+            SetField(shop.LootboxBuyWindowUI, "_lootboxShopUI", lootboxShop);
+            SetField(shop.LootboxBuyWindowUI, "_chestContentObj", Prefab<ShopDropObject>());
+            AddChestSlots(shop.LootboxBuyWindowUI);
+            var buyWindow = Field<BuyWindowUI>(shop, "_buyWindowUI");
+            SetField(buyWindow, "_chestContentObj", Prefab<ShopDropObject>());
+            AddChestSlots(buyWindow);
+            var contents = shop.GetShopContents();
+            var toggles = Field<IList>(contents, "_allToggles");
+            var toggleType = toggles.GetType().GetGenericArguments()[0];
+            foreach (ShopManagerUI.ShopType type in Enum.GetValues(typeof(ShopManagerUI.ShopType)))
+            {
+                var toggle = Activator.CreateInstance(toggleType);
+                var scroll = new GameObject(type + "Scroll").AddComponent<ScrollRect>();
+                scroll.content = new GameObject(type + "Content").AddComponent<RectTransform>();
+                scroll.content.gameObject.AddComponent<GridLayoutGroup>();
+                scroll.content.SetParent(scroll.transform, false);
+                scroll.transform.SetParent(contents.transform, false);
+                toggleType.GetField("ScrollContent").SetValue(toggle, scroll.gameObject);
+                toggleType.GetField("CurrentToggle").SetValue(toggle, new GameObject(type + "Toggle").AddComponent<Toggle>());
+                toggleType.GetField("NotifyGameObject").SetValue(toggle, new GameObject(type + "Notify"));
+                toggleType.GetField("CountOfNotif").SetValue(toggle, new GameObject(type + "Count").AddComponent<TMPro.TextMeshProUGUI>());
+                toggleType.GetField("ShopType").SetValue(toggle, type);
+                toggles.Add(toggle);
+            }
+
+            shop.gameObject.SetActive(false);
+            shop.gameObject.SetActive(true);
+            Field<Dictionary<Type, Component>>(SimpleUI.SimpleUI.Instance, "_views")[typeof(ShopManagerUI)] = shop;
+            EngineLoop.Frame();
+            return shop;
+        }
+
+        private static T RowOf<T>(ShopManagerUI shop, ShopManagerUI.ShopType type) where T : Component
+        {
+            var content = shop.GetShopContents().GetShopContent(type);
+            return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<T>()).First(c => c != null);
+        }
+
+        private static void Tap(Component owner, string buttonField)
+        {
+            Field<Button>(owner, buttonField).onClick.Invoke();
+        }
+
+        [Fact]
+        public void TheCoinsRowOfferedWhenMoneyRunsShortAddsNoCoinsWhileTheStoreAnswersUnpaid()
+        {
+            var core = StartFresh();
+            OpenShop();
+            var money = core.Get<MoneyModule>();
+            var coinsRow = Definitions.Get<ShopResource>("shop_coins_small");
+            var coinsWindow = Placeholders.Create<CoinsShopUI>();
+            var before = money.GetMoneyAmount();
+            var unpaid = new List<string>();
+            StoreManager.Instance.onPurchaseFailed += unpaid.Add;
+
+            Assert.False(money.SpendMoney((uint)before + 10));
+            Tap(coinsWindow, "_buyButton");
+            EngineLoop.Frame();
+
+            Assert.Equal(new[] { coinsRow.InappID }, unpaid);
+            Assert.Equal(before, money.GetMoneyAmount());
+            Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("coins"));
+        }
+
+        [Fact]
+        public void ALootboxBoughtInTheLootboxWindowReachesTheMailOnlyWithAReceiptTheGamesLicenceKeySigns()
+        {
+            var core = StartFresh();
+            var shop = OpenShop();
+            var mail = core.Get<MailStorageModule>();
+            var content = shop.GetShopContents().GetShopContent(ShopManagerUI.ShopType.Best);
+            var row = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ShopContentObject>())
+                .First(r => r != null && Field<ShopResource>(r, "_currentResource").id == "shop_lootbox_common");
+            var unpaid = new List<string>();
+            StoreManager.Instance.onPurchaseFailed += unpaid.Add;
+
+            Tap(row, "_buyButton");
+            Tap(shop.LootboxBuyWindowUI, "_buyButton");
+            var lootboxShop = Field<LootboxShopUI>(shop.LootboxBuyWindowUI, "_lootboxShopUI");
+            var offer = Field<Transform>(lootboxShop, "_lootboxContent").GetChild(0).GetComponent<LootBoxObject>();
+            Tap(offer, "_buyButton");
+            EngineLoop.Frame();
+
+            Assert.Equal(new[] { "lootbox_common" }, unpaid);
+            Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
+
+            Tap(offer, "_buyButton");
+            UnityPurchasing.CompletePurchaseForTest("lootbox_common", "GPA.1", SignedReceipt("lootbox_common"));
+            EngineLoop.Frame();
+
+            Assert.Equal(new[] { "lootbox_common", "lootbox_common", "lootbox_common" }, unpaid);
+            Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
+        }
+
+        // A Google Play receipt as the store hands it on, signed by a key that is not the game's.
+        private static string SignedReceipt(string productId)
+        {
+            var json = Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string>
+            {
+                { "orderId", "GPA.1" }, { "productId", productId }, { "purchaseToken", "token" }
+            });
+            using (var rsa = System.Security.Cryptography.RSA.Create(2048))
+            {
+                var signature = Convert.ToBase64String(rsa.SignData(System.Text.Encoding.UTF8.GetBytes(json),
+                    System.Security.Cryptography.HashAlgorithmName.SHA1, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
+                var payload = Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string>
+                {
+                    { "json", json }, { "signature", signature }
+                });
+                return Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string>
+                {
+                    { "Store", "GooglePlay" }, { "TransactionID", "GPA.1" }, { "Payload", payload }
+                });
+            }
+        }
+    }
+}
