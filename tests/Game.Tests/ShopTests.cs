@@ -162,6 +162,73 @@ namespace Game.Tests
             Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
         }
 
+        [Fact]
+        public void ALootboxInTheMailOpensFromTheMailTabIntoItsRolledItemsAndARerollCostsCoins()
+        {
+            var core = StartFresh();
+            var shop = OpenShop();
+            var mail = core.Get<MailStorageModule>();
+            var money = core.Get<MoneyModule>();
+            money.AddMoney(10);
+            mail.AddLootbox("lootbox_common", 1, "LootboxFromTrade");
+            EngineLoop.Frame();
+
+            var row = RowOf<MailShopObject>(shop, ShopManagerUI.ShopType.Mail);
+            Tap(row, "_openButton");
+            var window = shop.LootboxBuyWindowUI;
+            Tap(window, "_openButoon");
+
+            Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
+            var rolled = mail.GetAllItems().Sum(m => m.Count.Value);
+            Assert.True(rolled > 0);
+
+            Tap(window, "_rerollButton");
+
+            Assert.Equal(9, money.GetMoneyAmount());
+            Assert.True(mail.GetAllItems().Sum(m => m.Count.Value) > 0);
+        }
+
+        [Fact]
+        public void TheAdRowsWatchButtonGivesNothingWhenNoAdIsReady()
+        {
+            var core = StartFresh();
+            var shop = OpenShop();
+            var adChest = Definitions.Get<ShopResource>("shop_ad_chest");
+            var item = Field<ShopResourceItem>(RowOf<ResourceContentObject>(shop, ShopManagerUI.ShopType.Resource), "_resItem1");
+
+            Assert.False(AdsManager.Instance.RewardedVideoReady());
+            Tap(item, "_button");
+            EngineLoop.Frame();
+
+            Assert.Empty(core.Get<MailStorageModule>().GetAllItems());
+            Assert.Equal(adChest.PossibleBuyCounter, core.Get<ShopModule>().BuyCounterLeft(adChest));
+        }
+
+        [Fact]
+        public void EnergyIsRecoveredForTwentyFiveCoinsAndNotWithoutThem()
+        {
+            var core = StartFresh();
+            var energy = core.Get<EnergyModule>();
+            var money = core.Get<MoneyModule>();
+            Assert.True(energy.SpendEnergy(60));
+            money.AddMoney((uint)(30 - money.GetMoneyAmount()));
+            var window = Placeholders.Create<EnergyRecovery>();
+
+            window.Show();
+            Assert.False(Field<GameObject>(window, "_watchAdObject").activeSelf);
+            Tap(window, "_buyButton");
+
+            Assert.Equal(energy.GetMaxEnergy(), energy.GetCurrentEnergy());
+            Assert.Equal(5, money.GetMoneyAmount());
+
+            Assert.True(energy.SpendEnergy(60));
+            window.Show();
+            Tap(window, "_buyButton");
+
+            Assert.Equal(energy.GetMaxEnergy() - 60, energy.GetCurrentEnergy());
+            Assert.Equal(5, money.GetMoneyAmount());
+        }
+
         // A Google Play receipt as the store hands it on, signed by a key that is not the game's.
         private static string SignedReceipt(string productId)
         {
