@@ -229,6 +229,35 @@ namespace Game.Tests
             Assert.Equal(5, money.GetMoneyAmount());
         }
 
+        [Fact]
+        public void AReceiptVerifiesOnlyUntouchedAndAgainstTheKeyThatSignedIt()
+        {
+            using (var signer = System.Security.Cryptography.RSA.Create(2048))
+            using (var other = System.Security.Cryptography.RSA.Create(2048))
+            {
+                var key = Convert.ToBase64String(signer.ExportSubjectPublicKeyInfo());
+                var otherKey = Convert.ToBase64String(other.ExportSubjectPublicKeyInfo());
+                Func<string, string> sign = json => Convert.ToBase64String(signer.SignData(System.Text.Encoding.UTF8.GetBytes(json),
+                    System.Security.Cryptography.HashAlgorithmName.SHA1, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
+                var paid = "{\"orderId\":\"GPA.1\",\"productId\":\"coins_small\"}";
+                var test = "{\"productId\":\"coins_small\"}";
+                var results = new List<ReceiptVerificationStatus>();
+
+                AntiCheat.VerifyReceipt(paid, sign(paid), key, results.Add);
+                AntiCheat.VerifyReceipt(test, sign(test), key, results.Add);
+                AntiCheat.VerifyReceipt(paid.Replace("coins_small", "starter_pack"), sign(paid), key, results.Add);
+                AntiCheat.VerifyReceipt(paid, sign(paid), otherKey, results.Add);
+                AntiCheat.VerifyReceipt(paid, sign(paid), "YOUR_LICENSE_KEY", results.Add);
+
+                Assert.Equal(new[]
+                {
+                    ReceiptVerificationStatus.SuccessfullyVerified, ReceiptVerificationStatus.SandboxReceipt,
+                    ReceiptVerificationStatus.InvalidSignature, ReceiptVerificationStatus.InvalidSignature,
+                    ReceiptVerificationStatus.InvalidKey
+                }, results);
+            }
+        }
+
         // A Google Play receipt as the store hands it on, signed by a key that is not the game's.
         private static string SignedReceipt(string productId)
         {
