@@ -133,7 +133,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALootboxBoughtInTheLootboxWindowReachesTheMailOnlyWithAReceiptTheGamesLicenceKeySigns()
+        public void ALootboxBoughtInTheLootboxWindowStaysOutOfTheMailUnpaidOrWithAReceiptTheGamesKeyDidNotSign()
         {
             var core = StartFresh();
             var shop = OpenShop();
