@@ -1,6 +1,4 @@
 using System;
-using GALMEZA.Tools;
-using GALMEZA.Save;
 using UnityEngine;
 
 public class Wallet
