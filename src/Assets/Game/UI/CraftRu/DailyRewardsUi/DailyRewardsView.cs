@@ -6,7 +6,6 @@ using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.SharedLogic.src.Core;
 using Sirenix.OdinInspector;
 using TMPro;
-using UI.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using LinqF = JM.LinqFaster.LinqFaster;
