@@ -1,0 +1,183 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SimpleUI.DailyRewardsUi;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class QuestScreensTests
+    {
+        private static UnitySharedLogic StartFresh()
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            logic.DeleteSave();
+            GameLocalization.ChangeLanguage(GameLocalization.LanguageType.en);
+            return logic;
+        }
+
+        // Sets a serialized field as the prefab's inspector does.
+        private static void Wire(Object target, string field, object value)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new ArgumentException(field);
+        }
+
+        private static T Child<T>(Component parent, string name) where T : Component
+        {
+            return parent.transform.Find(name).GetComponent<T>();
+        }
+
+        private static void Tap(Component parent, string buttonName)
+        {
+            Child<Button>(parent, buttonName).onClick.Invoke();
+        }
+
+        // The quest screen's prefab as SimpleUI loads it, with the element prefabs its inspector names.
+        private static void WireQuestScreenPrefab()
+        {
+            var screen = ((GameObject)Resources.Load("UI/QuestManagerUI")).GetComponent<QuestManagerUI>();
+            Wire(screen, "_questListObject", Resources.Load<GameObject>("QuestItem"));
+            Child<TextMeshProUGUI>(screen, "_trackButtonText").gameObject.AddComponent<Localization.LocalizedLabel>();
+            var info = Child<QuestInfoIU>(screen, "_questInfo");
+            Wire(info, "_conditionObject", Resources.Load<GameObject>("QuestConditionUI"));
+            Wire(info, "_questRewardObj", Resources.Load<GameObject>("QuestRewardItem"));
+        }
+
+        private static QuestManagerUI OpenQuestScreen()
+        {
+            WireQuestScreenPrefab();
+            SimpleUI.SimpleUI.Instance.Show<QuestManagerUI>();
+            EngineLoop.Run(2);
+            return SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
+        }
+
+        [Fact]
+        public void TheQuestButtonOpensTheScreenThatListsTheActiveQuestsAndTracksTheChosenOne()
+        {
+            var quests = StartFresh().SharedLogic.Get<QuestModule>();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            var button = Placeholders.Create<SimpleUI.QuestButton>();
+            WireQuestScreenPrefab();
+            EngineLoop.Frame();
+
+            Tap(button, "_button");
+            EngineLoop.Run(2);
+
+            var screen = SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
+            Assert.True(screen.gameObject.activeInHierarchy);
+            var list = Child<Transform>(screen, "_questListPanel");
+            Assert.Equal(quests.GetActiveQuests().Count, list.childCount);
+            Assert.Equal("quest_first_axe", Assert.Single(quests.GetActiveQuests()).QuestId);
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsSeen, "quest_first_axe"));
+            Assert.Null(quests.GetTrackedQuest());
+            Assert.Equal(1, Child<Transform>(Child<QuestInfoIU>(screen, "_questInfo"), "_conditionPanel").childCount);
+
+            Tap(screen, "_trackButton");
+            Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
+            Assert.True(Child<Image>(list.GetChild(0), "_trackedImage").enabled);
+
+            Tap(screen, "_trackButton");
+            Assert.Null(quests.GetTrackedQuest());
+        }
+
+        [Fact]
+        public void ACompletedQuestsRewardIsCollectedFromTheScreenOnce()
+        {
+            var core = StartFresh().SharedLogic;
+            var quests = core.Get<QuestModule>();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
+
+            var screen = OpenQuestScreen();
+            var collect = Child<Button>(screen, "_collectRewardButton");
+            Assert.True(collect.gameObject.activeSelf);
+            Assert.False(Child<Button>(screen, "_trackButton").gameObject.activeSelf);
+
+            collect.onClick.Invoke();
+            collect.onClick.Invoke();
+            EngineLoop.Frame();
+
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
+            Assert.Equal(50f, core.Get<ExperienceModule>().GetXP());
+            Assert.Equal(20, (int)core.Get<MoneyModule>().GetMoneyAmount());
+            Assert.Equal(5, core.Get<MailStorageModule>().GetItemCountByID("wood"));
+            Assert.DoesNotContain(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
+            Assert.Equal(quests.GetActiveQuests().Count, Child<Transform>(screen, "_questListPanel").childCount);
+        }
+
+        [Fact]
+        public void TheHudTrackerShowsTheTrackedQuestsConditionsUntilItIsCompleted()
+        {
+            var core = StartFresh().SharedLogic;
+            var quests = core.Get<QuestModule>();
+            quests.SetQuestState(QuestModule.QuestParameterType.IsTracked, "quest_first_axe", true);
+
+            var prefab = Resources.Load<GameObject>("HUDQuestManager").GetComponent<HUDQuestManager>();
+            var condition = Resources.Load<GameObject>("QuestConditionHUD");
+            Wire(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
+            Wire(prefab, "_conditionObject", condition);
+            var hud = Object.Instantiate(prefab);
+            EngineLoop.Frame();
+
+            Assert.True(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
+            Assert.Equal("First axe", Child<TextMeshProUGUI>(hud, "_questName").text);
+            var shown = Child<Transform>(hud, "_conditionPanel").GetComponentsInChildren<QuestConditionHUD>();
+            var row = Assert.Single(shown);
+            Assert.Equal("0/1", Child<TextMeshProUGUI>(row, "_counterText").text);
+            Assert.Equal("Craft a stone axe", Child<TextMeshProUGUI>(row, "_condText").text);
+            Assert.True(Child<Transform>(hud, "_questConditionParent").gameObject.activeSelf);
+
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
+
+            Assert.True(Child<QuestCompletedUI>(hud, "_questCompletedUI").gameObject.activeSelf);
+            Assert.False(Child<Transform>(hud, "_questConditionParent").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheDailyBonusIsTakenFromItsScreenOnceADay()
+        {
+            var core = StartFresh().SharedLogic;
+            var rewards = core.Get<DailyRewardsModule>();
+            var screen = Placeholders.Create<DailyRewardsView>();
+            var days = Child<Transform>(screen, "_contentParent");
+            Assert.Equal(DateTime.DaysInMonth(DateTime.UtcNow.Year, DateTime.UtcNow.Month), days.childCount);
+            var claim = Child<Button>(screen, "_claimRewardButton");
+
+            Tap(days.GetChild(0).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
+            EngineLoop.Frame();
+            Assert.True(claim.gameObject.activeSelf);
+            claim.onClick.Invoke();
+            claim.onClick.Invoke();
+            EngineLoop.Frame();
+
+            Assert.True(rewards.IsRewardGetted(1));
+            Assert.False(claim.gameObject.activeSelf);
+            Assert.Equal(20, core.Get<MailStorageModule>().GetItemCountByID("coins"));
+
+            Tap(days.GetChild(1).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
+            EngineLoop.Frame();
+            Assert.False(claim.gameObject.activeSelf);
+            claim.onClick.Invoke();
+            Assert.False(rewards.IsRewardGetted(2));
+        }
+    }
+}
