@@ -70,6 +70,17 @@ namespace Game.Tests
             return SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
         }
 
+        private static HUDQuestManager CreateHud()
+        {
+            var prefab = Resources.Load<GameObject>("HUDQuestManager").GetComponent<HUDQuestManager>();
+            var condition = Resources.Load<GameObject>("QuestConditionHUD");
+            Wire(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
+            Wire(prefab, "_conditionObject", condition);
+            var hud = Object.Instantiate(prefab);
+            EngineLoop.Frame();
+            return hud;
+        }
+
         [Fact]
         public void TheQuestButtonOpensTheScreenThatListsTheActiveQuestsAndTracksTheChosenOne()
         {
@@ -122,6 +133,26 @@ namespace Game.Tests
             Assert.Equal(5, core.Get<MailStorageModule>().GetItemCountByID("wood"));
             Assert.DoesNotContain(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
             Assert.Equal(quests.GetActiveQuests().Count, Child<Transform>(screen, "_questListPanel").childCount);
+            Assert.Equal("quest_chop", quests.GetTrackedQuest().QuestId);
+        }
+
+        [Fact]
+        public void TheQuestScreenShowsTheNoQuestPanelWhenNoQuestIsActive()
+        {
+            var core = StartFresh().SharedLogic;
+            var quests = core.Get<QuestModule>();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
+            quests.CollectReward("quest_first_axe");
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Interact, "palm_tree", 3);
+            Assert.Empty(quests.GetActiveQuests());
+
+            var screen = OpenQuestScreen();
+
+            Assert.True(Child<Transform>(screen, "_noQuestPanel").gameObject.activeSelf);
+            Assert.False(Child<Transform>(Child<QuestInfoIU>(screen, "_questInfo"), "_questInfoParentPanel").gameObject.activeSelf);
+            Assert.False(Child<Button>(screen, "_trackButton").gameObject.activeSelf);
+            Assert.False(Child<Button>(screen, "_collectRewardButton").gameObject.activeSelf);
         }
 
         [Fact]
@@ -131,12 +162,7 @@ namespace Game.Tests
             var quests = core.Get<QuestModule>();
             quests.SetQuestState(QuestModule.QuestParameterType.IsTracked, "quest_first_axe", true);
 
-            var prefab = Resources.Load<GameObject>("HUDQuestManager").GetComponent<HUDQuestManager>();
-            var condition = Resources.Load<GameObject>("QuestConditionHUD");
-            Wire(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
-            Wire(prefab, "_conditionObject", condition);
-            var hud = Object.Instantiate(prefab);
-            EngineLoop.Frame();
+            var hud = CreateHud();
 
             Assert.True(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
             Assert.Equal("First axe", Child<TextMeshProUGUI>(hud, "_questName").text);
@@ -150,6 +176,24 @@ namespace Game.Tests
 
             Assert.True(Child<QuestCompletedUI>(hud, "_questCompletedUI").gameObject.activeSelf);
             Assert.False(Child<Transform>(hud, "_questConditionParent").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheHudTrackerTakesAnUnseenOrCompletedQuestWhenNoneIsTrackedButNotOneSeenAndLeft()
+        {
+            var core = StartFresh().SharedLogic;
+            var quests = core.Get<QuestModule>();
+            quests.SetQuestState(QuestModule.QuestParameterType.IsSeen, "quest_first_axe", true);
+
+            var hud = CreateHud();
+            EngineLoop.Run(5);
+            Assert.Null(quests.GetTrackedQuest());
+            Assert.False(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
+
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
+            EngineLoop.Run((int)(2f / Time.deltaTime) + 2);
+            Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
+            Assert.True(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
         }
 
         [Fact]
