@@ -1,6 +1,5 @@
 using I2.Loc;
 using SharedLogic.ConcreteSharedLogic.src.Items;
-using SharedLogic.ConcreteSharedLogic.src.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
