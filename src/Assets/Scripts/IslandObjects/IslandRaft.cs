@@ -93,7 +93,7 @@ public class IslandRaft : MonoBehaviour
     {
         if (other.transform.root.CompareTag("Player"))
         {
-            YesNoDialog.YesNoDialog.ShowWithFade(GameLocalization.Localize("back_to_worldmap_title"), GameLocalization.Localize("back_to_worldmap_description"),
+            SimpleUI.YesNoDialog.YesNoDialog.ShowWithFade(GameLocalization.Localize("back_to_worldmap_title"), GameLocalization.Localize("back_to_worldmap_description"),
                 GameLocalization.Localize("yes_button_key"), GoToWorldMap, GameLocalization.Localize("no_button_key"), () => { });
         }
     }
