@@ -27,9 +27,6 @@ public class StartTripUI : MonoBehaviour
     private Button _startTripButton;
 
     [SerializeField]
-    private StartTripButtonUI _startTripButtonState;
-
-    [SerializeField]
     private Button _closeButton;
 
     private AreaIsland _island;
@@ -50,7 +47,7 @@ public class StartTripUI : MonoBehaviour
         var seconds = route.Distance * RaftTravelModule.MillisecondsPerDistance / 1000;
         _tripTime.text = $"{seconds / 60 / 60:00}:{seconds / 60 % 60:00}:{seconds % 60:00}";
         _energyNeeded.text = route.EnergyNeeded.ToString();
-        _startTripButtonState.State(EnergyManager.instance.CanTravel(route.EnergyNeeded));
+        _startTripButton.interactable = EnergyManager.instance.CanTravel(route.EnergyNeeded);
 
         _startTripButton.onClick.RemoveAllListeners();
         _startTripButton.onClick.AddListener(StartTrip);

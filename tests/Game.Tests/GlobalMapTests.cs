@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
+using SharedLogic;
+using SharedLogic.ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class GlobalMapTests
+    {
+        private static readonly Vector3 HomePosition = new Vector3(0, 0, 0);
+        private static readonly Vector3 PalmPosition = new Vector3(100, 0, 0);
+
+        private sealed class MapScene
+        {
+            public SharedLogicCore Core;
+            public TravelManager Travel;
+            public RaftMover Raft;
+            public GlobalMapUI Ui;
+            public AreaIsland Palm;
+            public AreaIsland EventIsland;
+        }
+
+        // The global map scene as its inspector data lays it out: the islands (a random one carrying its timer),
+        // the raft, the energy, the travel manager and the map's UI; then the first frame starts them.
+        private static MapScene OpenMap(Action<SharedLogicCore> beforeOpening = null)
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            logic.DeleteSave();
+            beforeOpening?.Invoke(logic.SharedLogic);
+
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            var map = new MapScene { Core = logic.SharedLogic };
+            var home = Island("island_home", HomePosition, false);
+            map.Palm = Island("island_palm", PalmPosition, false);
+            map.EventIsland = Island("island_event_1", new Vector3(0, 0, 200), true);
+
+            var timerObject = new GameObject("RandomIslandTimer");
+            timerObject.transform.SetParent(map.EventIsland.transform.Find("_content"));
+            var timer = timerObject.AddComponent<RandomIslandTimer>();
+            SetField(timer, "_timerPrefab", Placeholders.Create<OnIslandTimer>().gameObject);
+
+            map.Raft = Placeholders.Create<RaftMover>();
+            Placeholders.Create<EnergyManager>();
+            map.Travel = Placeholders.Create<TravelManager>();
+            SetField(map.Travel, "_allIslands", new List<AreaIsland> { home, map.Palm, map.EventIsland });
+            map.Ui = Placeholders.Create<GlobalMapUI>();
+            EngineLoop.Frame();
+            return map;
+        }
+
+        private static AreaIsland Island(string nameKey, Vector3 position, bool isRandom)
+        {
+            var island = Placeholders.Create<AreaIsland>();
+            island.gameObject.SetActive(false);
+            island.nameKey = nameKey;
+            SetField(island, "_isRandomIsland", isRandom);
+            island.transform.position = position;
+            island.gameObject.SetActive(true);
+            return island;
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        private static void Tap(Component screen, string buttonName)
+        {
+            screen.transform.Find(buttonName).GetComponent<Button>().onClick.Invoke();
+        }
+
+        // Changes a running module's state as time passing would.
+        private static void ChangeState<TState>(object module, Action<TState> change)
+        {
+            var stateful = (IModule)module;
+            var state = Serializer.Deserialize<TState>(stateful.GetState());
+            change(state);
+            stateful.SetState(Serializer.Serialize(state));
+        }
+
+        [Fact]
+        public void ChoosingAnIslandStartsARaftTripThatSailsOverFramesAndArrivalOpensTheIsland()
+        {
+            var map = OpenMap();
+            var travel = map.Core.Get<RaftTravelModule>();
+            var route = travel.TravelRoute("island_palm");
+            var startTrip = map.Ui.GetComponentInChildren<StartTripUI>();
+            var onIsland = map.Ui.GetComponentInChildren<OnIslandButtonUI>();
+            Assert.Equal(HomePosition, map.Raft.transform.position);
+
+            Assert.True(map.Palm.CanTravel());
+            TravelManager.instance.ShowStartTripInformationCanvas(map.Palm.nameKey);
+            Assert.True(startTrip.transform.Find("_panel").gameObject.activeSelf);
+            Assert.Equal(route.EnergyNeeded.ToString(), startTrip.transform.Find("_energyNeeded").GetComponent<TextMeshProUGUI>().text);
+            Tap(startTrip, "_startTripButton");
+
+            Assert.Equal(100 - route.EnergyNeeded, map.Core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.True(travel.GetIsTravel());
+            Assert.Equal("island_palm", travel.GetToTravel());
+            Assert.False(startTrip.transform.Find("_panel").gameObject.activeSelf);
+
+            EngineLoop.Run(10);
+            var sailed = map.Raft.transform.position.x;
+            Assert.InRange(sailed, 0.1f, 1f);
+            Assert.False(onIsland.transform.Find("_content").gameObject.activeSelf);
+            EngineLoop.Run(10);
+            Assert.InRange(map.Raft.transform.position.x, sailed + 0.1f, 2f);
+
+            ChangeState<RaftTravelPositions>(travel, s => s.EndTravelTime -= route.Distance * RaftTravelModule.MillisecondsPerDistance);
+            EngineLoop.Frame();
+            Assert.Equal(PalmPosition, map.Raft.transform.position);
+            Assert.False(map.Raft.IsMoving);
+            Assert.True(onIsland.transform.Find("_content").gameObject.activeSelf);
+
+            Tap(onIsland, "_button");
+            Assert.Equal("SceneLoader", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, map.Core.Get<StatisticModule>().GetStatisticCount(ActionType.Travel, "Island_1"));
+        }
+    }
+}
