@@ -131,5 +131,112 @@ namespace Game.Tests
             Assert.Equal("SceneLoader", SceneManager.GetActiveScene().name);
             Assert.Equal(1, map.Core.Get<StatisticModule>().GetStatisticCount(ActionType.Travel, "Island_1"));
         }
+
+        [Fact]
+        public void WithTooLittleEnergyTheTripDoesNotStartAndClosingThePanelClearsTheRoute()
+        {
+            var map = OpenMap(core => Assert.True(core.Get<EnergyModule>().SpendEnergy(95)));
+            var travel = map.Core.Get<RaftTravelModule>();
+            var startTrip = map.Ui.GetComponentInChildren<StartTripUI>();
+            var routeLine = map.Raft.transform.Find("_routeLine").GetComponent<LineRenderer>();
+
+            TravelManager.instance.ShowStartTripInformationCanvas(map.Palm.nameKey);
+            Assert.Equal(2, routeLine.positionCount);
+            Assert.False(startTrip.transform.Find("_startTripButton").GetComponent<Button>().interactable);
+            Tap(startTrip, "_startTripButton");
+            EngineLoop.Run(5);
+            Assert.False(travel.GetIsTravel());
+            Assert.Equal(5, map.Core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.Equal(HomePosition, map.Raft.transform.position);
+
+            Tap(startTrip, "_closeButton");
+            Assert.Equal(0, routeLine.positionCount);
+            Assert.False(startTrip.transform.Find("_panel").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AMapOpenedDuringATripPutsTheRaftWhereTheTripHasGotTo()
+        {
+            var map = OpenMap(core =>
+            {
+                var travel = core.Get<RaftTravelModule>();
+                Assert.True(travel.StartTravelTo("island_palm"));
+                ChangeState<RaftTravelPositions>(travel, s => s.EndTravelTime -= travel.TravelRoute().Distance * RaftTravelModule.MillisecondsPerDistance / 2);
+            });
+
+            Assert.True(map.Raft.IsMoving);
+            Assert.InRange(map.Raft.transform.position.x, 49f, 52f);
+            Assert.False(map.Ui.GetComponentInChildren<OnIslandButtonUI>().transform.Find("_content").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ReachingALighthouseIslandActivatesItsMapRegion()
+        {
+            var map = OpenMap();
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Placeholders.Create<Core.GlobalMap.CameraMover>();
+            var first = new AreaModel(GlobalMapRegionModule.Areas.First, 50, -50, 50, -50)
+            {
+                AreaEnabled = true,
+                _regionMaterial = Resources.Load<Material>("Materials/RegionFirst")
+            };
+            var second = new AreaModel(GlobalMapRegionModule.Areas.Second, 150, 50, 50, -50)
+            {
+                NeededLighthouse = "island_palm",
+                LookPoint = new Vector3(100, 0, 30),
+                _regionMaterial = Resources.Load<Material>("Materials/RegionSecond")
+            };
+            var areaManager = Placeholders.Create<AreaManager>();
+            SetField(areaManager, "_areas", new List<AreaModel> { first, second });
+            EngineLoop.Run(2);
+
+            var regions = map.Core.Get<GlobalMapRegionModule>();
+            Assert.True(regions.IsRegionActive("First"));
+            Assert.False(regions.IsRegionActive("Second"));
+            Assert.Equal(1f, second._regionMaterial.GetFloat("_blend"));
+            Assert.Equal(50f, areaManager.GetClampedVector3(new Vector3(120, 0, 0)).x);
+            var cameraStart = camera.transform.position;
+
+            var travel = map.Core.Get<RaftTravelModule>();
+            Assert.True(travel.SetFastTravel(travel.TravelRoute("island_palm").EnergyNeeded));
+            Assert.True(travel.StartTravelTo("island_palm"));
+            EngineLoop.Run(60);
+
+            Assert.True(regions.IsRegionActive("Second"));
+            Assert.Equal(0f, second._regionMaterial.GetFloat("_blend"));
+            Assert.Equal(120f, areaManager.GetClampedVector3(new Vector3(120, 0, 0)).x);
+            var lookedAt = second.LookPoint + new Vector3(10, 102.1f, -135);
+            Assert.True(Vector3.Distance(camera.transform.position, lookedAt) < Vector3.Distance(cameraStart, lookedAt) / 2);
+        }
+
+        [Fact]
+        public void ARandomIslandAppearsOnTheMapWithItsTimerAndLeavesWhenTheTimerRunsOut()
+        {
+            var map = OpenMap();
+            var generatorModule = map.Core.Get<RandomIslandsGeneratorModule>();
+            var lifeTime = Definitions.GetAll<RandomIslandConfig>().First(c => c.IslandName == "island_event_1").LifeTime;
+            var generator = Placeholders.Create<RandomIslandGenerator>();
+            Assert.False(generator.SetRandomIslands());
+            Assert.False(map.EventIsland.CanTravel());
+
+            map.Core.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2);
+            Assert.True(generator.SetRandomIslands());
+            Assert.True(map.EventIsland.CanTravel());
+            Assert.True(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>().gameObject.activeSelf);
+            var timer = map.Ui.GetOnMapUiTransform().GetComponentInChildren<OnIslandTimer>();
+            var timerText = timer.transform.Find("_timerText").GetComponent<TextMeshProUGUI>();
+            Assert.Contains(timerText.text, new[] { "01:00:00", "00:59:59" });
+
+            ChangeState<RandomIslands>(generatorModule, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= (lifeTime - 10) * 1000L);
+            EngineLoop.Run(10);
+            Assert.Contains(timerText.text, new[] { "00:00:10", "00:00:09" });
+
+            ChangeState<RandomIslands>(generatorModule, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= 11 * 1000L);
+            EngineLoop.Run(60);
+            Assert.False(map.EventIsland.CanTravel());
+            Assert.False(generatorModule.GetIslandActive("island_event_1"));
+            Assert.Null(map.Ui.GetOnMapUiTransform().GetComponentInChildren<OnIslandTimer>());
+            Assert.False(timer);
+        }
     }
 }
