@@ -29,6 +29,7 @@ namespace Game.Tests
             public TravelManager Travel;
             public RaftMover Raft;
             public GlobalMapUI Ui;
+            public DestinationTitleUI Destination;
             public AreaIsland Palm;
             public AreaIsland EventIsland;
         }
@@ -59,6 +60,7 @@ namespace Game.Tests
             map.Travel = Placeholders.Create<TravelManager>();
             SetField(map.Travel, "_allIslands", new List<AreaIsland> { home, map.Palm, map.EventIsland });
             map.Ui = Placeholders.Create<GlobalMapUI>();
+            map.Destination = Placeholders.Create<DestinationTitleUI>();
             EngineLoop.Frame();
             return map;
         }
@@ -113,6 +115,8 @@ namespace Game.Tests
             Assert.True(travel.GetIsTravel());
             Assert.Equal("island_palm", travel.GetToTravel());
             Assert.False(startTrip.transform.Find("_panel").gameObject.activeSelf);
+            Assert.Equal("Destination", map.Destination.transform.Find("_destinationTitle").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Palm island", map.Destination.transform.Find("_destinationName").GetComponent<TextMeshProUGUI>().text);
 
             EngineLoop.Run(10);
             var sailed = map.Raft.transform.position.x;
