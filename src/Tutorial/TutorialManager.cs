@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using Utils.LangExtensions.Monobehaviors;
 
 namespace Tutorial
 {

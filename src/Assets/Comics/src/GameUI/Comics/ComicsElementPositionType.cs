@@ -1,0 +1,6 @@
+namespace GameUI.Comics
+{
+    public enum ComicsElementPositionType
+    {
+    }
+}

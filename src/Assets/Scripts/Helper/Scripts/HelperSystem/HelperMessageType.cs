@@ -1,0 +1,40 @@
+namespace HelperSystem
+{
+    public enum HelperMessageType
+    {
+        TutorialPhase1,
+        TutorialPhase2,
+        TutorialPhase3,
+        TutorialPhase4,
+        RunButton,
+        CrouchButton,
+        OpenInventory,
+        OpenStore,
+        OpenBackpack,
+        OpenCraft,
+        BedPicked,
+        WallPicked,
+        RoofPicked,
+        PlayerLevelUp,
+        PlayerUnderwater,
+        StatsLowFood,
+        StatsLowWarm,
+        StatsLowWater,
+        InventoryOpenConstructions,
+        InventoryOpenEat,
+        InventoryOpenWeapons,
+        WorkbenchEatPlaced,
+        WorkbenchSmithyPlaced,
+        WorkbenchStonePlaced,
+        WorkbenchWoodPlaced,
+        DetectResource,
+        EquipBow,
+        EquipFishingRod,
+        EquipBucket,
+        EquipMeleeWeapon,
+        FishingTap,
+        FishingSwipe,
+        CraftItemSelected,
+        HasItemToEquip
+    }
+}

@@ -1,0 +1,6 @@
+namespace HelperSystem
+{
+    public enum HelperUIPositionType
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public interface ISocial
+{
+    bool IsAuthenticated();
+
+    string GetId();
+}

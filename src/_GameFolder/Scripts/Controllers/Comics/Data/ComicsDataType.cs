@@ -1,0 +1,6 @@
+namespace Comics.Data
+{
+    public enum ComicsDataType
+    {
+    }
+}
