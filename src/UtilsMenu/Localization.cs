@@ -165,7 +165,7 @@ public partial class Localization : MonoBehaviour
 
 		CustomEventParams eParams = new CustomEventParams();
 		eParams.AddParam("selected language", newLocale);
-		Analytics.CustomEvent("Language switch", eParams);
+		DevToDev.Analytics.CustomEvent("Language switch", eParams);
 	}
 
 	public static string CurrentLocale

@@ -1,0 +1,1 @@
+public delegate void OnFailedGetKeyDelegate(string languageCode, string key, string sceneName);
