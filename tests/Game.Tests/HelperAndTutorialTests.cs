@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using Comics.Data;
+using ConcreteSharedLogic.src;
+using GameUI.Comics;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using Tutorial;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class HelperAndTutorialTests
+    {
+        private static TutorialModule StartTutorialAt(TutorialStep step)
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            logic.DeleteSave();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            SceneManager.LoadScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            var tutorial = logic.SharedLogic.Get<TutorialModule>();
+            tutorial.SetStep(step);
+            Placeholders.Create<BorderManager>();
+            Placeholders.Create<TutorialManager>();
+            return tutorial;
+        }
+
+        private static ComicsData Comics(int slides)
+        {
+            var data = new ComicsData { Slides = new List<ComicsSlideData>() };
+            for (int i = 0; i < slides; i++)
+            {
+                data.Slides.Add(new ComicsSlideData { ID = i, ImageResource = "Comics/slide_" + i, WaitTime = 0.5f });
+            }
+
+            return data;
+        }
+
+        [Fact]
+        public void OpeningTheShopAdvancesTheTutorialToTheMailItems()
+        {
+            var tutorial = StartTutorialAt(TutorialStep.OpenShop);
+            EngineLoop.Run(3);
+            Assert.Equal(TutorialStep.OpenShop, tutorial.GetStep());
+
+            SimpleUI.SimpleUI.Instance.Show<ShopManagerUI>();
+            EngineLoop.Run(2);
+            Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
+        }
+
+        [Fact]
+        public void TheComicsShowsEachFrameInTurnAndEnds()
+        {
+            EngineLoop.Reset();
+            var view = Placeholders.Create<ComicsUIView>();
+            var shown = new List<int>();
+            var completed = 0;
+            view.OnSlideChanged += id => shown.Add(id);
+            view.OnComplete += () => completed++;
+
+            view.Show(Comics(3));
+            for (int i = 0; i < 2000 && completed == 0; i++)
+            {
+                EngineLoop.Frame();
+            }
+
+            Assert.Equal(new[] { 0, 1, 2 }, shown);
+            Assert.Equal(1, completed);
+            Assert.Equal(3, view.CurrentSlideID);
+        }
+
+        [Fact]
+        public void SkippingTheComicsEndsItAtTheCurrentFrame()
+        {
+            EngineLoop.Reset();
+            var view = Placeholders.Create<ComicsUIView>();
+            var shown = new List<int>();
+            var completed = 0;
+            view.OnSlideChanged += id => shown.Add(id);
+            view.OnComplete += () => completed++;
+
+            view.Show(Comics(3));
+            EngineLoop.Frame();
+            view.Btn_skipAll();
+            view.Btn_skipAll();
+            EngineLoop.Run(200);
+
+            Assert.Equal(new[] { 0 }, shown);
+            Assert.Equal(1, completed);
+        }
+    }
+}
