@@ -1,4 +1,3 @@
-using Assets.Scripts.States.GlobalEntities.Custom;
 using Core.Character.InputSpace;
 using FSM;
 using SharedLogic.ConcreteSharedLogic.src.Modules;

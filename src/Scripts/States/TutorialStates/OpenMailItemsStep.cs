@@ -1,6 +1,5 @@
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
-using ConcreteSharedLogic.src.Response.Store.RealMoney;
 using FSM;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI;
