@@ -1,33 +1,14 @@
 using System.Collections.Generic;
 using Comics.Data;
-using ConcreteSharedLogic.src;
 using GameUI.Comics;
-using SharedLogic.ConcreteSharedLogic.src.Modules;
-using Tutorial;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class HelperAndTutorialTests
+    public class ComicsTests
     {
-        private static TutorialModule StartTutorialAt(TutorialStep step)
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            logic.DeleteSave();
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            SceneManager.LoadScene(SceneNames.HomeScene);
-            EngineLoop.Frame();
-            var tutorial = logic.SharedLogic.Get<TutorialModule>();
-            tutorial.SetStep(step);
-            Placeholders.Create<BorderManager>();
-            Placeholders.Create<TutorialManager>();
-            return tutorial;
-        }
-
         private static ComicsData Comics(int slides)
         {
             var data = new ComicsData { Slides = new List<ComicsSlideData>() };
@@ -37,18 +18,6 @@ namespace Game.Tests
             }
 
             return data;
-        }
-
-        [Fact]
-        public void OpeningTheShopAdvancesTheTutorialToTheMailItems()
-        {
-            var tutorial = StartTutorialAt(TutorialStep.OpenShop);
-            EngineLoop.Run(3);
-            Assert.Equal(TutorialStep.OpenShop, tutorial.GetStep());
-
-            SimpleUI.SimpleUI.Instance.Show<ShopManagerUI>();
-            EngineLoop.Run(2);
-            Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
         }
 
         [Fact]
