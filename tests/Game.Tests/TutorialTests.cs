@@ -17,6 +17,7 @@ namespace Game.Tests
         private static UnitySharedLogic StartTutorialAt(TutorialStep step)
         {
             EngineLoop.Reset();
+            EngineLoop.Frame();
             var logic = Placeholders.Create<UnitySharedLogic>();
             logic.DeleteSave();
             Placeholders.Create<SimpleUI.SimpleUI>();

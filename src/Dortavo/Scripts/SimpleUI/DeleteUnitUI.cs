@@ -1,4 +1,3 @@
-using ConcreteClient.Modules;
 using Core.Character;
 using TMPro;
 using UnityEngine;
