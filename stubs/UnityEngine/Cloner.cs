@@ -215,7 +215,13 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (value is Delegate || IsUnityEvent(type) || depth >= MaxDepth)
+            if (IsUnityEvent(type))
+            {
+                // Only the listeners set in the inspector are serialized, and there are none: the copy gets an empty event.
+                copy = Activator.CreateInstance(type);
+                return true;
+            }
+            if (value is Delegate || depth >= MaxDepth)
             {
                 return false;
             }
