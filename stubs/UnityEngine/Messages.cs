@@ -41,11 +41,6 @@ namespace UnityEngine
                 || t == typeof(ScriptableObject) || t == typeof(Object) || t == typeof(object);
         }
 
-        internal static bool Has(Object target, string name)
-        {
-            return Find(target.GetType(), name) != null;
-        }
-
         internal static void Send(Object target, string name)
         {
             MethodInfo method = Find(target.GetType(), name);
