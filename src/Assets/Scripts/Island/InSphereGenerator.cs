@@ -1,5 +1,4 @@
 using SharedLogic.ConcreteSharedLogic.src.Items;
-using SharedLogic.ConcreteSharedLogic.src.Extensions;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Extensions;
 using System.Collections.Generic;
