@@ -1,0 +1,246 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.src;
+using Core.Audio;
+using Core.Character;
+using DarkTonic.MasterAudio;
+using IslandGeneration;
+using LocalizationHelpers;
+using Pathfinding;
+using SmartLocalization;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The game's files whose work rests on a plug-in's result: island heights and objects from LibNoise,
+    // a timer's progress from a DOTween tween, volumes and playing sound groups kept by MasterAudio,
+    // texts from SmartLocalization's language tables.
+    [Collection("Engine")]
+    public class PluginJobsTests
+    {
+        private const int IslandWidth = 256;
+
+        private static UnitySharedLogic StartFresh()
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            logic.DeleteSave();
+            return logic;
+        }
+
+        // Sets a serialized field as the prefab's inspector does.
+        private static void Wire(object target, string field, object value)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new ArgumentException(field);
+        }
+
+        // The island's outline as the artist paints it: red inside a disc in the middle, black around it.
+        private static Texture2D DiscForm(int radius)
+        {
+            var form = new Texture2D(IslandWidth, IslandWidth);
+            for (int y = 0; y < IslandWidth; y++)
+            {
+                for (int x = 0; x < IslandWidth; x++)
+                {
+                    var inside = (x - 128) * (x - 128) + (y - 128) * (y - 128) < radius * radius;
+                    form.SetPixel(x, y, inside ? Color.red : Color.black);
+                }
+            }
+            return form;
+        }
+
+        // The generated island's prefab: the heights, mesh and texture generators beside the IslandGenerator
+        // that joins them, and a child that scatters palms on the grass.
+        private static IslandGenerator CreateIsland(int seed, Texture2D form, GameObject palm)
+        {
+            var island = new GameObject("Island");
+            island.SetActive(false);
+            var heights = island.AddComponent<IslandHeightsGenerator>();
+            Wire(heights, "_islandForm", form);
+            Wire(heights, "_seed", seed);
+            var mesh = island.AddComponent<IslandMeshGenerator>();
+            Wire(mesh, "_meshFilter", island.AddComponent<MeshFilter>());
+            Wire(mesh, "_meshRenderer", island.AddComponent<MeshRenderer>());
+            Wire(mesh, "_meshCollider", island.AddComponent<MeshCollider>());
+            var textures = island.AddComponent<IslandTexturesGenerator>();
+            Wire(textures, "_meshRenderer", island.GetComponent<MeshRenderer>());
+            Wire(textures, "_sandGrassCurve", new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(0.2f, 0f, 0f, 0f)));
+            Wire(textures, "_stoneCurve", new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f)));
+            var palms = new GameObject("PalmsGenerator");
+            palms.transform.SetParent(island.transform);
+            var objects = palms.AddComponent<IslandObjectsGenerator>();
+            Wire(objects, "_parentName", "Palms");
+            Wire(objects, "_objects", new[] { palm });
+            Wire(objects, "_seed", seed);
+            var generator = island.AddComponent<IslandGenerator>();
+            island.SetActive(true);
+            return generator;
+        }
+
+        private static void RunUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed < TimeSpan.FromSeconds(30))
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void TheIslandGeneratorRaisesItsHeightsFromNoiseOfItsSeedInsideTheIslandsFormAndPlantsPalmsOnTheGrass()
+        {
+            EngineLoop.Reset();
+            var form = DiscForm(100);
+            var palm = new GameObject("Palm");
+            palm.SetActive(false);
+            var first = CreateIsland(1, form, palm);
+            var same = CreateIsland(1, form, palm);
+            var other = CreateIsland(2, form, palm);
+            var generators = new[] { first, same, other }.Select(i => i.GetComponent<IslandHeightsGenerator>()).ToArray();
+
+            RunUntil(() => generators.All(g => g.GetHeights() != null));
+            var heights = generators[0].GetHeights();
+            Assert.Equal(IslandWidth, heights.GetLength(0));
+            Assert.Equal(heights, generators[1].GetHeights());
+            Assert.NotEqual(heights, generators[2].GetHeights());
+            Assert.Equal(0f, heights[0, 0]);
+            Assert.Equal(0f, heights[20, 128]);
+            Assert.InRange(heights[128, 128], 0.001f, 1f);
+            Assert.InRange(heights.Cast<float>().Max(), 0.5f, 1f);
+
+            RunUntil(() => first.transform.Find("PalmsGenerator/Palms") != null);
+            var vertices = first.GetComponent<MeshFilter>().mesh.vertices;
+            Assert.Equal(heights[100, 130] * 5f, vertices[130 * IslandWidth + 100].y, 4);
+            var palms = first.transform.Find("PalmsGenerator/Palms").Cast<Transform>().ToList();
+            Assert.NotEmpty(palms);
+            Assert.All(palms, p => Assert.InRange(heights[(int)Math.Round(p.position.x) + 128, (int)Math.Round(p.position.z) + 128], 0.1f, 1f));
+        }
+
+        [Fact]
+        public void ATimersProgressFollowsItsTweenOverFramesAndItsEndRunsTheCompletionOnce()
+        {
+            EngineLoop.Reset();
+            var timer = new Utils.Timer();
+            var completions = 0;
+
+            timer.Begin(1f, () => completions++);
+            EngineLoop.Run(25);
+
+            Assert.Equal(0.5f, timer.Progress, 2);
+            Assert.Equal(0.5f, timer.PassedTime, 2);
+            Assert.Equal(0.5f, timer.LostTime, 2);
+            Assert.Equal(0, completions);
+
+            EngineLoop.Run(30);
+            Assert.Equal(1f, timer.Progress);
+            Assert.Equal(1, completions);
+
+            var aborted = new Utils.Timer();
+            aborted.Begin(1f, () => completions++);
+            EngineLoop.Run(10);
+            aborted.Abort();
+            EngineLoop.Run(60);
+            Assert.Equal(0.2f, aborted.Progress, 2);
+            Assert.Equal(1, completions);
+        }
+
+        [Fact]
+        public void TurningTheSoundOffInTheSettingsSilencesMasterAudioAndTurningItOnRestoresIt()
+        {
+            StartFresh();
+            PlayerPrefs.DeleteKey("SoundLevel");
+            PlayerPrefs.DeleteKey("SoundLevel_preset");
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            var settings = Placeholders.Create<SettingsUI>();
+            EngineLoop.Frame();
+            var soundToggle = settings.transform.Find("_soundToggle").GetComponent<Toggle>();
+            Assert.False(soundToggle.isOn);
+
+            soundToggle.isOn = true;
+
+            Assert.Equal(0f, MasterAudio.MasterVolumeLevel);
+            Assert.Equal(0f, MasterAudio.PlaylistMasterVolume);
+            Assert.Equal(0f, PlayerPrefs.GetFloat("SoundLevel"));
+
+            soundToggle.isOn = false;
+
+            Assert.Equal(1f, MasterAudio.MasterVolumeLevel);
+            Assert.Equal(1f, MasterAudio.PlaylistMasterVolume);
+        }
+
+        [Fact]
+        public void ThePlayersStepsSoundPlaysOnItsTransformWhileItWalksAndStopsWhenItStands()
+        {
+            StartFresh();
+            var player = new GameObject("Player");
+            player.SetActive(false);
+            player.tag = "Player";
+            player.AddComponent<CharacterController>();
+            var steps = player.AddComponent<PlayerStepsSound>();
+            Wire(steps, "_soundData", new SoundData { Name = "Steps" });
+            player.GetComponent<AIPath>().enabled = false;
+            player.SetActive(true);
+            var mover = player.GetComponent<CharacterMover>();
+            EngineLoop.Frame();
+            Assert.False(MasterAudio.IsTransformPlayingSoundGroup("Steps", player.transform));
+
+            mover.SetMoveInputs(new Vector2(0f, 1f), player.transform.position + Vector3.forward, true);
+            EngineLoop.Run(3);
+            Assert.True(MasterAudio.IsTransformPlayingSoundGroup("Steps", player.transform));
+
+            mover.SetMoveInputs(Vector2.zero, player.transform.position + Vector3.forward, true);
+            EngineLoop.Frame();
+            Assert.False(MasterAudio.IsTransformPlayingSoundGroup("Steps", player.transform));
+        }
+
+        [Fact]
+        public void ChoosingAnotherLanguageInTheMenuShowsItsTextsOnTheLabels()
+        {
+            EngineLoop.Reset();
+            PlayerPrefs.DeleteKey("Language");
+            var localization = Placeholders.Create<Localization>();
+            var title = new GameObject("Title").AddComponent<Text>();
+            title.text = "Time";
+            localization.allTexts = new[] { title };
+            var labelObject = new GameObject("TimeLabel");
+            labelObject.SetActive(false);
+            var label = labelObject.AddComponent<Text>();
+            var localized = labelObject.AddComponent<LocalizedText>();
+            Wire(localized, "_label", label);
+            Wire(localized, "_localizationCategory", "Game.");
+            Wire(localized, "_localizationKey", "Time");
+            labelObject.SetActive(true);
+            EngineLoop.Frame();
+            Assert.Equal("en-GB", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            Assert.Equal("Time", label.text);
+
+            var dropdown = new GameObject("Languages").AddComponent<Dropdown>();
+            dropdown.AddOptions(new[] { "en-GB", "ru" }.Select(code => new Dropdown.OptionData(code)).ToList());
+            dropdown.value = 1;
+            localization.SetLocale(dropdown);
+
+            Assert.Equal("ru", Localization.CurrentLocale);
+            Assert.Equal("Время", label.text);
+            Assert.Equal("Время", title.text);
+            Assert.Equal("Недостаточно денег!", Localization.GetValueWithinCategory("Error.", "Not enough money!"));
+            Object.Destroy(localization.gameObject);
+            PlayerPrefs.DeleteKey("Language");
+        }
+    }
+}
