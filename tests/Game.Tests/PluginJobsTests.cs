@@ -13,7 +13,6 @@ using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -239,7 +238,6 @@ namespace Game.Tests
             Assert.Equal("Время", label.text);
             Assert.Equal("Время", title.text);
             Assert.Equal("Недостаточно денег!", Localization.GetValueWithinCategory("Error.", "Not enough money!"));
-            Object.Destroy(localization.gameObject);
             PlayerPrefs.DeleteKey("Language");
         }
     }
