@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.Modules;
 using Anal;
-using ConcreteSharedLogic.Components;
-using ConcreteSharedLogic.Services.Settings;
 using DarkTonic.MasterAudio;
 
 namespace SimpleUI
