@@ -5,7 +5,6 @@ using SimpleUI;
 using SimpleUI.Inventory;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
-using Core.Tutorial;
 using Core.Character.FirstPersonHands;
 
 namespace Tutorial {

@@ -1,4 +1,3 @@
-using Core.InputSpace;
 using Core.Settings;
 using CustomInput;
 using UnityEngine;

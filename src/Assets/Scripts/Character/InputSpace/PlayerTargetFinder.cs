@@ -1,5 +1,4 @@
 using Core.Environments;
-using Core.InputSpace;
 using CustomInput;
 using UnityEngine;
 using UnityEngine.AI;
