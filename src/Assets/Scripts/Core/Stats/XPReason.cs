@@ -1,0 +1,7 @@
+namespace Core.Stats
+{
+    // Why an object gives experience to the player; set in the inspector of an XPReceiver, no value is named in code.
+    public enum XPReason
+    {
+    }
+}
