@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using SharedLogic.ConcreteSharedLogic.src.Items.IslandChests;
+using static SharedLogic.ConcreteSharedLogic.src.Items.IslandChests;
 using UnityEngine;
 
 public class ChestVFX : MonoBehaviour
