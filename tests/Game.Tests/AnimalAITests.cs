@@ -1,0 +1,72 @@
+using Core.Character;
+using Core.Character.AI;
+using Pathfinding;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class AnimalAITests
+    {
+        // An animal that flees, as its prefab has it: its components in place before it wakes.
+        private static SafetyInput CreateAnimal(Vector3 position)
+        {
+            var animal = new GameObject("Animal");
+            animal.SetActive(false);
+            animal.transform.position = position;
+            animal.AddComponent<Animator>();
+            animal.AddComponent<AIPath>();
+            animal.AddComponent<AIDestinationSetter>();
+            var input = animal.AddComponent<SafetyInput>();
+            animal.SetActive(true);
+            return input;
+        }
+
+        private static void CreatePlayer(Vector3 position)
+        {
+            var player = new GameObject("Player");
+            player.tag = "Player";
+            player.transform.position = position;
+        }
+
+        [Fact]
+        public void AnAnimalRunsFromThePlayerWhoComesNearAndPicksAnotherPointWhenItCannotGetAway()
+        {
+            EngineLoop.Reset();
+            var animal = CreateAnimal(Vector3.zero);
+            EngineLoop.Run(3);
+            Assert.False(animal.GetFleed());
+            Assert.Null(animal.GetDestSetter().target);
+            Assert.False(animal.GetAIPath().canMove);
+
+            CreatePlayer(new Vector3(0f, 0f, 2f));
+            EngineLoop.Frame();
+            Assert.True(animal.GetFleed());
+            Assert.True(animal.GetAIPath().canMove);
+            var destination = animal.GetDestSetter().target;
+            Assert.NotNull(destination);
+            Assert.True(Vector3.Distance(destination.position, Vector3.zero) <= 50f);
+
+            // The stand-in path does not move it: after a second of standing it gives that point up and runs for another.
+            EngineLoop.Run((int)System.Math.Ceiling(1f / Time.deltaTime) + 3);
+            Assert.True(destination == null);
+            Assert.True(animal.GetFleed());
+            Assert.NotNull(animal.GetDestSetter().target);
+        }
+
+        [Fact]
+        public void AnAnimalOutOfSightBeyondTheNearRadiusIsNotStartled()
+        {
+            EngineLoop.Reset();
+            var animal = CreateAnimal(Vector3.zero);
+            CreatePlayer(new Vector3(0f, 0f, -5f));
+            EngineLoop.Run(3);
+            Assert.False(animal.GetFleed());
+
+            animal.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            EngineLoop.Frame();
+            Assert.True(animal.GetFleed());
+        }
+    }
+}
