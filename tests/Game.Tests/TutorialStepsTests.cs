@@ -1,0 +1,61 @@
+using ConcreteSharedLogic.src;
+using Core.Character.FirstPersonHands;
+using Core.Character.InputSpace;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using Tutorial;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class TutorialStepsTests : System.IDisposable
+    {
+        // The steps lock the player's movement in statics; unlock it for the tests that follow.
+        public void Dispose()
+        {
+            PlayerInput.IsLockMove = false;
+            FirstPersonControl.IsLockMove = false;
+        }
+
+        private static TutorialModule StartTutorialAt(TutorialStep step)
+        {
+            EngineLoop.Reset();
+            EngineLoop.Frame();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            logic.DeleteSave();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            SceneManager.LoadScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            var tutorial = logic.SharedLogic.Get<TutorialModule>();
+            tutorial.SetStep(step);
+            Placeholders.Create<BorderManager>();
+            Placeholders.Create<TutorialManager>();
+            return tutorial;
+        }
+
+        [Fact]
+        public void ClosingTheContainerLeadsTheTutorialToOpeningTheInventory()
+        {
+            var tutorial = StartTutorialAt(TutorialStep.CloseContainer);
+            EngineLoop.Frame();
+            Assert.True(PlayerInput.IsLockMove);
+
+            // The container's inventory screen is not open: the player has closed it.
+            EngineLoop.Frame();
+            Assert.Equal(TutorialStep.OpenInvetory, tutorial.GetStep());
+        }
+
+        [Fact]
+        public void LeavingThePirateChestBeforeTakingItsLootSendsTheTutorialBackToOpeningIt()
+        {
+            var tutorial = StartTutorialAt(TutorialStep.GetPirateLoot);
+            EngineLoop.Frame();
+            Assert.True(FirstPersonControl.IsLockMove);
+
+            EngineLoop.Frame();
+            Assert.Equal(TutorialStep.OpenPirateContainer, tutorial.GetStep());
+        }
+    }
+}
