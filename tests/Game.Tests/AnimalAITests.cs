@@ -1,5 +1,7 @@
+using Core.Audio;
 using Core.Character;
 using Core.Character.AI;
+using MiniMap;
 using Pathfinding;
 using UnityEngine;
 using Xunit;
@@ -67,6 +69,26 @@ namespace Game.Tests
             animal.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
             EngineLoop.Frame();
             Assert.True(animal.GetFleed());
+        }
+
+        [Fact]
+        public void AKilledAnimalStopsThinkingAndMovingAndShowsDeadOnTheMiniMap()
+        {
+            EngineLoop.Reset();
+            var miniMap = Placeholders.Create<MiniMapMain>();
+            miniMap._materialForMiniMapUnit = Resources.Load<Material>("Materials/MiniMapUnit");
+            var animal = CreateAnimal(Vector3.zero);
+            var body = animal.gameObject;
+            body.AddComponent<MiniMapReceiver>();
+            body.AddComponent<IslandObjectSoundController>();
+            var dieController = body.AddComponent<SafetyAnimalDieContorller>();
+            EngineLoop.Run(2);
+
+            ((IDieController)dieController).Die();
+            Assert.False(animal.enabled);
+            Assert.False(animal.GetAIPath().enabled);
+            Assert.False(body.GetComponent<IslandObjectSoundController>().enabled);
+            Assert.True(body.GetComponent<MiniMapReceiver>()._mapUnit._isLockRotation);
         }
     }
 }
