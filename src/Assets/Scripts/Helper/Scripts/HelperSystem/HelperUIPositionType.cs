@@ -1,6 +1,0 @@
-namespace HelperSystem
-{
-    public enum HelperUIPositionType
-    {
-    }
-}
