@@ -1,5 +1,5 @@
-using System;
 using FSM;
+using GALMEZA;
 using Pathfinding;
 using UnityEngine;
 
@@ -103,20 +103,13 @@ namespace Core.Character.AI
                 return false;
             }
 
-            Vector3 toPlayer = player.transform.position - transform.position;
-            float distance = toPlayer.magnitude;
+            float distance = Vector3.Distance(player.transform.position, transform.position);
             if (distance < minRadius)
             {
                 return true;
             }
-            if (distance >= maxRadius)
-            {
-                return false;
-            }
 
-            Vector3 forward = transform.forward;
-            float cos = (forward.x * toPlayer.x + forward.y * toPlayer.y + forward.z * toPlayer.z) / (forward.magnitude * distance);
-            return cos >= Math.Cos(fovAngle * 0.5f * Mathf.Deg2Rad);
+            return distance < maxRadius && InFOV.IsInFOVInAngles(transform, player.transform, fovAngle);
         }
     }
 }
