@@ -64,11 +64,8 @@ namespace Core.Environments
 
             var mobDef = GetMobDef();
             _health = System.Math.Max(0f, _health - value);
-            if (FindObjectOfType<DamageShower>() != null)
-            {
-                DamageShower.Notify(GameLocalization.Localize(mobDef.GetNameKey()), _health, mobDef.HP, value,
-                    IsAgressive() ? EnemyType.Aggressive : EnemyType.Neutral);
-            }
+            DamageShower.Notify(GameLocalization.Localize(mobDef.GetNameKey()), _health, mobDef.HP, value,
+                IsAgressive() ? EnemyType.Aggressive : EnemyType.Neutral);
 
             if (_health <= 0f)
             {
