@@ -1,22 +1,23 @@
 public static class SocialManager
 {
-    private static ISocial _social = new SignedOutSocial();
+    private static readonly ISocial _social = new GooglePlaySocial();
 
     public static ISocial ISocial
     {
         get { return _social; }
     }
 
-    private sealed class SignedOutSocial : ISocial
+    // The player's Google Play account, once the connection to Google Play is made.
+    private sealed class GooglePlaySocial : ISocial
     {
         public bool IsAuthenticated()
         {
-            return false;
+            return GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED;
         }
 
         public string GetId()
         {
-            return string.Empty;
+            return IsAuthenticated() ? GooglePlayManager.Instance.currentAccount : string.Empty;
         }
     }
 }
