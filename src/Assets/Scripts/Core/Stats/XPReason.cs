@@ -1,6 +1,6 @@
 namespace Core.Stats
 {
-    // Why an object gives experience to the player; set in the inspector of an XPReceiver, no value is named in code.
+    // Why an object gives experience to the player; set in the inspector of an XPReceiver.
     public enum XPReason
     {
     }
