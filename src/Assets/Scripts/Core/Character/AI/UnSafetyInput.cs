@@ -15,11 +15,6 @@ namespace Core.Character.AI
             get { return _isAgressive; }
         }
 
-        public void SetAgression(bool isAgressive)
-        {
-            _isAgressive = isAgressive;
-        }
-
         private void OnEnable()
         {
             UnSafetyEnemyList.Add(this);
