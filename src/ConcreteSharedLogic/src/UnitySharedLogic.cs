@@ -48,8 +48,7 @@ namespace ConcreteSharedLogic.src
             var bytes = Serializer.Serialize(SharedLogic.GetSaveData());
             var tempPath = SavePath + ".tmp";
             File.WriteAllBytes(tempPath, bytes);
-            File.Copy(tempPath, SavePath, true);
-            File.Delete(tempPath);
+            File.Move(tempPath, SavePath, true);
         }
 
         public void DeleteSave()
