@@ -65,12 +65,12 @@ namespace SimpleUI.Inventory
                 return false;
             }
 
-            if (StorageIndex == InventoryStorage.EquipmentId && SlotOf(element.Item) != IndexOfStack)
+            if (StorageIndex == InventoryStorage.EquipmentId && EquipmentModule.SlotFor(element.Item) != IndexOfStack)
             {
                 return false;
             }
 
-            return element.StorageIndex != InventoryStorage.EquipmentId || Item == null || SlotOf(Item) == element.IndexOfStack;
+            return element.StorageIndex != InventoryStorage.EquipmentId || Item == null || EquipmentModule.SlotFor(Item) == element.IndexOfStack;
         }
 
         public void RecieveGameItem(IGameItemReciever sender)
@@ -92,23 +92,6 @@ namespace SimpleUI.Inventory
         private GameItemsStack GetStack()
         {
             return Storages.GetAllElements(StorageIndex)[IndexOfStack];
-        }
-
-        // The equipment slot an item belongs in: armor by its type, tools in the weapon slot, food in the fast slot; -1 for none.
-        public static int SlotOf(GameItem item)
-        {
-            ArmorDef armor = item as ArmorDef;
-            if (armor != null)
-            {
-                return (int)armor.Type;
-            }
-
-            if (item is ToolsGameItem)
-            {
-                return (int)EquipType.weapon;
-            }
-
-            return item is Consumables ? (int)EquipType.fastslot : -1;
         }
     }
 }

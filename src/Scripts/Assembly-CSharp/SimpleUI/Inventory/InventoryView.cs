@@ -158,7 +158,7 @@ namespace SimpleUI.Inventory
                 return;
             }
 
-            int slot = InventoryElement.SlotOf(element.Item);
+            int slot = EquipmentModule.SlotFor(element.Item);
             if (slot >= 0)
             {
                 storages.Swap(element.StorageIndex, InventoryStorage.EquipmentId, element.IndexOfStack, slot);

@@ -18,7 +18,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
         private Action _onChange = () => { };
         private bool _cheatingMovement;
 
-        private const int SlotsCount = (int)EquipType.fastslot + 1;
+        internal const int SlotsCount = (int)EquipType.fastslot + 1;
 
         public EquipmentModule(SharedLogicCore sharedLogic) : base(sharedLogic)
         {
@@ -194,7 +194,8 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
             return put;
         }
 
-        private static int SlotFor(GameItem item)
+        // The equipment slot an item belongs in: armor by its type, tools in the weapon slot, food in the fast slot; -1 for none.
+        public static int SlotFor(GameItem item)
         {
             var armor = item as ArmorDef;
             if (armor != null)

@@ -40,7 +40,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules.SavesMigrationsData
             }
 
             var old = Serializer.Deserialize<EquipmentModuleStateOld>(data);
-            var equips = GameItemStorage.CreateByCapacity((int)EquipType.fastslot + 1);
+            var equips = GameItemStorage.CreateByCapacity(EquipmentModule.SlotsCount);
             if (old.Equips != null)
             {
                 foreach (var pair in old.Equips)
