@@ -119,13 +119,11 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
         [SharedLogicCommand]
         internal bool RessurectByBlackLabel()
         {
-            var marks = SharedLogic.Get<BlackMarkModule>();
-            if (marks.GetMarksAmount() < RessurectionMarksCost)
+            if (!SharedLogic.Get<BlackMarkModule>().SpendMarks(RessurectionMarksCost))
             {
                 return false;
             }
 
-            marks.SpendMarks(RessurectionMarksCost);
             if (State.DieInfo != null)
             {
                 var storages = SharedLogic.Get<StoragesModule>();
