@@ -196,15 +196,22 @@ namespace Anal
         private static string Describe<TKey, TValue>(Dictionary<TKey, TValue> values)
         {
             if (values == null)
+            {
                 return string.Empty;
+            }
+
             var builder = new StringBuilder();
             foreach (var pair in values)
             {
                 if (builder.Length > 0)
+                {
                     builder.Append(',');
+                }
+
                 var info = pair.Value as TradeIteInfo;
                 builder.Append(pair.Key).Append(':').Append(info != null ? info.Added + "/" + info.Needed : pair.Value.ToString());
             }
+
             return builder.ToString();
         }
 
@@ -216,9 +223,13 @@ namespace Anal
             {
                 eventParams.AddParam(pair.Key, pair.Value);
                 if (label.Length > 0)
+                {
                     label.Append(';');
+                }
+
                 label.Append(pair.Key).Append('=').Append(pair.Value);
             }
+
             DevToDev.Analytics.CustomEvent(eventName, eventParams);
             GoogleAnalyticsService.SendEvent(Category, eventName, label.ToString());
         }
