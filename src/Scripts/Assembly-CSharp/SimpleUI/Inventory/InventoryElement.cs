@@ -1,7 +1,6 @@
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.Items;
-using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using TMPro;
 using UI.Data;
