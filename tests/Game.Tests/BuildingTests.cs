@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
@@ -15,6 +14,7 @@ using SharedLogic.Core;
 using SimpleUI;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -23,18 +23,9 @@ namespace Game.Tests
     {
         private static SharedLogicCore StartFresh()
         {
-            var logic = Start();
-            logic.DeleteSave();
-            return logic.SharedLogic;
-        }
-
-        private static UnitySharedLogic Start()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            var logic = TestGame.StartFresh();
             Placeholders.Create<SimpleUI.SimpleUI>();
-            return logic;
+            return logic.SharedLogic;
         }
 
         // The furniture prefab as the game keeps it: a root tagged Furniture, the (disabled) FurnUnit on a child.
@@ -50,12 +41,6 @@ namespace Game.Tests
             }
 
             return prefab;
-        }
-
-        // An inspector value of a prefab's component.
-        private static void SetSerialized(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         // The island's map objects, their prefabs carrying the island object (and for chests the box) components.
@@ -103,6 +88,7 @@ namespace Game.Tests
             UnitySharedLogic.Instance.Save();
 
             Start();
+            Placeholders.Create<SimpleUI.SimpleUI>();
             FurniturePrefab("chest_wood");
             Placeholders.Create<FurnSaver>();
             EngineLoop.Frame();
@@ -275,12 +261,12 @@ namespace Game.Tests
                 levels[i] = new BuildLevel();
                 var body = Resources.Load<GameObject>("Builds/Found_body_" + i);
                 var preBody = Resources.Load<MeshRenderer>("Builds/Found_prebody_" + i).gameObject;
-                SetSerialized(levels[i], "_buildBody", body);
-                SetSerialized(levels[i], "_preBuildBody", preBody);
+                SetField(levels[i], "_buildBody", body);
+                SetField(levels[i], "_preBuildBody", preBody);
             }
-            SetSerialized(prefab, "_levels", levels);
+            SetField(prefab, "_levels", levels);
             var prefabInteraction = prefab.gameObject.AddComponent<BuildInteraction>();
-            SetSerialized(prefabInteraction, "_buildType", BuildType.Found);
+            SetField(prefabInteraction, "_buildType", BuildType.Found);
 
             var unit = Object.Instantiate(prefab);
             EngineLoop.Frame();
@@ -302,7 +288,7 @@ namespace Game.Tests
             Placeholders.Create<BuildingShower>();
             var prefab = Resources.Load<BuildUnit>("Builds/Found");
             var interaction = prefab.gameObject.AddComponent<BuildInteraction>();
-            SetSerialized(interaction, "_buildType", BuildType.Found);
+            SetField(interaction, "_buildType", BuildType.Found);
             var unit = Object.Instantiate(prefab);
             var inventory = core.Get<PlayerInventoryModule>();
             inventory.Add("plank", 3);

@@ -10,24 +10,15 @@ using Core.Stats;
 using Core.Weapons;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.Core;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class CharacterTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
-            return logic.SharedLogic;
-        }
-
         // The player's body as its prefab has it: tagged, with its components in place before it wakes.
         private static GameObject CreatePlayer(params System.Type[] components)
         {
@@ -45,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void TheStatsTickerLowersHungerAndThirstOverFrames()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
             var player = CreatePlayer(typeof(Animator), typeof(SharedLogicPlayerStats), typeof(StatsTicker));
             var stats = player.GetComponent<SharedLogicPlayerStats>();
@@ -68,7 +59,7 @@ namespace Game.Tests
         [Fact]
         public void TheStatsTickerWaitsForTheTutorialToEnd()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var player = CreatePlayer(typeof(Animator), typeof(SharedLogicPlayerStats), typeof(StatsTicker));
             var hunger = core.Get<PlayerStatsModule>().GetHunger();
 
@@ -86,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void AMeleeBlowOnAMobDamagesItAndWearsTheWeapon()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var equipment = core.Get<EquipmentModule>();
             Assert.Equal(1, equipment.Add("axe_stone", 1));
 
@@ -159,7 +150,7 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersDeathIsRegisteredAndTheDeadPopUpResurrectsForABlackMark()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var inventory = core.Get<PlayerInventoryModule>();
             var islands = core.Get<IslandObjectsModule>();
             var marks = core.Get<BlackMarkModule>();
@@ -192,7 +183,7 @@ namespace Game.Tests
         [Fact]
         public void ThePlayerMovesWithTheEquipmentsSpeed()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var player = CreatePlayer(typeof(CharacterController), typeof(CharacterMover));
             var mover = player.GetComponent<CharacterMover>();
             Assert.True(mover.IsPlayer);

@@ -1,31 +1,16 @@
-using System.Reflection;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.Modules;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class CheatsAndSettingsTests
     {
-        private static UnitySharedLogic StartFresh()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
-            return logic;
-        }
-
-        private static void Tap(Component owner, string buttonName)
-        {
-            var button = (Button)owner.GetType().GetField(buttonName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-            button.onClick.Invoke();
-        }
-
         [Fact]
         public void TakingAQuestFromTheCheatPanelFulfilsItsRequirements()
         {
@@ -35,7 +20,7 @@ namespace Game.Tests
             Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
 
             // The first quest of the list, quest_chop, requires quest_first_axe done (GreaterEqual).
-            Tap(cheats, "_takeQuest");
+            TapField(cheats, "_takeQuest");
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
         }
 
@@ -47,7 +32,7 @@ namespace Game.Tests
             var button = Placeholders.Create<SimpleUI.SettingsButton>();
             EngineLoop.Frame();
 
-            Tap(button, "_button");
+            TapField(button, "_button");
             EngineLoop.Frame();
             Assert.True(SimpleUI.SimpleUI.Instance.Get<SettingsUI>().gameObject.activeInHierarchy);
         }

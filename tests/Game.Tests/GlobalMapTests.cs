@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
@@ -14,6 +13,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -38,10 +38,7 @@ namespace Game.Tests
         // the raft, the energy, the travel manager and the map's UI; then the first frame starts them.
         private static MapScene OpenMap(Action<SharedLogicCore> beforeOpening = null)
         {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
+            var logic = StartFresh();
             beforeOpening?.Invoke(logic.SharedLogic);
 
             Placeholders.Create<SimpleUI.SimpleUI>();
@@ -76,16 +73,6 @@ namespace Game.Tests
             return island;
         }
 
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        private static void Tap(Component screen, string buttonName)
-        {
-            screen.transform.Find(buttonName).GetComponent<Button>().onClick.Invoke();
-        }
-
         // Changes a running module's state as time passing would.
         private static void ChangeState<TState>(object module, Action<TState> change)
         {
@@ -109,7 +96,7 @@ namespace Game.Tests
             TravelManager.instance.ShowStartTripInformationCanvas(map.Palm.nameKey);
             Assert.True(startTrip.transform.Find("_panel").gameObject.activeSelf);
             Assert.Equal(route.EnergyNeeded.ToString(), startTrip.transform.Find("_energyNeeded").GetComponent<TextMeshProUGUI>().text);
-            Tap(startTrip, "_startTripButton");
+            TapChild(startTrip, "_startTripButton");
 
             Assert.Equal(100 - route.EnergyNeeded, map.Core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.True(travel.GetIsTravel());
@@ -131,7 +118,7 @@ namespace Game.Tests
             Assert.False(map.Raft.IsMoving);
             Assert.True(onIsland.transform.Find("_content").gameObject.activeSelf);
 
-            Tap(onIsland, "_button");
+            TapChild(onIsland, "_button");
             Assert.Equal("SceneLoader", SceneManager.GetActiveScene().name);
             Assert.Equal(1, map.Core.Get<StatisticModule>().GetStatisticCount(ActionType.Travel, "Island_1"));
         }
@@ -147,13 +134,13 @@ namespace Game.Tests
             TravelManager.instance.ShowStartTripInformationCanvas(map.Palm.nameKey);
             Assert.Equal(2, routeLine.positionCount);
             Assert.False(startTrip.transform.Find("_startTripButton").GetComponent<Button>().interactable);
-            Tap(startTrip, "_startTripButton");
+            TapChild(startTrip, "_startTripButton");
             EngineLoop.Run(5);
             Assert.False(travel.GetIsTravel());
             Assert.Equal(5, map.Core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.Equal(HomePosition, map.Raft.transform.position);
 
-            Tap(startTrip, "_closeButton");
+            TapChild(startTrip, "_closeButton");
             Assert.Equal(0, routeLine.positionCount);
             Assert.False(startTrip.transform.Find("_panel").gameObject.activeSelf);
         }

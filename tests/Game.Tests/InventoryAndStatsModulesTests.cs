@@ -1,41 +1,23 @@
 using System;
-using System.Collections.Generic;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.Core;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class InventoryAndStatsModulesTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
-            return logic.SharedLogic;
-        }
-
-        private static List<T> Record<T>(SharedLogicCore logic, out Action<T> handler)
-        {
-            var events = new List<T>();
-            handler = e => events.Add(e);
-            logic.EventManager.SubscribeTo(handler);
-            return events;
-        }
-
         [Fact]
         public void ItemsStackUpToTheirStackSizeSpillIntoFreeStacksAndAFullInventoryRefusesMore()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var inventory = logic.Get<PlayerInventoryModule>();
-            var added = Record<PlayerInventoryItemAddEvent>(logic, out var onAdd);
+            var added = Collect<PlayerInventoryItemAddEvent>(logic);
             var capacity = inventory.GetMaxCapacity();
 
             Assert.Equal(25, inventory.Add("wood", 25));
@@ -56,13 +38,12 @@ namespace Game.Tests
             Assert.Equal(20, inventory.Count("wood"));
             Assert.Equal(1, inventory.GetFreeStacksCount());
             Assert.Equal(3, added.Count);
-            GC.KeepAlive(onAdd);
         }
 
         [Fact]
         public void CoinsAndBlackMarksAddedToTheInventoryBecomeMoneyAndMarks()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var inventory = logic.Get<PlayerInventoryModule>();
 
             Assert.Equal(30, inventory.Add("coins", 30));
@@ -76,11 +57,11 @@ namespace Game.Tests
         [Fact]
         public void EquippingFromTheInventoryAndWearingAWeaponDownByAttacks()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var inventory = logic.Get<PlayerInventoryModule>();
             var equipment = logic.Get<EquipmentModule>();
-            var weaponChanges = Record<WeaponChangeEvent>(logic, out var onWeapon);
-            var broken = Record<SomethingBrokenEvent>(logic, out var onBroken);
+            var weaponChanges = Collect<WeaponChangeEvent>(logic);
+            var broken = Collect<SomethingBrokenEvent>(logic);
             Assert.Equal(EquipmentModule.HandsId, equipment.GetWeaponInfo().Id);
 
             inventory.Add("axe_stone", 1);
@@ -104,14 +85,12 @@ namespace Game.Tests
             Assert.Equal("axe_stone", Assert.Single(broken).ID);
             Assert.Equal(2, weaponChanges.Count);
             Assert.Equal(EquipmentModule.HandsId, equipment.GetWeaponInfo().Id);
-            GC.KeepAlive(onWeapon);
-            GC.KeepAlive(onBroken);
         }
 
         [Fact]
         public void AnItemAddedToTheEquipmentGoesToTheSlotOfItsKind()
         {
-            var equipment = StartFresh().Get<EquipmentModule>();
+            var equipment = StartFresh().SharedLogic.Get<EquipmentModule>();
 
             Assert.Equal(1, equipment.Add("boots_leather", 1));
             Assert.Equal(0, equipment.Add("helm_leather", 0));
@@ -128,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void ArmorAbsorbsPartOfABlowAndWears()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var stats = logic.Get<PlayerStatsModule>();
             var equipment = logic.Get<EquipmentModule>();
             equipment.Add("shirt_leather", 1);
@@ -142,10 +121,10 @@ namespace Game.Tests
         [Fact]
         public void TheFastSlotConsumableFeedsThePlayer()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var stats = logic.Get<PlayerStatsModule>();
             var equipment = logic.Get<EquipmentModule>();
-            var slotChanges = Record<FastUsageSlotChangeEvent>(logic, out var onSlot);
+            var slotChanges = Collect<FastUsageSlotChangeEvent>(logic);
             equipment.Add("coconut", 2);
             stats.AddHunger(-50);
             stats.AddThirst(-50);
@@ -156,15 +135,14 @@ namespace Game.Tests
             Assert.Equal(60f, stats.GetThirst());
             Assert.Equal(1, equipment.GetInfo().GetEquip(EquipType.fastslot).Count);
             Assert.Equal(2, slotChanges.Count);
-            GC.KeepAlive(onSlot);
         }
 
         [Fact]
         public void MoneyIsSpentOnlyWhenEnoughIsThere()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var money = logic.Get<MoneyModule>();
-            var refused = Record<SpendMoneyFalseEvent>(logic, out var onRefused);
+            var refused = Collect<SpendMoneyFalseEvent>(logic);
             money.AddMoney(20);
 
             Assert.False(money.SpendMoney(25));
@@ -173,13 +151,12 @@ namespace Game.Tests
 
             Assert.True(money.SpendMoney(20));
             Assert.Equal(0, money.GetMoneyAmount());
-            GC.KeepAlive(onRefused);
         }
 
         [Fact]
         public void BlackMarksAreSpentOnlyWhenEnoughAreThereAndStopAtTheShopLimit()
         {
-            var marks = StartFresh().Get<BlackMarkModule>();
+            var marks = StartFresh().SharedLogic.Get<BlackMarkModule>();
             marks.AddMark(2);
 
             Assert.False(marks.SpendMarks(3));
@@ -195,11 +172,11 @@ namespace Game.Tests
         [Fact]
         public void HungerAndThirstFallAndDamageLowersHealthWithTheirEvents()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var stats = logic.Get<PlayerStatsModule>();
-            var starved = Record<PlayerStatsStarvedEvent>(logic, out var onStarved);
-            var dehydrated = Record<PlayerStatsDehydratedEvent>(logic, out var onDehydrated);
-            var health = Record<PlayerStatsHealthChangedEvent>(logic, out var onHealth);
+            var starved = Collect<PlayerStatsStarvedEvent>(logic);
+            var dehydrated = Collect<PlayerStatsDehydratedEvent>(logic);
+            var health = Collect<PlayerStatsHealthChangedEvent>(logic);
 
             stats.AddHunger(-60);
             stats.AddThirst(-30);
@@ -225,17 +202,14 @@ namespace Game.Tests
             stats.Reset();
             Assert.Equal(new[] { 100f, 100f, 100f }, new[] { stats.GetHunger(), stats.GetThirst(), stats.GetHealth() });
             Assert.Equal(3, health.Count);
-            GC.KeepAlive(onStarved);
-            GC.KeepAlive(onDehydrated);
-            GC.KeepAlive(onHealth);
         }
 
         [Fact]
         public void SkillPointsAreConsumedOnlyWhenEnoughAreThere()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var points = logic.Get<SkillpointsModule>();
-            var updates = Record<SkillPointsUpdateEvent>(logic, out var onUpdate);
+            var updates = Collect<SkillPointsUpdateEvent>(logic);
 
             Assert.False(points.Consume(1));
             points.AddPoints(3);
@@ -244,13 +218,12 @@ namespace Game.Tests
 
             Assert.Equal(1u, points.GetPoints());
             Assert.Equal(2, updates.Count);
-            GC.KeepAlive(onUpdate);
         }
 
         [Fact]
         public void TheProStartGiftIsGivenOnce()
         {
-            var logic = StartFresh();
+            var logic = StartFresh().SharedLogic;
             var pro = logic.Get<ProVersionModule>();
 
             Assert.True(pro.GetStartGift());

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
@@ -13,6 +12,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -21,10 +21,7 @@ namespace Game.Tests
     {
         private static SharedLogicCore StartFresh()
         {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
+            var logic = TestGame.StartFresh();
             Placeholders.Create<SimpleUI.SimpleUI>();
             return logic.SharedLogic;
         }
@@ -229,8 +226,7 @@ namespace Game.Tests
             var sample = Placeholders.Create<CommonTradeElementWithCount>();
             sample.gameObject.AddComponent<UIGameItemTouchHandler>();
             sample.gameObject.SetActive(false);
-            typeof(CommonTradeREqurrementsController).GetField("_tradeElementWithCountSample", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(requirements, sample);
+            SetField(requirements, "_tradeElementWithCountSample", sample);
 
             view.ShowWithTrade(tradeId, "prebuild_workbench");
             var plankRequirement = requirements.GetComponentsInChildren<CommonTradeElementWithCount>(true).Single(e => e != sample);

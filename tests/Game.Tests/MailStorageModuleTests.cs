@@ -1,35 +1,21 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
 using SharedLogic;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.Core;
 using SharedLogic.Extensions;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class MailStorageModuleTests
     {
-        private static SharedLogicCore Start(bool fresh)
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            if (fresh)
-            {
-                logic.DeleteSave();
-            }
-
-            return logic.SharedLogic;
-        }
-
         private static MailObject Mail(string itemId, int count, long startTime, long lifeTime, bool isFromShop = false)
         {
             var mail = new MailObject { ItemId = itemId, Count = new SafeInt(), StartTime = startTime, lifeTime = lifeTime, IsFromShop = isFromShop };
@@ -51,16 +37,13 @@ namespace Game.Tests
                     Mail("stone", 3, now - 1000, 60)
                 }
             };
-            File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(new SaveData
+            WriteSave(new ConcurrentDictionary<int, byte[]>
             {
-                _savedSates = new ConcurrentDictionary<int, byte[]>
-                {
-                    [typeof(MailStorageModule).ComputeHash()] = Serializer.Serialize(state),
-                    [typeof(SavesMigrationModule).ComputeHash()] = Serializer.Serialize(new SavesMigrationModuleState { Version = SavesMigrationModule.CurrentVersion })
-                }
-            }));
+                [typeof(MailStorageModule).ComputeHash()] = Serializer.Serialize(state),
+                [typeof(SavesMigrationModule).ComputeHash()] = Serializer.Serialize(new SavesMigrationModuleState { Version = SavesMigrationModule.CurrentVersion })
+            });
 
-            var logic = Start(false);
+            var logic = Start().SharedLogic;
             var mail = logic.Get<MailStorageModule>();
             var stone = mail.GetAllItems().Find(m => m.ItemId == "stone");
             Assert.InRange(mail.GetTimeLeft(stone), 58, 59);
@@ -78,11 +61,9 @@ namespace Game.Tests
         [Fact]
         public void RewardsGoToTheirModulesAndShopItemsNeverExpire()
         {
-            var logic = Start(true);
+            var logic = StartFresh().SharedLogic;
             var mail = logic.Get<MailStorageModule>();
-            var updates = 0;
-            Action<MailStorageUpdatedEvent> onUpdate = e => updates++;
-            logic.EventManager.SubscribeTo(onUpdate);
+            var updates = Collect<MailStorageUpdatedEvent>(logic);
 
             mail.AddItem("coins", 40, "shop_coins_small");
             mail.AddItem("coins", 20, "DailyReward", false);
@@ -96,13 +77,12 @@ namespace Game.Tests
             Assert.Equal(long.MaxValue, mail.GetTimeLeft(wood));
             Assert.True(mail.GetAllItems().Find(m => m.ItemId == "lootbox_common").IsLootBox);
             Assert.Equal(long.MaxValue, mail.GetTimeLeft(mail.GetAllItems().Find(m => m.ItemId == "lootbox_common")));
-            Assert.Equal(3, updates);
+            Assert.Equal(3, updates.Count);
 
             mail.AddLootbox("lootbox_common", 3, "LootboxFromShop");
             mail.RemoveItem("lootbox_common", 4);
             Assert.Equal(1, mail.GetItemCountByID("lootbox_common"));
             Assert.Equal(3, mail.GetAllItems().Count);
-            GC.KeepAlive(onUpdate);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.src;
 using Core.Audio;
 using Core.Character;
@@ -13,6 +12,7 @@ using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -23,30 +23,6 @@ namespace Game.Tests
     public class PluginJobsTests
     {
         private const int IslandWidth = 256;
-
-        private static UnitySharedLogic StartFresh()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
-            return logic;
-        }
-
-        // Sets a serialized field as the prefab's inspector does.
-        private static void Wire(object target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
-        }
 
         // The island's outline as the artist paints it: red inside a disc in the middle, black around it.
         private static Texture2D DiscForm(int radius)
@@ -70,22 +46,22 @@ namespace Game.Tests
             var island = new GameObject("Island");
             island.SetActive(false);
             var heights = island.AddComponent<IslandHeightsGenerator>();
-            Wire(heights, "_islandForm", form);
-            Wire(heights, "_seed", seed);
+            SetField(heights, "_islandForm", form);
+            SetField(heights, "_seed", seed);
             var mesh = island.AddComponent<IslandMeshGenerator>();
-            Wire(mesh, "_meshFilter", island.AddComponent<MeshFilter>());
-            Wire(mesh, "_meshRenderer", island.AddComponent<MeshRenderer>());
-            Wire(mesh, "_meshCollider", island.AddComponent<MeshCollider>());
+            SetField(mesh, "_meshFilter", island.AddComponent<MeshFilter>());
+            SetField(mesh, "_meshRenderer", island.AddComponent<MeshRenderer>());
+            SetField(mesh, "_meshCollider", island.AddComponent<MeshCollider>());
             var textures = island.AddComponent<IslandTexturesGenerator>();
-            Wire(textures, "_meshRenderer", island.GetComponent<MeshRenderer>());
-            Wire(textures, "_sandGrassCurve", new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(0.2f, 0f, 0f, 0f)));
-            Wire(textures, "_stoneCurve", new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f)));
+            SetField(textures, "_meshRenderer", island.GetComponent<MeshRenderer>());
+            SetField(textures, "_sandGrassCurve", new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(0.2f, 0f, 0f, 0f)));
+            SetField(textures, "_stoneCurve", new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f)));
             var palms = new GameObject("PalmsGenerator");
             palms.transform.SetParent(island.transform);
             var objects = palms.AddComponent<IslandObjectsGenerator>();
-            Wire(objects, "_parentName", "Palms");
-            Wire(objects, "_objects", new[] { palm });
-            Wire(objects, "_seed", seed);
+            SetField(objects, "_parentName", "Palms");
+            SetField(objects, "_objects", new[] { palm });
+            SetField(objects, "_seed", seed);
             var generator = island.AddComponent<IslandGenerator>();
             island.SetActive(true);
             return generator;
@@ -192,7 +168,7 @@ namespace Game.Tests
             player.tag = "Player";
             player.AddComponent<CharacterController>();
             var steps = player.AddComponent<PlayerStepsSound>();
-            Wire(steps, "_soundData", new SoundData { Name = "Steps" });
+            SetField(steps, "_soundData", new SoundData { Name = "Steps" });
             player.GetComponent<AIPath>().enabled = false;
             player.SetActive(true);
             var mover = player.GetComponent<CharacterMover>();
@@ -221,9 +197,9 @@ namespace Game.Tests
             labelObject.SetActive(false);
             var label = labelObject.AddComponent<Text>();
             var localized = labelObject.AddComponent<LocalizedText>();
-            Wire(localized, "_label", label);
-            Wire(localized, "_localizationCategory", "Game.");
-            Wire(localized, "_localizationKey", "Time");
+            SetField(localized, "_label", label);
+            SetField(localized, "_localizationCategory", "Game.");
+            SetField(localized, "_localizationKey", "Time");
             labelObject.SetActive(true);
             EngineLoop.Frame();
             Assert.Equal("en-GB", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);

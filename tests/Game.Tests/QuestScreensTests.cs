@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
@@ -10,6 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -18,27 +18,9 @@ namespace Game.Tests
     {
         private static UnitySharedLogic StartFresh()
         {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
+            var logic = TestGame.StartFresh();
             GameLocalization.ChangeLanguage(GameLocalization.LanguageType.en);
             return logic;
-        }
-
-        // Sets a serialized field as the prefab's inspector does.
-        private static void Wire(Object target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
         }
 
         private static T Child<T>(Component parent, string name) where T : Component
@@ -46,20 +28,15 @@ namespace Game.Tests
             return parent.transform.Find(name).GetComponent<T>();
         }
 
-        private static void Tap(Component parent, string buttonName)
-        {
-            Child<Button>(parent, buttonName).onClick.Invoke();
-        }
-
         // The quest screen's prefab as SimpleUI loads it, with the element prefabs its inspector names.
         private static void WireQuestScreenPrefab()
         {
             var screen = ((GameObject)Resources.Load("UI/QuestManagerUI")).GetComponent<QuestManagerUI>();
-            Wire(screen, "_questListObject", Resources.Load<GameObject>("QuestItem"));
+            SetField(screen, "_questListObject", Resources.Load<GameObject>("QuestItem"));
             Child<TextMeshProUGUI>(screen, "_trackButtonText").gameObject.AddComponent<Localization.LocalizedLabel>();
             var info = Child<QuestInfoIU>(screen, "_questInfo");
-            Wire(info, "_conditionObject", Resources.Load<GameObject>("QuestConditionUI"));
-            Wire(info, "_questRewardObj", Resources.Load<GameObject>("QuestRewardItem"));
+            SetField(info, "_conditionObject", Resources.Load<GameObject>("QuestConditionUI"));
+            SetField(info, "_questRewardObj", Resources.Load<GameObject>("QuestRewardItem"));
         }
 
         private static QuestManagerUI OpenQuestScreen()
@@ -74,8 +51,8 @@ namespace Game.Tests
         {
             var prefab = Resources.Load<GameObject>("HUDQuestManager").GetComponent<HUDQuestManager>();
             var condition = Resources.Load<GameObject>("QuestConditionHUD");
-            Wire(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
-            Wire(prefab, "_conditionObject", condition);
+            SetField(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
+            SetField(prefab, "_conditionObject", condition);
             var hud = Object.Instantiate(prefab);
             EngineLoop.Frame();
             return hud;
@@ -90,7 +67,7 @@ namespace Game.Tests
             WireQuestScreenPrefab();
             EngineLoop.Frame();
 
-            Tap(button, "_button");
+            TapChild(button, "_button");
             EngineLoop.Run(2);
 
             var screen = SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
@@ -102,11 +79,11 @@ namespace Game.Tests
             Assert.Null(quests.GetTrackedQuest());
             Assert.Equal(1, Child<Transform>(Child<QuestInfoIU>(screen, "_questInfo"), "_conditionPanel").childCount);
 
-            Tap(screen, "_trackButton");
+            TapChild(screen, "_trackButton");
             Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
             Assert.True(Child<Image>(list.GetChild(0), "_trackedImage").enabled);
 
-            Tap(screen, "_trackButton");
+            TapChild(screen, "_trackButton");
             Assert.Null(quests.GetTrackedQuest());
         }
 
@@ -206,7 +183,7 @@ namespace Game.Tests
             Assert.Equal(DateTime.DaysInMonth(DateTime.UtcNow.Year, DateTime.UtcNow.Month), days.childCount);
             var claim = Child<Button>(screen, "_claimRewardButton");
 
-            Tap(days.GetChild(0).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
+            TapChild(days.GetChild(0).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
             EngineLoop.Frame();
             Assert.True(claim.gameObject.activeSelf);
             claim.onClick.Invoke();
@@ -217,7 +194,7 @@ namespace Game.Tests
             Assert.False(claim.gameObject.activeSelf);
             Assert.Equal(20, core.Get<MailStorageModule>().GetItemCountByID("coins"));
 
-            Tap(days.GetChild(1).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
+            TapChild(days.GetChild(1).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
             EngineLoop.Frame();
             Assert.False(claim.gameObject.activeSelf);
             claim.onClick.Invoke();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
@@ -13,64 +12,30 @@ using SharedLogic.Core;
 using SharedLogic.Extensions;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
-    [CollectionDefinition("Engine", DisableParallelization = true)]
-    public class EngineCollection
-    {
-    }
-
     [Collection("Engine")]
     public class SharedLogicCoreTests
     {
-        private static UnitySharedLogic StartFresh()
-        {
-            var logic = Start();
-            logic.DeleteSave();
-            return logic;
-        }
-
-        private static UnitySharedLogic Start()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            Assert.Same(logic, UnitySharedLogic.Instance);
-            return logic;
-        }
-
-        private static void WriteSave(ConcurrentDictionary<int, byte[]> states)
-        {
-            File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(new SaveData { _savedSates = states }));
-        }
-
-        private static T ReadSavedState<T>(string moduleTypeName)
-        {
-            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
-            return Serializer.Deserialize<T>(save._savedSates[moduleTypeName.ComputeHash()]);
-        }
-
         [Fact]
         public void GainingXpRaisesTheLevelByTheXpPage()
         {
             var experience = StartFresh().SharedLogic.Get<ExperienceModule>();
-            var levelUps = 0;
-            Action<LevelUpEvent> onLevelUp = e => levelUps++;
-            UnitySharedLogic.Instance.SharedLogic.EventManager.SubscribeTo(onLevelUp);
+            var levelUps = Collect<LevelUpEvent>(UnitySharedLogic.Instance.SharedLogic);
 
             Assert.Equal(1, experience.GetLvl());
             Assert.Equal(100, experience.ExpToNextLvl());
 
             experience.AddExp(120);
             Assert.Equal(2, experience.GetLvl());
-            Assert.Equal(1, levelUps);
+            Assert.Single(levelUps);
 
             experience.AddExp(400);
             Assert.Equal(4, experience.GetLvl());
-            Assert.Equal(3, levelUps);
+            Assert.Equal(3, levelUps.Count);
             Assert.Equal(1000, experience.ExpToNextLvl());
-            GC.KeepAlive(onLevelUp);
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
@@ -13,6 +12,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -21,25 +21,12 @@ namespace Game.Tests
     {
         private static SharedLogicCore StartFresh()
         {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
+            var logic = TestGame.StartFresh();
             Placeholders.Create<StoreManager>();
             Assert.True(StoreManager.Instance.IsInitialized);
             Placeholders.Create<AdsManager>();
             Placeholders.Create<SimpleUI.SimpleUI>();
             return logic.SharedLogic;
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
-        private static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
         }
 
         private static GameObject Prefab<T>() where T : Component
@@ -50,7 +37,7 @@ namespace Game.Tests
         // The slots a chest window flies its rolled items to.
         private static void AddChestSlots(Component window)
         {
-            var slots = Field<Transform>(window, "_chestContentTransform");
+            var slots = GetField<Transform>(window, "_chestContentTransform");
             for (var i = 0; i < 8; i++)
             {
                 new GameObject("Slot" + i).AddComponent<RectTransform>().SetParent(slots, false);
@@ -71,11 +58,11 @@ namespace Game.Tests
             SetField(shop.LootboxBuyWindowUI, "_lootboxShopUI", lootboxShop);
             SetField(shop.LootboxBuyWindowUI, "_chestContentObj", Prefab<ShopDropObject>());
             AddChestSlots(shop.LootboxBuyWindowUI);
-            var buyWindow = Field<BuyWindowUI>(shop, "_buyWindowUI");
+            var buyWindow = GetField<BuyWindowUI>(shop, "_buyWindowUI");
             SetField(buyWindow, "_chestContentObj", Prefab<ShopDropObject>());
             AddChestSlots(buyWindow);
             var contents = shop.GetShopContents();
-            var toggles = Field<IList>(contents, "_allToggles");
+            var toggles = GetField<IList>(contents, "_allToggles");
             var toggleType = toggles.GetType().GetGenericArguments()[0];
             foreach (ShopManagerUI.ShopType type in Enum.GetValues(typeof(ShopManagerUI.ShopType)))
             {
@@ -95,7 +82,7 @@ namespace Game.Tests
 
             shop.gameObject.SetActive(false);
             shop.gameObject.SetActive(true);
-            Field<Dictionary<Type, Component>>(SimpleUI.SimpleUI.Instance, "_views")[typeof(ShopManagerUI)] = shop;
+            GetField<Dictionary<Type, Component>>(SimpleUI.SimpleUI.Instance, "_views")[typeof(ShopManagerUI)] = shop;
             EngineLoop.Frame();
             return shop;
         }
@@ -104,11 +91,6 @@ namespace Game.Tests
         {
             var content = shop.GetShopContents().GetShopContent(type);
             return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<T>()).First(c => c != null);
-        }
-
-        private static void Tap(Component owner, string buttonField)
-        {
-            Field<Button>(owner, buttonField).onClick.Invoke();
         }
 
         [Fact]
@@ -124,7 +106,7 @@ namespace Game.Tests
             StoreManager.Instance.onPurchaseFailed += unpaid.Add;
 
             Assert.False(money.SpendMoney((uint)before + 10));
-            Tap(coinsWindow, "_buyButton");
+            TapField(coinsWindow, "_buyButton");
             EngineLoop.Frame();
 
             Assert.Equal(new[] { coinsRow.InappID }, unpaid);
@@ -140,21 +122,21 @@ namespace Game.Tests
             var mail = core.Get<MailStorageModule>();
             var content = shop.GetShopContents().GetShopContent(ShopManagerUI.ShopType.Best);
             var row = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ShopContentObject>())
-                .First(r => r != null && Field<ShopResource>(r, "_currentResource").id == "shop_lootbox_common");
+                .First(r => r != null && GetField<ShopResource>(r, "_currentResource").id == "shop_lootbox_common");
             var unpaid = new List<string>();
             StoreManager.Instance.onPurchaseFailed += unpaid.Add;
 
-            Tap(row, "_buyButton");
-            Tap(shop.LootboxBuyWindowUI, "_buyButton");
-            var lootboxShop = Field<LootboxShopUI>(shop.LootboxBuyWindowUI, "_lootboxShopUI");
-            var offer = Field<Transform>(lootboxShop, "_lootboxContent").GetChild(0).GetComponent<LootBoxObject>();
-            Tap(offer, "_buyButton");
+            TapField(row, "_buyButton");
+            TapField(shop.LootboxBuyWindowUI, "_buyButton");
+            var lootboxShop = GetField<LootboxShopUI>(shop.LootboxBuyWindowUI, "_lootboxShopUI");
+            var offer = GetField<Transform>(lootboxShop, "_lootboxContent").GetChild(0).GetComponent<LootBoxObject>();
+            TapField(offer, "_buyButton");
             EngineLoop.Frame();
 
             Assert.Equal(new[] { "lootbox_common" }, unpaid);
             Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
 
-            Tap(offer, "_buyButton");
+            TapField(offer, "_buyButton");
             UnityPurchasing.CompletePurchaseForTest("lootbox_common", "GPA.1", SignedReceipt("lootbox_common"));
             EngineLoop.Frame();
 
@@ -174,15 +156,15 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             var row = RowOf<MailShopObject>(shop, ShopManagerUI.ShopType.Mail);
-            Tap(row, "_openButton");
+            TapField(row, "_openButton");
             var window = shop.LootboxBuyWindowUI;
-            Tap(window, "_openButoon");
+            TapField(window, "_openButoon");
 
             Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
             var rolled = mail.GetAllItems().Sum(m => m.Count.Value);
             Assert.True(rolled > 0);
 
-            Tap(window, "_rerollButton");
+            TapField(window, "_rerollButton");
 
             Assert.Equal(9, money.GetMoneyAmount());
             Assert.True(mail.GetAllItems().Sum(m => m.Count.Value) > 0);
@@ -194,10 +176,10 @@ namespace Game.Tests
             var core = StartFresh();
             var shop = OpenShop();
             var adChest = Definitions.Get<ShopResource>("shop_ad_chest");
-            var item = Field<ShopResourceItem>(RowOf<ResourceContentObject>(shop, ShopManagerUI.ShopType.Resource), "_resItem1");
+            var item = GetField<ShopResourceItem>(RowOf<ResourceContentObject>(shop, ShopManagerUI.ShopType.Resource), "_resItem1");
 
             Assert.False(AdsManager.Instance.RewardedVideoReady());
-            Tap(item, "_button");
+            TapField(item, "_button");
             EngineLoop.Frame();
 
             Assert.Empty(core.Get<MailStorageModule>().GetAllItems());
@@ -215,15 +197,15 @@ namespace Game.Tests
             var window = Placeholders.Create<EnergyRecovery>();
 
             window.Show();
-            Assert.False(Field<GameObject>(window, "_watchAdObject").activeSelf);
-            Tap(window, "_buyButton");
+            Assert.False(GetField<GameObject>(window, "_watchAdObject").activeSelf);
+            TapField(window, "_buyButton");
 
             Assert.Equal(energy.GetMaxEnergy(), energy.GetCurrentEnergy());
             Assert.Equal(5, money.GetMoneyAmount());
 
             Assert.True(energy.SpendEnergy(60));
             window.Show();
-            Tap(window, "_buyButton");
+            TapField(window, "_buyButton");
 
             Assert.Equal(energy.GetMaxEnergy() - 60, energy.GetCurrentEnergy());
             Assert.Equal(5, money.GetMoneyAmount());

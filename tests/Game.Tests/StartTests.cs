@@ -6,10 +6,7 @@ using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using Core;
 using Networking;
-using SharedLogic;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.Core;
-using SharedLogic.Extensions;
 using SimpleUI;
 using UI;
 using UI.PlayerControls;
@@ -17,6 +14,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -73,13 +71,6 @@ namespace Game.Tests
             Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
         }
 
-        private static IslandObjectState SavedIslandState()
-        {
-            UnitySharedLogic.Instance.Save();
-            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
-            return Serializer.Deserialize<IslandObjectState>(save._savedSates[typeof(IslandObjectsModule).ComputeHash()]);
-        }
-
         [Fact]
         public void ANewPlayerGoesFromTheLoadingSceneToHomeLocation()
         {
@@ -89,7 +80,8 @@ namespace Game.Tests
             RunUntilScene(SceneNames.HomeScene);
 
             Assert.True(UnitySharedLogic.Instance.IsInitialized, UnitySharedLogic.Instance.InfoStatus);
-            Assert.Equal(SceneNames.HomeScene, SavedIslandState().CurrentIsland);
+            UnitySharedLogic.Instance.Save();
+            Assert.Equal(SceneNames.HomeScene, ReadSavedState<IslandObjectState>(typeof(IslandObjectsModule).FullName).CurrentIsland);
             Assert.True(SimpleUI.SimpleUI.Instance.Get<HUDView>().gameObject.activeSelf);
             Assert.True(NotificationsManager.HasInstance);
         }
@@ -172,9 +164,5 @@ namespace Game.Tests
             Assert.False(views[0].IsShowing);
         }
 
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
     }
 }

@@ -1,20 +1,26 @@
-using System.IO;
 using ConcreteSharedLogic.src;
-using SharedLogic;
+using Core.Character.FirstPersonHands;
+using Core.Character.InputSpace;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.Core;
-using SharedLogic.Extensions;
 using Tutorial;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class TutorialTests
+    public class TutorialTests : System.IDisposable
     {
-        private static UnitySharedLogic StartTutorialAt(TutorialStep step)
+        // The steps lock the player's movement in statics; unlock it for the tests that follow.
+        public void Dispose()
+        {
+            PlayerInput.IsLockMove = false;
+            FirstPersonControl.IsLockMove = false;
+        }
+
+        private static TutorialModule StartTutorialAt(TutorialStep step)
         {
             EngineLoop.Reset();
             EngineLoop.Frame();
@@ -27,14 +33,13 @@ namespace Game.Tests
             tutorial.SetStep(step);
             Placeholders.Create<BorderManager>();
             Placeholders.Create<TutorialManager>();
-            return logic;
+            return tutorial;
         }
 
         [Fact]
         public void OpeningTheShopAdvancesTheTutorialToTheMailItems()
         {
-            var logic = StartTutorialAt(TutorialStep.OpenShop);
-            var tutorial = logic.SharedLogic.Get<TutorialModule>();
+            var tutorial = StartTutorialAt(TutorialStep.OpenShop);
             EngineLoop.Run(3);
             Assert.Equal(TutorialStep.OpenShop, tutorial.GetStep());
 
@@ -42,10 +47,32 @@ namespace Game.Tests
             EngineLoop.Run(2);
             Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
 
-            logic.Save();
-            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
-            var saved = Serializer.Deserialize<TutorialState>(save._savedSates[typeof(TutorialModule).FullName.ComputeHash()]);
+            UnitySharedLogic.Instance.Save();
+            var saved = ReadSavedState<TutorialState>(typeof(TutorialModule).FullName);
             Assert.Equal(TutorialStep.OpenMailItems, saved.CurrentStep);
+        }
+
+        [Fact]
+        public void ClosingTheContainerLeadsTheTutorialToOpeningTheInventory()
+        {
+            var tutorial = StartTutorialAt(TutorialStep.CloseContainer);
+            EngineLoop.Frame();
+            Assert.True(PlayerInput.IsLockMove);
+
+            // The container's inventory screen is not open: the player has closed it.
+            EngineLoop.Frame();
+            Assert.Equal(TutorialStep.OpenInvetory, tutorial.GetStep());
+        }
+
+        [Fact]
+        public void LeavingThePirateChestBeforeTakingItsLootSendsTheTutorialBackToOpeningIt()
+        {
+            var tutorial = StartTutorialAt(TutorialStep.GetPirateLoot);
+            EngineLoop.Frame();
+            Assert.True(FirstPersonControl.IsLockMove);
+
+            EngineLoop.Frame();
+            Assert.Equal(TutorialStep.OpenPirateContainer, tutorial.GetStep());
         }
     }
 }

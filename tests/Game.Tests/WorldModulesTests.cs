@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
@@ -9,59 +7,20 @@ using ConcreteSharedLogic.src.Modules;
 using SharedLogic;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.Core;
 using SharedLogic.Extensions;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class WorldModulesTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            var logic = Start();
-            logic.DeleteSave();
-            return logic.SharedLogic;
-        }
-
-        private static SharedLogicCore Restart()
-        {
-            return Start().SharedLogic;
-        }
-
-        private static UnitySharedLogic Start()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            return logic;
-        }
-
-        // Saves the running state, changes one module's saved state as time passing would, and writes it back.
-        private static void ChangeSavedState<TModule, TState>(Action<TState> change)
-        {
-            UnitySharedLogic.Instance.Save();
-            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
-            var key = typeof(TModule).ComputeHash();
-            var state = Serializer.Deserialize<TState>(save._savedSates[key]);
-            change(state);
-            save._savedSates[key] = Serializer.Serialize(state);
-            File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(save));
-        }
-
-        private static List<T> Collect<T>(SharedLogicCore core)
-        {
-            var events = new List<T>();
-            core.EventManager.SubscribeTo<T>(events.Add);
-            return events;
-        }
-
         [Fact]
         public void AQuestIsTakenCompletedByItsCountedActionsAndItsRewardCollectedOnce()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var quests = core.Get<QuestModule>();
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsTaken, "quest_first_axe"));
             Assert.Contains(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
@@ -82,7 +41,7 @@ namespace Game.Tests
         [Fact]
         public void AQuestWaitsForItsRequirementCountsOnlyActionsAfterItIsTakenAndRewardsItselfWhenAuto()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var quests = core.Get<QuestModule>();
             var statistic = core.Get<StatisticModule>();
             var taken = Collect<QuestTakedEvent>(core);
@@ -111,7 +70,7 @@ namespace Game.Tests
         [Fact]
         public void ATradeTakesTheTradersItemsFromTheInventoryAndTheMailStorageAndCompletes()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var trades = core.Get<ItemsTradeModule>();
             var changes = Collect<ItemsTradeChangeEvent>(core);
             var inventory = core.Get<PlayerInventoryModule>();
@@ -142,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void AFabriqueRegistersBreaksAndIsFoundForItsTrade()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var fabriques = core.Get<FabriquesModule>();
             var broken = core.Get<BrokenFabriquesModule>();
             var trades = core.Get<ItemsTradeModule>();
@@ -170,7 +129,7 @@ namespace Game.Tests
         [Fact]
         public void RemovingABrokenFabriqueDropsItsTrade()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var fabriques = core.Get<FabriquesModule>();
             var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
             var tradeId = core.Get<BrokenFabriquesModule>().GetTradeIdByFabrique(fabrique);
@@ -183,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersDeathIsRegisteredWithItsPlaceAndCorpseTimeAndResurrectedForBlackMarks()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var islands = core.Get<IslandObjectsModule>();
             var inventory = core.Get<PlayerInventoryModule>();
             var deaths = 0;
@@ -213,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void AfterAFreeResurrectionTheCorpseWaitsItsTimeExceptAtHome()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var islands = core.Get<IslandObjectsModule>();
             islands.EnterIsland("Island_1");
             islands.RegisterDeath(SharedVector3.FromVector(Vector3.zero));
@@ -221,20 +180,20 @@ namespace Game.Tests
             Assert.False(islands.GetDieInfo().NotFinished);
 
             ChangeSavedState<IslandObjectsModule, IslandObjectState>(s => s.DieInfo.TimeStamp -= (IslandObjectsModule.CorpseLifeTimeSeconds + 1) * 1000L);
-            var expired = Restart().Get<IslandObjectsModule>();
+            var expired = Start().SharedLogic.Get<IslandObjectsModule>();
             Assert.Equal(0, expired.GetSecondsForCorpAlive());
             Assert.Null(expired.GetDieInfo());
 
             expired.EnterIsland(IslandObjectsModule.HomeIsland);
             expired.RegisterDeath(SharedVector3.FromVector(Vector3.zero));
             ChangeSavedState<IslandObjectsModule, IslandObjectState>(s => s.DieInfo.TimeStamp -= 86400000L);
-            Assert.NotNull(Restart().Get<IslandObjectsModule>().GetDieInfo());
+            Assert.NotNull(Start().SharedLogic.Get<IslandObjectsModule>().GetDieInfo());
         }
 
         [Fact]
         public void IslandObjectsAreRegisteredUpdatedAndResetByANewMap()
         {
-            var islands = StartFresh().Get<IslandObjectsModule>();
+            var islands = StartFresh().SharedLogic.Get<IslandObjectsModule>();
             Assert.Null(islands.GetIslandObjectInfo("Island_1", 7));
             var chest = IslandObject.CreateById(7, 99);
             islands.RegisterObjectInfo("Island_1", 7, chest, 1);
@@ -242,7 +201,7 @@ namespace Game.Tests
             islands.UpdateObjectInfo("Island_1", 7, chest, false);
             UnitySharedLogic.Instance.Save();
 
-            var reloaded = Restart().Get<IslandObjectsModule>();
+            var reloaded = Start().SharedLogic.Get<IslandObjectsModule>();
             Assert.True(reloaded.GetIslandObjectInfo("Island_1", 7).AlreadyInteracted);
             reloaded.RegisterObjectInfo("Island_1", 8, IslandObject.CreateById(8, 99), 2);
             Assert.Null(reloaded.GetIslandObjectInfo("Island_1", 7));
@@ -254,7 +213,7 @@ namespace Game.Tests
         [Fact]
         public void ARaftTripToAnIslandByItsRouteTakesItsTimeAndEnergyAndArrives()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var travel = core.Get<RaftTravelModule>();
             var route = travel.TravelRoute("island_palm");
 
@@ -267,7 +226,7 @@ namespace Game.Tests
             Assert.False(travel.StartTravelTo("island_home"));
 
             ChangeSavedState<RaftTravelModule, RaftTravelPositions>(s => s.EndTravelTime -= route.Distance * RaftTravelModule.MillisecondsPerDistance);
-            var arrivedCore = Restart();
+            var arrivedCore = Start().SharedLogic;
             var reached = Collect<IslandReachedEvent>(arrivedCore);
             Assert.False(arrivedCore.Get<RaftTravelModule>().GetIsTravel());
             Assert.Equal("island_palm", Assert.Single(reached).IslandName);
@@ -278,7 +237,7 @@ namespace Game.Tests
         [Fact]
         public void ARaftTripNeedsARouteAndTheEnergyAndFastTravelArrivesAtOnce()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var travel = core.Get<RaftTravelModule>();
             var energy = core.Get<EnergyModule>();
             Assert.False(travel.StartTravelTo("trader_island"));
@@ -300,7 +259,7 @@ namespace Game.Tests
         [Fact]
         public void AMapRegionActivates()
         {
-            var regions = StartFresh().Get<GlobalMapRegionModule>();
+            var regions = StartFresh().SharedLogic.Get<GlobalMapRegionModule>();
             var name = GlobalMapRegionModule.Areas.Second.ToString();
             regions.SetRegion(name, false);
             Assert.False(regions.IsRegionActive(name));
@@ -309,13 +268,13 @@ namespace Game.Tests
             regions.SetRegion(name, false);
             Assert.True(regions.IsRegionActive(name));
             UnitySharedLogic.Instance.Save();
-            Assert.True(Restart().Get<GlobalMapRegionModule>().IsRegionActive(name));
+            Assert.True(Start().SharedLogic.Get<GlobalMapRegionModule>().IsRegionActive(name));
         }
 
         [Fact]
         public void FurniturePlacedIsReadBack()
         {
-            var furniture = StartFresh().Get<FurnitureModule>();
+            var furniture = StartFresh().SharedLogic.Get<FurnitureModule>();
             Assert.Empty(furniture.GetContainers());
             furniture.SetContainers(new[]
             {
@@ -325,7 +284,7 @@ namespace Game.Tests
             });
             UnitySharedLogic.Instance.Save();
 
-            var reloaded = Restart().Get<FurnitureModule>();
+            var reloaded = Start().SharedLogic.Get<FurnitureModule>();
             var containers = reloaded.GetContainers();
             Assert.Equal(3, containers.Length);
             Assert.Equal(new Vector3(1, 0, 2), containers[0].LocalPosition.ToVector3());
@@ -338,7 +297,7 @@ namespace Game.Tests
         [Fact]
         public void ARandomIslandAppearsByItsConditionAndExpires()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var generator = core.Get<RandomIslandsGeneratorModule>();
             var islandCondition = new IslandCondition();
             var config = Definitions.GetAll<ConditionConfig>().First(c => c.ConditionID == "cond_travel");
@@ -358,7 +317,7 @@ namespace Game.Tests
             Assert.InRange(generator.GetTimeLeft(island), lifeTime - 2, lifeTime);
 
             ChangeSavedState<RandomIslandsGeneratorModule, RandomIslands>(s => s.AllRandomIslands[island.ComputeHash()].StartTime -= (lifeTime + 1) * 1000L);
-            var restarted = Restart();
+            var restarted = Start().SharedLogic;
             var deactivated = Collect<IslandDeactivateEvent>(restarted);
             var expired = restarted.Get<RandomIslandsGeneratorModule>();
             expired.CheckAllIslands();
@@ -371,7 +330,7 @@ namespace Game.Tests
         [Fact]
         public void OnlyTraderIslandsAreDeactivatedWhenTheTradeEnds()
         {
-            var generator = StartFresh().Get<RandomIslandsGeneratorModule>();
+            var generator = StartFresh().SharedLogic.Get<RandomIslandsGeneratorModule>();
             generator.SetIsland("island_event_1");
             Assert.False(generator.GetIslandActive("island_event_1"));
             generator.StartRandomIsland("island_event_1", 3600, 0);

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using ConcreteSharedLogic.src;
+using SharedLogic;
+using SharedLogic.Core;
+using SharedLogic.Extensions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The set-up the tests share: starting the game's logic, inspector wiring, taps and the save file.
+    internal static class TestGame
+    {
+        // Starts the game's logic on a new engine loop, reading the save left in persistentDataPath.
+        public static UnitySharedLogic Start()
+        {
+            EngineLoop.Reset();
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            Assert.True(logic.IsInitialized, logic.InfoStatus);
+            Assert.Same(logic, UnitySharedLogic.Instance);
+            return logic;
+        }
+
+        // Starts the game's logic as a new player's.
+        public static UnitySharedLogic StartFresh()
+        {
+            var logic = Start();
+            logic.DeleteSave();
+            return logic;
+        }
+
+        // Sets an inspector field, declared on the object's type or one of its bases, as a scene would.
+        public static void SetField(object target, string name, object value)
+        {
+            FieldOf(target, name).SetValue(target, value);
+        }
+
+        public static T GetField<T>(object owner, string name)
+        {
+            return (T)FieldOf(owner, name).GetValue(owner);
+        }
+
+        // Taps the button held in the owner's field of that name.
+        public static void TapField(object owner, string buttonField)
+        {
+            GetField<Button>(owner, buttonField).onClick.Invoke();
+        }
+
+        // Taps the button on the child of that name.
+        public static void TapChild(Component parent, string buttonName)
+        {
+            parent.transform.Find(buttonName).GetComponent<Button>().onClick.Invoke();
+        }
+
+        public static List<T> Collect<T>(SharedLogicCore core)
+        {
+            var events = new List<T>();
+            core.EventManager.SubscribeTo<T>(events.Add);
+            return events;
+        }
+
+        public static void WriteSave(ConcurrentDictionary<int, byte[]> states)
+        {
+            File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(new SaveData { _savedSates = states }));
+        }
+
+        public static T ReadSavedState<T>(string moduleTypeName)
+        {
+            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
+            return Serializer.Deserialize<T>(save._savedSates[moduleTypeName.ComputeHash()]);
+        }
+
+        // Saves the running state, changes one module's saved state as time passing would, and writes it back.
+        public static void ChangeSavedState<TModule, TState>(Action<TState> change)
+        {
+            UnitySharedLogic.Instance.Save();
+            var save = Serializer.Deserialize<SaveData>(File.ReadAllBytes(UnitySharedLogic.SavePath));
+            var key = typeof(TModule).ComputeHash();
+            var state = Serializer.Deserialize<TState>(save._savedSates[key]);
+            change(state);
+            save._savedSates[key] = Serializer.Serialize(state);
+            File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(save));
+        }
+
+        private static FieldInfo FieldOf(object target, string name)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                {
+                    return info;
+                }
+            }
+
+            throw new ArgumentException(name);
+        }
+    }
+}
