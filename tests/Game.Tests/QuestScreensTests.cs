@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI.DailyRewardsUi;
 using TMPro;
@@ -182,6 +183,7 @@ namespace Game.Tests
             var days = Child<Transform>(screen, "_contentParent");
             Assert.Equal(DateTime.DaysInMonth(DateTime.UtcNow.Year, DateTime.UtcNow.Month), days.childCount);
             var claim = Child<Button>(screen, "_claimRewardButton");
+            Assert.True(rewards.CanGetReward(1));
 
             TapChild(days.GetChild(0).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
             EngineLoop.Frame();
@@ -191,6 +193,8 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             Assert.True(rewards.IsRewardGetted(1));
+            Assert.False(rewards.GetReward(1));
+            Assert.True(rewards.TimeToNextReward() > 0);
             Assert.False(claim.gameObject.activeSelf);
             Assert.Equal(20, core.Get<MailStorageModule>().GetItemCountByID("coins"));
 
@@ -199,6 +203,12 @@ namespace Game.Tests
             Assert.False(claim.gameObject.activeSelf);
             claim.onClick.Invoke();
             Assert.False(rewards.IsRewardGetted(2));
+            Assert.False(rewards.GetReward(2));
+
+            UnitySharedLogic.Instance.Save();
+            var mail = ReadSavedState<MailStorageObject>("ConcreteSharedLogic.Modules.MailStorageModule");
+            var reward = Definitions.GetAll<SharedLogic.ConcreteSharedLogic.src.Items.DailyRewardConfig>().Single(c => c.Day == 1).Reward.Single();
+            Assert.Contains(mail.MailObjects, m => m.ItemId == reward.Key && m.Count.Value == reward.Value);
         }
     }
 }

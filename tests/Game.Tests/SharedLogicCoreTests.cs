@@ -63,25 +63,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADailyRewardIsTakenOnceADay()
-        {
-            var logic = StartFresh();
-            var rewards = logic.SharedLogic.Get<DailyRewardsModule>();
-
-            Assert.True(rewards.CanGetReward(1));
-            Assert.True(rewards.GetReward(1));
-            Assert.True(rewards.IsRewardGetted(1));
-            Assert.False(rewards.GetReward(1));
-            Assert.False(rewards.GetReward(2));
-            Assert.True(rewards.TimeToNextReward() > 0);
-
-            logic.Save();
-            var mail = ReadSavedState<MailStorageObject>("ConcreteSharedLogic.Modules.MailStorageModule");
-            var reward = Definitions.GetAll<SharedLogic.ConcreteSharedLogic.src.Items.DailyRewardConfig>().Single(c => c.Day == 1).Reward.Single();
-            Assert.Contains(mail.MailObjects, m => m.ItemId == reward.Key && m.Count.Value == reward.Value);
-        }
-
-        [Fact]
         public void ADropTableRollsItsRewardsFromASeed()
         {
             var logic = StartFresh();
