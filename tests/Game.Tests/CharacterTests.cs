@@ -163,21 +163,35 @@ namespace Game.Tests
             player.AddComponent<PlayerAutoHarvester>();
             EngineLoop.Frame();
 
+            var deaths = 0;
+            islands.OnDeathRegistration += () => deaths++;
+            islands.EnterIsland("Island_1");
+            player.transform.position = new Vector3(1, 2, 3);
+
             stats.HeroDie();
 
             Assert.True(stats.IsDied());
             Assert.False(player.GetComponent<PlayerAutoHarvester>().enabled);
-            Assert.NotNull(islands.GetDieInfo());
+            var dieInfo = islands.GetDieInfo();
+            Assert.Equal("Island_1", dieInfo.IslandName);
+            Assert.Equal(new Vector3(1, 2, 3), dieInfo.DieCoords.ToVector3());
+            Assert.Equal(1, deaths);
+            Assert.True(core.Get<StatisticModule>().GetTempStats(TemporaryStats.IsDeadLastTime, "Island_1"));
             Assert.Equal(0, inventory.Count("wood"));
+            Assert.Equal(5, core.Get<StoragesModule>().Count(dieInfo.InventoryId, "wood"));
+            Assert.InRange(islands.GetSecondsForCorpAlive(), IslandObjectsModule.CorpseLifeTimeSeconds - 2, IslandObjectsModule.CorpseLifeTimeSeconds);
 
             var popUp = SimpleUI.SimpleUI.Instance.GetOrCreate<DeadPopUp>();
             popUp.Show();
+            popUp.RespawnForMarks();
+            Assert.NotNull(islands.GetDieInfo());
             marks.AddMark(1);
             popUp.RespawnForMarks();
 
             Assert.Equal(0, marks.GetMarksAmount());
             Assert.Null(islands.GetDieInfo());
             Assert.Equal(5, inventory.Count("wood"));
+            Assert.False(core.Get<StoragesModule>().Contains(dieInfo.InventoryId));
         }
 
         [Fact]

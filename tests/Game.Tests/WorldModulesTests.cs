@@ -140,36 +140,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePlayersDeathIsRegisteredWithItsPlaceAndCorpseTimeAndResurrectedForBlackMarks()
-        {
-            var core = StartFresh().SharedLogic;
-            var islands = core.Get<IslandObjectsModule>();
-            var inventory = core.Get<PlayerInventoryModule>();
-            var deaths = 0;
-            islands.OnDeathRegistration += () => deaths++;
-            islands.EnterIsland("Island_1");
-            inventory.Add("wood", 10);
-
-            islands.RegisterDeath(SharedVector3.FromVector(new Vector3(1, 2, 3)));
-            var dieInfo = islands.GetDieInfo();
-            Assert.Equal("Island_1", dieInfo.IslandName);
-            Assert.Equal(new Vector3(1, 2, 3), dieInfo.DieCoords.ToVector3());
-            Assert.Equal(1, deaths);
-            Assert.True(core.Get<StatisticModule>().GetTempStats(TemporaryStats.IsDeadLastTime, "Island_1"));
-            Assert.Equal(0, inventory.Count("wood"));
-            Assert.Equal(10, core.Get<StoragesModule>().Count(dieInfo.InventoryId, "wood"));
-            Assert.InRange(islands.GetSecondsForCorpAlive(), IslandObjectsModule.CorpseLifeTimeSeconds - 2, IslandObjectsModule.CorpseLifeTimeSeconds);
-
-            Assert.False(islands.RessurectByBlackLabel());
-            core.Get<BlackMarkModule>().AddMark(1);
-            Assert.True(islands.RessurectByBlackLabel());
-            Assert.Equal(0, (int)core.Get<BlackMarkModule>().GetMarksAmount());
-            Assert.Equal(10, inventory.Count("wood"));
-            Assert.Null(islands.GetDieInfo());
-            Assert.False(core.Get<StoragesModule>().Contains(dieInfo.InventoryId));
-        }
-
-        [Fact]
         public void AfterAFreeResurrectionTheCorpseWaitsItsTimeExceptAtHome()
         {
             var core = StartFresh().SharedLogic;
