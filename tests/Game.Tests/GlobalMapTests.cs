@@ -198,6 +198,11 @@ namespace Game.Tests
             Assert.Equal(120f, areaManager.GetClampedVector3(new Vector3(120, 0, 0)).x);
             var lookedAt = second.LookPoint + new Vector3(10, 102.1f, -135);
             Assert.True(Vector3.Distance(camera.transform.position, lookedAt) < Vector3.Distance(cameraStart, lookedAt) / 2);
+
+            regions.SetRegion("Second", false);
+            Assert.True(regions.IsRegionActive("Second"));
+            UnitySharedLogic.Instance.Save();
+            Assert.True(Start().SharedLogic.Get<GlobalMapRegionModule>().IsRegionActive("Second"));
         }
 
         [Fact]

@@ -227,21 +227,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMapRegionActivates()
-        {
-            var regions = StartFresh().SharedLogic.Get<GlobalMapRegionModule>();
-            var name = GlobalMapRegionModule.Areas.Second.ToString();
-            regions.SetRegion(name, false);
-            Assert.False(regions.IsRegionActive(name));
-
-            regions.ActivateDeactivateRegion(name, true);
-            regions.SetRegion(name, false);
-            Assert.True(regions.IsRegionActive(name));
-            UnitySharedLogic.Instance.Save();
-            Assert.True(Start().SharedLogic.Get<GlobalMapRegionModule>().IsRegionActive(name));
-        }
-
-        [Fact]
         public void FurniturePlacedIsReadBack()
         {
             var furniture = StartFresh().SharedLogic.Get<FurnitureModule>();
