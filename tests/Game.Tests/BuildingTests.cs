@@ -78,12 +78,18 @@ namespace Game.Tests
             unit.Build(Definitions.Get<FurnituresItems>("chest_wood"));
             Assert.True(core.Get<StoragesModule>().Contains(unit.FurnitureId));
 
+            var furniture = core.Get<FurnitureModule>();
+            Assert.Empty(furniture.GetContainers());
+
             var saver = Placeholders.Create<FurnSaver>();
             EngineLoop.Frame();
             saver.Save();
-            var saved = Assert.Single(core.Get<FurnitureModule>().GetContainers());
+            var saved = Assert.Single(furniture.GetContainers());
             Assert.Equal((byte)FurnIDEnum.chest_wood, saved.ID);
             Assert.Equal(unit.FurnitureId, saved.IntID);
+            Assert.Equal(new Vector3(1f, 0f, 2f), saved.LocalPosition.ToVector3());
+            Assert.Equal(1, furniture.GetContainersCount(saved.ID));
+            Assert.Equal(0, furniture.GetContainersCount((byte)(saved.ID + 1)));
             var storageId = unit.FurnitureId;
             UnitySharedLogic.Instance.Save();
 

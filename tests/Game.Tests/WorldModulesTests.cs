@@ -227,29 +227,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FurniturePlacedIsReadBack()
-        {
-            var furniture = StartFresh().SharedLogic.Get<FurnitureModule>();
-            Assert.Empty(furniture.GetContainers());
-            furniture.SetContainers(new[]
-            {
-                new FurnitureContainer { LocalPosition = SharedVector3.FromVector(new Vector3(1, 0, 2)), LocalRotation = SharedVector3.FromVector(new Vector3(0, 90, 0)), ID = 3, IntID = 1 },
-                new FurnitureContainer { LocalPosition = SharedVector3.FromVector(new Vector3(4, 0, 5)), LocalRotation = SharedVector3.FromVector(Vector3.zero), ID = 3, IntID = 2 },
-                new FurnitureContainer { LocalPosition = SharedVector3.FromVector(Vector3.one), LocalRotation = SharedVector3.FromVector(Vector3.zero), ID = 5, IntID = 3 }
-            });
-            UnitySharedLogic.Instance.Save();
-
-            var reloaded = Start().SharedLogic.Get<FurnitureModule>();
-            var containers = reloaded.GetContainers();
-            Assert.Equal(3, containers.Length);
-            Assert.Equal(new Vector3(1, 0, 2), containers[0].LocalPosition.ToVector3());
-            Assert.Equal(new Vector3(0, 90, 0), containers[0].LocalRotation.ToVector3());
-            Assert.Equal(new[] { 1, 2, 3 }, containers.Select(c => c.IntID));
-            Assert.Equal(2, reloaded.GetContainersCount(3));
-            Assert.Equal(0, reloaded.GetContainersCount(4));
-        }
-
-        [Fact]
         public void ARandomIslandAppearsByItsConditionAndExpires()
         {
             var core = StartFresh().SharedLogic;
