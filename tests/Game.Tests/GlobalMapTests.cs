@@ -216,7 +216,10 @@ namespace Game.Tests
             Assert.False(map.EventIsland.CanTravel());
 
             map.Core.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2);
+            var shown = Collect<IslandShowEvent>(map.Core);
             Assert.True(generator.SetRandomIslands());
+            Assert.Equal("island_event_1", Assert.Single(shown).IslandName);
+            Assert.InRange(generatorModule.GetTimeLeft("island_event_1"), lifeTime - 2, lifeTime);
             Assert.True(map.EventIsland.CanTravel());
             Assert.True(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>().gameObject.activeSelf);
             var timer = map.Ui.GetOnMapUiTransform().GetComponentInChildren<OnIslandTimer>();
@@ -227,10 +230,15 @@ namespace Game.Tests
             EngineLoop.Run(10);
             Assert.Contains(timerText.text, new[] { "00:00:10", "00:00:09" });
 
+            var deactivated = Collect<IslandDeactivateEvent>(map.Core);
             ChangeState<RandomIslands>(generatorModule, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= 11 * 1000L);
             EngineLoop.Run(60);
             Assert.False(map.EventIsland.CanTravel());
             Assert.False(generatorModule.GetIslandActive("island_event_1"));
+            Assert.Equal("island_event_1", Assert.Single(deactivated).IslandName);
+            Assert.Equal(0, generatorModule.GetTimeLeft("island_event_1"));
+            var cooldown = Definitions.GetAll<ConditionConfig>().First(c => c.ConditionID == "cond_travel").ConditionCooldown;
+            Assert.InRange(generatorModule.GetTimeToSpawnLeft("island_event_1"), cooldown - 3, cooldown - 1);
             Assert.Null(map.Ui.GetOnMapUiTransform().GetComponentInChildren<OnIslandTimer>());
             Assert.False(timer);
         }

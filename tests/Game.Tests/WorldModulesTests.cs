@@ -227,39 +227,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARandomIslandAppearsByItsConditionAndExpires()
-        {
-            var core = StartFresh().SharedLogic;
-            var generator = core.Get<RandomIslandsGeneratorModule>();
-            var islandCondition = new IslandCondition();
-            var config = Definitions.GetAll<ConditionConfig>().First(c => c.ConditionID == "cond_travel");
-            islandCondition.IslandPool = config.IslandPool;
-            islandCondition.AddToList(config);
-            var condition = islandCondition.Conditions.Single();
-            var island = islandCondition.IslandPool[0];
-            var lifeTime = Definitions.GetAll<RandomIslandConfig>().First(c => c.IslandName == island).LifeTime;
-            Assert.False(generator.CheckConditionByType(condition) || generator.CheckTemporaryByType(condition));
-
-            core.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2);
-            Assert.True(generator.CheckConditionByType(condition));
-            var shown = Collect<IslandShowEvent>(core);
-            generator.StartRandomIsland(island, lifeTime, islandCondition.RefreshTimer);
-            Assert.Equal(island, Assert.Single(shown).IslandName);
-            Assert.True(generator.GetIslandActive(island));
-            Assert.InRange(generator.GetTimeLeft(island), lifeTime - 2, lifeTime);
-
-            ChangeSavedState<RandomIslandsGeneratorModule, RandomIslands>(s => s.AllRandomIslands[island.ComputeHash()].StartTime -= (lifeTime + 1) * 1000L);
-            var restarted = Start().SharedLogic;
-            var deactivated = Collect<IslandDeactivateEvent>(restarted);
-            var expired = restarted.Get<RandomIslandsGeneratorModule>();
-            expired.CheckAllIslands();
-            Assert.Equal(island, Assert.Single(deactivated).IslandName);
-            Assert.False(expired.GetIslandActive(island));
-            Assert.Equal(0, expired.GetTimeLeft(island));
-            Assert.InRange(expired.GetTimeToSpawnLeft(island), config.ConditionCooldown - 3, config.ConditionCooldown - 1);
-        }
-
-        [Fact]
         public void OnlyTraderIslandsAreDeactivatedWhenTheTradeEnds()
         {
             var generator = StartFresh().SharedLogic.Get<RandomIslandsGeneratorModule>();
