@@ -94,7 +94,11 @@ namespace Game.Tests
             var core = StartFresh().SharedLogic;
             var quests = core.Get<QuestModule>();
             Placeholders.Create<SimpleUI.SimpleUI>();
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsTaken, "quest_first_axe"));
+            Assert.Contains(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
+            Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
             core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
 
             var screen = OpenQuestScreen();
             var collect = Child<Button>(screen, "_collectRewardButton");
@@ -106,6 +110,7 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
+            Assert.False(quests.CollectReward("quest_first_axe"));
             Assert.Equal(50f, core.Get<ExperienceModule>().GetXP());
             Assert.Equal(20, (int)core.Get<MoneyModule>().GetMoneyAmount());
             Assert.Equal(5, core.Get<MailStorageModule>().GetItemCountByID("wood"));

@@ -18,27 +18,6 @@ namespace Game.Tests
     public class WorldModulesTests
     {
         [Fact]
-        public void AQuestIsTakenCompletedByItsCountedActionsAndItsRewardCollectedOnce()
-        {
-            var core = StartFresh().SharedLogic;
-            var quests = core.Get<QuestModule>();
-            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsTaken, "quest_first_axe"));
-            Assert.Contains(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
-            Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
-
-            core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
-            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
-
-            Assert.True(quests.CollectReward("quest_first_axe"));
-            Assert.False(quests.CollectReward("quest_first_axe"));
-            Assert.Equal(50f, core.Get<ExperienceModule>().GetXP());
-            Assert.Equal(20, (int)core.Get<MoneyModule>().GetMoneyAmount());
-            Assert.Equal(5, core.Get<MailStorageModule>().GetItemCountByID("wood"));
-            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
-            Assert.DoesNotContain(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
-        }
-
-        [Fact]
         public void AQuestWaitsForItsRequirementCountsOnlyActionsAfterItIsTakenAndRewardsItselfWhenAuto()
         {
             var core = StartFresh().SharedLogic;
