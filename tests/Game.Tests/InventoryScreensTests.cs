@@ -4,6 +4,7 @@ using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
+using SharedLogic.Extensions;
 using SimpleUI.Craft;
 using SimpleUI.Inventory;
 using SimpleUI.Inventory.Trading;
@@ -216,8 +217,15 @@ namespace Game.Tests
         {
             var core = StartFresh();
             var fabriques = core.Get<FabriquesModule>();
+            var broken = core.Get<BrokenFabriquesModule>();
+            var working = fabriques.RegisterNew("oven_stone", FabriqueState.Normal);
             var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
-            var tradeId = core.Get<BrokenFabriquesModule>().GetTradeIdByFabrique(fabrique);
+            Assert.NotEqual(working, fabrique);
+            Assert.Equal(-1, broken.GetTradeIdByFabrique(working));
+            var tradeId = broken.GetTradeIdByFabrique(fabrique);
+            Assert.Equal(tradeId, broken.GetTradeIdByFabrique(fabrique));
+            Assert.Equal(4, core.Get<ItemsTradeModule>().GetInfo(tradeId)["plank".ComputeHash()].Needed);
+            Assert.True(fabriques.IsFabriqueEmpty(fabrique));
             core.Get<PlayerInventoryModule>().Add("plank", 4);
 
             var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
@@ -238,11 +246,15 @@ namespace Game.Tests
             Assert.Same(plankRequirement.SelectedBg, plankRequirement.BackGround.sprite);
             Tap(plankRequirement);
             Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("plank"));
+            Assert.False(fabriques.IsFabriqueEmpty(fabrique));
             EngineLoop.Frame();
             Assert.True(completeButton.enabled);
 
+            var changes = Collect<FabriqueStateChangeEvent>(core);
             completeButton.onClick.Invoke();
             Assert.Equal(FabriqueState.Normal, fabriques.GetConcreteFabriqueinfo(fabrique).StateOfFabrique);
+            Assert.Single(changes);
+            Assert.Equal(-1, broken.GetTradeIdByFabrique(fabrique));
             Assert.False(core.Get<ItemsTradeModule>().Exist(tradeId));
             Assert.False(view.gameObject.activeSelf);
         }

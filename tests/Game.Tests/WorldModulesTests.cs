@@ -78,34 +78,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFabriqueRegistersBreaksAndIsFoundForItsTrade()
-        {
-            var core = StartFresh().SharedLogic;
-            var fabriques = core.Get<FabriquesModule>();
-            var broken = core.Get<BrokenFabriquesModule>();
-            var trades = core.Get<ItemsTradeModule>();
-            var working = fabriques.RegisterNew("oven_stone", FabriqueState.Normal);
-            var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
-            Assert.NotEqual(working, fabrique);
-            Assert.Equal(-1, broken.GetTradeIdByFabrique(working));
-
-            var tradeId = broken.GetTradeIdByFabrique(fabrique);
-            Assert.Equal(tradeId, broken.GetTradeIdByFabrique(fabrique));
-            Assert.Equal(4, trades.GetInfo(tradeId)["plank".ComputeHash()].Needed);
-            Assert.True(fabriques.IsFabriqueEmpty(fabrique));
-
-            core.Get<PlayerInventoryModule>().Add("plank", 4);
-            trades.AddItemsFromPlayerInvetory(tradeId, 0);
-            Assert.False(fabriques.IsFabriqueEmpty(fabrique));
-
-            var changes = Collect<FabriqueStateChangeEvent>(core);
-            Assert.True(trades.CompleteTrade(tradeId));
-            Assert.Equal(FabriqueState.Normal, fabriques.GetConcreteFabriqueinfo(fabrique).StateOfFabrique);
-            Assert.Single(changes);
-            Assert.Equal(-1, broken.GetTradeIdByFabrique(fabrique));
-        }
-
-        [Fact]
         public void RemovingABrokenFabriqueDropsItsTrade()
         {
             var core = StartFresh().SharedLogic;
