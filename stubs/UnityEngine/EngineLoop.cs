@@ -44,14 +44,6 @@ namespace UnityEngine
             get { return _inFrame; }
         }
 
-        public static void Run(int frames)
-        {
-            for (int i = 0; i < frames && !QuitRequested; i++)
-            {
-                Frame();
-            }
-        }
-
         public static void Frame()
         {
             if (_inFrame)

@@ -5,6 +5,7 @@ using MiniMap;
 using Pathfinding;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -37,7 +38,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             var animal = CreateAnimal(Vector3.zero);
-            EngineLoop.Run(3);
+            RunFrames(3);
             Assert.False(animal.GetFleed());
             Assert.Null(animal.GetDestSetter().target);
             Assert.False(animal.GetAIPath().canMove);
@@ -51,7 +52,7 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(destination.position, Vector3.zero) <= 50f);
 
             // The stand-in path does not move it: after a second of standing it gives that point up and runs for another.
-            EngineLoop.Run((int)System.Math.Ceiling(1f / Time.deltaTime) + 3);
+            RunFrames((int)System.Math.Ceiling(1f / Time.deltaTime) + 3);
             Assert.True(destination == null);
             Assert.True(animal.GetFleed());
             Assert.NotNull(animal.GetDestSetter().target);
@@ -63,7 +64,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             var animal = CreateAnimal(Vector3.zero);
             CreatePlayer(new Vector3(0f, 0f, -5f));
-            EngineLoop.Run(3);
+            RunFrames(3);
             Assert.False(animal.GetFleed());
 
             animal.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
@@ -82,7 +83,7 @@ namespace Game.Tests
             body.AddComponent<MiniMapReceiver>();
             body.AddComponent<IslandObjectSoundController>();
             var dieController = body.AddComponent<SafetyAnimalDieContorller>();
-            EngineLoop.Run(2);
+            RunFrames(2);
 
             ((IDieController)dieController).Die();
             Assert.False(animal.enabled);

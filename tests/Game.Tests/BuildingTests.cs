@@ -247,7 +247,7 @@ namespace Game.Tests
 
             box.Run(null);
             box.SetSelected(false);
-            EngineLoop.Run(300);
+            RunFrames(300);
 
             Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("wood"));
             Assert.False(box.AlreadyInteracted);

@@ -43,7 +43,7 @@ namespace Game.Tests
             var hunger = stats.GetHunger();
             var thirst = stats.GetThirst();
 
-            EngineLoop.Run(10);
+            RunFrames(10);
             Assert.Equal(hunger, stats.GetHunger());
 
             while (Time.time < 16f)
@@ -205,13 +205,13 @@ namespace Game.Tests
             mover.SetMoveInputs(new Vector2(0f, 1f), player.transform.position + Vector3.forward, false);
             var start = player.transform.position.z;
             var startTime = Time.time;
-            EngineLoop.Run(10);
+            RunFrames(10);
             var baseDistance = player.transform.position.z - start;
             Assert.Equal((Time.time - startTime) * EquipmentModule.BasePlayerSpeed / 20f, baseDistance, 3);
 
             core.Get<EquipmentModule>().Add("boots_leather", 1);
             start = player.transform.position.z;
-            EngineLoop.Run(10);
+            RunFrames(10);
 
             Assert.Equal(baseDistance * 25f / 20f, player.transform.position.z - start, 3);
         }

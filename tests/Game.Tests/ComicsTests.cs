@@ -3,6 +3,7 @@ using Comics.Data;
 using GameUI.Comics;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -55,7 +56,7 @@ namespace Game.Tests
             EngineLoop.Frame();
             view.Btn_skipAll();
             view.Btn_skipAll();
-            EngineLoop.Run(200);
+            RunFrames(200);
 
             Assert.Equal(new[] { 0 }, shown);
             Assert.Equal(1, completed);

@@ -2,6 +2,7 @@ using System.Threading;
 using ConcreteSharedLogic.src;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -27,15 +28,15 @@ namespace Game.Tests
             var runs = 0;
             manager.SetDelayedAction(() => runs++, 2);
 
-            EngineLoop.Run(CheckFrames);
+            RunFrames(CheckFrames);
             Assert.Equal(0, runs);
 
             Thread.Sleep(2100);
-            EngineLoop.Run(CheckFrames);
+            RunFrames(CheckFrames);
             Assert.Equal(1, runs);
 
             Thread.Sleep(2100);
-            EngineLoop.Run(CheckFrames);
+            RunFrames(CheckFrames);
             Assert.Equal(1, runs);
         }
 
@@ -47,11 +48,11 @@ namespace Game.Tests
             manager.SetRepeatedActionByName("tick", () => runs++, 1);
 
             Thread.Sleep(1100);
-            EngineLoop.Run(CheckFrames);
+            RunFrames(CheckFrames);
             Assert.Equal(1, runs);
 
             Thread.Sleep(1100);
-            EngineLoop.Run(CheckFrames);
+            RunFrames(CheckFrames);
             Assert.Equal(2, runs);
         }
     }

@@ -105,11 +105,11 @@ namespace Game.Tests
             Assert.Equal("Destination", map.Destination.transform.Find("_destinationTitle").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("Palm island", map.Destination.transform.Find("_destinationName").GetComponent<TextMeshProUGUI>().text);
 
-            EngineLoop.Run(10);
+            RunFrames(10);
             var sailed = map.Raft.transform.position.x;
             Assert.InRange(sailed, 0.1f, 1f);
             Assert.False(onIsland.transform.Find("_content").gameObject.activeSelf);
-            EngineLoop.Run(10);
+            RunFrames(10);
             Assert.InRange(map.Raft.transform.position.x, sailed + 0.1f, 2f);
 
             ChangeState<RaftTravelPositions>(travel, s => s.EndTravelTime -= route.Distance * RaftTravelModule.MillisecondsPerDistance);
@@ -135,7 +135,7 @@ namespace Game.Tests
             Assert.Equal(2, routeLine.positionCount);
             Assert.False(startTrip.transform.Find("_startTripButton").GetComponent<Button>().interactable);
             TapChild(startTrip, "_startTripButton");
-            EngineLoop.Run(5);
+            RunFrames(5);
             Assert.False(travel.GetIsTravel());
             Assert.Equal(5, map.Core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.Equal(HomePosition, map.Raft.transform.position);
@@ -179,7 +179,7 @@ namespace Game.Tests
             };
             var areaManager = Placeholders.Create<AreaManager>();
             SetField(areaManager, "_areas", new List<AreaModel> { first, second });
-            EngineLoop.Run(2);
+            RunFrames(2);
 
             var regions = map.Core.Get<GlobalMapRegionModule>();
             Assert.True(regions.IsRegionActive("First"));
@@ -191,7 +191,7 @@ namespace Game.Tests
             var travel = map.Core.Get<RaftTravelModule>();
             Assert.True(travel.SetFastTravel(travel.TravelRoute("island_palm").EnergyNeeded));
             Assert.True(travel.StartTravelTo("island_palm"));
-            EngineLoop.Run(60);
+            RunFrames(60);
 
             Assert.True(regions.IsRegionActive("Second"));
             Assert.Equal(0f, second._regionMaterial.GetFloat("_blend"));
@@ -227,12 +227,12 @@ namespace Game.Tests
             Assert.Contains(timerText.text, new[] { "01:00:00", "00:59:59" });
 
             ChangeState<RandomIslands>(generatorModule, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= (lifeTime - 10) * 1000L);
-            EngineLoop.Run(10);
+            RunFrames(10);
             Assert.Contains(timerText.text, new[] { "00:00:10", "00:00:09" });
 
             var deactivated = Collect<IslandDeactivateEvent>(map.Core);
             ChangeState<RandomIslands>(generatorModule, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= 11 * 1000L);
-            EngineLoop.Run(60);
+            RunFrames(60);
             Assert.False(map.EventIsland.CanTravel());
             Assert.False(generatorModule.GetIslandActive("island_event_1"));
             Assert.Equal("island_event_1", Assert.Single(deactivated).IslandName);

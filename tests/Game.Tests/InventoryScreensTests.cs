@@ -173,7 +173,7 @@ namespace Game.Tests
             Assert.True(storages.IsEmpty(box));
             Assert.True(view.gameObject.activeSelf);
 
-            EngineLoop.Run(50);
+            RunFrames(50);
             Assert.False(view.gameObject.activeSelf);
         }
 
@@ -205,7 +205,7 @@ namespace Game.Tests
             Assert.Equal("pickaxe_stone", craft.GetState().ActiveProcess.ResultId);
             Assert.False(craftButton.interactable);
 
-            EngineLoop.Run(300);
+            RunFrames(300);
             Assert.Null(craft.GetState().ActiveProcess);
             Assert.Equal(1, inventory.Count("pickaxe_stone"));
             Assert.Equal(0, inventory.Count("wood"));

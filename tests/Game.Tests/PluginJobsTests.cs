@@ -115,22 +115,22 @@ namespace Game.Tests
             var completions = 0;
 
             timer.Begin(1f, () => completions++);
-            EngineLoop.Run(25);
+            RunFrames(25);
 
             Assert.Equal(0.5f, timer.Progress, 2);
             Assert.Equal(0.5f, timer.PassedTime, 2);
             Assert.Equal(0.5f, timer.LostTime, 2);
             Assert.Equal(0, completions);
 
-            EngineLoop.Run(30);
+            RunFrames(30);
             Assert.Equal(1f, timer.Progress);
             Assert.Equal(1, completions);
 
             var aborted = new Utils.Timer();
             aborted.Begin(1f, () => completions++);
-            EngineLoop.Run(10);
+            RunFrames(10);
             aborted.Abort();
-            EngineLoop.Run(60);
+            RunFrames(60);
             Assert.Equal(0.2f, aborted.Progress, 2);
             Assert.Equal(1, completions);
         }
@@ -176,7 +176,7 @@ namespace Game.Tests
             Assert.False(MasterAudio.IsTransformPlayingSoundGroup("Steps", player.transform));
 
             mover.SetMoveInputs(new Vector2(0f, 1f), player.transform.position + Vector3.forward, true);
-            EngineLoop.Run(3);
+            RunFrames(3);
             Assert.True(MasterAudio.IsTransformPlayingSoundGroup("Steps", player.transform));
 
             mover.SetMoveInputs(Vector2.zero, player.transform.position + Vector3.forward, true);

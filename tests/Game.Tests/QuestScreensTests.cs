@@ -44,7 +44,7 @@ namespace Game.Tests
         {
             WireQuestScreenPrefab();
             SimpleUI.SimpleUI.Instance.Show<QuestManagerUI>();
-            EngineLoop.Run(2);
+            RunFrames(2);
             return SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
         }
 
@@ -69,7 +69,7 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             TapChild(button, "_button");
-            EngineLoop.Run(2);
+            RunFrames(2);
 
             var screen = SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
             Assert.True(screen.gameObject.activeInHierarchy);
@@ -169,12 +169,12 @@ namespace Game.Tests
             quests.SetQuestState(QuestModule.QuestParameterType.IsSeen, "quest_first_axe", true);
 
             var hud = CreateHud();
-            EngineLoop.Run(5);
+            RunFrames(5);
             Assert.Null(quests.GetTrackedQuest());
             Assert.False(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
 
             core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
-            EngineLoop.Run((int)(2f / Time.deltaTime) + 2);
+            RunFrames((int)(2f / Time.deltaTime) + 2);
             Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
             Assert.True(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
         }

@@ -34,6 +34,15 @@ namespace Game.Tests
             return logic;
         }
 
+        // Runs the player loop for that many frames, or until the game quits.
+        public static void RunFrames(int frames)
+        {
+            for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++)
+            {
+                EngineLoop.Frame();
+            }
+        }
+
         // Sets an inspector field, declared on the object's type or one of its bases, as a scene would.
         public static void SetField(object target, string name, object value)
         {

@@ -40,11 +40,11 @@ namespace Game.Tests
         public void OpeningTheShopAdvancesTheTutorialToTheMailItems()
         {
             var tutorial = StartTutorialAt(TutorialStep.OpenShop);
-            EngineLoop.Run(3);
+            RunFrames(3);
             Assert.Equal(TutorialStep.OpenShop, tutorial.GetStep());
 
             SimpleUI.SimpleUI.Instance.Show<ShopManagerUI>();
-            EngineLoop.Run(2);
+            RunFrames(2);
             Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
 
             UnitySharedLogic.Instance.Save();
