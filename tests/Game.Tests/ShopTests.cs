@@ -219,8 +219,7 @@ namespace Game.Tests
             {
                 var key = Convert.ToBase64String(signer.ExportSubjectPublicKeyInfo());
                 var otherKey = Convert.ToBase64String(other.ExportSubjectPublicKeyInfo());
-                Func<string, string> sign = json => Convert.ToBase64String(signer.SignData(System.Text.Encoding.UTF8.GetBytes(json),
-                    System.Security.Cryptography.HashAlgorithmName.SHA1, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
+                Func<string, string> sign = json => Sign(signer, json);
                 var paid = "{\"orderId\":\"GPA.1\",\"productId\":\"coins_small\"}";
                 var test = "{\"productId\":\"coins_small\"}";
                 var results = new List<ReceiptVerificationStatus>();
@@ -240,6 +239,13 @@ namespace Game.Tests
             }
         }
 
+        // Signs a receipt's JSON as Google Play does.
+        private static string Sign(System.Security.Cryptography.RSA key, string json)
+        {
+            return Convert.ToBase64String(key.SignData(System.Text.Encoding.UTF8.GetBytes(json),
+                System.Security.Cryptography.HashAlgorithmName.SHA1, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
+        }
+
         // A Google Play receipt as the store hands it on, signed by a key that is not the game's.
         private static string SignedReceipt(string productId)
         {
@@ -249,8 +255,7 @@ namespace Game.Tests
             });
             using (var rsa = System.Security.Cryptography.RSA.Create(2048))
             {
-                var signature = Convert.ToBase64String(rsa.SignData(System.Text.Encoding.UTF8.GetBytes(json),
-                    System.Security.Cryptography.HashAlgorithmName.SHA1, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
+                var signature = Sign(rsa, json);
                 var payload = Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string>
                 {
                     { "json", json }, { "signature", signature }
