@@ -26,13 +26,6 @@ namespace Game.Tests
             return input;
         }
 
-        private static void CreatePlayer(Vector3 position)
-        {
-            var player = new GameObject("Player");
-            player.tag = "Player";
-            player.transform.position = position;
-        }
-
         [Fact]
         public void AnAnimalRunsFromThePlayerWhoComesNearAndPicksAnotherPointWhenItCannotGetAway()
         {
@@ -43,7 +36,7 @@ namespace Game.Tests
             Assert.Null(animal.GetDestSetter().target);
             Assert.False(animal.GetAIPath().canMove);
 
-            CreatePlayer(new Vector3(0f, 0f, 2f));
+            CreatePlayer().transform.position = new Vector3(0f, 0f, 2f);
             EngineLoop.Frame();
             Assert.True(animal.GetFleed());
             Assert.True(animal.GetAIPath().canMove);
@@ -63,7 +56,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             var animal = CreateAnimal(Vector3.zero);
-            CreatePlayer(new Vector3(0f, 0f, -5f));
+            CreatePlayer().transform.position = new Vector3(0f, 0f, -5f);
             RunFrames(3);
             Assert.False(animal.GetFleed());
 

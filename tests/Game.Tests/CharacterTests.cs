@@ -19,20 +19,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class CharacterTests
     {
-        // The player's body as its prefab has it: tagged, with its components in place before it wakes.
-        private static GameObject CreatePlayer(params System.Type[] components)
-        {
-            var player = new GameObject("Player");
-            player.SetActive(false);
-            player.tag = "Player";
-            foreach (var component in components)
-            {
-                player.AddComponent(component);
-            }
-            player.SetActive(true);
-            return player;
-        }
-
         [Fact]
         public void TheStatsTickerLowersHungerAndThirstOverFrames()
         {
