@@ -21,13 +21,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class BuildingTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            var logic = TestGame.StartFresh();
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            return logic.SharedLogic;
-        }
-
         // The furniture prefab as the game keeps it: a root tagged Furniture, the (disabled) FurnUnit on a child.
         private static GameObject FurniturePrefab(string id)
         {
@@ -69,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void APlacedFurnitureUnitIsSavedThroughFurnSaverAndReadBackAfterARestart()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var placed = Object.Instantiate(FurniturePrefab("chest_wood"));
             placed.transform.position = new Vector3(1f, 0f, 2f);
             placed.transform.eulerAngles = new Vector3(0f, 90f, 0f);
@@ -113,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void ABrokenFabriqueShowsItsBrokenMeshAndCannotBeRemovedUntilItsTradeRepairsIt()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var fabriqueId = core.Get<FabriquesModule>().RegisterNew("workbench", FabriqueState.Broken);
             var prefab = FurniturePrefab("workbench");
             var prefabUnit = prefab.GetComponentInChildren<FurnUnit>(true);
@@ -143,7 +136,7 @@ namespace Game.Tests
         [Fact]
         public void TheDetectorSelectsTheNearFurnituresInteractionOfItsModeAndRemovalGivesTheFurnitureBack()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var prefab = FurniturePrefab("chest_wood");
             prefab.GetComponentInChildren<FurnUnit>(true).gameObject.AddComponent<FurnRemoveInteraction>();
             var near = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
@@ -179,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void AnIslandsObjectsAreSpawnedFromItsMapAndRegisteredOnce()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var tool = SpawnIsland("HomeLocation");
             var map = InslandsMapping.GetMap("HomeLocation");
             var module = core.Get<IslandObjectsModule>();
@@ -211,7 +204,7 @@ namespace Game.Tests
         [Fact]
         public void AMailChestsBoxInteractionDropsItsStorageIntoTheMailAfterItsInteractionTime()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var tool = SpawnIsland("HomeLocation");
             var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
             Assert.Equal(FurnitureType.mailStorageBox, box.FurnitureType);
@@ -240,7 +233,7 @@ namespace Game.Tests
         [Fact]
         public void AnInteractionStoppedByLosingTheSelectionDoesNotComplete()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var tool = SpawnIsland("HomeLocation");
             var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
             core.Get<StoragesModule>().Add(box.Id, "wood", 3);
@@ -256,7 +249,7 @@ namespace Game.Tests
         [Fact]
         public void BuildingAPrebuildSpendsItsItemsAndRaisesItsLevel()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             var shower = Placeholders.Create<BuildingShower>();
 
@@ -289,7 +282,7 @@ namespace Game.Tests
         [Fact]
         public void AnUpgradeWithoutEnoughItemsSpendsNothing()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             Placeholders.Create<BuildingShower>();
             var prefab = Resources.Load<BuildUnit>("Builds/Found");

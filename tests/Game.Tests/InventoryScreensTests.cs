@@ -20,13 +20,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class InventoryScreensTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            var logic = TestGame.StartFresh();
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            return logic.SharedLogic;
-        }
-
         private static InventoryElement Element(InventoryView view, int storageIndex, int indexOfStack)
         {
             return view.GetComponentsInChildren<InventoryElement>(true)
@@ -47,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void TheInventoryScreenOpensWithThePlayersStacksAndRedrawsThem()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             inventory.Add("wood", 5);
             inventory.Add("axe_stone", 1);
@@ -69,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void TappingAToolThenTheWeaponSlotEquipsItAndItGoesBackOnlyWhereNothingUnfitComesInstead()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             var equipment = core.Get<EquipmentModule>();
             inventory.Add("axe_stone", 1);
@@ -101,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void TheUseButtonEquipsThePickedItemInItsSlotAndTakesAnEquippedOneOff()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             var equipment = core.Get<EquipmentModule>();
             inventory.Add("wood", 3);
@@ -129,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void TheFastUsageButtonFeedsThePlayerFromTheFastSlotAndCountsDown()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var stats = core.Get<PlayerStatsModule>();
             var equipment = core.Get<EquipmentModule>();
             stats.AddHunger(-50);
@@ -154,7 +147,7 @@ namespace Game.Tests
         [Fact]
         public void TakeAllEmptiesABoxIntoTheInventoryAndClosesTheScreenOnceTheTutorialIsOver()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var storages = core.Get<StoragesModule>();
             var inventory = core.Get<PlayerInventoryModule>();
             core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
@@ -180,7 +173,7 @@ namespace Game.Tests
         [Fact]
         public void ARecipeIsOpenedWithASkillPointAndCraftedThroughTheCraftScreen()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             var craft = core.Get<CraftModule>();
             core.Get<ExperienceModule>().AddExp(100);
@@ -215,7 +208,7 @@ namespace Game.Tests
         [Fact]
         public void ABrokenFabriquesTradeIsFilledFromTheInventoryAndCompletedOnTheTradeScreen()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var fabriques = core.Get<FabriquesModule>();
             var broken = core.Get<BrokenFabriquesModule>();
             var working = fabriques.RegisterNew("oven_stone", FabriqueState.Normal);

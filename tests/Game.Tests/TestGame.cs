@@ -34,6 +34,14 @@ namespace Game.Tests
             return logic;
         }
 
+        // A new player's game with the screens' manager, as the island scenes have it.
+        public static SharedLogicCore StartFreshWithScreens()
+        {
+            var logic = StartFresh();
+            Placeholders.Create<SimpleUI.SimpleUI>();
+            return logic.SharedLogic;
+        }
+
         // The player's object, tagged as the game finds it, with its components.
         public static GameObject CreatePlayer(params Type[] components)
         {
