@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
@@ -15,28 +14,13 @@ using SharedLogic.Core;
 using SimpleUI;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class BuildingTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            var logic = Start();
-            logic.DeleteSave();
-            return logic.SharedLogic;
-        }
-
-        private static UnitySharedLogic Start()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            return logic;
-        }
-
         // The furniture prefab as the game keeps it: a root tagged Furniture, the (disabled) FurnUnit on a child.
         private static GameObject FurniturePrefab(string id)
         {
@@ -50,12 +34,6 @@ namespace Game.Tests
             }
 
             return prefab;
-        }
-
-        // An inspector value of a prefab's component.
-        private static void SetSerialized(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         // The island's map objects, their prefabs carrying the island object (and for chests the box) components.
@@ -84,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void APlacedFurnitureUnitIsSavedThroughFurnSaverAndReadBackAfterARestart()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var placed = Object.Instantiate(FurniturePrefab("chest_wood"));
             placed.transform.position = new Vector3(1f, 0f, 2f);
             placed.transform.eulerAngles = new Vector3(0f, 90f, 0f);
@@ -93,16 +71,23 @@ namespace Game.Tests
             unit.Build(Definitions.Get<FurnituresItems>("chest_wood"));
             Assert.True(core.Get<StoragesModule>().Contains(unit.FurnitureId));
 
+            var furniture = core.Get<FurnitureModule>();
+            Assert.Empty(furniture.GetContainers());
+
             var saver = Placeholders.Create<FurnSaver>();
             EngineLoop.Frame();
             saver.Save();
-            var saved = Assert.Single(core.Get<FurnitureModule>().GetContainers());
+            var saved = Assert.Single(furniture.GetContainers());
             Assert.Equal((byte)FurnIDEnum.chest_wood, saved.ID);
             Assert.Equal(unit.FurnitureId, saved.IntID);
+            Assert.Equal(new Vector3(1f, 0f, 2f), saved.LocalPosition.ToVector3());
+            Assert.Equal(1, furniture.GetContainersCount(saved.ID));
+            Assert.Equal(0, furniture.GetContainersCount((byte)(saved.ID + 1)));
             var storageId = unit.FurnitureId;
             UnitySharedLogic.Instance.Save();
 
             Start();
+            Placeholders.Create<SimpleUI.SimpleUI>();
             FurniturePrefab("chest_wood");
             Placeholders.Create<FurnSaver>();
             EngineLoop.Frame();
@@ -121,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void ABrokenFabriqueShowsItsBrokenMeshAndCannotBeRemovedUntilItsTradeRepairsIt()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var fabriqueId = core.Get<FabriquesModule>().RegisterNew("workbench", FabriqueState.Broken);
             var prefab = FurniturePrefab("workbench");
             var prefabUnit = prefab.GetComponentInChildren<FurnUnit>(true);
@@ -151,7 +136,7 @@ namespace Game.Tests
         [Fact]
         public void TheDetectorSelectsTheNearFurnituresInteractionOfItsModeAndRemovalGivesTheFurnitureBack()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var prefab = FurniturePrefab("chest_wood");
             prefab.GetComponentInChildren<FurnUnit>(true).gameObject.AddComponent<FurnRemoveInteraction>();
             var near = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
@@ -187,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void AnIslandsObjectsAreSpawnedFromItsMapAndRegisteredOnce()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var tool = SpawnIsland("HomeLocation");
             var map = InslandsMapping.GetMap("HomeLocation");
             var module = core.Get<IslandObjectsModule>();
@@ -219,7 +204,7 @@ namespace Game.Tests
         [Fact]
         public void AMailChestsBoxInteractionDropsItsStorageIntoTheMailAfterItsInteractionTime()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var tool = SpawnIsland("HomeLocation");
             var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
             Assert.Equal(FurnitureType.mailStorageBox, box.FurnitureType);
@@ -248,14 +233,14 @@ namespace Game.Tests
         [Fact]
         public void AnInteractionStoppedByLosingTheSelectionDoesNotComplete()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var tool = SpawnIsland("HomeLocation");
             var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
             core.Get<StoragesModule>().Add(box.Id, "wood", 3);
 
             box.Run(null);
             box.SetSelected(false);
-            EngineLoop.Run(300);
+            RunFrames(300);
 
             Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("wood"));
             Assert.False(box.AlreadyInteracted);
@@ -264,7 +249,7 @@ namespace Game.Tests
         [Fact]
         public void BuildingAPrebuildSpendsItsItemsAndRaisesItsLevel()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             var shower = Placeholders.Create<BuildingShower>();
 
@@ -275,12 +260,12 @@ namespace Game.Tests
                 levels[i] = new BuildLevel();
                 var body = Resources.Load<GameObject>("Builds/Found_body_" + i);
                 var preBody = Resources.Load<MeshRenderer>("Builds/Found_prebody_" + i).gameObject;
-                SetSerialized(levels[i], "_buildBody", body);
-                SetSerialized(levels[i], "_preBuildBody", preBody);
+                SetField(levels[i], "_buildBody", body);
+                SetField(levels[i], "_preBuildBody", preBody);
             }
-            SetSerialized(prefab, "_levels", levels);
+            SetField(prefab, "_levels", levels);
             var prefabInteraction = prefab.gameObject.AddComponent<BuildInteraction>();
-            SetSerialized(prefabInteraction, "_buildType", BuildType.Found);
+            SetField(prefabInteraction, "_buildType", BuildType.Found);
 
             var unit = Object.Instantiate(prefab);
             EngineLoop.Frame();
@@ -297,12 +282,12 @@ namespace Game.Tests
         [Fact]
         public void AnUpgradeWithoutEnoughItemsSpendsNothing()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             Placeholders.Create<BuildingShower>();
             var prefab = Resources.Load<BuildUnit>("Builds/Found");
             var interaction = prefab.gameObject.AddComponent<BuildInteraction>();
-            SetSerialized(interaction, "_buildType", BuildType.Found);
+            SetField(interaction, "_buildType", BuildType.Found);
             var unit = Object.Instantiate(prefab);
             var inventory = core.Get<PlayerInventoryModule>();
             inventory.Add("plank", 3);

@@ -10,49 +10,26 @@ using Core.Stats;
 using Core.Weapons;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.Core;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class CharacterTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
-            return logic.SharedLogic;
-        }
-
-        // The player's body as its prefab has it: tagged, with its components in place before it wakes.
-        private static GameObject CreatePlayer(params System.Type[] components)
-        {
-            var player = new GameObject("Player");
-            player.SetActive(false);
-            player.tag = "Player";
-            foreach (var component in components)
-            {
-                player.AddComponent(component);
-            }
-            player.SetActive(true);
-            return player;
-        }
-
         [Fact]
         public void TheStatsTickerLowersHungerAndThirstOverFrames()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
             var player = CreatePlayer(typeof(Animator), typeof(SharedLogicPlayerStats), typeof(StatsTicker));
             var stats = player.GetComponent<SharedLogicPlayerStats>();
             var hunger = stats.GetHunger();
             var thirst = stats.GetThirst();
 
-            EngineLoop.Run(10);
+            RunFrames(10);
             Assert.Equal(hunger, stats.GetHunger());
 
             while (Time.time < 16f)
@@ -68,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void TheStatsTickerWaitsForTheTutorialToEnd()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var player = CreatePlayer(typeof(Animator), typeof(SharedLogicPlayerStats), typeof(StatsTicker));
             var hunger = core.Get<PlayerStatsModule>().GetHunger();
 
@@ -86,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void AMeleeBlowOnAMobDamagesItAndWearsTheWeapon()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var equipment = core.Get<EquipmentModule>();
             Assert.Equal(1, equipment.Add("axe_stone", 1));
 
@@ -159,7 +136,7 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersDeathIsRegisteredAndTheDeadPopUpResurrectsForABlackMark()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var inventory = core.Get<PlayerInventoryModule>();
             var islands = core.Get<IslandObjectsModule>();
             var marks = core.Get<BlackMarkModule>();
@@ -172,27 +149,41 @@ namespace Game.Tests
             player.AddComponent<PlayerAutoHarvester>();
             EngineLoop.Frame();
 
+            var deaths = 0;
+            islands.OnDeathRegistration += () => deaths++;
+            islands.EnterIsland("Island_1");
+            player.transform.position = new Vector3(1, 2, 3);
+
             stats.HeroDie();
 
             Assert.True(stats.IsDied());
             Assert.False(player.GetComponent<PlayerAutoHarvester>().enabled);
-            Assert.NotNull(islands.GetDieInfo());
+            var dieInfo = islands.GetDieInfo();
+            Assert.Equal("Island_1", dieInfo.IslandName);
+            Assert.Equal(new Vector3(1, 2, 3), dieInfo.DieCoords.ToVector3());
+            Assert.Equal(1, deaths);
+            Assert.True(core.Get<StatisticModule>().GetTempStats(TemporaryStats.IsDeadLastTime, "Island_1"));
             Assert.Equal(0, inventory.Count("wood"));
+            Assert.Equal(5, core.Get<StoragesModule>().Count(dieInfo.InventoryId, "wood"));
+            Assert.InRange(islands.GetSecondsForCorpAlive(), IslandObjectsModule.CorpseLifeTimeSeconds - 2, IslandObjectsModule.CorpseLifeTimeSeconds);
 
             var popUp = SimpleUI.SimpleUI.Instance.GetOrCreate<DeadPopUp>();
             popUp.Show();
+            popUp.RespawnForMarks();
+            Assert.NotNull(islands.GetDieInfo());
             marks.AddMark(1);
             popUp.RespawnForMarks();
 
             Assert.Equal(0, marks.GetMarksAmount());
             Assert.Null(islands.GetDieInfo());
             Assert.Equal(5, inventory.Count("wood"));
+            Assert.False(core.Get<StoragesModule>().Contains(dieInfo.InventoryId));
         }
 
         [Fact]
         public void ThePlayerMovesWithTheEquipmentsSpeed()
         {
-            var core = StartFresh();
+            var core = StartFresh().SharedLogic;
             var player = CreatePlayer(typeof(CharacterController), typeof(CharacterMover));
             var mover = player.GetComponent<CharacterMover>();
             Assert.True(mover.IsPlayer);
@@ -200,13 +191,13 @@ namespace Game.Tests
             mover.SetMoveInputs(new Vector2(0f, 1f), player.transform.position + Vector3.forward, false);
             var start = player.transform.position.z;
             var startTime = Time.time;
-            EngineLoop.Run(10);
+            RunFrames(10);
             var baseDistance = player.transform.position.z - start;
             Assert.Equal((Time.time - startTime) * EquipmentModule.BasePlayerSpeed / 20f, baseDistance, 3);
 
             core.Get<EquipmentModule>().Add("boots_leather", 1);
             start = player.transform.position.z;
-            EngineLoop.Run(10);
+            RunFrames(10);
 
             Assert.Equal(baseDistance * 25f / 20f, player.transform.position.z - start, 3);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
@@ -14,6 +13,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -38,10 +38,7 @@ namespace Game.Tests
         // the raft, the energy, the travel manager and the map's UI; then the first frame starts them.
         private static MapScene OpenMap(Action<SharedLogicCore> beforeOpening = null)
         {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
+            var logic = StartFresh();
             beforeOpening?.Invoke(logic.SharedLogic);
 
             Placeholders.Create<SimpleUI.SimpleUI>();
@@ -76,16 +73,6 @@ namespace Game.Tests
             return island;
         }
 
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        private static void Tap(Component screen, string buttonName)
-        {
-            screen.transform.Find(buttonName).GetComponent<Button>().onClick.Invoke();
-        }
-
         // Changes a running module's state as time passing would.
         private static void ChangeState<TState>(object module, Action<TState> change)
         {
@@ -109,7 +96,7 @@ namespace Game.Tests
             TravelManager.instance.ShowStartTripInformationCanvas(map.Palm.nameKey);
             Assert.True(startTrip.transform.Find("_panel").gameObject.activeSelf);
             Assert.Equal(route.EnergyNeeded.ToString(), startTrip.transform.Find("_energyNeeded").GetComponent<TextMeshProUGUI>().text);
-            Tap(startTrip, "_startTripButton");
+            TapChild(startTrip, "_startTripButton");
 
             Assert.Equal(100 - route.EnergyNeeded, map.Core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.True(travel.GetIsTravel());
@@ -118,11 +105,11 @@ namespace Game.Tests
             Assert.Equal("Destination", map.Destination.transform.Find("_destinationTitle").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("Palm island", map.Destination.transform.Find("_destinationName").GetComponent<TextMeshProUGUI>().text);
 
-            EngineLoop.Run(10);
+            RunFrames(10);
             var sailed = map.Raft.transform.position.x;
             Assert.InRange(sailed, 0.1f, 1f);
             Assert.False(onIsland.transform.Find("_content").gameObject.activeSelf);
-            EngineLoop.Run(10);
+            RunFrames(10);
             Assert.InRange(map.Raft.transform.position.x, sailed + 0.1f, 2f);
 
             ChangeState<RaftTravelPositions>(travel, s => s.EndTravelTime -= route.Distance * RaftTravelModule.MillisecondsPerDistance);
@@ -131,7 +118,7 @@ namespace Game.Tests
             Assert.False(map.Raft.IsMoving);
             Assert.True(onIsland.transform.Find("_content").gameObject.activeSelf);
 
-            Tap(onIsland, "_button");
+            TapChild(onIsland, "_button");
             Assert.Equal("SceneLoader", SceneManager.GetActiveScene().name);
             Assert.Equal(1, map.Core.Get<StatisticModule>().GetStatisticCount(ActionType.Travel, "Island_1"));
         }
@@ -147,13 +134,13 @@ namespace Game.Tests
             TravelManager.instance.ShowStartTripInformationCanvas(map.Palm.nameKey);
             Assert.Equal(2, routeLine.positionCount);
             Assert.False(startTrip.transform.Find("_startTripButton").GetComponent<Button>().interactable);
-            Tap(startTrip, "_startTripButton");
-            EngineLoop.Run(5);
+            TapChild(startTrip, "_startTripButton");
+            RunFrames(5);
             Assert.False(travel.GetIsTravel());
             Assert.Equal(5, map.Core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.Equal(HomePosition, map.Raft.transform.position);
 
-            Tap(startTrip, "_closeButton");
+            TapChild(startTrip, "_closeButton");
             Assert.Equal(0, routeLine.positionCount);
             Assert.False(startTrip.transform.Find("_panel").gameObject.activeSelf);
         }
@@ -192,7 +179,7 @@ namespace Game.Tests
             };
             var areaManager = Placeholders.Create<AreaManager>();
             SetField(areaManager, "_areas", new List<AreaModel> { first, second });
-            EngineLoop.Run(2);
+            RunFrames(2);
 
             var regions = map.Core.Get<GlobalMapRegionModule>();
             Assert.True(regions.IsRegionActive("First"));
@@ -204,13 +191,18 @@ namespace Game.Tests
             var travel = map.Core.Get<RaftTravelModule>();
             Assert.True(travel.SetFastTravel(travel.TravelRoute("island_palm").EnergyNeeded));
             Assert.True(travel.StartTravelTo("island_palm"));
-            EngineLoop.Run(60);
+            RunFrames(60);
 
             Assert.True(regions.IsRegionActive("Second"));
             Assert.Equal(0f, second._regionMaterial.GetFloat("_blend"));
             Assert.Equal(120f, areaManager.GetClampedVector3(new Vector3(120, 0, 0)).x);
             var lookedAt = second.LookPoint + new Vector3(10, 102.1f, -135);
             Assert.True(Vector3.Distance(camera.transform.position, lookedAt) < Vector3.Distance(cameraStart, lookedAt) / 2);
+
+            regions.SetRegion("Second", false);
+            Assert.True(regions.IsRegionActive("Second"));
+            UnitySharedLogic.Instance.Save();
+            Assert.True(Start().SharedLogic.Get<GlobalMapRegionModule>().IsRegionActive("Second"));
         }
 
         [Fact]
@@ -224,7 +216,10 @@ namespace Game.Tests
             Assert.False(map.EventIsland.CanTravel());
 
             map.Core.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2);
+            var shown = Collect<IslandShowEvent>(map.Core);
             Assert.True(generator.SetRandomIslands());
+            Assert.Equal("island_event_1", Assert.Single(shown).IslandName);
+            Assert.InRange(generatorModule.GetTimeLeft("island_event_1"), lifeTime - 2, lifeTime);
             Assert.True(map.EventIsland.CanTravel());
             Assert.True(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>().gameObject.activeSelf);
             var timer = map.Ui.GetOnMapUiTransform().GetComponentInChildren<OnIslandTimer>();
@@ -232,13 +227,18 @@ namespace Game.Tests
             Assert.Contains(timerText.text, new[] { "01:00:00", "00:59:59" });
 
             ChangeState<RandomIslands>(generatorModule, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= (lifeTime - 10) * 1000L);
-            EngineLoop.Run(10);
+            RunFrames(10);
             Assert.Contains(timerText.text, new[] { "00:00:10", "00:00:09" });
 
+            var deactivated = Collect<IslandDeactivateEvent>(map.Core);
             ChangeState<RandomIslands>(generatorModule, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= 11 * 1000L);
-            EngineLoop.Run(60);
+            RunFrames(60);
             Assert.False(map.EventIsland.CanTravel());
             Assert.False(generatorModule.GetIslandActive("island_event_1"));
+            Assert.Equal("island_event_1", Assert.Single(deactivated).IslandName);
+            Assert.Equal(0, generatorModule.GetTimeLeft("island_event_1"));
+            var cooldown = Definitions.GetAll<ConditionConfig>().First(c => c.ConditionID == "cond_travel").ConditionCooldown;
+            Assert.InRange(generatorModule.GetTimeToSpawnLeft("island_event_1"), cooldown - 3, cooldown - 1);
             Assert.Null(map.Ui.GetOnMapUiTransform().GetComponentInChildren<OnIslandTimer>());
             Assert.False(timer);
         }

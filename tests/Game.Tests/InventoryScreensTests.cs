@@ -1,10 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
+using SharedLogic.Extensions;
 using SimpleUI.Craft;
 using SimpleUI.Inventory;
 using SimpleUI.Inventory.Trading;
@@ -13,22 +13,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
     public class InventoryScreensTests
     {
-        private static SharedLogicCore StartFresh()
-        {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            return logic.SharedLogic;
-        }
-
         private static InventoryElement Element(InventoryView view, int storageIndex, int indexOfStack)
         {
             return view.GetComponentsInChildren<InventoryElement>(true)
@@ -49,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void TheInventoryScreenOpensWithThePlayersStacksAndRedrawsThem()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             inventory.Add("wood", 5);
             inventory.Add("axe_stone", 1);
@@ -71,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void TappingAToolThenTheWeaponSlotEquipsItAndItGoesBackOnlyWhereNothingUnfitComesInstead()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             var equipment = core.Get<EquipmentModule>();
             inventory.Add("axe_stone", 1);
@@ -103,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void TheUseButtonEquipsThePickedItemInItsSlotAndTakesAnEquippedOneOff()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             var equipment = core.Get<EquipmentModule>();
             inventory.Add("wood", 3);
@@ -131,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void TheFastUsageButtonFeedsThePlayerFromTheFastSlotAndCountsDown()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var stats = core.Get<PlayerStatsModule>();
             var equipment = core.Get<EquipmentModule>();
             stats.AddHunger(-50);
@@ -156,7 +147,7 @@ namespace Game.Tests
         [Fact]
         public void TakeAllEmptiesABoxIntoTheInventoryAndClosesTheScreenOnceTheTutorialIsOver()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var storages = core.Get<StoragesModule>();
             var inventory = core.Get<PlayerInventoryModule>();
             core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
@@ -175,14 +166,14 @@ namespace Game.Tests
             Assert.True(storages.IsEmpty(box));
             Assert.True(view.gameObject.activeSelf);
 
-            EngineLoop.Run(50);
+            RunFrames(50);
             Assert.False(view.gameObject.activeSelf);
         }
 
         [Fact]
         public void ARecipeIsOpenedWithASkillPointAndCraftedThroughTheCraftScreen()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var inventory = core.Get<PlayerInventoryModule>();
             var craft = core.Get<CraftModule>();
             core.Get<ExperienceModule>().AddExp(100);
@@ -207,7 +198,7 @@ namespace Game.Tests
             Assert.Equal("pickaxe_stone", craft.GetState().ActiveProcess.ResultId);
             Assert.False(craftButton.interactable);
 
-            EngineLoop.Run(300);
+            RunFrames(300);
             Assert.Null(craft.GetState().ActiveProcess);
             Assert.Equal(1, inventory.Count("pickaxe_stone"));
             Assert.Equal(0, inventory.Count("wood"));
@@ -217,10 +208,17 @@ namespace Game.Tests
         [Fact]
         public void ABrokenFabriquesTradeIsFilledFromTheInventoryAndCompletedOnTheTradeScreen()
         {
-            var core = StartFresh();
+            var core = StartFreshWithScreens();
             var fabriques = core.Get<FabriquesModule>();
+            var broken = core.Get<BrokenFabriquesModule>();
+            var working = fabriques.RegisterNew("oven_stone", FabriqueState.Normal);
             var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
-            var tradeId = core.Get<BrokenFabriquesModule>().GetTradeIdByFabrique(fabrique);
+            Assert.NotEqual(working, fabrique);
+            Assert.Equal(-1, broken.GetTradeIdByFabrique(working));
+            var tradeId = broken.GetTradeIdByFabrique(fabrique);
+            Assert.Equal(tradeId, broken.GetTradeIdByFabrique(fabrique));
+            Assert.Equal(4, core.Get<ItemsTradeModule>().GetInfo(tradeId)["plank".ComputeHash()].Needed);
+            Assert.True(fabriques.IsFabriqueEmpty(fabrique));
             core.Get<PlayerInventoryModule>().Add("plank", 4);
 
             var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
@@ -229,8 +227,7 @@ namespace Game.Tests
             var sample = Placeholders.Create<CommonTradeElementWithCount>();
             sample.gameObject.AddComponent<UIGameItemTouchHandler>();
             sample.gameObject.SetActive(false);
-            typeof(CommonTradeREqurrementsController).GetField("_tradeElementWithCountSample", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(requirements, sample);
+            SetField(requirements, "_tradeElementWithCountSample", sample);
 
             view.ShowWithTrade(tradeId, "prebuild_workbench");
             var plankRequirement = requirements.GetComponentsInChildren<CommonTradeElementWithCount>(true).Single(e => e != sample);
@@ -242,11 +239,15 @@ namespace Game.Tests
             Assert.Same(plankRequirement.SelectedBg, plankRequirement.BackGround.sprite);
             Tap(plankRequirement);
             Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("plank"));
+            Assert.False(fabriques.IsFabriqueEmpty(fabrique));
             EngineLoop.Frame();
             Assert.True(completeButton.enabled);
 
+            var changes = Collect<FabriqueStateChangeEvent>(core);
             completeButton.onClick.Invoke();
             Assert.Equal(FabriqueState.Normal, fabriques.GetConcreteFabriqueinfo(fabrique).StateOfFabrique);
+            Assert.Single(changes);
+            Assert.Equal(-1, broken.GetTradeIdByFabrique(fabrique));
             Assert.False(core.Get<ItemsTradeModule>().Exist(tradeId));
             Assert.False(view.gameObject.activeSelf);
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI.DailyRewardsUi;
 using TMPro;
@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -18,27 +19,9 @@ namespace Game.Tests
     {
         private static UnitySharedLogic StartFresh()
         {
-            EngineLoop.Reset();
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            Assert.True(logic.IsInitialized, logic.InfoStatus);
-            logic.DeleteSave();
+            var logic = TestGame.StartFresh();
             GameLocalization.ChangeLanguage(GameLocalization.LanguageType.en);
             return logic;
-        }
-
-        // Sets a serialized field as the prefab's inspector does.
-        private static void Wire(Object target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
         }
 
         private static T Child<T>(Component parent, string name) where T : Component
@@ -46,27 +29,22 @@ namespace Game.Tests
             return parent.transform.Find(name).GetComponent<T>();
         }
 
-        private static void Tap(Component parent, string buttonName)
-        {
-            Child<Button>(parent, buttonName).onClick.Invoke();
-        }
-
         // The quest screen's prefab as SimpleUI loads it, with the element prefabs its inspector names.
         private static void WireQuestScreenPrefab()
         {
             var screen = ((GameObject)Resources.Load("UI/QuestManagerUI")).GetComponent<QuestManagerUI>();
-            Wire(screen, "_questListObject", Resources.Load<GameObject>("QuestItem"));
+            SetField(screen, "_questListObject", Resources.Load<GameObject>("QuestItem"));
             Child<TextMeshProUGUI>(screen, "_trackButtonText").gameObject.AddComponent<Localization.LocalizedLabel>();
             var info = Child<QuestInfoIU>(screen, "_questInfo");
-            Wire(info, "_conditionObject", Resources.Load<GameObject>("QuestConditionUI"));
-            Wire(info, "_questRewardObj", Resources.Load<GameObject>("QuestRewardItem"));
+            SetField(info, "_conditionObject", Resources.Load<GameObject>("QuestConditionUI"));
+            SetField(info, "_questRewardObj", Resources.Load<GameObject>("QuestRewardItem"));
         }
 
         private static QuestManagerUI OpenQuestScreen()
         {
             WireQuestScreenPrefab();
             SimpleUI.SimpleUI.Instance.Show<QuestManagerUI>();
-            EngineLoop.Run(2);
+            RunFrames(2);
             return SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
         }
 
@@ -74,8 +52,8 @@ namespace Game.Tests
         {
             var prefab = Resources.Load<GameObject>("HUDQuestManager").GetComponent<HUDQuestManager>();
             var condition = Resources.Load<GameObject>("QuestConditionHUD");
-            Wire(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
-            Wire(prefab, "_conditionObject", condition);
+            SetField(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
+            SetField(prefab, "_conditionObject", condition);
             var hud = Object.Instantiate(prefab);
             EngineLoop.Frame();
             return hud;
@@ -90,8 +68,8 @@ namespace Game.Tests
             WireQuestScreenPrefab();
             EngineLoop.Frame();
 
-            Tap(button, "_button");
-            EngineLoop.Run(2);
+            TapChild(button, "_button");
+            RunFrames(2);
 
             var screen = SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
             Assert.True(screen.gameObject.activeInHierarchy);
@@ -102,11 +80,11 @@ namespace Game.Tests
             Assert.Null(quests.GetTrackedQuest());
             Assert.Equal(1, Child<Transform>(Child<QuestInfoIU>(screen, "_questInfo"), "_conditionPanel").childCount);
 
-            Tap(screen, "_trackButton");
+            TapChild(screen, "_trackButton");
             Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
             Assert.True(Child<Image>(list.GetChild(0), "_trackedImage").enabled);
 
-            Tap(screen, "_trackButton");
+            TapChild(screen, "_trackButton");
             Assert.Null(quests.GetTrackedQuest());
         }
 
@@ -116,7 +94,11 @@ namespace Game.Tests
             var core = StartFresh().SharedLogic;
             var quests = core.Get<QuestModule>();
             Placeholders.Create<SimpleUI.SimpleUI>();
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsTaken, "quest_first_axe"));
+            Assert.Contains(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
+            Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
             core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
 
             var screen = OpenQuestScreen();
             var collect = Child<Button>(screen, "_collectRewardButton");
@@ -128,6 +110,7 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
+            Assert.False(quests.CollectReward("quest_first_axe"));
             Assert.Equal(50f, core.Get<ExperienceModule>().GetXP());
             Assert.Equal(20, (int)core.Get<MoneyModule>().GetMoneyAmount());
             Assert.Equal(5, core.Get<MailStorageModule>().GetItemCountByID("wood"));
@@ -186,12 +169,12 @@ namespace Game.Tests
             quests.SetQuestState(QuestModule.QuestParameterType.IsSeen, "quest_first_axe", true);
 
             var hud = CreateHud();
-            EngineLoop.Run(5);
+            RunFrames(5);
             Assert.Null(quests.GetTrackedQuest());
             Assert.False(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
 
             core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
-            EngineLoop.Run((int)(2f / Time.deltaTime) + 2);
+            RunFrames((int)(2f / Time.deltaTime) + 2);
             Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
             Assert.True(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
         }
@@ -205,8 +188,9 @@ namespace Game.Tests
             var days = Child<Transform>(screen, "_contentParent");
             Assert.Equal(DateTime.DaysInMonth(DateTime.UtcNow.Year, DateTime.UtcNow.Month), days.childCount);
             var claim = Child<Button>(screen, "_claimRewardButton");
+            Assert.True(rewards.CanGetReward(1));
 
-            Tap(days.GetChild(0).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
+            TapChild(days.GetChild(0).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
             EngineLoop.Frame();
             Assert.True(claim.gameObject.activeSelf);
             claim.onClick.Invoke();
@@ -214,14 +198,22 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             Assert.True(rewards.IsRewardGetted(1));
+            Assert.False(rewards.GetReward(1));
+            Assert.True(rewards.TimeToNextReward() > 0);
             Assert.False(claim.gameObject.activeSelf);
             Assert.Equal(20, core.Get<MailStorageModule>().GetItemCountByID("coins"));
 
-            Tap(days.GetChild(1).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
+            TapChild(days.GetChild(1).GetComponent<SampleDailyRewardElement>(), "_getRewardButton");
             EngineLoop.Frame();
             Assert.False(claim.gameObject.activeSelf);
             claim.onClick.Invoke();
             Assert.False(rewards.IsRewardGetted(2));
+            Assert.False(rewards.GetReward(2));
+
+            UnitySharedLogic.Instance.Save();
+            var mail = ReadSavedState<MailStorageObject>("ConcreteSharedLogic.Modules.MailStorageModule");
+            var reward = Definitions.GetAll<SharedLogic.ConcreteSharedLogic.src.Items.DailyRewardConfig>().Single(c => c.Day == 1).Reward.Single();
+            Assert.Contains(mail.MailObjects, m => m.ItemId == reward.Key && m.Count.Value == reward.Value);
         }
     }
 }
