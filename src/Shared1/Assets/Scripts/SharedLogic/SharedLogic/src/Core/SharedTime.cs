@@ -48,7 +48,7 @@ namespace SharedLogic.SharedLogic.src.Core
 
     public static void SyncTime(byte[] data, long sended)
     {
-      if (!BitConverter.IsLittleEndian)
+      if (!NetworkManager.IsLittleEndian)
         Array.Reverse((Array) data);
       long num = BitConverter.ToInt64(data, 0) / 10000L;
       SharedTime._diff = sended - num;
