@@ -202,20 +202,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMailChestsBoxInteractionDropsItsStorageIntoTheMailAfterItsInteractionTime()
+        public void AMailChestsLootGoesIntoTheMailAfterItsInteractionTime()
         {
             var core = StartFreshWithScreens();
             var tool = SpawnIsland("HomeLocation");
             var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
             Assert.Equal(FurnitureType.mailStorageBox, box.FurnitureType);
             var storages = core.Get<StoragesModule>();
-            storages.Add(box.Id, "wood", 3);
+            var loot = storages.GetAllElements(box.Id).Where(s => !s.IsEmpty()).GroupBy(s => s.ItemId).ToDictionary(g => g.Key, g => g.Sum(s => s.Count));
+            Assert.NotEmpty(loot);
 
             box.Run(null);
             var ui = SingletonMonoBehaviour<SimpleUI.SimpleUI>.Instance.Get<LongInteractionUI>();
             Assert.True(ui.gameObject.activeSelf);
             EngineLoop.Frame();
-            Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("wood"));
+            Assert.All(loot, item => Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID(item.Key)));
 
             var time = Definitions.GetAll<IslandChests>().First(c => c.Id == "pirate_chest").InteractionTime;
             for (var elapsed = 0f; elapsed <= time + 0.5f; elapsed += Time.deltaTime)
@@ -224,7 +225,7 @@ namespace Game.Tests
             }
 
             Assert.False(ui.gameObject.activeSelf);
-            Assert.Equal(3, core.Get<MailStorageModule>().GetItemCountByID("wood"));
+            Assert.All(loot, item => Assert.Equal(item.Value, core.Get<MailStorageModule>().GetItemCountByID(item.Key)));
             Assert.False(storages.Contains(box.Id));
             Assert.True(box.AlreadyInteracted);
             Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo("HomeLocation", 1).AlreadyInteracted);

@@ -25,8 +25,16 @@ namespace Core.Environments
 
             if (objectInfo.StorageId < 0 && !objectInfo.AlreadyInteracted)
             {
-                objectInfo.StorageId = UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().RegisterStorage(chest.Slots);
-                UnitySharedLogic.Instance.SharedLogic.Get<IslandObjectsModule>().UpdateObjectInfo(SceneNames.CurrentScene, data.ObjectID, objectInfo, false);
+                var core = UnitySharedLogic.Instance.SharedLogic;
+                var storages = core.Get<StoragesModule>();
+                objectInfo.StorageId = storages.RegisterStorage(chest.Slots);
+                var storage = storages.GetById(objectInfo.StorageId);
+                foreach (var item in core.Get<DropModule>().GetDrop(chest.DropTableID).Items)
+                {
+                    storage.Add(item.ID, item.Count, 0, item.DurabilityMult);
+                }
+
+                core.Get<IslandObjectsModule>().UpdateObjectInfo(SceneNames.CurrentScene, data.ObjectID, objectInfo, false);
             }
 
             box.FurnitureType = chest.DropToMailStorage ? FurnitureType.mailStorageBox : FurnitureType.box;
