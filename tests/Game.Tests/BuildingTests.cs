@@ -36,7 +36,7 @@ namespace Game.Tests
             return prefab;
         }
 
-        // The island's map objects, their prefabs carrying the island object (and for chests the box) components.
+        // The island's map objects, their prefabs carrying the island object (and for chests the box) components, or the mob's.
         private static IslandMapTool SpawnIsland(string sceneName)
         {
             SceneNames.CurrentScene = sceneName;
@@ -44,7 +44,14 @@ namespace Game.Tests
             {
                 var spawnable = Definitions.GetIIslandSpawnable(config.ConfigID);
                 var prefab = (GameObject)Resources.Load(spawnable.GetPrefabName());
-                if (prefab.GetComponent<InteractableIslandObject>() == null)
+                if (spawnable is MobsDef)
+                {
+                    if (prefab.GetComponent<IslandMob>() == null)
+                    {
+                        prefab.AddComponent<IslandMob>();
+                    }
+                }
+                else if (prefab.GetComponent<InteractableIslandObject>() == null)
                 {
                     prefab.AddComponent<InteractableIslandObject>();
                     if (spawnable is IslandChests)
@@ -199,6 +206,18 @@ namespace Game.Tests
             tool.SpawnIslandObject(map.Objects[1], null);
             Assert.Same(chestInfo, module.GetIslandObjectInfo("HomeLocation", 1));
             Assert.All(tool.GetComponentsInChildren<BoxInteraction>(), b => Assert.Equal(chestInfo.StorageId, b.Id));
+        }
+
+        [Fact]
+        public void AnIslandsMobTakesItsKindFromTheMap()
+        {
+            StartFreshWithScreens();
+            var tool = SpawnIsland("Island_1");
+
+            var crab = tool.GetComponentsInChildren<IslandMob>().Single();
+            Assert.Equal("crab", crab.GetMobID());
+            Assert.Equal(Definitions.GetAll<MobsDef>().Single(m => m.Id == "crab").HP, crab.GetHealth());
+            Assert.Equal(4, tool.GetComponentsInChildren<InteractableIslandObject>().Length);
         }
 
         [Fact]

@@ -1,14 +1,16 @@
 using ConcreteSharedLogic.src.Items;
 using Core.Character;
 using Core.Character.AI;
+using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI;
 using UnityEngine;
 
 namespace Core.Environments
 {
     // A mob of an island: its kind (a MobsDef) gives its health and the damage it deals.
-    public class IslandMob : AbstractMob, IDamageable
+    public class IslandMob : AbstractMob, IDamageable, IIslandObject
     {
         [SerializeField] private string _mobId;
         [SerializeField] private Transform _rangedAimPoint;
@@ -33,6 +35,12 @@ namespace Core.Environments
             _mobId = mobDef.Id;
             _health = mobDef.HP;
             _isDead = false;
+        }
+
+        // Spawned by the island's map: its kind is the map entry's config.
+        public void SetState(IslandObjectConfig data, IslandObject objectInfo)
+        {
+            SetMobDef(Definitions.GetIIslandSpawnable(data.ConfigID) as MobsDef);
         }
 
         private MobsDef GetMobDef()
