@@ -45,7 +45,7 @@ namespace Game.Tests
         }
 
         // The shop screen as its prefab wires it: one tab with a scroll content for each shop type.
-        private static ShopManagerUI OpenShop()
+        internal static ShopManagerUI OpenShop()
         {
             var shop = Placeholders.Create(typeof(ShopManagerUI)).GetComponent<ShopManagerUI>();
             SetField(shop, "_resourcePackObject", Prefab<ShopContentObject>());
@@ -87,7 +87,7 @@ namespace Game.Tests
             return shop;
         }
 
-        private static T RowOf<T>(ShopManagerUI shop, ShopManagerUI.ShopType type) where T : Component
+        internal static T RowOf<T>(ShopManagerUI shop, ShopManagerUI.ShopType type) where T : Component
         {
             var content = shop.GetShopContents().GetShopContent(type);
             return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<T>()).First(c => c != null);
