@@ -66,6 +66,12 @@ namespace Game.Tests
             return tool;
         }
 
+        // The island's chest that drops its loot into the mail.
+        private static BoxInteraction MailBox(IslandMapTool tool)
+        {
+            return tool.GetComponentsInChildren<BoxInteraction>().Single(b => b.FurnitureType == FurnitureType.mailStorageBox);
+        }
+
         [Fact]
         public void APlacedFurnitureUnitIsSavedThroughFurnSaverAndReadBackAfterARestart()
         {
@@ -197,7 +203,7 @@ namespace Game.Tests
             var palm = objects.Single(o => o.GetComponent<BoxInteraction>() == null);
             Assert.Equal(2, palm.GetDurabilityCost());
             var chest = objects.Single(o => o.GetComponent<BoxInteraction>() != null);
-            Assert.False(chest.CanDropBePickuped());
+            Assert.True(chest.CanDropBePickuped());
             var chestInfo = module.GetIslandObjectInfo("HomeLocation", 1);
             Assert.Equal(chestInfo.StorageId, chest.GetComponent<BoxInteraction>().Id);
             Assert.True(core.Get<StoragesModule>().Contains(chestInfo.StorageId));
@@ -217,16 +223,15 @@ namespace Game.Tests
             var crab = tool.GetComponentsInChildren<IslandMob>().Single();
             Assert.Equal("crab", crab.GetMobID());
             Assert.Equal(Definitions.GetAll<MobsDef>().Single(m => m.Id == "crab").HP, crab.GetHealth());
-            Assert.Equal(4, tool.GetComponentsInChildren<InteractableIslandObject>().Length);
+            Assert.Equal(5, tool.GetComponentsInChildren<InteractableIslandObject>().Length);
         }
 
         [Fact]
         public void AMailChestsLootGoesIntoTheMailAfterItsInteractionTime()
         {
             var core = StartFreshWithScreens();
-            var tool = SpawnIsland("HomeLocation");
-            var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
-            Assert.Equal(FurnitureType.mailStorageBox, box.FurnitureType);
+            var tool = SpawnIsland("Island_1");
+            var box = MailBox(tool);
             var storages = core.Get<StoragesModule>();
             var loot = storages.GetAllElements(box.Id).Where(s => !s.IsEmpty()).GroupBy(s => s.ItemId).ToDictionary(g => g.Key, g => g.Sum(s => s.Count));
             Assert.NotEmpty(loot);
@@ -237,7 +242,7 @@ namespace Game.Tests
             EngineLoop.Frame();
             Assert.All(loot, item => Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID(item.Key)));
 
-            var time = Definitions.GetAll<IslandChests>().First(c => c.Id == "pirate_chest").InteractionTime;
+            var time = Definitions.GetAll<IslandChests>().First(c => c.Id == "sunken_chest").InteractionTime;
             for (var elapsed = 0f; elapsed <= time + 0.5f; elapsed += Time.deltaTime)
             {
                 EngineLoop.Frame();
@@ -247,15 +252,14 @@ namespace Game.Tests
             Assert.All(loot, item => Assert.Equal(item.Value, core.Get<MailStorageModule>().GetItemCountByID(item.Key)));
             Assert.False(storages.Contains(box.Id));
             Assert.True(box.AlreadyInteracted);
-            Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo("HomeLocation", 1).AlreadyInteracted);
+            Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo("Island_1", 6).AlreadyInteracted);
         }
 
         [Fact]
         public void AnInteractionStoppedByLosingTheSelectionDoesNotComplete()
         {
             var core = StartFreshWithScreens();
-            var tool = SpawnIsland("HomeLocation");
-            var box = tool.GetComponentsInChildren<BoxInteraction>().Single();
+            var box = MailBox(SpawnIsland("Island_1"));
             core.Get<StoragesModule>().Add(box.Id, "wood", 3);
 
             box.Run(null);

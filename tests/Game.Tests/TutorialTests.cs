@@ -224,9 +224,8 @@ namespace Game.Tests
             EngineLoop.Frame();
             Assert.Equal(TutorialStep.OpenPirateContainer, tutorial.GetStep());
 
-            // The pirates' chest (a chest opening on the inventory screen, as the step expects): opened, emptied,
-            // and the tutorial ends as the chest already stands.
-            var pirateBox = StartOpeningBox(storages, player, "chest_island_common", ("stone", 4));
+            // The pirates' chest: opened, emptied, and the tutorial ends as the chest already stands.
+            var pirateBox = StartOpeningBox(storages, player, "pirate_chest", ("stone", 4));
             RunUntilLeft(tutorial, TutorialStep.OpenPirateContainer);
             Assert.Equal(TutorialStep.GetPirateLoot, tutorial.GetStep());
             Assert.Equal(pirateBox.Id, view.GetOtherInventoryIndex());
