@@ -1,7 +1,0 @@
-namespace HelperSystem
-{
-    public interface IHelperUnit
-    {
-        HelperMessageType GetHelperMessageID();
-    }
-}
