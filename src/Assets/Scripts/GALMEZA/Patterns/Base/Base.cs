@@ -1,0 +1,51 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The GALMEZA library's file and bit helpers that the older game calls as Base.*; its XML helpers are GALMEZA.Patterns.Base.XmlSerial.
+/// </summary>
+public static class Base
+{
+    /// <summary>
+    /// Reads a file of the streaming assets (a URL through WWW, as on Android) and hands its text to onLoaded.
+    /// </summary>
+    public static IEnumerator GetFileInStreamingAssets(string path, Action<string> onLoaded)
+    {
+        if (!path.Contains("://"))
+        {
+            yield return null;
+            if (File.Exists(path))
+            {
+                onLoaded(File.ReadAllText(path));
+            }
+            else
+            {
+                Debug.LogWarning("Can't load " + path);
+            }
+            yield break;
+        }
+        var www = new WWW(path);
+        yield return www;
+        if (string.IsNullOrEmpty(www.error))
+        {
+            onLoaded(www.text);
+        }
+        else
+        {
+            Debug.LogWarning("Can't load " + path + ": " + www.error);
+        }
+    }
+
+    public static string ToBitString(BitArray bits)
+    {
+        var text = new StringBuilder(bits.Length);
+        foreach (bool bit in bits)
+        {
+            text.Append(bit ? '1' : '0');
+        }
+        return text.ToString();
+    }
+}

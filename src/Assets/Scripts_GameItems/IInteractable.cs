@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace GameItems
+{
+    /// <summary>
+    /// A world object the player uses by holding the use button over its icon for its interact time.
+    /// </summary>
+    public interface IInteractable
+    {
+        GameObject icon { get; set; }
+        string path { get; }
+        bool canInteract { get; }
+        float interactTime { get; }
+        void Use();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace GameEvents
+{
+    public delegate void MaterialHandler(Material material);
+}

@@ -1,0 +1,4 @@
+namespace GameEvents
+{
+    public delegate void StringHandler(string value);
+}
