@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Animator. There is no animator controller: parameters are kept
-// in dictionaries (by name hash, so the string and int forms agree) and no state machine runs.
+// in dictionaries (by name hash, so the string and int forms agree), and the state named by the last Play,
+// CrossFade or trigger is the current one.
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +14,7 @@ namespace UnityEngine
         private readonly Dictionary<int, int> _integers = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly Dictionary<HumanBodyBones, Transform> _bones = new Dictionary<HumanBodyBones, Transform>();
+        private int _stateHash;
 
         public float speed { get; set; } = 1f;
 
@@ -59,6 +61,17 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             _bools[id] = true;
+            _stateHash = id;
+        }
+
+        public void Play(string stateName)
+        {
+            _stateHash = StringToHash(stateName);
+        }
+
+        public void CrossFade(string stateName, float transitionDuration)
+        {
+            Play(stateName);
         }
 
         public void SetInteger(string name, int value)
@@ -118,7 +131,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo();
+            return new AnimatorStateInfo(_stateHash);
         }
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)

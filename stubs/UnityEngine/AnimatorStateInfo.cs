@@ -1,9 +1,16 @@
-// Stand-in for the Unity engine: UnityEngine.AnimatorStateInfo. No state machine runs, so an animator is never
-// in a named or tagged state and its state lasts no time.
+// Stand-in for the Unity engine: UnityEngine.AnimatorStateInfo. A state is known by its name only: it has no tag
+// and lasts no time.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
+        private readonly int _nameHash;
+
+        internal AnimatorStateInfo(int nameHash)
+        {
+            _nameHash = nameHash;
+        }
+
         public float length
         {
             get { return 0f; }
@@ -11,7 +18,7 @@ namespace UnityEngine
 
         public bool IsName(string name)
         {
-            return false;
+            return _nameHash != 0 && Animator.StringToHash(name) == _nameHash;
         }
 
         public bool IsTag(string tag)

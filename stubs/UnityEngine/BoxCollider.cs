@@ -5,5 +5,10 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+
+        internal override Bounds LocalBounds()
+        {
+            return new Bounds(center, size);
+        }
     }
 }

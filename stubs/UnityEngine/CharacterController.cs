@@ -1,9 +1,11 @@
-// Stand-in for the Unity engine: UnityEngine.CharacterController. Nothing collides: Move applies the whole motion
-// to the transform, and the controller never stands on ground.
+// Stand-in for the Unity engine: UnityEngine.CharacterController. Move goes along each axis in turn until the
+// controller's box meets a solid collider, so it slides along walls and stands on the ground (no steps or slopes).
 namespace UnityEngine
 {
     public class CharacterController : Collider
     {
+        private bool _grounded;
+
         public Vector3 center { get; set; }
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
@@ -12,7 +14,8 @@ namespace UnityEngine
         public float skinWidth { get; set; } = 0.08f;
         public float minMoveDistance { get; set; } = 0.001f;
 
-        public bool isGrounded { get { return false; } }
+        // Whether the last move down was stopped by what is below.
+        public bool isGrounded { get { return _grounded; } }
 
         // The speed of the last move.
         public Vector3 velocity { get; private set; }
@@ -28,8 +31,21 @@ namespace UnityEngine
                 velocity = Vector3.zero;
                 return;
             }
-            transform.position = transform.position + motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+            Vector3 start = transform.position;
+            Vector3 down = new Vector3(0f, motion.y, 0f);
+            float fall = Physics.FreeDistance(this, down);
+            _grounded = motion.y < 0f && fall < -motion.y;
+            transform.position = start + down.normalized * fall;
+            foreach (Vector3 along in new[] { new Vector3(motion.x, 0f, 0f), new Vector3(0f, 0f, motion.z) })
+            {
+                transform.position = transform.position + along.normalized * Physics.FreeDistance(this, along);
+            }
+            velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
+        }
+
+        internal override Bounds LocalBounds()
+        {
+            return new Bounds(center, new Vector3(radius * 2f, System.Math.Max(height, radius * 2f), radius * 2f));
         }
     }
 }

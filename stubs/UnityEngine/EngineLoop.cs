@@ -62,6 +62,7 @@ namespace UnityEngine
                 SceneManager.UpdateAsyncLoads();
                 RunStarts();
                 RunMessage("FixedUpdate");
+                Physics.Simulate();
                 RunMessage("Update");
                 RunInvokes();
                 RunCoroutines(false);
@@ -118,6 +119,7 @@ namespace UnityEngine
             Time.Reset();
             PlayerPrefs.ClearCache();
             Resources.ClearCache();
+            Physics.Reset();
             QuitRequested = false;
             _quitRaised = false;
             _initializersRun = false;

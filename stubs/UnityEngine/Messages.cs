@@ -50,13 +50,34 @@ namespace UnityEngine
             }
         }
 
-        // Calls a parameterless method; an exception is logged as Unity does, and an IEnumerator result runs as a coroutine.
-        internal static void Call(Object target, MethodInfo method)
+        // Sends a message with one argument (such as OnTriggerEnter) to every script on the object, as Unity does.
+        internal static void Send(GameObject target, string name, object argument)
+        {
+            foreach (Component component in target._components.ToArray())
+            {
+                if (!(component is MonoBehaviour behaviour) || behaviour._destroyed || !behaviour._awakeCalled)
+                {
+                    continue;
+                }
+                for (Type t = behaviour.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
+                {
+                    MethodInfo method = t.GetMethod(name, Flags, null, new[] { argument.GetType() }, null);
+                    if (method != null)
+                    {
+                        Call(behaviour, method, argument);
+                        break;
+                    }
+                }
+            }
+        }
+
+        // Calls a method; an exception is logged as Unity does, and an IEnumerator result runs as a coroutine.
+        internal static void Call(Object target, MethodInfo method, params object[] arguments)
         {
             object result;
             try
             {
-                result = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                result = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments.Length > 0 ? arguments : null, null);
             }
             catch (Exception e)
             {
