@@ -73,10 +73,15 @@ namespace UnityEngine
             return child;
         }
 
-        private static void FillFields(Component component, bool asset, int depth)
+        // Fields named in skip were given by a prefab file and keep their value.
+        internal static void FillFields(Component component, bool asset, int depth, ICollection<string> skip = null)
         {
             foreach (FieldInfo field in SerializedFields.Of(component.GetType(), false))
             {
+                if (skip != null && skip.Contains(field.Name))
+                {
+                    continue;
+                }
                 object value = field.GetValue(component);
                 if (value is Object existing ? Object.IsAlive(existing) : value != null)
                 {

@@ -29,6 +29,11 @@ namespace UnityEngine
             return LoadAsset(path, typeof(T)) as T;
         }
 
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            return LoadAsset(path, systemTypeInstance);
+        }
+
         public static T[] LoadAll<T>(string path) where T : Object
         {
             List<T> result = new List<T>();
@@ -121,12 +126,19 @@ namespace UnityEngine
                     return null;
                 }
             }
-            if (type == typeof(Object) || type == typeof(GameObject))
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                return Placeholders.CreatePrefab(TypeScan.FindBehaviour(name), name);
-            }
-            if (typeof(Component).IsAssignableFrom(type))
-            {
+                string prefabFile = Path.Combine(Root, path + PrefabFile.Extension);
+                if (File.Exists(prefabFile))
+                {
+                    // One asset, whether the prefab or one of its components is asked for.
+                    GameObject prefab = type == typeof(GameObject) ? PrefabFile.Build(path, File.ReadAllText(prefabFile)) : Load<GameObject>(path);
+                    return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
+                }
+                if (type == typeof(Object) || type == typeof(GameObject))
+                {
+                    return Placeholders.CreatePrefab(TypeScan.FindBehaviour(name), name);
+                }
                 return Placeholders.CreatePrefab(type, name).GetComponent(type);
             }
             return Placeholders.CreateBlank(type, name);
