@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -49,17 +50,32 @@ namespace Host
             }
             else if (loaded.name != SceneNames.WorldMap)
             {
-                // An island: where the player and the raft come in, and the camera.
+                // An island: where the player, the raft and the aggressive mobs come in, the camera, the ground,
+                // the island's objects from its map, and the saved buildings and furniture.
                 CreateTagged(null, "PlayerSpawn");
-                CreateTagged(null, "RaftSpawn");
+                CreateTagged(null, "RaftSpawn").transform.position = new Vector3(0f, 0f, -12f);
+                CreateTagged(null, "AggroMobPoint").transform.position = new Vector3(15f, 0f, 15f);
+                CreateTagged(null, "AggroMobPoint").transform.position = new Vector3(-15f, 0f, -15f);
                 CreateTagged(typeof(Camera), "MainCamera");
+                Object.Instantiate(Resources.Load<GameObject>("Island/Ground"));
+                Placeholders.Create(typeof(IslandGeneration.IslandMapTool));
+                Placeholders.Create(typeof(Core.Building.FurnSaver));
+                Placeholders.Create(typeof(Core.Building.BuildSaver));
+                if (loaded.name == SceneNames.HomeScene)
+                {
+                    // The tutorial, with its borders and its targets.
+                    Placeholders.Create(typeof(Tutorial.BorderManager));
+                    Object.Instantiate(Resources.Load<GameObject>("Tutorial/TargetManager"));
+                    Placeholders.Create(typeof(Tutorial.TutorialManager));
+                }
             }
         }
 
-        private static void CreateTagged(Type componentType, string tag)
+        private static GameObject CreateTagged(Type componentType, string tag)
         {
             GameObject root = Placeholders.Create(componentType, tag);
             root.tag = tag;
+            return root;
         }
     }
 }

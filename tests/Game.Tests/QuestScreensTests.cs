@@ -128,6 +128,7 @@ namespace Game.Tests
             core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
             quests.CollectReward("quest_first_axe");
             core.Get<StatisticModule>().StoreStatitic(ActionType.Interact, "palm_tree", 3);
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Travel, SceneNames.WorldMap, 1);
             Assert.Empty(quests.GetActiveQuests());
 
             var screen = OpenQuestScreen();

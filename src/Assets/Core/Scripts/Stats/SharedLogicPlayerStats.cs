@@ -83,6 +83,7 @@ namespace Core.Stats
 
                 if (_statsModule.ProceedDamage(value))
                 {
+                    HeroDie();
                     if (sender != null && sender.CompareTag("Enemy"))
                     {
                         var mob = sender.GetComponent<IslandMob>();

@@ -86,6 +86,7 @@ namespace Core.Stats
 
                 if (damage)
                 {
+                    _playerStats.HeroDie();
                     AnalManager.PlayerDied(
                         UnitySharedLogic.Instance.SharedLogic.Get<ExperienceModule>().GetLvl(), 
                         "hunger/thirst", 

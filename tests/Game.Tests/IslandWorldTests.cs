@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.src;
+using Core;
+using Core.Character.FirstPersonHands;
+using Core.Environments;
+using Core.Interactions.Concrete;
+using Core.Stats;
+using CustomInput;
+using IslandGeneration;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using UI.PlayerControls;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    // The island world as a new player meets it: the game started as the host starts it, driven through its controls.
+    [Collection("Engine")]
+    public class IslandWorldTests : IDisposable
+    {
+        // A fresh process: no objects, no save, and the scene name kept as the game's first start hooks it.
+        public IslandWorldTests()
+        {
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(SceneNames).TypeInitializer.Invoke(null, null);
+            File.Delete(UnitySharedLogic.SavePath);
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            FirstPersonControl.IsLockMove = false;
+        }
+
+        private static void RunUntil(Func<bool> done, int frames)
+        {
+            for (int frame = 0; frame < frames && !done(); frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(done());
+        }
+
+        // Starts the game as the host does and runs it until the player stands on the first island.
+        private static GameObject StartOnHomeLocation()
+        {
+            Host.Program.Start();
+            RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.HomeScene, 60);
+            RunFrames(2);
+            return GameObject.FindWithTag("Player");
+        }
+
+        private static HUDView Hud()
+        {
+            return SimpleUI.SimpleUI.Instance.Get<HUDView>();
+        }
+
+        [Fact]
+        public void TheIslandsObjectsSpawnFromItsMap()
+        {
+            StartOnHomeLocation();
+
+            var tool = UnityEngine.Object.FindObjectOfType<IslandMapTool>();
+            var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
+            Assert.Equal(2, objects.Length);
+            Assert.NotNull(objects.Single(o => o.name.StartsWith("PalmTree")).GetComponent<ChopInteraction>());
+            var chest = objects.Single(o => o.name.StartsWith("PirateChest")).GetComponent<BoxInteraction>();
+            Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Contains(chest.Id));
+            Assert.Equal(new Vector3(1, 0, 2), chest.transform.position);
+        }
+
+        [Fact]
+        public void ThePlayerWalksWithTheJoystickOnTheGround()
+        {
+            var player = StartOnHomeLocation();
+            var start = player.transform.position;
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
+
+            // A finger on the stick, held and pulled down: the player walks back, away from the chest in front.
+            var stick = joystick.transform.Find("Stick").position;
+            joystick.OnPointerDown(new PointerEventData { position = new Vector2(stick.x, stick.y) });
+            for (int i = 0; i < 25; i++)
+            {
+                joystick.OnDrag(new PointerEventData { position = new Vector2(stick.x, stick.y - 80f) });
+                EngineLoop.Frame();
+            }
+
+            Assert.True(start.z - player.transform.position.z > 3f);
+            Assert.Equal(start.x, player.transform.position.x, 3);
+            Assert.Equal(start.y, player.transform.position.y, 3);
+            Assert.True(player.GetComponent<CharacterController>().isGrounded);
+        }
+    }
+}
