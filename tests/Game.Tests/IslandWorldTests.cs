@@ -2,9 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Modules;
 using Core;
 using Core.Character.FirstPersonHands;
+using Core.Character;
 using Core.Environments;
 using Core.Interactions.Concrete;
 using Core.Stats;
@@ -99,5 +102,51 @@ namespace Game.Tests
             Assert.Equal(start.y, player.transform.position.y, 3);
             Assert.True(player.GetComponent<CharacterController>().isGrounded);
         }
-    }
+
+        [Fact]
+        public void AfterTheTutorialHungerAndThirstFallOverTime()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var stats = core.Get<PlayerStatsModule>();
+            var hunger = stats.GetHunger();
+            RunFrames(800);
+            Assert.Equal(hunger, stats.GetHunger());
+
+            core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
+            RunFrames(760);
+
+            Assert.Equal(hunger - 1, stats.GetHunger());
+            Assert.Equal(hunger - 1, player.GetComponent<SharedLogicPlayerStats>().GetThirst());
+        }
+
+        [Fact]
+        public void AtNoHealthThePlayerDiesTheCorpseKeepsTheItemsAndTheDeadPopUpShows()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            core.Get<PlayerInventoryModule>().Add("wood", 5);
+            var receiver = player.GetComponent<DamageReceiver>();
+
+            while (receiver.CanBeDamaged())
+            {
+                receiver.Damage(30f, null);
+            }
+            Assert.Equal(0f, core.Get<PlayerStatsModule>().GetHealth());
+            RunUntil(() => SimpleUI.SimpleUI.Instance.Get<DeadPopUp>() != null
+                && SimpleUI.SimpleUI.Instance.Get<DeadPopUp>().gameObject.activeSelf, 200);
+
+            var corpse = core.Get<IslandObjectsModule>().GetDieInfo();
+            Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("wood"));
+            Assert.Equal(5, core.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
+
+            // The next run finds the body where the player fell, holding the items.
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            StartOnHomeLocation();
+            var body = UnityEngine.Object.FindObjectOfType<DeadPlayer>();
+            Assert.Equal(corpse.InventoryId, body.GetComponent<BoxInteraction>().Id);
+            Assert.Equal(5, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
+        }
+}
 }
