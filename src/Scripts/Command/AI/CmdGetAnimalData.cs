@@ -45,7 +45,7 @@ public class CmdGetAnimalData : CommandProcessor
 
     public CmdGetAnimalData Data(string persToken, string persDeviceId)
     {
-        CommandName = string.Empty;
+        CommandName = "getAnimalData";
         personToken = persToken;
         personDeviceId = persDeviceId;
         return this;
