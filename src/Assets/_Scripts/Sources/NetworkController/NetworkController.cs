@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GameItems;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -40,6 +41,7 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
     public float CurrentCraftTime;
     public bool ReadyToContinueLastCraft;
     public long ItemDataId;
+    public List<ItemData> ChangedCraftItems = new List<ItemData>();
     public bool ReadyToStartCraft;
     public ItemDataInfo CraftedItem;
     public bool ItemCrafted;
@@ -103,6 +105,13 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
             AccountInfo.accountEMail, AccountInfo.accountPhone, AccountInfo.accountUid, 0, DeviceIdentifier));
     }
 
+    public void DoCraft(int craftId, int count)
+    {
+        ReadyToStartCraft = false;
+        RatingSever.SendCommand(new CmdVerifyCraftIngridients().Data(PersonToken, DeviceIdentifier, craftId, count, EnableWorkbenches));
+        RatingSever.SendCommand(new CmdDoCraft().Data(PersonToken, DeviceIdentifier, craftId, count));
+    }
+
     public void BreakCraft()
     {
         ReadyToBreakCraft = false;
@@ -113,6 +122,11 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
     {
         CraftItemSkipped = false;
         RatingSever.SendCommand(new CmdFinishCraft().Data(PersonToken, DeviceIdentifier));
+    }
+
+    public void GetItemData(long itemDataId)
+    {
+        RatingSever.SendCommand(new CmdGetItemData().Data(PersonToken, DeviceIdentifier, itemDataId));
     }
 
     public void PopulateEnvironmentList(LocationListItem[] items)
