@@ -125,6 +125,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAccountAndAPersonMadeInBinaryGetTheirIds()
+        {
+            var account = new CmdCreateNewAccount();
+            _network.RatingSever.SendCommand(account, account.MemoryData("Robin", "robin", "secret", "", "", "", 0, NetworkController.DeviceIdentifier));
+            RunUntil(() => _network.AccountTokenReady);
+            Assert.True(_network.AccountId > 0);
+
+            var person = new CmdCreateNewPerson();
+            _network.RatingSever.SendCommand(person, person.MemoryData("Robin", 1, 2, 3, _network.AccountId));
+            RunUntil(() => _network.PersonId > 0);
+            Assert.NotEqual(_network.AccountId, _network.PersonId);
+        }
+
+        [Fact]
         public void TheStatsAreSavedAndReadBackIntoThePlayer()
         {
             string token = CreatePerson("Robin");
