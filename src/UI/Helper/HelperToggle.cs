@@ -21,7 +21,7 @@ namespace GameUI.Helper
 		{
             CustomEventParams eventParams = new CustomEventParams();
             eventParams.AddParam("state", _toggle.isOn ? "on" : "off");
-            Analytics.CustomEvent("Hints settings change", eventParams);
+            DevToDev.Analytics.CustomEvent("Hints settings change", eventParams);
 
 			HelperSystem.HelperController.Instance.SetHelperState(_toggle.isOn);
 		}

@@ -1,8 +1,9 @@
-// Stand-in for Stan's Assets (Android Native): GooglePurchaseTemplate, a Google Play purchase (none is made here).
+// Stand-in for Stan's Assets (Android Native): GooglePurchaseTemplate, a Google Play purchase: only a test's own call makes one.
 public class GooglePurchaseTemplate
 {
-    internal GooglePurchaseTemplate()
+    internal GooglePurchaseTemplate(string token)
     {
+        Token = token;
     }
 
     public string Token { get; private set; }

@@ -14,7 +14,7 @@ public class UM_InAppClient
 
     public void Purchase(string productId)
     {
-        OnPurchaseFinished(new UM_PurchaseResult(UM_InAppPurchaseManager.GetProductById(productId), false));
+        OnPurchaseFinished(new UM_PurchaseResult(UM_InAppPurchaseManager.GetProductById(productId), false, null));
     }
 
     public bool IsProductPurchased(string productId)
@@ -27,9 +27,9 @@ public class UM_InAppClient
         return product != null && IsProductPurchased(product.id);
     }
 
-    internal void CompletePurchase(UM_InAppProduct product)
+    internal void CompletePurchase(UM_InAppProduct product, string token)
     {
         _purchased.Add(product.id);
-        OnPurchaseFinished(new UM_PurchaseResult(product, true));
+        OnPurchaseFinished(new UM_PurchaseResult(product, true, new GooglePurchaseTemplate(token)));
     }
 }

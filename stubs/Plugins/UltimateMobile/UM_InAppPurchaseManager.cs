@@ -22,9 +22,10 @@ public static class UM_InAppPurchaseManager
         return product;
     }
 
-    // For tests only: marks a product bought and reports the purchase as paid.
-    internal static void CompletePurchaseForTest(string productId)
+    // For tests only: marks a product bought and reports the purchase as paid, with the token the store signs
+    // (or the token given).
+    internal static void CompletePurchaseForTest(string productId, string token = null)
     {
-        _client.CompletePurchase(GetProductById(productId));
+        _client.CompletePurchase(GetProductById(productId), token ?? StoreSigner.Sign(productId));
     }
 }

@@ -1,4 +1,3 @@
-using Core.Currencies;
 
 namespace Core
 {

@@ -1,0 +1,14 @@
+namespace HelperSystem
+{
+    public abstract class AbstractHelperCondition : IHelperUnit
+    {
+        protected HelperMessageType _messageType;
+
+        public HelperMessageType GetHelperMessageID()
+        {
+            return _messageType;
+        }
+
+        public abstract bool IsAvailable();
+    }
+}

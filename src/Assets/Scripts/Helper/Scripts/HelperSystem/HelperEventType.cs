@@ -1,0 +1,38 @@
+namespace HelperSystem
+{
+    public enum HelperEventType
+    {
+        TutorialPhase1,
+        TutorialPhase2,
+        TutorialPhase3,
+        TutorialPhase4,
+        Run,
+        Crouch,
+        OpenInventory,
+        OpenStore,
+        OpenBackpack,
+        OpenCraft,
+        BedPicked,
+        WallPicked,
+        RoofPicked,
+        PlayerLevelUp,
+        StatsLowFood,
+        StatsLowWarm,
+        StatsLowWater,
+        InventoryOpenConstructions,
+        InventoryOpenEat,
+        InventoryOpenWeapons,
+        WorkbenchEatPlaced,
+        WorkbenchSmithyPlaced,
+        WorkbenchStonePlaced,
+        WorkbenchWoodPlaced,
+        DetectResource,
+        EqupBow,
+        EquipFishingRod,
+        EquipBucket,
+        EquipMeleeWeapon,
+        FishingTap,
+        FishingSwipe,
+        CraftItemSelected
+    }
+}

@@ -1,0 +1,9 @@
+namespace HelperSystem
+{
+    public enum HelperUIPositionType
+    {
+        Top,
+        Center,
+        Bottom
+    }
+}

@@ -1,0 +1,7 @@
+namespace HelperSystem
+{
+    public interface IHelperUnit
+    {
+        HelperMessageType GetHelperMessageID();
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine.SceneManagement;
+
+namespace HelperSystem
+{
+    public class ScenesHelper : SingletonMonoBehaviour<ScenesHelper>
+    {
+        public bool IsSceneActive(string sceneName)
+        {
+            return SceneManager.GetActiveScene().name == sceneName;
+        }
+    }
+}

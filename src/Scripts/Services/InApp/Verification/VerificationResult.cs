@@ -1,0 +1,8 @@
+namespace GALMEZA.Billing.Verification
+{
+    public enum VerificationResult
+    {
+        Success,
+        Refused
+    }
+}
