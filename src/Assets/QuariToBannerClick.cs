@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using GALMEZA;
 
 namespace PelteTra.Unity.Api
 {
@@ -11,7 +12,7 @@ namespace PelteTra.Unity.Api
         private const string SALT1 = "CLICK_SALT1_PLACEHOLDER";
         private const string SALT2 = "CLICK_SALT2_PLACEHOLDER";
 
-		private const string URL = "http://click.adnetwork.example/increase/";
+		private static string URL { get { return QuariToSettings.server + "/click/increase/"; } }
 
 		public static void ClickBanner(BannerObject data, QuariToBannerClickInfo clickInfo, Action<QuariToBannerClickRequestData> request)
 		{

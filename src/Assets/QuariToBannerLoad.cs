@@ -3,13 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using GALMEZA;
+using SimpleJSON;
 
 namespace PelteTra.Unity.Api
 {
 
 	public static class QuariToBannerDownloader
 	{
-		private const string URL = "http://banner.adnetwork.example/";
+		private static string URL { get { return QuariToSettings.server + "/"; } }
 
 		public static void Load(Action<BannerObject> callback)
 		{

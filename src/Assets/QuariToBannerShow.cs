@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using GALMEZA;
+using SimpleJSON;
 
 namespace PelteTra.Unity.Api
 {
@@ -11,7 +13,7 @@ namespace PelteTra.Unity.Api
         private const string SALT1 = "SHOW_SALT1_PLACEHOLDER";
         private const string SALT2 = "SHOW_SALT2_PLACEHOLDER";
 
-		private const string URL = "http://banner.adnetwork.example/increase/";
+		private static string URL { get { return QuariToSettings.server + "/increase/"; } }
 
 		public static void Show(BannerObject data, Action<QuariToBannerShowRequestData> request)
 		{

@@ -41,6 +41,15 @@ namespace PelteTra.Unity.Api
 
 		public static bool isDebug; //Отладка
 
+        // The ad network's address: the first line of QuariTo/data/server.txt in persistentDataPath; none without it.
+        public static string server
+        {
+            get {
+                var path = Application.persistentDataPath + "/QuariTo/data/server.txt";
+                return System.IO.File.Exists(path) ? System.IO.File.ReadAllLines(path)[0].Trim().TrimEnd('/') : string.Empty;
+            }
+        }
+
         public static string userId {
             get {
                 var u_id = PlayerPrefs.GetString("QuariToUserId", string.Empty);

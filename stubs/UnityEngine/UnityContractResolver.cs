@@ -40,6 +40,10 @@ namespace UnityEngine
             property.Writable = true;
             property.NullValueHandling = NullValueHandling.Include;
             property.DefaultValueHandling = DefaultValueHandling.Include;
+            if (property.PropertyType == typeof(string))
+            {
+                property.Converter = new UnityStringConverter();
+            }
             return property;
         }
 

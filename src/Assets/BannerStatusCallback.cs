@@ -1,0 +1,5 @@
+namespace PelteTra.Unity.Api
+{
+    public delegate void BannerStatusCallback(bool status);
+
+}

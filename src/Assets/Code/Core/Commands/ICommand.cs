@@ -1,0 +1,8 @@
+namespace Core.Commands
+{
+    public interface ICommand
+    {
+        void Execute();
+        void Undo();
+    }
+}

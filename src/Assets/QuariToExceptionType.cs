@@ -1,0 +1,8 @@
+namespace PelteTra.Unity.Api
+{
+    public enum QuariToExceptionType
+    {
+        WRONG_SDK_VERSION
+    }
+
+}

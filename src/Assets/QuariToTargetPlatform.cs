@@ -1,0 +1,11 @@
+namespace PelteTra.Unity.Api
+{
+    public enum QuariToTargetPlatform
+    {
+        EDITOR,
+        ANDROID,
+        IOS,
+        OTHER
+    }
+
+}
