@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using AdNetwork;
+using CrossPromo;
+using GALMEZA.CrossPromo;
 using PelteTra.Unity.Api;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,23 +16,29 @@ namespace Game.Tests
     public class BannerAdsTests : IDisposable
     {
         private const int MaxFrames = 30;
+        private const int ApplicationId = 5;
 
         private readonly AdNetworkServer _adNetwork = new AdNetworkServer();
+        private readonly PromoServer _promo = new PromoServer(ApplicationId);
 
         public BannerAdsTests()
         {
             EngineLoop.Reset();
             SingletonMonoBehaviours.DestroyAll();
-            var quariTo = Path.Combine(Application.persistentDataPath, "QuariTo");
-            if (Directory.Exists(quariTo))
+            foreach (var folder in new[] { "QuariTo", "Promo" })
             {
-                Directory.Delete(quariTo, true);
+                var path = Path.Combine(Application.persistentDataPath, folder);
+                if (Directory.Exists(path))
+                {
+                    Directory.Delete(path, true);
+                }
             }
         }
 
         public void Dispose()
         {
             _adNetwork.Dispose();
+            _promo.Dispose();
             EngineLoop.Reset();
             SingletonMonoBehaviours.DestroyAll();
         }
@@ -85,6 +93,74 @@ namespace Game.Tests
             Assert.True(RunUntil(() => clicked));
             Assert.Equal(1, _adNetwork.Clicks(7));
             Assert.False(banner.gameObject.activeInHierarchy);
+        }
+    
+        // The promo server's banners (one switched off) and the scene's banner screen; statistics go nowhere.
+        private void StartPromo()
+        {
+            _promo.AddBanner("island", "https://play.example/island", 30, true, Png(4, 4));
+            _promo.AddBanner("pirates", "https://play.example/pirates", 70, true, Png(6, 3));
+            _promo.AddBanner("old", "https://play.example/old", 100, false, Png(2, 2));
+            _promo.Start();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/BannerView"));
+        }
+
+        private PromoDirector NewPromoDirector()
+        {
+            var banners = new JsonCollection { IPAdress = "127.0.0.1", Port = _promo.Port };
+            return new PromoDirector(false, _promo.ConfigUrl, null, new JsonCollection { IPAdress = "127.0.0.1" }, banners);
+        }
+
+        [Fact]
+        public void TheCrossPromoPicksABannerByWeightFromItsConfigAndShowsIt()
+        {
+            StartPromo();
+            var director = NewPromoDirector();
+            bool? shown = null;
+            var closed = false;
+            director.SubscribeOnShow(status => shown = status);
+            director.SubscribeOnClose(() => closed = true);
+
+            director.LoadAndShow();
+
+            Assert.True(RunUntil(() => shown.HasValue));
+            Assert.True(shown.Value);
+            Assert.True(director.IsConfigLoaded && director.BannersLoaded);
+            Assert.Equal(0, _promo.Downloads("old"));
+            var image = UnityEngine.Object.FindObjectOfType<GALMEZA.CrossPromo.UI.BannerView>().transform.Find("Panel/Image");
+            var pirates = 0;
+            for (int i = 0; i < 400; i++)
+            {
+                director.ShowBanner();
+                Assert.True(image.gameObject.activeInHierarchy);
+                pirates += image.GetComponent<Image>().sprite.texture.width == 6 ? 1 : 0;
+            }
+            Assert.InRange(pirates, 240, 320);
+
+            image.parent.Find("Close").GetComponent<Button>().onClick.Invoke();
+            Assert.True(closed);
+            Assert.False(image.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void CachedPromoBannersAreKeptWhileTheConfigVersionStaysAndLoadedAgainOnANewOne()
+        {
+            PlayerPrefs.DeleteKey("BannerConfigurationVersion" + ApplicationId);
+            StartPromo();
+            var director = NewPromoDirector();
+            director.LoadPromo();
+            Assert.True(RunUntil(() => director.BannersLoaded));
+
+            var again = NewPromoDirector();
+            again.LoadPromo();
+            Assert.True(RunUntil(() => again.BannersLoaded));
+            Assert.Equal(1, _promo.Downloads("pirates"));
+
+            _promo.RaiseVersion();
+            var updated = NewPromoDirector();
+            updated.LoadPromo();
+            Assert.True(RunUntil(() => updated.BannersLoaded));
+            Assert.Equal(2, _promo.Downloads("pirates"));
         }
     }
 }

@@ -16,13 +16,15 @@ namespace LoopbackHttp
         // The server's address, e.g. http://127.0.0.1:50123 (no slash at the end).
         public string Address { get; private set; }
 
+        public int Port { get; private set; }
+
         public string Start()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Address = "http://127.0.0.1:" + port;
+            Address = "http://127.0.0.1:" + Port;
             _listener.Prefixes.Add(Address + "/");
             _listener.Start();
             _thread = new Thread(Serve) { IsBackground = true, Name = GetType().Name };
