@@ -11,6 +11,7 @@ using UnityEngine.Advertisements;
 #endif
 
 using UnityEngine.Events;
+using GameSettings;
 
 public class LevelLoader : MonoBehaviour
 {
@@ -40,7 +41,7 @@ public class LevelLoader : MonoBehaviour
             eParams.AddParam("hints", HelperController.Instance.IsHelperEnabled ? "1" : "0");
             eParams.AddParam("Loaded", isNewGame ? "New" : "Saved");
 
-            Analytics.CustomEvent("Game Started", eParams);
+            DevToDev.Analytics.CustomEvent("Game Started", eParams);
         }
     }
 

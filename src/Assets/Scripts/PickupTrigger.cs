@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using GameItems;
 using GameEvents;
 using System;
+using Core.UI;
 
 public class PickupTrigger : MonoBehaviour {
     [SerializeField]

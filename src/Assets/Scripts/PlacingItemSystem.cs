@@ -5,6 +5,7 @@ using GameItems;
 using GameEvents;
 using System.Linq;
 using GALMEZA.Patterns;
+using Core.UI;
 
 public class PlacingItemSystem : MonoBehaviour {
     private const float MaxLegth = 15f;
@@ -258,7 +259,7 @@ public class PlacingItemSystem : MonoBehaviour {
         var customParams = new CustomEventParams();
         customParams.AddParam("element", _placeData.items[0].id);
         customParams.AddParam("level", PlayerStats.CurrentLevel);
-        Analytics.CustomEvent("Start of house building", customParams);
+        DevToDev.Analytics.CustomEvent("Start of house building", customParams);
 
         if (_placeData.isMatrixPart) {
 
@@ -269,12 +270,12 @@ public class PlacingItemSystem : MonoBehaviour {
         }
         SoundSystem.instance.PlayOneshot(SoundSystem.instance.placeSound);
 
-        var itemCount = GameItems.InventoryDB.inventoryDB.GetRecord(_placeData.items[0].id).count;
+        var itemCount = InventoryDB.inventoryDB.GetRecord(_placeData.items[0].id).count;
         if (itemCount < 1) {
             placingItem = null;
             TurnOff(false);
         } else {
-            GameItems.InventoryDB.inventoryDB.RemoveItem(_placeData.items[0].id, 1);
+            InventoryDB.inventoryDB.RemoveItem(_placeData.items[0].id, 1);
             TurnOn(placingItem = SmartPool.Instance.Spawn(Resources.Load("Items/" + DB_Core.IdToName(_placeData.items[0].id)) as GameObject));
             _placeData = placingItem.GetComponent<PlaceItem>();
         }

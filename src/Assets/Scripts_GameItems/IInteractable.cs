@@ -8,9 +8,13 @@ namespace GameItems
     public interface IInteractable
     {
         GameObject icon { get; set; }
+        Renderer render { get; }
         string path { get; }
         bool canInteract { get; }
         float interactTime { get; }
         void Use();
+        void TutorialUse();
+        void SpawnIcon();
+        void DespawnIcon();
     }
 }

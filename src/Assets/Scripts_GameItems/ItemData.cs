@@ -14,11 +14,13 @@ namespace GameItems
         public DamageType damageType { get; set; }
         public WeaponType attackType { get; set; }
         public float attackRange { get; set; }
-        public float damageScores { get; set; }
+        public float aimRadius { get; set; }
+        public int damageScores { get; set; }
         public float eatScores { get; set; }
         public float healthScores { get; set; }
         public float waterScores { get; set; }
         public int stackCount { get; set; }
+        public int durability { get; set; }
         public int count { get; set; }
         public float craftTime { get; set; }
 

@@ -1,5 +1,6 @@
 // Stand-in for SQLite4Unity3d: SQLite4Unity3d.SQLiteConnection, handed on to the connection of the sqlite-net-pcl package.
 using System.Collections;
+using System.Collections.Generic;
 
 namespace SQLite4Unity3d
 {
@@ -25,6 +26,46 @@ namespace SQLite4Unity3d
         public int InsertAll(IEnumerable objects)
         {
             return _connection.InsertAll(objects);
+        }
+
+        public int CreateTable<T>()
+        {
+            return (int)_connection.CreateTable<T>();
+        }
+
+        public int DropTable<T>()
+        {
+            return _connection.DropTable<T>();
+        }
+
+        public int Insert(object obj)
+        {
+            return _connection.Insert(obj);
+        }
+
+        public int Update(object obj)
+        {
+            return _connection.Update(obj);
+        }
+
+        public int Delete(object obj)
+        {
+            return _connection.Delete(obj);
+        }
+
+        public List<T> Query<T>(string query, params object[] args) where T : new()
+        {
+            return _connection.Query<T>(query, args);
+        }
+
+        public int Execute(string query, params object[] args)
+        {
+            return _connection.Execute(query, args);
+        }
+
+        public void Close()
+        {
+            _connection.Close();
         }
     }
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 using System.Linq;
 using GALMEZA.Patterns;
 using GameItems;
+using GALMEZA.Patterns.Base;
 
 public static class BalanceManager
 {
@@ -97,7 +98,7 @@ public static class BalanceManager
         {
             if (_shopBalance != null)
                 return _shopBalance;
-            var local_ShopBalance = Base.XmlSerial.ReadXml<List<Resource>>(Application.persistentDataPath + "/_shop.xml");
+            var local_ShopBalance = XmlSerial.ReadXml<List<Resource>>(Application.persistentDataPath + "/_shop.xml");
             if (local_ShopBalance != null && local_ShopBalance.Count > 0)
             {
                 _shopBalance = local_ShopBalance;
@@ -106,7 +107,7 @@ public static class BalanceManager
             {
                 ContentManager.Instance.StartCoroutine(Base.GetFileInStreamingAssets(Application.streamingAssetsPath + "/_shop.xml", (data) =>
                 {
-                    _shopBalance = Base.XmlSerial.GetObjectFromXML<List<Resource>>(data);
+                    _shopBalance = XmlSerial.GetObjectFromXML<List<Resource>>(data);
                 }));
                 if (local_ShopBalance != null && local_ShopBalance.Count == 0)
                 {
@@ -133,7 +134,7 @@ public static class BalanceManager
             {
                 return _sourceBalance;
             }
-            var local_ItemSources = Base.XmlSerial.ReadXml<List<Resource>>(Application.persistentDataPath + "/_ItemSources");
+            var local_ItemSources = XmlSerial.ReadXml<List<Resource>>(Application.persistentDataPath + "/_ItemSources");
             if (local_ItemSources != null && local_ItemSources.Count > 0)
             {
                 _sourceBalance = local_ItemSources;
@@ -148,7 +149,7 @@ public static class BalanceManager
                     {
                         Debug.Log("_sourceBalance");
 
-                        _sourceBalance = Base.XmlSerial.GetObjectFromXML<List<Resource>>(data);
+                        _sourceBalance = XmlSerial.GetObjectFromXML<List<Resource>>(data);
                     });
                     ContentManager.Instance.StartCoroutine(sourceBalanceEnuml);
                 }

@@ -300,7 +300,7 @@ public class EnvironmentItemSource : EnvironmentObject
             DestroyImmediate(capsule);
     }
 
-    [ContextMenu("Init")]
+    [UnityEngine.ContextMenu("Init")]
     public void UpdateValues()
     {
         string name = gameObject.name;

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using GameSettings;
 
 public class TutorialSystem : MonoBehaviour
 {

@@ -11,7 +11,7 @@ namespace Core.Building
     using Pathfinding;
     using SharedLogic.ConcreteSharedLogic.src.Items;
     using SharedLogic.ConcreteSharedLogic.src.Modules;
-    using UI.PlayerControls;
+    using global::UI.PlayerControls;
     using UnityEngine;
 
     public class FurnUnit : MonoBehaviour, IRemovable

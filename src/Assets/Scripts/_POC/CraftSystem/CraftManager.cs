@@ -11,6 +11,7 @@ using SmartLocalization;
 using GameCook;
 using Advertise;
 using GALMEZA.IronSrcServices;
+using SQLite4Unity3d;
 
 namespace GameItems
 {

@@ -1,0 +1,4 @@
+namespace GameCook
+{
+    public delegate void CookingPotHandler(CookingPot pot);
+}
