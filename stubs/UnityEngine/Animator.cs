@@ -52,6 +52,12 @@ namespace UnityEngine
             _bools[id] = value;
         }
 
+        public bool GetBool(int id)
+        {
+            bool value;
+            return _bools.TryGetValue(id, out value) && value;
+        }
+
         // A trigger stays set: no transition ever consumes it.
         public void SetTrigger(string name)
         {

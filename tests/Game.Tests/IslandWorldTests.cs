@@ -9,6 +9,7 @@ using Core;
 using Core.Character.FirstPersonHands;
 using Core.Character;
 using Core.Environments;
+using Core.Interactions;
 using Core.Interactions.Concrete;
 using Core.Stats;
 using CustomInput;
@@ -67,6 +68,19 @@ namespace Game.Tests
             return SimpleUI.SimpleUI.Instance.Get<HUDView>();
         }
 
+        // A finger on the joystick's stick, pushed by that offset and held until done or for that many frames.
+        private static void Push(CustomJoyStick joystick, Vector2 offset, Func<bool> done, int frames)
+        {
+            var stick = joystick.transform.Find("Stick").position;
+            joystick.OnPointerDown(new PointerEventData { position = new Vector2(stick.x, stick.y) });
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                joystick.OnDrag(new PointerEventData { position = new Vector2(stick.x + offset.x, stick.y + offset.y) });
+                EngineLoop.Frame();
+            }
+            joystick.OnPointerUp(new PointerEventData());
+        }
+
         [Fact]
         public void TheIslandsObjectsSpawnFromItsMap()
         {
@@ -86,16 +100,8 @@ namespace Game.Tests
         {
             var player = StartOnHomeLocation();
             var start = player.transform.position;
-            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
-
             // A finger on the stick, held and pulled down: the player walks back, away from the chest in front.
-            var stick = joystick.transform.Find("Stick").position;
-            joystick.OnPointerDown(new PointerEventData { position = new Vector2(stick.x, stick.y) });
-            for (int i = 0; i < 25; i++)
-            {
-                joystick.OnDrag(new PointerEventData { position = new Vector2(stick.x, stick.y - 80f) });
-                EngineLoop.Frame();
-            }
+            Push(Hud().Joystick.GetComponent<CustomJoyStick>(), new Vector2(0f, -80f), () => false, 25);
 
             Assert.True(start.z - player.transform.position.z > 3f);
             Assert.Equal(start.x, player.transform.position.x, 3);
@@ -147,6 +153,27 @@ namespace Game.Tests
             var body = UnityEngine.Object.FindObjectOfType<DeadPlayer>();
             Assert.Equal(corpse.InventoryId, body.GetComponent<BoxInteraction>().Id);
             Assert.Equal(5, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
+        }
+
+        [Fact]
+        public void AtAPalmTheAttackButtonChopsItAndWoodReachesTheInventory()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var palm = UnityEngine.Object.FindObjectOfType<ChopInteraction>().gameObject;
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
+            Push(joystick, new Vector2(80f, 0f), () => player.transform.position.x >= palm.transform.position.x, 40);
+            Push(joystick, new Vector2(0f, 80f), () => false, 30);
+            Assert.Same(palm.GetComponent<ChopInteraction>(), AbstractInteraction.CurrentSelected);
+
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => core.Get<PlayerInventoryModule>().Count("wood") > 0, 60);
+            RunUntil(() => !palm.activeSelf, 300);
+            attack.OnPointerUp(new PointerEventData());
+
+            Assert.Equal(1, core.Get<StatisticModule>().GetStatisticCount(ActionType.Interact, "palm_tree"));
+            Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo(SceneNames.HomeScene, 2).AlreadyInteracted);
         }
 }
 }

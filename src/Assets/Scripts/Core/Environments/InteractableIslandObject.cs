@@ -1,5 +1,6 @@
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
+using ConcreteSharedLogic.src.Modules;
 using Core.Interactions.Concrete;
 using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
@@ -8,13 +9,22 @@ using UnityEngine;
 
 namespace Core.Environments
 {
-    public class InteractableIslandObject : MonoBehaviour, IIslandObject
+    public class InteractableIslandObject : MonoBehaviour, IIslandObject, IExtractable
     {
         private IIslandSpawnable _config;
+        private IslandObjectConfig _data;
+        private IslandObject _objectInfo;
+        private int _chops;
 
         public void SetState(IslandObjectConfig data, IslandObject objectInfo)
         {
             _config = Definitions.GetIIslandSpawnable(data.ConfigID);
+            _data = data;
+            _objectInfo = objectInfo;
+            if (_config is IslandPrefabs && objectInfo.AlreadyInteracted)
+            {
+                gameObject.SetActive(false);
+            }
 
             var chest = _config as IslandChests;
             var box = GetComponent<BoxInteraction>();
@@ -41,6 +51,35 @@ namespace Core.Environments
             box.Id = objectInfo.StorageId;
             box._boxNameKey = chest.Id;
             box.SetObjectToSave(data.ObjectID, 0, objectInfo);
+        }
+
+        // A stroke of a tool on a tree or a rock: its drop goes to the player's inventory with a chop's experience;
+        // after its last chop it is felled, counts for the quests and stays gone.
+        public void Extract()
+        {
+            var prefab = _config as IslandPrefabs;
+            if (prefab == null)
+            {
+                return;
+            }
+
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var inventory = core.Get<PlayerInventoryModule>();
+            foreach (var item in core.Get<DropModule>().GetDrop(prefab.DropId).Items)
+            {
+                inventory.Add(item.ID, item.Count, 0, item.DurabilityMult);
+            }
+            core.Get<ConcreteSharedLogic.Modules.ExperienceModule>().AddExp(prefab.ExpForChop);
+
+            if (++_chops < prefab.ChopCount)
+            {
+                return;
+            }
+
+            core.Get<StatisticModule>().StoreStatitic(ActionType.Interact, prefab.Id, 1);
+            _objectInfo.AlreadyInteracted = true;
+            core.Get<IslandObjectsModule>().UpdateObjectInfo(SceneNames.CurrentScene, _data.ObjectID, _objectInfo, false);
+            gameObject.SetActive(false);
         }
 
         public int GetDurabilityCost()

@@ -1,10 +1,13 @@
+using Core.Interactions;
 using UnityEngine;
 using UnityEngine.Events;
 
 namespace Core.Character.FirstPersonHands
 {
     // The first-person hands' attack: the input and the chosen attack/use animation go to the animator; the
-    // animation's events then raise OnAttack and OnUse, which the tool in hand listens to.
+    // animation's events then raise OnAttack and OnUse, which the tool in hand listens to. No clip raises them
+    // here: while the attack is held, a blow lands once an attack cycle, on the selected interaction (which it
+    // runs) as the use clip's, or else as the attack clip's.
     [RequireComponent(typeof(Animator))]
     public class FPCharacterAttacker : MonoBehaviour
     {
@@ -17,6 +20,7 @@ namespace Core.Character.FirstPersonHands
 
         private Animator _anim;
         private int _attackID = -1;
+        private float _nextBlowTime;
 
         private void Awake()
         {
@@ -37,6 +41,26 @@ namespace Core.Character.FirstPersonHands
         public void SetUseID(int useID)
         {
             _anim.SetInteger(UseIDHash, useID);
+        }
+
+        private void Update()
+        {
+            if (!_anim.GetBool(AttackHash) || Time.time < _nextBlowTime)
+            {
+                return;
+            }
+
+            _nextBlowTime = Time.time + 1f / System.Math.Max(_anim.GetFloat(AnimatorHashes.AttackSpeed), 0.1f);
+            var interaction = AbstractInteraction.CurrentSelected;
+            if (interaction != null)
+            {
+                interaction.Run(gameObject);
+                UseEvent();
+            }
+            else
+            {
+                SendEvent();
+            }
         }
 
         // Animation event of the attack clip, at the moment of the blow.
