@@ -46,6 +46,7 @@ namespace Host
             {
                 Placeholders.Create(typeof(SimpleUI.SimpleUI));
                 Placeholders.Create(typeof(Core.SceneLoader));
+                Placeholders.Create(typeof(CheatsManager));
             }
             else if (loaded.name != SceneNames.WorldMap)
             {

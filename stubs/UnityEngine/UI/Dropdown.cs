@@ -49,6 +49,10 @@ namespace UnityEngine.UI
         [Serializable]
         public class OptionData
         {
+            public OptionData()
+            {
+            }
+
             public OptionData(string text)
             {
                 this.text = text;
