@@ -7,7 +7,6 @@ using SharedLogic.Core;
 using SharedLogic.Extensions;
 using SimpleUI.Craft;
 using SimpleUI.Inventory;
-using SimpleUI.Inventory.Trading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -184,7 +183,6 @@ namespace Game.Tests
 
             var view = SimpleUI.SimpleUI.Instance.GetOrCreate<CraftView>();
             var craftButton = view.GetRectOfCraftButton().GetComponent<Button>();
-            craftButton.targetGraphic = craftButton.gameObject.AddComponent<Image>();
             SimpleUI.SimpleUI.Instance.Show<CraftView>();
             EngineLoop.Frame();
 
@@ -203,53 +201,6 @@ namespace Game.Tests
             Assert.Equal(1, inventory.Count("pickaxe_stone"));
             Assert.Equal(0, inventory.Count("wood"));
             Assert.Equal(0, inventory.Count("stone"));
-        }
-
-        [Fact]
-        public void ABrokenFabriquesTradeIsFilledFromTheInventoryAndCompletedOnTheTradeScreen()
-        {
-            var core = StartFreshWithScreens();
-            var fabriques = core.Get<FabriquesModule>();
-            var broken = core.Get<BrokenFabriquesModule>();
-            var working = fabriques.RegisterNew("oven_stone", FabriqueState.Normal);
-            var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
-            Assert.NotEqual(working, fabrique);
-            Assert.Equal(-1, broken.GetTradeIdByFabrique(working));
-            var tradeId = broken.GetTradeIdByFabrique(fabrique);
-            Assert.Equal(tradeId, broken.GetTradeIdByFabrique(fabrique));
-            Assert.Equal(4, core.Get<ItemsTradeModule>().GetInfo(tradeId)["plank".ComputeHash()].Needed);
-            Assert.True(fabriques.IsFabriqueEmpty(fabrique));
-            core.Get<PlayerInventoryModule>().Add("plank", 4);
-
-            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
-            // The requirement sample the trade panel's prefab holds.
-            var requirements = view.GetComponentsInChildren<CommonTradeREqurrementsController>(true).Single();
-            var sample = Placeholders.Create<CommonTradeElementWithCount>();
-            sample.gameObject.AddComponent<UIGameItemTouchHandler>();
-            sample.gameObject.SetActive(false);
-            SetField(requirements, "_tradeElementWithCountSample", sample);
-
-            view.ShowWithTrade(tradeId, "prebuild_workbench");
-            var plankRequirement = requirements.GetComponentsInChildren<CommonTradeElementWithCount>(true).Single(e => e != sample);
-            var completeButton = ButtonOf(view, "_completeButton");
-            EngineLoop.Frame();
-            Assert.False(completeButton.enabled);
-
-            Tap(Element(view, 0, 0));
-            Assert.Same(plankRequirement.SelectedBg, plankRequirement.BackGround.sprite);
-            Tap(plankRequirement);
-            Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("plank"));
-            Assert.False(fabriques.IsFabriqueEmpty(fabrique));
-            EngineLoop.Frame();
-            Assert.True(completeButton.enabled);
-
-            var changes = Collect<FabriqueStateChangeEvent>(core);
-            completeButton.onClick.Invoke();
-            Assert.Equal(FabriqueState.Normal, fabriques.GetConcreteFabriqueinfo(fabrique).StateOfFabrique);
-            Assert.Single(changes);
-            Assert.Equal(-1, broken.GetTradeIdByFabrique(fabrique));
-            Assert.False(core.Get<ItemsTradeModule>().Exist(tradeId));
-            Assert.False(view.gameObject.activeSelf);
         }
     }
 }

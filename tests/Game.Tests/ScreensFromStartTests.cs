@@ -1,17 +1,16 @@
 using System;
-using System.IO;
-using System.Reflection;
+using System.Linq;
 using ConcreteSharedLogic.Modules;
-using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
-using Core;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
+using SharedLogic.Extensions;
 using SimpleUI.Craft;
-using UI;
+using SimpleUI.Inventory;
+using SimpleUI.Inventory.Trading;
 using UI.PlayerControls;
 using UnityEngine;
-using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
@@ -27,28 +26,13 @@ namespace Game.Tests
 
         public ScreensFromStartTests()
         {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            Notifications.Queue.Clear();
-            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            File.Delete(UnitySharedLogic.SavePath);
-            Host.Program.Start();
-            for (int frame = 0; frame < 60 && SceneManager.GetActiveScene().name != SceneNames.HomeScene; frame++)
-            {
-                EngineLoop.Frame();
-            }
-            Assert.Equal(SceneNames.HomeScene, SceneManager.GetActiveScene().name);
-            _core = UnitySharedLogic.Instance.SharedLogic;
+            _core = StartNewPlayerOnHomeIsland();
             _hud = SimpleUI.SimpleUI.Instance.Get<HUDView>();
-            EngineLoop.Frame();
         }
 
         public void Dispose()
         {
-            SceneManager.activeSceneChanged -= Host.Program.CreateRoots;
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            Notifications.Queue.Clear();
+            StopHost();
         }
 
         private static T Screen<T>() where T : Component
@@ -62,19 +46,37 @@ namespace Game.Tests
             EngineLoop.Frame();
         }
 
+        private static void Tap(Component item)
+        {
+            item.GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+        }
+
         [Fact]
-        public void TheCraftScreenCraftsAnAxeFromHeldWoodAndStoneIntoThePlayersHands()
+        public void TheHudsButtonsOpenTheQuestShopSettingsAndCraftScreens()
+        {
+            TapHud("QuestButton");
+            Assert.True(Screen<QuestManagerUI>().gameObject.activeInHierarchy);
+            TapHud("ShopButton");
+            Assert.True(Screen<ShopManagerUI>().gameObject.activeInHierarchy);
+            TapHud("SettingsButton");
+            Assert.True(Screen<SettingsUI>().gameObject.activeInHierarchy);
+            TapHud("CraftButton");
+            Assert.True(Screen<CraftView>().gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheCraftScreenCraftsAnAxeFromHeldWoodAndStoneAndRefusesWithoutThem()
         {
             var inventory = _core.Get<PlayerInventoryModule>();
             var craft = _core.Get<CraftModule>();
             TapHud("CraftButton");
             var view = Screen<CraftView>();
-            Assert.True(view.gameObject.activeInHierarchy);
             var craftButton = view.GetRectOfCraftButton().GetComponent<Button>();
 
             view.NotifyOnSelect("axe_stone");
             craftButton.onClick.Invoke();
             Assert.Null(craft.GetState().ActiveProcess);
+            Assert.True(view.GetComponentInChildren<SimpleUI.NotificationView>(true).IsShowing);
 
             inventory.Add("wood", 3);
             inventory.Add("stone", 2);
@@ -83,8 +85,74 @@ namespace Game.Tests
             RunFrames(600);
 
             Assert.Null(craft.GetState().ActiveProcess);
-            Assert.Equal(0, inventory.Count("wood"));
             Assert.Equal(1, inventory.Count("axe_stone"));
+            Assert.Equal(0, inventory.Count("wood") + inventory.Count("stone"));
+        }
+
+        [Fact]
+        public void TheTradeScreenTakesPlanksForABrokenWorkbenchAndRepairsIt()
+        {
+            var fabriques = _core.Get<FabriquesModule>();
+            var broken = _core.Get<BrokenFabriquesModule>();
+            var fabrique = fabriques.RegisterNew("workbench", FabriqueState.Broken);
+            var tradeId = broken.GetTradeIdByFabrique(fabrique);
+            Assert.Equal(4, _core.Get<ItemsTradeModule>().GetInfo(tradeId)["plank".ComputeHash()].Needed);
+            _core.Get<PlayerInventoryModule>().Add("plank", 4);
+
+            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<InventoryView>();
+            view.ShowWithTrade(tradeId, "prebuild_workbench");
+            var requirements = view.GetComponentInChildren<CommonTradeREqurrementsController>();
+            var plank = requirements.GetComponentsInChildren<CommonTradeElementWithCount>().Single();
+            var completeButton = view.GetComponentsInChildren<Button>(true).First(b => b.name == "_completeButton");
+            EngineLoop.Frame();
+            Assert.False(completeButton.enabled);
+
+            Tap(view.GetComponentsInChildren<InventoryElement>(true).Single(e => e && e.StorageIndex == 0 && e.IndexOfStack == 0));
+            Assert.Same(plank.SelectedBg, plank.BackGround.sprite);
+            Tap(plank);
+            EngineLoop.Frame();
+            Assert.Equal(0, _core.Get<PlayerInventoryModule>().Count("plank"));
+            Assert.True(completeButton.enabled);
+
+            var changes = Collect<FabriqueStateChangeEvent>(_core);
+            completeButton.onClick.Invoke();
+            Assert.Single(changes);
+            Assert.Equal(-1, broken.GetTradeIdByFabrique(fabrique));
+            Assert.Equal(FabriqueState.Normal, fabriques.GetConcreteFabriqueinfo(fabrique).StateOfFabrique);
+            Assert.False(_core.Get<ItemsTradeModule>().Exist(tradeId));
+            Assert.False(view.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheSettingsLanguageListSwitchesTheGamesLanguage()
+        {
+            TapHud("SettingsButton");
+            var dropdown = Screen<SettingsUI>().GetComponentInChildren<Dropdown>();
+            Assert.Equal(Enum.GetNames(typeof(GameLocalization.LanguageType)).Length, dropdown.options.Count);
+
+            dropdown.value = (int)GameLocalization.LanguageType.en;
+            Assert.Equal("Time", GameLocalization.Localize("Game.Time"));
+            dropdown.value = (int)GameLocalization.LanguageType.ru;
+            Assert.Equal("Время", GameLocalization.Localize("Game.Time"));
+            Assert.Equal((float)GameLocalization.LanguageType.ru,
+                Core.Settings.SettingsController.GetSettingsByType(Core.Settings.SettingsController.SettingsType.LanguageNumber));
+        }
+
+        [Fact]
+        public void TheCheatsPanelsCommandsChangeTheModules()
+        {
+            var cheats = UnityEngine.Object.FindObjectOfType<CheatsManager>();
+            var money = _core.Get<MoneyModule>();
+            var quests = _core.Get<QuestModule>();
+            var coins = money.GetMoneyAmount();
+
+            TapField(cheats, "_addCoinsButton");
+            Assert.Equal(coins + 1, money.GetMoneyAmount());
+
+            // The first quest of the list, quest_chop, requires quest_first_axe done (GreaterEqual).
+            Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
+            TapField(cheats, "_takeQuest");
+            Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
         }
     }
 }

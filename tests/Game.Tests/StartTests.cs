@@ -21,60 +21,21 @@ namespace Game.Tests
     [Collection("Engine")]
     public class StartTests : IDisposable
     {
-        private const int MaxFrames = 60;
-
         public StartTests()
         {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            Notifications.Queue.Clear();
-            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            StopHost();
             File.Delete(UnitySharedLogic.SavePath);
         }
 
         public void Dispose()
         {
-            SceneManager.activeSceneChanged -= CreateRoots;
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            Notifications.Queue.Clear();
-        }
-
-        // What the Host does: the SceneLoader scene with its roots, spawn points and a camera on each island.
-        private static void StartGame()
-        {
-            SceneManager.activeSceneChanged += CreateRoots;
-            SceneManager.LoadScene(SceneNames.LoadingScene);
-        }
-
-        private static void CreateRoots(Scene previous, Scene loaded)
-        {
-            if (loaded.name == SceneNames.LoadingScene)
-            {
-                Placeholders.Create(typeof(SimpleUI.SimpleUI));
-                Placeholders.Create(typeof(SceneLoader));
-            }
-            else if (loaded.name != SceneNames.WorldMap)
-            {
-                Placeholders.Create(null, "PlayerSpawn").tag = "PlayerSpawn";
-                Placeholders.Create(null, "RaftSpawn").tag = "RaftSpawn";
-                Placeholders.Create(typeof(Camera), "MainCamera").tag = "MainCamera";
-            }
-        }
-
-        private static void RunUntilScene(string sceneName)
-        {
-            for (int frame = 0; frame < MaxFrames && SceneManager.GetActiveScene().name != sceneName; frame++)
-            {
-                EngineLoop.Frame();
-            }
-            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
+            StopHost();
         }
 
         [Fact]
         public void ANewPlayerGoesFromTheLoadingSceneToHomeLocation()
         {
-            StartGame();
+            StartHost();
             Assert.Equal(SceneNames.LoadingScene, SceneManager.GetActiveScene().name);
 
             RunUntilScene(SceneNames.HomeScene);
@@ -92,10 +53,7 @@ namespace Game.Tests
             var logic = Placeholders.Create<UnitySharedLogic>();
             logic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
             logic.Save();
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-
-            StartGame();
+            StartHost();
             RunUntilScene(SceneNames.WorldMap);
 
             Assert.Null(SimpleUI.SimpleUI.Instance.Get<HUDView>());
@@ -104,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void ABadTokenAnswerAsksForAReloadThatStartsTheGameAnewFromTheSave()
         {
-            StartGame();
+            StartHost();
             RunUntilScene(SceneNames.HomeScene);
             var firstLogic = UnitySharedLogic.Instance;
             firstLogic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
@@ -131,38 +89,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANotificationWaitsForAnOnScreenControllerOfItsType()
+        public void ANotificationWaitsForTheHudAndShowsOnItsControllerOfItsType()
         {
-            StartGame();
+            StartHost();
             RunUntilScene(SceneNames.HomeScene);
-            var viewPrefab = Placeholders.Create(typeof(NotificationView));
-            viewPrefab.SetActive(false);
-            var hud = new GameObject("HudNotifications");
-            hud.SetActive(false);
-            hud.transform.SetParent(SimpleUI.SimpleUI.Instance.GetCanvas().transform, false);
-            var controller = hud.AddComponent<SmallLogNotificationsController>();
-            SetField(controller, "_notifType", NotifType.Small);
-            SetField(controller, "_notificationSettings", new NotificationViewData { ShowTime = 0.2f, DelayTime = 1f, HideTime = 0.2f });
-            SetField(controller, "_notificationsCacheCount", 2);
-            SetField(controller, "_notificationViewPrefab", viewPrefab);
-            SetField(controller, "_notificationContentRoot", hud.transform);
+            SimpleUI.SimpleUI.Instance.Hide<HUDView>();
 
             HUDView.Notify("Axe broken");
             UnitySharedLogic.Instance.SharedLogic.Get<ExperienceModule>().AddExp(120);
             EngineLoop.Frame();
             Assert.Equal(2, Notifications.Queue.Count);
 
-            hud.SetActive(true);
+            SimpleUI.SimpleUI.Instance.Show<HUDView>();
             EngineLoop.Frame();
-            var views = hud.GetComponentsInChildren<NotificationView>();
-            Assert.True(views[0].IsShowing);
-            Assert.Equal("Axe broken", views[0].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
-            Assert.Equal(NotifType.Big, Assert.Single(Notifications.Queue).NotifType);
+            var hud = SimpleUI.SimpleUI.Instance.Get<HUDView>().transform;
+            var small = hud.Find("SmallNotifications").GetComponentsInChildren<NotificationView>(true);
+            Assert.True(small[0].IsShowing);
+            Assert.Equal("Axe broken", small[0].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            Assert.True(hud.Find("BigNotifications").GetComponentInChildren<NotificationView>(true).IsShowing);
+            Assert.Empty(Notifications.Queue);
 
             SceneLoader.Load(SceneNames.HomeScene);
             EngineLoop.Frame();
-            Assert.False(views[0].IsShowing);
+            Assert.False(small[0].IsShowing);
         }
-
     }
 }

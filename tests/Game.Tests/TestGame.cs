@@ -7,7 +7,9 @@ using ConcreteSharedLogic.src;
 using SharedLogic;
 using SharedLogic.Core;
 using SharedLogic.Extensions;
+using UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -40,6 +42,43 @@ namespace Game.Tests
             var logic = StartFresh();
             Placeholders.Create<SimpleUI.SimpleUI>();
             return logic.SharedLogic;
+        }
+
+        // Starts the game as the host does, from the loading scene, reading the save left in persistentDataPath.
+        public static void StartHost()
+        {
+            StopHost();
+            typeof(Core.SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Host.Program.Start();
+        }
+
+        // Ends the game the host started: its scenes, singletons and queued notifications.
+        public static void StopHost()
+        {
+            SceneManager.activeSceneChanged -= Host.Program.CreateRoots;
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            Notifications.Queue.Clear();
+        }
+
+        // A new player's game as the host starts it, run to the first island with its HUD.
+        public static SharedLogicCore StartNewPlayerOnHomeIsland()
+        {
+            StopHost();
+            File.Delete(UnitySharedLogic.SavePath);
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            return UnitySharedLogic.Instance.SharedLogic;
+        }
+
+        public static void RunUntilScene(string sceneName)
+        {
+            for (int frame = 0; frame < 60 && SceneManager.GetActiveScene().name != sceneName; frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
         }
 
         // The player's object, tagged as the game finds it, with its components.
