@@ -17,80 +17,70 @@ using static Game.Tests.TestGame;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class ShopTests
+    public class ShopTests : IDisposable
     {
+        // A new player's game as the host starts it, with the store ready.
         private static SharedLogicCore StartFresh()
         {
-            var logic = TestGame.StartFresh();
-            Placeholders.Create<StoreManager>();
+            var core = StartNewPlayerOnHomeIsland();
             Assert.True(StoreManager.Instance.IsInitialized);
-            Placeholders.Create<AdsManager>();
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            return logic.SharedLogic;
+            return core;
         }
 
-        private static GameObject Prefab<T>() where T : Component
+        public void Dispose()
         {
-            return Resources.Load<GameObject>("UI/Shop/" + typeof(T).Name);
+            StopHost();
         }
 
-        // The slots a chest window flies its rolled items to.
-        private static void AddChestSlots(Component window)
-        {
-            var slots = GetField<Transform>(window, "_chestContentTransform");
-            for (var i = 0; i < 8; i++)
-            {
-                new GameObject("Slot" + i).AddComponent<RectTransform>().SetParent(slots, false);
-            }
-        }
-
-        // The shop screen as its prefab wires it: one tab with a scroll content for each shop type.
+        // The shop screen as the HUD's shop button opens it.
         internal static ShopManagerUI OpenShop()
         {
-            var shop = Placeholders.Create(typeof(ShopManagerUI)).GetComponent<ShopManagerUI>();
-            SetField(shop, "_resourcePackObject", Prefab<ShopContentObject>());
-            SetField(shop, "_resourceObject", Prefab<ResourceContentObject>());
-            SetField(shop, "_mailObject", Prefab<MailShopObject>());
-            SetField(Prefab<ShopContentObject>().GetComponent<ShopContentObject>(), "_contentPrefab", Prefab<ResourceUIElement>());
-            SetField(Prefab<ShopContentObject>().GetComponent<ShopContentObject>(), "_andMorePrefab", Prefab<ResourceUIElement>());
-            var lootboxShop = Placeholders.Create<LootboxShopUI>();
-            SetField(lootboxShop, "_lootboxGameObject", Prefab<LootBoxObject>());
-            SetField(shop.LootboxBuyWindowUI, "_lootboxShopUI", lootboxShop);
-            SetField(shop.LootboxBuyWindowUI, "_chestContentObj", Prefab<ShopDropObject>());
-            AddChestSlots(shop.LootboxBuyWindowUI);
-            var buyWindow = GetField<BuyWindowUI>(shop, "_buyWindowUI");
-            SetField(buyWindow, "_chestContentObj", Prefab<ShopDropObject>());
-            AddChestSlots(buyWindow);
-            var contents = shop.GetShopContents();
-            var toggles = GetField<IList>(contents, "_allToggles");
-            var toggleType = toggles.GetType().GetGenericArguments()[0];
-            foreach (ShopManagerUI.ShopType type in Enum.GetValues(typeof(ShopManagerUI.ShopType)))
-            {
-                var toggle = Activator.CreateInstance(toggleType);
-                var scroll = new GameObject(type + "Scroll").AddComponent<ScrollRect>();
-                scroll.content = new GameObject(type + "Content").AddComponent<RectTransform>();
-                scroll.content.gameObject.AddComponent<GridLayoutGroup>();
-                scroll.content.SetParent(scroll.transform, false);
-                scroll.transform.SetParent(contents.transform, false);
-                toggleType.GetField("ScrollContent").SetValue(toggle, scroll.gameObject);
-                toggleType.GetField("CurrentToggle").SetValue(toggle, new GameObject(type + "Toggle").AddComponent<Toggle>());
-                toggleType.GetField("NotifyGameObject").SetValue(toggle, new GameObject(type + "Notify"));
-                toggleType.GetField("CountOfNotif").SetValue(toggle, new GameObject(type + "Count").AddComponent<TMPro.TextMeshProUGUI>());
-                toggleType.GetField("ShopType").SetValue(toggle, type);
-                toggles.Add(toggle);
-            }
-
-            shop.gameObject.SetActive(false);
-            shop.gameObject.SetActive(true);
-            GetField<Dictionary<Type, Component>>(SimpleUI.SimpleUI.Instance, "_views")[typeof(ShopManagerUI)] = shop;
+            SimpleUI.SimpleUI.Instance.Show<ShopManagerUI>();
             EngineLoop.Frame();
-            return shop;
+            return SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
         }
 
         internal static T RowOf<T>(ShopManagerUI shop, ShopManagerUI.ShopType type) where T : Component
         {
             var content = shop.GetShopContents().GetShopContent(type);
             return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<T>()).First(c => c != null);
+        }
+
+        [Fact]
+        public void TheHudsShopButtonOpensTheShopWithItsRowsOnEachTab()
+        {
+            StartFresh();
+            TapChild(SimpleUI.SimpleUI.Instance.Get<UI.PlayerControls.HUDView>(), "ShopButton");
+            EngineLoop.Frame();
+            var shop = SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
+            var contents = shop.GetShopContents();
+
+            Assert.Equal("shop_lootbox_common", GetField<ShopResource>(RowOf<ShopContentObject>(shop, ShopManagerUI.ShopType.Best), "_currentResource").id);
+            Assert.NotNull(RowOf<ResourceContentObject>(shop, ShopManagerUI.ShopType.Resource));
+            Assert.NotNull(RowOf<GoldContentObject>(shop, ShopManagerUI.ShopType.Gold));
+            Assert.NotNull(RowOf<BlackMarkContentObject>(shop, ShopManagerUI.ShopType.BlackMark));
+            Assert.Equal(0, contents.GetShopContent(ShopManagerUI.ShopType.Mail).childCount);
+
+            contents.GetToggle(ShopManagerUI.ShopType.Gold).isOn = true;
+            Assert.Equal(ShopManagerUI.ShopType.Gold, contents.GetActiveShop());
+            Assert.False(contents.GetShopContent(ShopManagerUI.ShopType.Best).gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheBlackMarkPanelListsItsRowAndGivesNoMarksForAnUnpaidPurchase()
+        {
+            var core = StartFresh();
+            var marks = core.Get<BlackMarkModule>();
+            var before = marks.GetMarksAmount();
+            var panel = SimpleUI.SimpleUI.Instance.GetOrCreate<BlackMarkPanel>();
+
+            panel.Show();
+            var row = panel.GetComponentsInChildren<BlackMarkObject>().Single();
+            Assert.Equal("5", GetField<TMPro.TextMeshProUGUI>(row, "_counter").text);
+
+            TapField(row, "_buyButton");
+            EngineLoop.Frame();
+            Assert.Equal(before, marks.GetMarksAmount());
         }
 
         [Fact]

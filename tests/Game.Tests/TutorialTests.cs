@@ -157,7 +157,6 @@ namespace Game.Tests
             Assert.Equal(TutorialStep.ResourceCollection, tutorial.GetStep());
             var craft = SimpleUI.SimpleUI.Instance.GetOrCreate<CraftView>();
             var craftButton = craft.GetRectOfCraftButton().GetComponent<Button>();
-            craftButton.targetGraphic = craftButton.gameObject.AddComponent<Image>();
             SimpleUI.SimpleUI.Instance.Show<CraftView>();
             EngineLoop.Frame();
             craft.NotifyOnSelect("axe_stone");
