@@ -6,6 +6,7 @@ using ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI.DailyRewardsUi;
 using TMPro;
+using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -15,13 +16,11 @@ using static Game.Tests.TestGame;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class QuestScreensTests
+    public class QuestScreensTests : IDisposable
     {
-        private static UnitySharedLogic StartFresh()
+        public void Dispose()
         {
-            var logic = TestGame.StartFresh();
-            GameLocalization.ChangeLanguage(GameLocalization.LanguageType.en);
-            return logic;
+            StopHost();
         }
 
         private static T Child<T>(Component parent, string name) where T : Component
@@ -29,71 +28,56 @@ namespace Game.Tests
             return parent.transform.Find(name).GetComponent<T>();
         }
 
-        // The quest screen's prefab as SimpleUI loads it, with the element prefabs its inspector names.
-        private static void WireQuestScreenPrefab()
+        private static HUDView Hud()
         {
-            var screen = ((GameObject)Resources.Load("UI/QuestManagerUI")).GetComponent<QuestManagerUI>();
-            SetField(screen, "_questListObject", Resources.Load<GameObject>("QuestItem"));
-            Child<TextMeshProUGUI>(screen, "_trackButtonText").gameObject.AddComponent<Localization.LocalizedLabel>();
-            var info = Child<QuestInfoIU>(screen, "_questInfo");
-            SetField(info, "_conditionObject", Resources.Load<GameObject>("QuestConditionUI"));
-            SetField(info, "_questRewardObj", Resources.Load<GameObject>("QuestRewardItem"));
+            return SimpleUI.SimpleUI.Instance.Get<HUDView>();
+        }
+
+        // The HUD's quest tracker, as the HUD prefab holds it.
+        private static HUDQuestManager Tracker()
+        {
+            return Child<HUDQuestManager>(Hud(), "QuestTracker");
         }
 
         private static QuestManagerUI OpenQuestScreen()
         {
-            WireQuestScreenPrefab();
-            SimpleUI.SimpleUI.Instance.Show<QuestManagerUI>();
+            TapChild(Hud(), "QuestButton");
             RunFrames(2);
             return SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
         }
 
-        private static HUDQuestManager CreateHud()
-        {
-            var prefab = Resources.Load<GameObject>("HUDQuestManager").GetComponent<HUDQuestManager>();
-            var condition = Resources.Load<GameObject>("QuestConditionHUD");
-            SetField(condition.GetComponent<QuestConditionHUD>(), "_uiEffectMaterial", Resources.Load<Material>("Materials/UIEffect"));
-            SetField(prefab, "_conditionObject", condition);
-            var hud = Object.Instantiate(prefab);
-            EngineLoop.Frame();
-            return hud;
-        }
-
         [Fact]
-        public void TheQuestButtonOpensTheScreenThatListsTheActiveQuestsAndTracksTheChosenOne()
+        public void TheHudsQuestButtonOpensTheScreenThatListsTheActiveQuestsAndTracksTheChosenOneOnTheHud()
         {
-            var quests = StartFresh().SharedLogic.Get<QuestModule>();
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            var button = Placeholders.Create<SimpleUI.QuestButton>();
-            WireQuestScreenPrefab();
-            EngineLoop.Frame();
+            var quests = StartNewPlayerOnHomeIsland().Get<QuestModule>();
+            // The HUD's tracker takes the new player's unseen first quest.
+            Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
 
-            TapChild(button, "_button");
-            RunFrames(2);
-
-            var screen = SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>();
+            var screen = OpenQuestScreen();
             Assert.True(screen.gameObject.activeInHierarchy);
             var list = Child<Transform>(screen, "_questListPanel");
             Assert.Equal(quests.GetActiveQuests().Count, list.childCount);
             Assert.Equal("quest_first_axe", Assert.Single(quests.GetActiveQuests()).QuestId);
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsSeen, "quest_first_axe"));
-            Assert.Null(quests.GetTrackedQuest());
             Assert.Equal(1, Child<Transform>(Child<QuestInfoIU>(screen, "_questInfo"), "_conditionPanel").childCount);
+            Assert.Equal("Stop tracking", Child<TextMeshProUGUI>(Child<Button>(screen, "_trackButton"), "_trackButtonText").text);
+
+            TapChild(screen, "_trackButton");
+            Assert.Null(quests.GetTrackedQuest());
+            Assert.False(Child<Transform>(Tracker(), "QuestPanel").gameObject.activeSelf);
 
             TapChild(screen, "_trackButton");
             Assert.Equal("quest_first_axe", quests.GetTrackedQuest().QuestId);
             Assert.True(Child<Image>(list.GetChild(0), "_trackedImage").enabled);
-
-            TapChild(screen, "_trackButton");
-            Assert.Null(quests.GetTrackedQuest());
+            Assert.True(Child<Transform>(Tracker(), "QuestPanel").gameObject.activeSelf);
+            Assert.Equal("First axe", Child<TextMeshProUGUI>(Tracker(), "_questName").text);
         }
 
         [Fact]
         public void ACompletedQuestsRewardIsCollectedFromTheScreenOnce()
         {
-            var core = StartFresh().SharedLogic;
+            var core = StartNewPlayerOnHomeIsland();
             var quests = core.Get<QuestModule>();
-            Placeholders.Create<SimpleUI.SimpleUI>();
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsTaken, "quest_first_axe"));
             Assert.Contains(quests.GetActiveQuests(), q => q.QuestId == "quest_first_axe");
             Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsCompleted, "quest_first_axe"));
@@ -122,9 +106,8 @@ namespace Game.Tests
         [Fact]
         public void TheQuestScreenShowsTheNoQuestPanelWhenNoQuestIsActive()
         {
-            var core = StartFresh().SharedLogic;
+            var core = StartNewPlayerOnHomeIsland();
             var quests = core.Get<QuestModule>();
-            Placeholders.Create<SimpleUI.SimpleUI>();
             core.Get<StatisticModule>().StoreStatitic(ActionType.Craft, "axe_stone", 1);
             quests.CollectReward("quest_first_axe");
             core.Get<StatisticModule>().StoreStatitic(ActionType.Interact, "palm_tree", 3);
@@ -141,11 +124,8 @@ namespace Game.Tests
         [Fact]
         public void TheHudTrackerShowsTheTrackedQuestsConditionsUntilItIsCompleted()
         {
-            var core = StartFresh().SharedLogic;
-            var quests = core.Get<QuestModule>();
-            quests.SetQuestState(QuestModule.QuestParameterType.IsTracked, "quest_first_axe", true);
-
-            var hud = CreateHud();
+            var core = StartNewPlayerOnHomeIsland();
+            var hud = Tracker();
 
             Assert.True(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
             Assert.Equal("First axe", Child<TextMeshProUGUI>(hud, "_questName").text);
@@ -164,11 +144,14 @@ namespace Game.Tests
         [Fact]
         public void TheHudTrackerTakesAnUnseenOrCompletedQuestWhenNoneIsTrackedButNotOneSeenAndLeft()
         {
-            var core = StartFresh().SharedLogic;
+            // A player who has seen the first quest on the quest screen and left it untracked comes back.
+            StartFresh().SharedLogic.Get<QuestModule>().SetQuestState(QuestModule.QuestParameterType.IsSeen, "quest_first_axe", true);
+            UnitySharedLogic.Instance.Save();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            var core = UnitySharedLogic.Instance.SharedLogic;
             var quests = core.Get<QuestModule>();
-            quests.SetQuestState(QuestModule.QuestParameterType.IsSeen, "quest_first_axe", true);
-
-            var hud = CreateHud();
+            var hud = Tracker();
             RunFrames(5);
             Assert.Null(quests.GetTrackedQuest());
             Assert.False(Child<Transform>(hud, "QuestPanel").gameObject.activeSelf);
@@ -182,9 +165,10 @@ namespace Game.Tests
         [Fact]
         public void TheDailyBonusIsTakenFromItsScreenOnceADay()
         {
-            var core = StartFresh().SharedLogic;
+            var core = StartNewPlayerOnHomeIsland();
             var rewards = core.Get<DailyRewardsModule>();
-            var screen = Placeholders.Create<DailyRewardsView>();
+            TapChild(OpenQuestScreen(), "_dailyToggleButton");
+            var screen = SimpleUI.SimpleUI.Instance.Get<QuestManagerUI>().GetComponentInChildren<DailyRewardsView>();
             var days = Child<Transform>(screen, "_contentParent");
             Assert.Equal(DateTime.DaysInMonth(DateTime.UtcNow.Year, DateTime.UtcNow.Month), days.childCount);
             var claim = Child<Button>(screen, "_claimRewardButton");
