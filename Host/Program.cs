@@ -47,6 +47,7 @@ namespace Host
             {
                 Placeholders.Create(typeof(SimpleUI.SimpleUI));
                 Placeholders.Create(typeof(Core.SceneLoader));
+                Placeholders.Create(typeof(CheatsManager));
             }
             else if (loaded.name != SceneNames.WorldMap)
             {
