@@ -1,13 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
-using Core;
-using Core.Character.FirstPersonHands;
 using Core.Character;
+using Core.Character.FirstPersonHands;
 using Core.Environments;
 using Core.Interactions;
 using Core.Interactions.Concrete;
@@ -18,7 +15,6 @@ using SharedLogic.ConcreteSharedLogic.src.Modules;
 using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.TestGame;
 
@@ -28,20 +24,9 @@ namespace Game.Tests
     [Collection("Engine")]
     public class IslandWorldTests : IDisposable
     {
-        // A fresh process: no objects, no save, and the scene name kept as the game's first start hooks it.
-        public IslandWorldTests()
-        {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            typeof(SceneNames).TypeInitializer.Invoke(null, null);
-            File.Delete(UnitySharedLogic.SavePath);
-        }
-
         public void Dispose()
         {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
+            StopHost();
             FirstPersonControl.IsLockMove = false;
         }
 
@@ -54,12 +39,11 @@ namespace Game.Tests
             Assert.True(done());
         }
 
-        // Starts the game as the host does and runs it until the player stands on the first island.
+        // A new player's game as the host starts it, run until the player stands on the first island.
         private static GameObject StartOnHomeLocation()
         {
-            Host.Program.Start();
-            RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.HomeScene, 60);
-            RunFrames(2);
+            StartNewPlayerOnHomeIsland();
+            EngineLoop.Frame();
             return GameObject.FindWithTag("Player");
         }
 
@@ -147,9 +131,9 @@ namespace Game.Tests
             Assert.Equal(5, core.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
 
             // The next run finds the body where the player fell, holding the items.
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            StartOnHomeLocation();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
             var body = UnityEngine.Object.FindObjectOfType<DeadPlayer>();
             Assert.Equal(corpse.InventoryId, body.GetComponent<BoxInteraction>().Id);
             Assert.Equal(5, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
