@@ -1,11 +1,16 @@
 namespace GameItems
 {
     /// <summary>
-    /// The older game's items by name; the number is the item's id in the item database.
+    /// The older game's items by name (the name of the item's prefab under Items/ and of its icon);
+    /// the number is the item's id in the item database.
     /// </summary>
     public enum AllItems
     {
         Plant = 1,
-        MakeshiftWoodenArrows = 22
+        Fish = 11,
+        FishingHook = 16,
+        MakeshiftWoodenArrows = 22,
+        WoodenChest = 31,
+        WoodenFloor = 32
     }
 }

@@ -1,0 +1,109 @@
+using System.Linq;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    // The older version's game scene: its save slots, its inventory database, chests and building matrices.
+    [Collection("Engine")]
+    public class OlderGameFlowTests
+    {
+        // The game scene as it starts from the menu: a new game or the given save slot, with its canvas.
+        private static GameObject StartGameScene(bool isNewGame, int saveId = 0)
+        {
+            EngineLoop.Reset();
+            InventoryDB.DisposeInventoryDb();
+            MySingleton.isNewGame = isNewGame;
+            SaveController.GlobalSaveId = saveId;
+            Placeholders.Create<SaveController>();
+            var canvas = Object.Instantiate(Resources.Load<GameObject>("GameScene/GameCanvas"));
+            EngineLoop.Frame();
+            return canvas;
+        }
+
+        // The item table of the item database the game ships.
+        private static void ShipItemTable()
+        {
+            var items = InventoryDB.itemsDB._connection;
+            items.CreateTable<ItemDataDB>();
+            items.DeleteAll<ItemDataDB>();
+            items.InsertAll(new[]
+            {
+                new ItemDataDB { id = (int)AllItems.Plant, name = "Plant", stackCount = 20 },
+                new ItemDataDB { id = (int)AllItems.Fish, name = "Fish", stackCount = 20, eatScores = 10 },
+                new ItemDataDB { id = (int)AllItems.WoodenChest, name = "WoodenChest", stackCount = 1 }
+            });
+        }
+
+        private static T[] Slots<T>(Transform root) where T : BaseSlot
+        {
+            return root.GetComponentsInChildren<T>();
+        }
+
+        private static ChestSlot SlotOf(Transform root, AllItems item)
+        {
+            return Slots<ChestSlot>(root).Single(s => s.items[0].id == (int)item);
+        }
+
+        [Fact]
+        public void ItemsAddedToTheInventoryAreReadBackBySlotMovedToAChestAndBackAndRemoved()
+        {
+            var canvas = StartGameScene(true);
+            var saveId = SaveController.GlobalSaveId;
+            Assert.True(saveId > 0);
+            ShipItemTable();
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Fish, 5, true);
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 3, true);
+
+            // The save slot's inventory is read back from its database file.
+            StartGameScene(false, saveId);
+            Assert.Equal(5, InventoryDB.inventoryDB.GetRecord((int)AllItems.Fish).count);
+            StartGameScene(false, saveId + 1);
+            Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)AllItems.Fish).count);
+            canvas = StartGameScene(false, saveId);
+            InterfaceController.Instance.SetActivePanel(InterfaceController.Instance.PlayerCanvas);
+            var inventorySlots = Slots<InventorySlot>(InterfaceController.Instance.containerInventory.transform);
+            Assert.Equal(new[] { (1, 3), (11, 5) }, inventorySlots.Select(s => (s.items[0].id, s.items[0].count)).OrderBy(p => p.Item1));
+
+            // A chest is placed and opened: the chest panel lists the inventory and the empty chest.
+            var chest = Object.Instantiate(Resources.Load<GameObject>("Items/WoodenChest"));
+            chest.GetComponent<PlaceItem>().Place();
+            chest.GetComponent<DB_Chest>().Use();
+            var chestController = canvas.GetComponent<ChestController>();
+            var invRoot = canvas.transform.Find("Chest/Inventory");
+            var chestRoot = canvas.transform.Find("Chest/Chest");
+            Assert.True(canvas.transform.Find("Chest").gameObject.activeSelf);
+            Assert.False(InterfaceController.Instance.gameCanvas.activeSelf);
+            Assert.Equal(2, Slots<ChestSlot>(invRoot).Length);
+            Assert.Empty(Slots<ChestSlot>(chestRoot));
+
+            // Three of the five fish go into the chest.
+            var slider = canvas.transform.Find("Chest/Count").GetComponent<Slider>();
+            SlotOf(invRoot, AllItems.Fish).Use();
+            Assert.True(slider.gameObject.activeSelf);
+            Assert.Equal(5, slider.maxValue);
+            slider.value = 3;
+            chestController.sliderAcceptButton();
+            var chestId = chest.GetComponent<DB_Chest>().chestId;
+            Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.Fish).count);
+            Assert.Equal(3, InventoryDB.inventoryDB.GetTableDataChest(DB_Chest.chestTableName).Single(r => r.handlerId == chestId).count);
+            Assert.Equal("2", SlotOf(invRoot, AllItems.Fish).countText.text);
+            Assert.Equal("3", SlotOf(chestRoot, AllItems.Fish).countText.text);
+
+            // They come back out of the chest, and then the fish are eaten up.
+            SlotOf(chestRoot, AllItems.Fish).Use();
+            slider.value = 3;
+            chestController.sliderAcceptButton();
+            Assert.Equal(5, InventoryDB.inventoryDB.GetRecord((int)AllItems.Fish).count);
+            Assert.Equal(0, InventoryDB.inventoryDB.GetTableDataChest(DB_Chest.chestTableName).Single(r => r.handlerId == chestId).count);
+            Assert.Empty(Slots<ChestSlot>(chestRoot));
+            InventoryDB.inventoryDB.RemoveItem((int)AllItems.Fish, 5);
+            InterfaceController.Instance.SetActivePanel(InterfaceController.Instance.PlayerCanvas);
+            inventorySlots = Slots<InventorySlot>(InterfaceController.Instance.containerInventory.transform);
+            Assert.Equal(new[] { (int)AllItems.Plant }, inventorySlots.Select(s => s.items[0].id));
+        }
+    }
+}
