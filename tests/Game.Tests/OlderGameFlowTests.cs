@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using GameItems;
 using UnityEngine;
@@ -11,7 +12,7 @@ namespace Game.Tests
     [Collection("Engine")]
     public class OlderGameFlowTests
     {
-        // The game scene as it starts from the menu: a new game or the given save slot, with its canvas.
+        // The game scene as it starts from the menu: a new game or the given save slot, with its canvas and building matrices.
         private static GameObject StartGameScene(bool isNewGame, int saveId = 0)
         {
             EngineLoop.Reset();
@@ -19,6 +20,7 @@ namespace Game.Tests
             MySingleton.isNewGame = isNewGame;
             SaveController.GlobalSaveId = saveId;
             Placeholders.Create<SaveController>();
+            Placeholders.Create<MatrixManager>();
             var canvas = Object.Instantiate(Resources.Load<GameObject>("GameScene/GameCanvas"));
             EngineLoop.Frame();
             return canvas;
@@ -104,6 +106,35 @@ namespace Game.Tests
             InterfaceController.Instance.SetActivePanel(InterfaceController.Instance.PlayerCanvas);
             inventorySlots = Slots<InventorySlot>(InterfaceController.Instance.containerInventory.transform);
             Assert.Equal(new[] { (int)AllItems.Plant }, inventorySlots.Select(s => s.items[0].id));
+        }
+
+        [Fact]
+        public void BuildingPiecesPlacedSideBySideShareAWallAndAreLoadedBackFromTheSave()
+        {
+            // The matrix file lives in the project's streaming assets, as in the editor.
+            Directory.CreateDirectory("Assets/StreamingAssets");
+            File.Delete("Assets/StreamingAssets/matrix.xml");
+            StartGameScene(true);
+            var saveId = SaveController.GlobalSaveId;
+            var first = Object.Instantiate(Resources.Load<GameObject>("Items/WoodenFloor")).GetComponent<PlaceItem>();
+            first.Place();
+            MatrixManager.instance.NewElement(null, first, 0, Vector2.zero);
+            var second = Object.Instantiate(Resources.Load<GameObject>("Items/WoodenFloor")).GetComponent<PlaceItem>();
+            second.transform.position = new Vector3(3f, 0f, 0f);
+            second.Place();
+            MatrixManager.instance.NewElement(first, second, first.matrixId, new Vector2(1f, 0f));
+            Assert.False(first.activate[2].activeSelf);
+            Assert.False(second.activate[3].activeSelf);
+            Assert.True(first.activate[3].activeSelf);
+            SaveController.instance.Save();
+
+            StartGameScene(false, saveId);
+            var matrix = MatrixManager.instance.matrixList.Single().placeItemMatrix;
+            Assert.Equal(new[] { Vector3.zero, new Vector3(3f, 0f, 0f) }, matrix[0].Select(p => p.transform.position));
+            Assert.All(matrix[0], p => Assert.Equal(first.matrixId, p.matrixId));
+            Assert.False(matrix[0][0].activate[2].activeSelf);
+            Assert.False(matrix[0][1].activate[3].activeSelf);
+            Assert.True(matrix[0][1].activate[2].activeSelf);
         }
     }
 }
