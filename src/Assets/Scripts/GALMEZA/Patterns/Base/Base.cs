@@ -48,4 +48,41 @@ public static class Base
         }
         return text.ToString();
     }
+
+    public enum SaveMode
+    {
+        Rewrite
+    }
+
+    /// <summary>
+    /// Downloads url; hands its text to onText and its bytes to onBytes, or the error to onError.
+    /// </summary>
+    public static IEnumerator WWWLoad(string url, Action<string> onError, Action<byte[]> onBytes, Action<string> onText)
+    {
+        var www = new WWW(url);
+        yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogWarning("Can't load " + url + ": " + www.error);
+            if (onError != null)
+            {
+                onError(www.error);
+            }
+            yield break;
+        }
+        if (onBytes != null)
+        {
+            onBytes(www.bytes);
+        }
+        if (onText != null)
+        {
+            onText(www.text);
+        }
+    }
+
+    public static void SaveFile(byte[] data, string path, SaveMode mode)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, data);
+    }
 }
