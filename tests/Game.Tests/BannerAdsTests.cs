@@ -1,10 +1,13 @@
 using System;
 using System.IO;
 using AdNetwork;
+using ContentService;
 using CrossPromo;
+using GALMEZA.Banners;
 using GALMEZA.CrossPromo;
 using PelteTra.Unity.Api;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
@@ -20,6 +23,7 @@ namespace Game.Tests
 
         private readonly AdNetworkServer _adNetwork = new AdNetworkServer();
         private readonly PromoServer _promo = new PromoServer(ApplicationId);
+        private readonly ContentServer _content = new ContentServer();
 
         public BannerAdsTests()
         {
@@ -39,6 +43,9 @@ namespace Game.Tests
         {
             _adNetwork.Dispose();
             _promo.Dispose();
+            _content.Dispose();
+            File.Delete(Path.Combine(Application.persistentDataPath, "contentserver.json"));
+            SceneManager.sceneLoaded -= CreateBannerSceneRoot;
             EngineLoop.Reset();
             SingletonMonoBehaviours.DestroyAll();
         }
@@ -161,6 +168,40 @@ namespace Game.Tests
             updated.LoadPromo();
             Assert.True(RunUntil(() => updated.BannersLoaded));
             Assert.Equal(2, _promo.Downloads("pirates"));
+        }
+    
+        // What the Banner scene holds: its banner screen.
+        private static void CreateBannerSceneRoot(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name == "Banner")
+            {
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/BannerListener"));
+            }
+        }
+
+        [Fact]
+        public void TheOlderPromoLoadsItsConfigOnceTheAppSettingsComeAndTheBannerSceneShowsAnotherAppsBanner()
+        {
+            var address = _content.Start();
+            _content.AddFile("Verify/VerifyConfig", "{\"Timers\": {\"VerifyPaymentTime\": 30}, \"PrimaryBillingServer\": {\"IPAdress\": \"127.0.0.1\", \"Port\": 1}}");
+            _content.AddFile("Banners/BannersConfig", "{\"bannersData\": ["
+                + "{\"bundle\": \"com.example.pirates\", \"imageUrl\": \"" + address + "/pirates.png\", \"ShowType\": 2},"
+                + "{\"bundle\": \"com.example.beta\", \"imageUrl\": \"" + address + "/beta.png\", \"ShowType\": 1},"
+                + "{\"bundle\": \"com.example.hidden\", \"imageUrl\": \"" + address + "/hidden.png\", \"ShowType\": 0}]}");
+            _content.AddFile("pirates.png", Png(6, 3));
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
+            SceneManager.sceneLoaded += CreateBannerSceneRoot;
+
+            Assert.NotNull(BannerController.Instance);
+            Assert.NotNull(Verify.Instance);
+
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BannerListener>() != null
+                && UnityEngine.Object.FindObjectOfType<BannerListener>().transform.Find("Panel").gameObject.activeSelf));
+            Assert.True(Verify.Instance.JsonLoaded);
+            Assert.Equal(30f, Verify.Instance.Timers.VerifyPaymentTime);
+            var panel = UnityEngine.Object.FindObjectOfType<BannerListener>().transform.Find("Panel");
+            Assert.Equal(6, panel.Find("Image").GetComponent<Image>().sprite.texture.width);
+            Assert.True(panel.Find("Close").gameObject.activeSelf);
         }
     }
 }
