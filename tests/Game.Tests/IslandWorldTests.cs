@@ -2,8 +2,10 @@ using System;
 using System.Linq;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
 using ConcreteSharedLogic.src.Modules;
 using Core.Character;
+using Core.Character.AI;
 using Core.Character.FirstPersonHands;
 using Core.Environments;
 using Core.Interactions;
@@ -11,7 +13,9 @@ using Core.Interactions.Concrete;
 using Core.Stats;
 using CustomInput;
 using IslandGeneration;
+using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
+using Core;
 using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -158,6 +162,35 @@ namespace Game.Tests
 
             Assert.Equal(1, core.Get<StatisticModule>().GetStatisticCount(ActionType.Interact, "palm_tree"));
             Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo(SceneNames.HomeScene, 2).AlreadyInteracted);
+        }
+
+        [Fact]
+        public void OnIsland1TheCrabSpawnsAfterItsTimeAndItsBlowsLowerThePlayersHealth()
+        {
+            StartOnHomeLocation();
+            SceneLoader.Load("Island_1");
+            RunUntilScene("Island_1");
+            EngineLoop.Frame();
+            var player = GameObject.FindWithTag("Player");
+            var stats = UnitySharedLogic.Instance.SharedLogic.Get<PlayerStatsModule>();
+            var health = stats.GetHealth();
+            var spawnTime = Definitions.GetAll<AggroMobs>().Single(a => a.IslandName == "Island_1").SpawnTime;
+            RunFrames((int)(spawnTime / Time.deltaTime) - 10);
+            Assert.DoesNotContain(HumanoidInput.HumanoidEnemyList, mob => mob.IsAgressive);
+
+            RunUntil(() => HumanoidInput.HumanoidEnemyList.Any(mob => mob.IsAgressive), 20);
+            var crab = HumanoidInput.HumanoidEnemyList.Single(mob => mob.IsAgressive).GetComponent<AggroIslandMob>();
+            Assert.Equal("crab", crab.GetMobID());
+
+            // The player walks up to it, along one side and then the other, and is struck once a second.
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
+            var at = crab.transform.position;
+            Push(joystick, new Vector2(Math.Sign(at.x) * 80f, 0f), () => Math.Abs(player.transform.position.x - at.x) < 0.1f, 150);
+            Push(joystick, new Vector2(0f, Math.Sign(at.z) * 80f), () => stats.GetHealth() < health, 150);
+            Assert.Equal(health - crab.DamageOfMob, stats.GetHealth());
+            RunFrames(55);
+
+            Assert.Equal(health - crab.DamageOfMob * 2, stats.GetHealth());
         }
 }
 }

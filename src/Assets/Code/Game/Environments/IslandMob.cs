@@ -24,6 +24,11 @@ namespace Core.Environments
             get { return GetMobDef().DMG; }
         }
 
+        public float AttackSpeedOfMob
+        {
+            get { return GetMobDef().AttackSpd; }
+        }
+
         public bool IsDead
         {
             get { return _isDead; }
