@@ -5,6 +5,7 @@ using DevToDev;
 using GameEvents;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Random = UnityEngine.Random;
 
 public class InventoryDB : Singleton<InventoryDB>
@@ -180,6 +181,24 @@ public class InventoryDB : Singleton<InventoryDB>
 	{
 		CreatingSlots<InventorySlot>(inventoryDB, inventoryTableName, prefabSlotInventory, InterfaceController.Instance.containerInventory.transform, itemTypeFilter);
 		EventManager.Instance.RaiseOnInventoryCategoryCreated(itemTypeFilter);
+	}
+
+	public void CreatingCraftSlots<T>(Transform parent, DataService dts, GameObject prafab, ItemTypes itemTypeFilter, List<WorkbenchState> states, int playerLevel, bool showClosed) where T : BaseSlot
+	{
+		RemovingSlots(parent);
+		var recipes = dts._connection.Table<CraftRecord>().ToList();
+		foreach(var record in recipes.GroupBy(r => r.item_id).Select(g => g.First())) {
+			bool isOpen = record.player_level <= playerLevel && CheckWorbench(record.item_group, states);
+			if(!isOpen && !showClosed)
+				continue;
+			ItemData data = BalanceManager.GetItemData(record.item_id);
+			if(data == null || itemTypeFilter != ItemTypes.All && !data.CompareItemType(itemTypeFilter))
+				continue;
+			TempSlot = SmartPool.Instance.Spawn(prafab, parent, Vector3.one);
+			var slotComponent = TempSlot.GetComponent<T>();
+			slotComponent.InitializeSlot(record.item_id, 1);
+			slotComponent.SetInteractive(isOpen);
+		}
 	}
 
 	public void RemovingSlots(Transform container, bool force = true)

@@ -1,10 +1,11 @@
 namespace GameItems
 {
     /// <summary>
-    /// How an item attacks; Null for an item that is no weapon.
+    /// How an item attacks; Null for an item that is no weapon; a fishing rod casts instead of striking.
     /// </summary>
     public enum WeaponType
     {
-        Null
+        Null,
+        FishingRod
     }
 }

@@ -17,7 +17,7 @@ namespace GameCook {
         public bool isFireNear = false;
         public float maxTemperature = 300f;
 
-        public RangedFloatValue Warm { get; set; }
+        public RangedFloatValue Warm { get; set; } = new RangedFloatValue();
 
         public void SetWarming(bool state)
         {

@@ -39,7 +39,12 @@ public static class Base
         }
     }
 
-    public static string ToBitString(BitArray bits)
+    public static BitArray ToBitArray(this int value)
+    {
+        return new BitArray(new[] { value });
+    }
+
+    public static string ToBitString(this BitArray bits)
     {
         var text = new StringBuilder(bits.Length);
         foreach (bool bit in bits)

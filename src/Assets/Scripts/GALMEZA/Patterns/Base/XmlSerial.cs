@@ -10,7 +10,7 @@ namespace GALMEZA.Patterns.Base
     /// </summary>
     public static class XmlSerial
     {
-        public static string GetXML<T>(T obj)
+        public static string GetXML<T>(this T obj)
         {
             var serializer = new XmlSerializer(typeof(T));
             using (var writer = new StringWriter())
