@@ -332,8 +332,22 @@ namespace UnityEngine.SceneManagement
             _deferred.Clear();
             _active = null;
             _dontDestroyOnLoad = null;
-            sceneLoaded = null;
-            activeSceneChanged = null;
+            sceneLoaded = KeepPlainHandlers(sceneLoaded);
+            activeSceneChanged = KeepPlainHandlers(activeSceneChanged);
+        }
+
+        // The scripts' handlers go with their objects; those of plain classes live as long as the process.
+        private static T KeepPlainHandlers<T>(T handlers) where T : Delegate
+        {
+            Delegate kept = null;
+            foreach (Delegate handler in handlers?.GetInvocationList() ?? new Delegate[0])
+            {
+                if (!(handler.Target is Object))
+                {
+                    kept = Delegate.Combine(kept, handler);
+                }
+            }
+            return (T)kept;
         }
     }
 }
