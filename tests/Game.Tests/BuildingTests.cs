@@ -202,7 +202,7 @@ namespace Game.Tests
 
             var palm = objects.Single(o => o.GetComponent<BoxInteraction>() == null);
             Assert.Equal(2, palm.GetDurabilityCost());
-            var chest = objects.Single(o => o.GetComponent<BoxInteraction>() != null);
+            var chest = objects.Single(o => o.transform.position == map.Objects[1].SpawnPosition.ToVector3());
             Assert.True(chest.CanDropBePickuped());
             var chestInfo = module.GetIslandObjectInfo("HomeLocation", 1);
             Assert.Equal(chestInfo.StorageId, chest.GetComponent<BoxInteraction>().Id);
@@ -211,7 +211,8 @@ namespace Game.Tests
 
             tool.SpawnIslandObject(map.Objects[1], null);
             Assert.Same(chestInfo, module.GetIslandObjectInfo("HomeLocation", 1));
-            Assert.All(tool.GetComponentsInChildren<BoxInteraction>(), b => Assert.Equal(chestInfo.StorageId, b.Id));
+            Assert.All(tool.GetComponentsInChildren<BoxInteraction>().Where(b => b.transform.position == chest.transform.position),
+                b => Assert.Equal(chestInfo.StorageId, b.Id));
         }
 
         [Fact]

@@ -16,9 +16,11 @@ using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using Core;
+using SimpleUI.Inventory;
 using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
 
@@ -76,7 +78,7 @@ namespace Game.Tests
 
             var tool = UnityEngine.Object.FindObjectOfType<IslandMapTool>();
             var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
-            Assert.Equal(2, objects.Length);
+            Assert.Equal(3, objects.Length);
             Assert.NotNull(objects.Single(o => o.name.StartsWith("PalmTree")).GetComponent<ChopInteraction>());
             var chest = objects.Single(o => o.name.StartsWith("PirateChest")).GetComponent<BoxInteraction>();
             Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Contains(chest.Id));
@@ -191,6 +193,44 @@ namespace Game.Tests
             RunFrames(55);
 
             Assert.Equal(health - crab.DamageOfMob * 2, stats.GetHealth());
+        }
+
+        [Fact]
+        public void ANewPlayerGoesThroughTheTutorialsFirstStepsWithTheHudsControls()
+        {
+            var player = StartOnHomeLocation();
+            var tutorial = UnitySharedLogic.Instance.SharedLogic.Get<TutorialModule>();
+            Assert.Equal(TutorialStep.EyeСontrol, tutorial.GetStep());
+
+            // A swipe across the touch pad turns the player round.
+            var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
+            touchpad.OnPointerDown(new PointerEventData());
+            RunUntil(() =>
+            {
+                touchpad.OnDrag(new PointerEventData { delta = new Vector2(40f, 0f) });
+                return tutorial.GetStep() == TutorialStep.OpenContainer;
+            }, 200);
+            touchpad.OnPointerUp(new PointerEventData());
+
+            // The container beside the player opens while the attack button is held on it, and its items are taken.
+            var attack = CustomButton.AllButtons1["Attack"];
+            Assert.IsType<BoxInteraction>(AbstractInteraction.CurrentSelected);
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => tutorial.GetStep() == TutorialStep.GetItemsFromContainer, 150);
+            attack.OnPointerUp(new PointerEventData());
+            var view = SimpleUI.SimpleUI.Instance.Get<InventoryView>();
+            view.GetTakeAllBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.OpenInvetory, 5);
+            Assert.Equal(1, UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>().Count("pickaxe_stone"));
+
+            // The HUD's inventory button, the pickaxe put in hand, and the inventory closed: on to gathering.
+            TapChild(Hud(), "InventoryButton");
+            RunUntil(() => tutorial.GetStep() == TutorialStep.ItemsEquiping, 5);
+            view.GetRectTransformByName("pickaxe_stone").GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+            view.GetUseBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.CloseInventory, 5);
+            view.GetCloseBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.ResourceCollection, 5);
         }
 }
 }

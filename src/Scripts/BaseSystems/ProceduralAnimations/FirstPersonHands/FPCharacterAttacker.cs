@@ -5,9 +5,9 @@ using UnityEngine.Events;
 namespace Core.Character.FirstPersonHands
 {
     // The first-person hands' attack: the input and the chosen attack/use animation go to the animator; the
-    // animation's events then raise OnAttack and OnUse, which the tool in hand listens to. No clip raises them
-    // here: while the attack is held, a blow lands once an attack cycle, on the selected interaction (which it
-    // runs) as the use clip's, or else as the attack clip's.
+    // animation's events then raise OnAttack and OnUse, which the tool in hand listens to. A press at a selected
+    // interaction runs it. No clip raises the events here: while the attack is held, a blow lands once an attack
+    // cycle, at a selected interaction as the use clip's, or else as the attack clip's.
     [RequireComponent(typeof(Animator))]
     public class FPCharacterAttacker : MonoBehaviour
     {
@@ -21,6 +21,7 @@ namespace Core.Character.FirstPersonHands
         private Animator _anim;
         private int _attackID = -1;
         private float _nextBlowTime;
+        private bool _isAttackHeld;
 
         private void Awake()
         {
@@ -29,6 +30,11 @@ namespace Core.Character.FirstPersonHands
 
         public void SetAttackInputs(bool isAttack)
         {
+            if (isAttack && !_isAttackHeld && AbstractInteraction.CurrentSelected != null)
+            {
+                AbstractInteraction.CurrentSelected.Run(gameObject);
+            }
+            _isAttackHeld = isAttack;
             _anim.SetBool(AttackHash, isAttack && _attackID >= 0);
         }
 
@@ -51,10 +57,8 @@ namespace Core.Character.FirstPersonHands
             }
 
             _nextBlowTime = Time.time + 1f / System.Math.Max(_anim.GetFloat(AnimatorHashes.AttackSpeed), 0.1f);
-            var interaction = AbstractInteraction.CurrentSelected;
-            if (interaction != null)
+            if (AbstractInteraction.CurrentSelected != null)
             {
-                interaction.Run(gameObject);
                 UseEvent();
             }
             else
