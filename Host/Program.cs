@@ -47,7 +47,20 @@ namespace Host
                 Placeholders.Create(typeof(SimpleUI.SimpleUI));
                 Placeholders.Create(typeof(Core.SceneLoader));
             }
-            else if (loaded.name != SceneNames.WorldMap)
+            else if (loaded.name == SceneNames.WorldMap)
+            {
+                // The global map: its UI first (the islands put their timers and pointers on it), the islands with
+                // the travel manager, the raft, the energy, the random islands with the map's events, the regions, the camera.
+                Placeholders.Create(typeof(GlobalMapUI));
+                Placeholders.Create(typeof(DestinationTitleUI));
+                GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/TravelManager"));
+                Placeholders.Create(typeof(RaftMover));
+                Placeholders.Create(typeof(EnergyManager));
+                GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/RandomIslandGenerator"));
+                Placeholders.Create(typeof(AreaManager));
+                CreateTagged(typeof(Camera), "MainCamera");
+            }
+            else
             {
                 // An island: where the player and the raft come in, and the camera.
                 CreateTagged(null, "PlayerSpawn");

@@ -21,8 +21,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class StartTests : IDisposable
     {
-        private const int MaxFrames = 60;
-
         public StartTests()
         {
             EngineLoop.Reset();
@@ -60,15 +58,6 @@ namespace Game.Tests
                 Placeholders.Create(null, "RaftSpawn").tag = "RaftSpawn";
                 Placeholders.Create(typeof(Camera), "MainCamera").tag = "MainCamera";
             }
-        }
-
-        private static void RunUntilScene(string sceneName)
-        {
-            for (int frame = 0; frame < MaxFrames && SceneManager.GetActiveScene().name != sceneName; frame++)
-            {
-                EngineLoop.Frame();
-            }
-            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
         }
 
         [Fact]

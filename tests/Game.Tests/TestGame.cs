@@ -8,6 +8,7 @@ using SharedLogic;
 using SharedLogic.Core;
 using SharedLogic.Extensions;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -65,6 +66,16 @@ namespace Game.Tests
             }
         }
 
+        // Runs the player loop until that scene is the active one, for two seconds of game time at the most.
+        public static void RunUntilScene(string sceneName)
+        {
+            for (int frame = 0; frame < 100 && SceneManager.GetActiveScene().name != sceneName; frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
+        }
+
         // Sets an inspector field, declared on the object's type or one of its bases, as a scene would.
         public static void SetField(object target, string name, object value)
         {
@@ -116,6 +127,15 @@ namespace Game.Tests
             change(state);
             save._savedSates[key] = Serializer.Serialize(state);
             File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(save));
+        }
+
+        // Changes a running module's state as time passing would.
+        public static void ChangeState<TState>(object module, Action<TState> change)
+        {
+            var stateful = (IModule)module;
+            var state = Serializer.Deserialize<TState>(stateful.GetState());
+            change(state);
+            stateful.SetState(Serializer.Serialize(state));
         }
 
         private static FieldInfo FieldOf(object target, string name)

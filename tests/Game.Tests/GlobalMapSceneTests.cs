@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using Core;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using SharedLogic.SharedLogic.src.Core;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    // The global map as the game reaches it from Host.Program.Start(): the scene's roots come from the host.
+    [Collection("Engine")]
+    public class GlobalMapSceneTests : IDisposable
+    {
+        public GlobalMapSceneTests()
+        {
+            Stop();
+            File.Delete(UnitySharedLogic.SavePath);
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        // The process ends: nothing of the engine, the singletons or the host's hooks is left.
+        private static void Stop()
+        {
+            SceneManager.activeSceneChanged -= Host.Program.CreateRoots;
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
+        // The game starts anew from its save and, for a player who has left the first island, opens the global map.
+        private static SharedLogicCore Restart()
+        {
+            Stop();
+            Host.Program.Start();
+            RunUntilScene(SceneNames.WorldMap);
+            RunFrames(3);
+            return UnitySharedLogic.Instance.SharedLogic;
+        }
+
+        // A player who has played on, left the first island and closed the game.
+        private static SharedLogicCore StartOnTheMap(Action<SharedLogicCore> played = null)
+        {
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            logic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
+            played?.Invoke(logic.SharedLogic);
+            logic.Save();
+            return Restart();
+        }
+
+        private static T OnMapUi<T>() where T : Component
+        {
+            return GlobalMapUI.Instance.GetComponentInChildren<T>(true);
+        }
+
+        private static GameObject Child(Component owner, string name)
+        {
+            return owner.transform.Find(name).gameObject;
+        }
+
+        private static Vector3 IslandPosition(string nameKey)
+        {
+            return TravelManager.instance.GetIslandByName(nameKey).GetSwimToPoint();
+        }
+
+        // The player taps the island on the map, then the trip panel's start button.
+        private static StartTripUI ChooseAndStart(string nameKey)
+        {
+            TravelManager.instance.ShowStartTripInformationCanvas(nameKey);
+            var startTrip = OnMapUi<StartTripUI>();
+            Assert.True(Child(startTrip, "_panel").activeSelf);
+            TapChild(startTrip, "_startTripButton");
+            return startTrip;
+        }
+
+        // The trip's time passes; the next frame sees the raft arrive.
+        private static void FinishTrip(RaftTravelModule travel)
+        {
+            ChangeState<RaftTravelPositions>(travel, s => s.EndTravelTime = SharedTime.GetTimestamp());
+            EngineLoop.Frame();
+        }
+
+        // Arrived, the raft lies at the island and the island's button takes the player ashore.
+        private static void GoAshore(string nameKey, string sceneName)
+        {
+            Assert.Equal(IslandPosition(nameKey), RaftMover.instance.transform.position);
+            var onIsland = OnMapUi<OnIslandButtonUI>();
+            Assert.True(Child(onIsland, "_content").activeSelf);
+            TapChild(onIsland, "_button");
+            RunUntilScene(sceneName);
+        }
+
+        [Fact]
+        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteAndArrivalLeadsToIsland1()
+        {
+            var core = StartOnTheMap();
+            var travel = core.Get<RaftTravelModule>();
+            var route = travel.TravelRoute("island_palm");
+            Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+
+            ChooseAndStart("island_palm");
+
+            Assert.Equal(100 - route.EnergyNeeded, core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.Equal("island_palm", travel.GetToTravel());
+            RunFrames(50);
+            Assert.True(RaftMover.instance.IsMoving);
+            Assert.InRange(RaftMover.instance.transform.position.x, 0.9f, 1.1f);
+            Assert.False(Child(OnMapUi<OnIslandButtonUI>(), "_content").activeSelf);
+
+            FinishTrip(travel);
+            GoAshore("island_palm", "Island_1");
+        }
+
+        [Fact]
+        public void WithTooLittleEnergyThePanelShowsTheEnergyNeededAndTheTripDoesNotStart()
+        {
+            var core = StartOnTheMap(played => Assert.True(played.Get<EnergyModule>().SpendEnergy(95)));
+
+            var startTrip = ChooseAndStart("island_palm");
+
+            Assert.Equal("10", Child(startTrip, "_energyNeeded").GetComponent<TextMeshProUGUI>().text);
+            Assert.False(Child(startTrip, "_startTripButton").GetComponent<Button>().interactable);
+            RunFrames(5);
+            Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
+            Assert.Equal(5, core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+        }
+
+        [Fact]
+        public void ARandomIslandAppearsOnTheMapWithItsTimerAndPointerForItsLifeTime()
+        {
+            var core = StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2));
+            var island = TravelManager.instance.GetIslandByName("island_event_1");
+            var generator = core.Get<RandomIslandsGeneratorModule>();
+
+            Assert.True(island.CanTravel());
+            Assert.True(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>().gameObject.activeSelf);
+            RunFrames(5);
+            var timer = OnMapUi<OnIslandTimer>();
+            Assert.Contains(Child(timer, "_timerText").GetComponent<TextMeshProUGUI>().text, new[] { "01:00:00", "00:59:59" });
+            Assert.NotNull(OnMapUi<GlobalMapObjectPointer>());
+
+            ChangeState<RandomIslands>(generator, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= 3600 * 1000L);
+            RunFrames(60);
+            Assert.False(island.CanTravel());
+            Assert.False(timer);
+            Assert.Null(OnMapUi<GlobalMapObjectPointer>());
+        }
+
+        [Fact]
+        public void TheTradersIslandTripIsKeptOverARestartAndArrives()
+        {
+            StartOnTheMap(played =>
+            {
+                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
+                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+                played.Get<ExperienceModule>().AddExp(100);
+                // Ashore on Island_1 and back on the raft, as the raft's way to the map records it.
+                played.Get<StatisticModule>().StoreTempStats(TemporaryStats.LastIsland, "Island_1");
+            });
+            Assert.True(TravelManager.instance.GetIslandByName("trader_island").CanTravel());
+            ChooseAndStart("trader_island");
+            Assert.Equal(150f, UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetTimeLeft(), 1f);
+
+            Application.Quit();
+            EngineLoop.Frame();
+            var travel = Restart().Get<RaftTravelModule>();
+
+            Assert.Equal("trader_island", travel.GetToTravel());
+            Assert.InRange(travel.GetTimeLeft(), 140f, 150f);
+            Assert.True(RaftMover.instance.IsMoving);
+            FinishTrip(travel);
+            GoAshore("trader_island", "TraderIsland");
+        }
+    }
+}
