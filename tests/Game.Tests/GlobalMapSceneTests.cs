@@ -104,6 +104,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FromHomeLocationTheRaftButtonShowsTheWayAndBoardingTheRaftTakesThePlayerToTheMap()
+        {
+            Host.Program.Start();
+            RunUntilScene(SceneNames.HomeScene);
+            RunFrames(5);
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>();
+            var player = GameObject.FindWithTag("Player");
+
+            var raftButton = CustomInput.CustomButton.AllButtons1["Raft"];
+            raftButton.Press();
+            EngineLoop.Frame();
+            raftButton.Release();
+            RunFrames(3);
+            var way = UnityEngine.Object.FindObjectOfType<WayNotifier>();
+            Assert.NotNull(way);
+            var wayLine = Child(way, "_trailRenderer").GetComponent<LineRenderer>();
+            var wayEnd = wayLine.GetPosition(wayLine.positionCount - 1);
+            Assert.Equal(raft.transform.position, new Vector3(wayEnd.x, raft.transform.position.y, wayEnd.z));
+
+            player.transform.position = raft.transform.position;
+            RunFrames(2);
+            var dialog = UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>();
+            Assert.Equal("Set sail?", Child(dialog, "_title").GetComponent<TextMeshProUGUI>().text);
+            TapChild(dialog, "_yesButton");
+            RunUntilScene(SceneNames.WorldMap);
+            RunFrames(3);
+            Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+        }
+
+        [Fact]
         public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteAndArrivalLeadsToIsland1()
         {
             var core = StartOnTheMap();
@@ -115,6 +145,9 @@ namespace Game.Tests
 
             Assert.Equal(100 - route.EnergyNeeded, core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.Equal("island_palm", travel.GetToTravel());
+            var destination = UnityEngine.Object.FindObjectOfType<DestinationTitleUI>();
+            Assert.Equal("Destination", Child(destination, "_destinationTitle").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Palm island", Child(destination, "_destinationName").GetComponent<TextMeshProUGUI>().text);
             RunFrames(50);
             Assert.True(RaftMover.instance.IsMoving);
             Assert.InRange(RaftMover.instance.transform.position.x, 0.9f, 1.1f);
