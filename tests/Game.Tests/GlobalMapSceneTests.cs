@@ -158,6 +158,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReached()
+        {
+            var core = StartOnTheMap(played =>
+            {
+                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
+                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+            });
+            Assert.Equal(IslandPosition("island_palm"), RaftMover.instance.transform.position);
+
+            ChooseAndStart("island_home");
+
+            Assert.Equal("island_home", core.Get<RaftTravelModule>().GetToTravel());
+            Assert.Equal(IslandPosition("island_palm"), Child(RaftMover.instance, "_routeLine").GetComponent<LineRenderer>().GetPosition(0));
+        }
+
+        [Fact]
         public void WithTooLittleEnergyThePanelShowsTheEnergyNeededAndTheTripDoesNotStart()
         {
             var core = StartOnTheMap(played => Assert.True(played.Get<EnergyModule>().SpendEnergy(95)));

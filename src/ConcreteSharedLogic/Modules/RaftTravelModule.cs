@@ -112,6 +112,7 @@ namespace ConcreteSharedLogic.Modules
             }
 
             State.IsTravel = false;
+            State.From = State.To;
             var statistic = SharedLogic.Get<StatisticModule>();
             statistic.StoreTempStats(TemporaryStats.LastIsland, State.To);
             statistic.StoreStatitic(ActionType.Travel, State.To, 1);
