@@ -174,7 +174,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithTooLittleEnergyThePanelShowsTheEnergyNeededAndTheTripDoesNotStart()
+        public void WithTooLittleEnergyThePanelShowsTheEnergyNeededTheTripDoesNotStartAndClosingClearsTheRoute()
         {
             var core = StartOnTheMap(played => Assert.True(played.Get<EnergyModule>().SpendEnergy(95)));
 
@@ -186,6 +186,10 @@ namespace Game.Tests
             Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
             Assert.Equal(5, core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+
+            TapChild(startTrip, "_closeButton");
+            Assert.False(Child(startTrip, "_panel").activeSelf);
+            Assert.Equal(0, Child(RaftMover.instance, "_routeLine").GetComponent<LineRenderer>().positionCount);
         }
 
         [Fact]
