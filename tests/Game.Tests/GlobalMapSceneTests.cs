@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using Core;
@@ -23,29 +22,19 @@ namespace Game.Tests
     {
         public GlobalMapSceneTests()
         {
-            Stop();
+            StopHost();
             File.Delete(UnitySharedLogic.SavePath);
         }
 
         public void Dispose()
         {
-            Stop();
-        }
-
-        // The process ends: nothing of the engine, the singletons or the host's hooks is left.
-        private static void Stop()
-        {
-            SceneManager.activeSceneChanged -= Host.Program.CreateRoots;
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            StopHost();
         }
 
         // The game starts anew from its save and, for a player who has left the first island, opens the global map.
         private static SharedLogicCore Restart()
         {
-            Stop();
-            Host.Program.Start();
+            StartHost();
             RunUntilScene(SceneNames.WorldMap);
             RunFrames(3);
             return UnitySharedLogic.Instance.SharedLogic;
@@ -106,11 +95,12 @@ namespace Game.Tests
         [Fact]
         public void FromHomeLocationTheRaftButtonShowsTheWayAndBoardingTheRaftTakesThePlayerToTheMap()
         {
-            Host.Program.Start();
-            RunUntilScene(SceneNames.HomeScene);
+            StartNewPlayerOnHomeIsland();
             RunFrames(5);
             var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>();
             var player = GameObject.FindWithTag("Player");
+
+            Assert.Null(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>());
 
             var raftButton = CustomInput.CustomButton.AllButtons1["Raft"];
             raftButton.Press();

@@ -7,6 +7,7 @@ using ConcreteSharedLogic.src;
 using SharedLogic;
 using SharedLogic.Core;
 using SharedLogic.Extensions;
+using UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -43,6 +44,43 @@ namespace Game.Tests
             return logic.SharedLogic;
         }
 
+        // Starts the game as the host does, from the loading scene, reading the save left in persistentDataPath.
+        public static void StartHost()
+        {
+            StopHost();
+            typeof(Core.SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Host.Program.Start();
+        }
+
+        // Ends the game the host started: its scenes, singletons and queued notifications.
+        public static void StopHost()
+        {
+            SceneManager.activeSceneChanged -= Host.Program.CreateRoots;
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            Notifications.Queue.Clear();
+        }
+
+        // A new player's game as the host starts it, run to the first island with its HUD.
+        public static SharedLogicCore StartNewPlayerOnHomeIsland()
+        {
+            StopHost();
+            File.Delete(UnitySharedLogic.SavePath);
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            return UnitySharedLogic.Instance.SharedLogic;
+        }
+
+        public static void RunUntilScene(string sceneName)
+        {
+            for (int frame = 0; frame < 60 && SceneManager.GetActiveScene().name != sceneName; frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
+        }
+
         // The player's object, tagged as the game finds it, with its components.
         public static GameObject CreatePlayer(params Type[] components)
         {
@@ -64,16 +102,6 @@ namespace Game.Tests
             {
                 EngineLoop.Frame();
             }
-        }
-
-        // Runs the player loop until that scene is the active one, for two seconds of game time at the most.
-        public static void RunUntilScene(string sceneName)
-        {
-            for (int frame = 0; frame < 100 && SceneManager.GetActiveScene().name != sceneName; frame++)
-            {
-                EngineLoop.Frame();
-            }
-            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
         }
 
         // Sets an inspector field, declared on the object's type or one of its bases, as a scene would.

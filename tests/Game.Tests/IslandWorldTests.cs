@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Modules;
+using Core;
+using Core.Character.FirstPersonHands;
+using Core.Character;
+using Core.Environments;
+using Core.Interactions;
+using Core.Interactions.Concrete;
+using Core.Stats;
+using CustomInput;
+using IslandGeneration;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using UI.PlayerControls;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    // The island world as a new player meets it: the game started as the host starts it, driven through its controls.
+    [Collection("Engine")]
+    public class IslandWorldTests : IDisposable
+    {
+        // A fresh process: no objects, no save, and the scene name kept as the game's first start hooks it.
+        public IslandWorldTests()
+        {
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(SceneNames).TypeInitializer.Invoke(null, null);
+            File.Delete(UnitySharedLogic.SavePath);
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            FirstPersonControl.IsLockMove = false;
+        }
+
+        private static void RunUntil(Func<bool> done, int frames)
+        {
+            for (int frame = 0; frame < frames && !done(); frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(done());
+        }
+
+        // Starts the game as the host does and runs it until the player stands on the first island.
+        private static GameObject StartOnHomeLocation()
+        {
+            Host.Program.Start();
+            RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.HomeScene, 60);
+            RunFrames(2);
+            return GameObject.FindWithTag("Player");
+        }
+
+        private static HUDView Hud()
+        {
+            return SimpleUI.SimpleUI.Instance.Get<HUDView>();
+        }
+
+        // A finger on the joystick's stick, pushed by that offset and held until done or for that many frames.
+        private static void Push(CustomJoyStick joystick, Vector2 offset, Func<bool> done, int frames)
+        {
+            var stick = joystick.transform.Find("Stick").position;
+            joystick.OnPointerDown(new PointerEventData { position = new Vector2(stick.x, stick.y) });
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                joystick.OnDrag(new PointerEventData { position = new Vector2(stick.x + offset.x, stick.y + offset.y) });
+                EngineLoop.Frame();
+            }
+            joystick.OnPointerUp(new PointerEventData());
+        }
+
+        [Fact]
+        public void TheIslandsObjectsSpawnFromItsMap()
+        {
+            StartOnHomeLocation();
+
+            var tool = UnityEngine.Object.FindObjectOfType<IslandMapTool>();
+            var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
+            Assert.Equal(2, objects.Length);
+            Assert.NotNull(objects.Single(o => o.name.StartsWith("PalmTree")).GetComponent<ChopInteraction>());
+            var chest = objects.Single(o => o.name.StartsWith("PirateChest")).GetComponent<BoxInteraction>();
+            Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Contains(chest.Id));
+            Assert.Equal(new Vector3(1, 0, 2), chest.transform.position);
+        }
+
+        [Fact]
+        public void ThePlayerWalksWithTheJoystickOnTheGround()
+        {
+            var player = StartOnHomeLocation();
+            var start = player.transform.position;
+            // A finger on the stick, held and pulled down: the player walks back, away from the chest in front.
+            Push(Hud().Joystick.GetComponent<CustomJoyStick>(), new Vector2(0f, -80f), () => false, 25);
+
+            Assert.True(start.z - player.transform.position.z > 3f);
+            Assert.Equal(start.x, player.transform.position.x, 3);
+            Assert.Equal(start.y, player.transform.position.y, 3);
+            Assert.True(player.GetComponent<CharacterController>().isGrounded);
+        }
+
+        [Fact]
+        public void AfterTheTutorialHungerAndThirstFallOverTime()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var stats = core.Get<PlayerStatsModule>();
+            var hunger = stats.GetHunger();
+            RunFrames(800);
+            Assert.Equal(hunger, stats.GetHunger());
+
+            core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
+            RunFrames(760);
+
+            Assert.Equal(hunger - 1, stats.GetHunger());
+            Assert.Equal(hunger - 1, player.GetComponent<SharedLogicPlayerStats>().GetThirst());
+        }
+
+        [Fact]
+        public void AtNoHealthThePlayerDiesTheCorpseKeepsTheItemsAndTheDeadPopUpShows()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            core.Get<PlayerInventoryModule>().Add("wood", 5);
+            var receiver = player.GetComponent<DamageReceiver>();
+
+            while (receiver.CanBeDamaged())
+            {
+                receiver.Damage(30f, null);
+            }
+            Assert.Equal(0f, core.Get<PlayerStatsModule>().GetHealth());
+            RunUntil(() => SimpleUI.SimpleUI.Instance.Get<DeadPopUp>() != null
+                && SimpleUI.SimpleUI.Instance.Get<DeadPopUp>().gameObject.activeSelf, 200);
+
+            var corpse = core.Get<IslandObjectsModule>().GetDieInfo();
+            Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("wood"));
+            Assert.Equal(5, core.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
+
+            // The next run finds the body where the player fell, holding the items.
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+            StartOnHomeLocation();
+            var body = UnityEngine.Object.FindObjectOfType<DeadPlayer>();
+            Assert.Equal(corpse.InventoryId, body.GetComponent<BoxInteraction>().Id);
+            Assert.Equal(5, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
+        }
+
+        [Fact]
+        public void AtAPalmTheAttackButtonChopsItAndWoodReachesTheInventory()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var palm = UnityEngine.Object.FindObjectOfType<ChopInteraction>().gameObject;
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
+            Push(joystick, new Vector2(80f, 0f), () => player.transform.position.x >= palm.transform.position.x, 40);
+            Push(joystick, new Vector2(0f, 80f), () => false, 30);
+            Assert.Same(palm.GetComponent<ChopInteraction>(), AbstractInteraction.CurrentSelected);
+
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => core.Get<PlayerInventoryModule>().Count("wood") > 0, 60);
+            RunUntil(() => !palm.activeSelf, 300);
+            attack.OnPointerUp(new PointerEventData());
+
+            Assert.Equal(1, core.Get<StatisticModule>().GetStatisticCount(ActionType.Interact, "palm_tree"));
+            Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo(SceneNames.HomeScene, 2).AlreadyInteracted);
+        }
+}
+}
