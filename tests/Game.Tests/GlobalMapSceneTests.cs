@@ -190,8 +190,11 @@ namespace Game.Tests
             var generator = core.Get<RandomIslandsGeneratorModule>();
 
             Assert.True(island.CanTravel());
-            Assert.True(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>().gameObject.activeSelf);
-            RunFrames(5);
+            var shown = SimpleUI.SimpleUI.Instance.Get<EventIslandShow>();
+            Assert.Equal("Misty island", Child(shown, "_islandName").GetComponent<TextMeshProUGUI>().text);
+            TapChild(shown, "_closeWindow");
+            RunFrames(15);
+            Assert.False(shown.gameObject.activeSelf);
             var timer = OnMapUi<OnIslandTimer>();
             Assert.Contains(Child(timer, "_timerText").GetComponent<TextMeshProUGUI>().text, new[] { "01:00:00", "00:59:59" });
             Assert.NotNull(OnMapUi<GlobalMapObjectPointer>());
