@@ -52,7 +52,7 @@ namespace Host
             else if (loaded.name == SceneNames.WorldMap)
             {
                 // The global map: its UI first (the islands put their timers and pointers on it), the islands with
-                // the travel manager, the raft, the energy, the random islands with the map's events, the regions, the camera.
+                // the travel manager, the raft, the energy, the random islands with the map's events, the regions, the camera and its mover.
                 Placeholders.Create(typeof(GlobalMapUI));
                 Placeholders.Create(typeof(DestinationTitleUI));
                 GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/TravelManager"));
@@ -61,6 +61,7 @@ namespace Host
                 GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/RandomIslandGenerator"));
                 Placeholders.Create(typeof(AreaManager));
                 CreateTagged(typeof(Camera), "MainCamera");
+                Placeholders.Create(typeof(Core.GlobalMap.CameraMover));
             }
             else
             {

@@ -192,9 +192,13 @@ namespace Game.Tests
             Assert.True(island.CanTravel());
             var shown = SimpleUI.SimpleUI.Instance.Get<EventIslandShow>();
             Assert.Equal("Misty island", Child(shown, "_islandName").GetComponent<TextMeshProUGUI>().text);
-            TapChild(shown, "_closeWindow");
-            RunFrames(15);
+            var camera = Camera.main.transform;
+            var lookAt = island.transform.position + new Vector3(10, 102.1f, -135);
+            var distance = Vector3.Distance(camera.position, lookAt);
+            TapChild(shown, "_showIsland");
+            RunFrames(40);
             Assert.False(shown.gameObject.activeSelf);
+            Assert.True(Vector3.Distance(camera.position, lookAt) < distance / 2);
             var timer = OnMapUi<OnIslandTimer>();
             Assert.Contains(Child(timer, "_timerText").GetComponent<TextMeshProUGUI>().text, new[] { "01:00:00", "00:59:59" });
             Assert.NotNull(OnMapUi<GlobalMapObjectPointer>());
