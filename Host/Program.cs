@@ -53,7 +53,7 @@ namespace Host
             {
                 // The global map: its UI first (the islands put their timers and pointers on it), the islands with
                 // the travel manager, the raft, the energy, the random islands with the map's events, the regions, the camera and its mover.
-                Placeholders.Create(typeof(GlobalMapUI));
+                GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/GlobalMapUI"));
                 Placeholders.Create(typeof(DestinationTitleUI));
                 GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/TravelManager"));
                 Placeholders.Create(typeof(RaftMover));

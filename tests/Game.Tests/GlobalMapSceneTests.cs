@@ -70,7 +70,7 @@ namespace Game.Tests
         {
             TravelManager.instance.ShowStartTripInformationCanvas(nameKey);
             var startTrip = OnMapUi<StartTripUI>();
-            Assert.True(Child(startTrip, "_panel").activeSelf);
+            Assert.True(Child(startTrip, "Panel").activeSelf);
             TapChild(startTrip, "_startTripButton");
             return startTrip;
         }
@@ -124,7 +124,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteAndArrivalLeadsToIsland1()
+        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteOffersNoOtherTripAndArrivalLeadsToIsland1()
         {
             var core = StartOnTheMap();
             var travel = core.Get<RaftTravelModule>();
@@ -142,13 +142,15 @@ namespace Game.Tests
             Assert.True(RaftMover.instance.IsMoving);
             Assert.InRange(RaftMover.instance.transform.position.x, 0.9f, 1.1f);
             Assert.False(Child(OnMapUi<OnIslandButtonUI>(), "_content").activeSelf);
+            TravelManager.instance.ShowStartTripInformationCanvas("island_home");
+            Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
 
             FinishTrip(travel);
             GoAshore("island_palm", "Island_1");
         }
 
         [Fact]
-        public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReached()
+        public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReachedButNotToItself()
         {
             var core = StartOnTheMap(played =>
             {
@@ -156,6 +158,8 @@ namespace Game.Tests
                 Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
             });
             Assert.Equal(IslandPosition("island_palm"), RaftMover.instance.transform.position);
+            TravelManager.instance.ShowStartTripInformationCanvas("island_palm");
+            Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
 
             ChooseAndStart("island_home");
 
@@ -178,7 +182,7 @@ namespace Game.Tests
             Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
 
             TapChild(startTrip, "_closeButton");
-            Assert.False(Child(startTrip, "_panel").activeSelf);
+            Assert.False(Child(startTrip, "Panel").activeSelf);
             Assert.Equal(0, Child(RaftMover.instance, "_routeLine").GetComponent<LineRenderer>().positionCount);
         }
 
