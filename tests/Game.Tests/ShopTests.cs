@@ -84,6 +84,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnActiveSpecialOfferShowsItsTextsListsItsPackInTheShopAndGivesNothingUnpaid()
+        {
+            var core = StartFresh();
+            core.Get<SpecialOfferModule>().StartOffer("offer_starter");
+            var offer = SimpleUI.SimpleUI.Instance.GetOrCreate<SpecialOfferUI>();
+
+            offer.Show("offer_starter");
+            Assert.Equal("Starter offer", GetField<TMPro.TextMeshProUGUI>(offer, "_offerName").text);
+            TapField(offer, "_buyButton");
+            EngineLoop.Frame();
+            Assert.Empty(core.Get<MailStorageModule>().GetAllItems());
+
+            var content = OpenShop().GetShopContents().GetShopContent(ShopManagerUI.ShopType.Best);
+            Assert.Contains(Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ShopContentObject>()),
+                row => row != null && GetField<ShopResource>(row, "_currentResource").id == "offer_starter");
+        }
+
+        [Fact]
         public void TheCoinsRowOfferedWhenMoneyRunsShortAddsNoCoinsWhileTheStoreAnswersUnpaid()
         {
             var core = StartFresh();
