@@ -108,12 +108,14 @@ namespace Game.Tests
             OpenShop();
             var money = core.Get<MoneyModule>();
             var coinsRow = Definitions.Get<ShopResource>("shop_coins_small");
-            var coinsWindow = Placeholders.Create<CoinsShopUI>();
             var before = money.GetMoneyAmount();
             var unpaid = new List<string>();
             StoreManager.Instance.onPurchaseFailed += unpaid.Add;
 
             Assert.False(money.SpendMoney((uint)before + 10));
+            var coinsWindow = SimpleUI.SimpleUI.Instance.GetOrCreate<CoinsShopUI>();
+            coinsWindow.Show((uint)before + 10);
+            Assert.True(coinsWindow.gameObject.activeInHierarchy);
             TapField(coinsWindow, "_buyButton");
             EngineLoop.Frame();
 
