@@ -17,8 +17,13 @@ using static Game.Tests.TestGame;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class InventoryScreensTests
+    public class InventoryScreensTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            StopHost();
+        }
+
         private static InventoryElement Element(InventoryView view, int storageIndex, int indexOfStack)
         {
             return view.GetComponentsInChildren<InventoryElement>(true)
@@ -119,16 +124,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFastUsageButtonFeedsThePlayerFromTheFastSlotAndCountsDown()
+        public void TheHudsFastUsageButtonFeedsThePlayerFromTheFastSlotAndCountsDown()
         {
-            var core = StartFreshWithScreens();
+            var core = StartNewPlayerOnHomeIsland();
             var stats = core.Get<PlayerStatsModule>();
             var equipment = core.Get<EquipmentModule>();
             stats.AddHunger(-50);
             var hunger = stats.GetHunger();
             equipment.Add("coconut", 2);
 
-            var button = Placeholders.Create<SimpleUI.FastUsageButton>();
+            var button = SimpleUI.SimpleUI.Instance.Get<UI.PlayerControls.HUDView>().GetComponentInChildren<SimpleUI.FastUsageButton>();
             var tap = button.GetComponentInChildren<Button>(true);
             var count = button.GetComponentInChildren<TextMeshProUGUI>(true);
             Assert.Equal("2", count.text);
