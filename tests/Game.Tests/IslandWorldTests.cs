@@ -1,24 +1,24 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
 using ConcreteSharedLogic.src.Modules;
-using Core;
-using Core.Character.FirstPersonHands;
 using Core.Character;
+using Core.Character.AI;
+using Core.Character.FirstPersonHands;
 using Core.Environments;
 using Core.Interactions;
 using Core.Interactions.Concrete;
 using Core.Stats;
 using CustomInput;
 using IslandGeneration;
+using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
+using Core;
 using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.TestGame;
 
@@ -28,20 +28,9 @@ namespace Game.Tests
     [Collection("Engine")]
     public class IslandWorldTests : IDisposable
     {
-        // A fresh process: no objects, no save, and the scene name kept as the game's first start hooks it.
-        public IslandWorldTests()
-        {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            typeof(SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            typeof(SceneNames).TypeInitializer.Invoke(null, null);
-            File.Delete(UnitySharedLogic.SavePath);
-        }
-
         public void Dispose()
         {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
+            StopHost();
             FirstPersonControl.IsLockMove = false;
         }
 
@@ -54,12 +43,11 @@ namespace Game.Tests
             Assert.True(done());
         }
 
-        // Starts the game as the host does and runs it until the player stands on the first island.
+        // A new player's game as the host starts it, run until the player stands on the first island.
         private static GameObject StartOnHomeLocation()
         {
-            Host.Program.Start();
-            RunUntil(() => SceneManager.GetActiveScene().name == SceneNames.HomeScene, 60);
-            RunFrames(2);
+            StartNewPlayerOnHomeIsland();
+            EngineLoop.Frame();
             return GameObject.FindWithTag("Player");
         }
 
@@ -147,9 +135,9 @@ namespace Game.Tests
             Assert.Equal(5, core.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
 
             // The next run finds the body where the player fell, holding the items.
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            StartOnHomeLocation();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
             var body = UnityEngine.Object.FindObjectOfType<DeadPlayer>();
             Assert.Equal(corpse.InventoryId, body.GetComponent<BoxInteraction>().Id);
             Assert.Equal(5, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
@@ -174,6 +162,35 @@ namespace Game.Tests
 
             Assert.Equal(1, core.Get<StatisticModule>().GetStatisticCount(ActionType.Interact, "palm_tree"));
             Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo(SceneNames.HomeScene, 2).AlreadyInteracted);
+        }
+
+        [Fact]
+        public void OnIsland1TheCrabSpawnsAfterItsTimeAndItsBlowsLowerThePlayersHealth()
+        {
+            StartOnHomeLocation();
+            SceneLoader.Load("Island_1");
+            RunUntilScene("Island_1");
+            EngineLoop.Frame();
+            var player = GameObject.FindWithTag("Player");
+            var stats = UnitySharedLogic.Instance.SharedLogic.Get<PlayerStatsModule>();
+            var health = stats.GetHealth();
+            var spawnTime = Definitions.GetAll<AggroMobs>().Single(a => a.IslandName == "Island_1").SpawnTime;
+            RunFrames((int)(spawnTime / Time.deltaTime) - 10);
+            Assert.DoesNotContain(HumanoidInput.HumanoidEnemyList, mob => mob.IsAgressive);
+
+            RunUntil(() => HumanoidInput.HumanoidEnemyList.Any(mob => mob.IsAgressive), 20);
+            var crab = HumanoidInput.HumanoidEnemyList.Single(mob => mob.IsAgressive).GetComponent<AggroIslandMob>();
+            Assert.Equal("crab", crab.GetMobID());
+
+            // The player walks up to it, along one side and then the other, and is struck once a second.
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
+            var at = crab.transform.position;
+            Push(joystick, new Vector2(Math.Sign(at.x) * 80f, 0f), () => Math.Abs(player.transform.position.x - at.x) < 0.1f, 150);
+            Push(joystick, new Vector2(0f, Math.Sign(at.z) * 80f), () => stats.GetHealth() < health, 150);
+            Assert.Equal(health - crab.DamageOfMob, stats.GetHealth());
+            RunFrames(55);
+
+            Assert.Equal(health - crab.DamageOfMob * 2, stats.GetHealth());
         }
 }
 }
