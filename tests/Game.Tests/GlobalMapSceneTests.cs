@@ -92,13 +92,24 @@ namespace Game.Tests
             RunUntilScene(sceneName);
         }
 
+        // The player walks onto the island's raft and answers yes to setting sail.
+        private static void BoardTheRaft()
+        {
+            GameObject.FindWithTag("Player").transform.position = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform.position;
+            RunFrames(2);
+            var dialog = UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>();
+            Assert.Equal("Set sail?", Child(dialog, "_title").GetComponent<TextMeshProUGUI>().text);
+            TapChild(dialog, "_yesButton");
+            RunUntilScene(SceneNames.WorldMap);
+            RunFrames(3);
+        }
+
         [Fact]
         public void FromHomeLocationTheRaftButtonShowsTheWayAndBoardingTheRaftTakesThePlayerToTheMap()
         {
             StartNewPlayerOnHomeIsland();
             RunFrames(5);
             var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>();
-            var player = GameObject.FindWithTag("Player");
 
             Assert.Null(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>());
 
@@ -113,13 +124,7 @@ namespace Game.Tests
             var wayEnd = wayLine.GetPosition(wayLine.positionCount - 1);
             Assert.Equal(raft.transform.position, new Vector3(wayEnd.x, raft.transform.position.y, wayEnd.z));
 
-            player.transform.position = raft.transform.position;
-            RunFrames(2);
-            var dialog = UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>();
-            Assert.Equal("Set sail?", Child(dialog, "_title").GetComponent<TextMeshProUGUI>().text);
-            TapChild(dialog, "_yesButton");
-            RunUntilScene(SceneNames.WorldMap);
-            RunFrames(3);
+            BoardTheRaft();
             Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
         }
 
@@ -222,9 +227,10 @@ namespace Game.Tests
                 Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
                 Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
                 played.Get<ExperienceModule>().AddExp(100);
-                // Ashore on Island_1 and back on the raft, as the raft's way to the map records it.
-                played.Get<StatisticModule>().StoreTempStats(TemporaryStats.LastIsland, "Island_1");
             });
+            GoAshore("island_palm", "Island_1");
+            RunFrames(5);
+            BoardTheRaft();
             Assert.True(TravelManager.instance.GetIslandByName("trader_island").CanTravel());
             ChooseAndStart("trader_island");
             Assert.Equal(150f, UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetTimeLeft(), 1f);
