@@ -180,6 +180,7 @@ namespace Game.Tests
             var startTrip = ChooseAndStart("island_palm");
 
             Assert.Equal("10", Child(startTrip, "_energyNeeded").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("5/100", Child(OnMapUi<EnergyUI>(), "_counter").GetComponent<TextMeshProUGUI>().text);
             Assert.False(Child(startTrip, "_startTripButton").GetComponent<Button>().interactable);
             RunFrames(5);
             Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
