@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -14,9 +16,16 @@ namespace Host
             int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
             Start();
             string shownScene = null;
+            var clock = Stopwatch.StartNew();
             for (int frame = 0; frame < frames && !EngineLoop.QuitRequested; frame++)
             {
                 EngineLoop.Frame();
+                // As in Unity, frames take real time: the game's server answers within as many frames as it would there.
+                int ahead = (int)(Time.realtimeSinceStartup * 1000 - clock.ElapsedMilliseconds);
+                if (ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
                 string activeScene = SceneManager.GetActiveScene().name;
                 if (activeScene != shownScene)
                 {

@@ -71,6 +71,10 @@ namespace Networking
         {
             _networkManager.PollEvents();
         }
+        public void Stop()
+        {
+            _networkManager.Stop();
+        }
 
         public bool IsConnected { get; private set; }
 

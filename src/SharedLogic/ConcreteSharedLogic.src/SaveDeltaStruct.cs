@@ -1,11 +1,8 @@
-using Assets.Scripts.GameplayManager;
 using ConcreteSharedLogic.Modules;
-using ConcreteSharedLogic.Modules.Missions;
 using MessagePack;
 using SharedLogic;
 using SharedLogic.Core;
 using SharedLogic.ConcreteSharedLogic.src.Items;
-using SharedLogic.Core.src;
 
 namespace ConcreteSharedLogic.src
 {

@@ -2,5 +2,10 @@ namespace Networking
 {
     public enum CommandsCodes : byte
     {
+        Registration,
+        GetTime,
+        GetSave,
+        SetSave,
+        SetSaveDelta
     }
 }
