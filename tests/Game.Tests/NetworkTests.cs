@@ -159,6 +159,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_token_the_server_does_not_know_is_dropped_and_the_game_goes_on_from_its_local_save()
+        {
+            StartServer(NetworkManager.Version);
+            TravelAndSave(StartGame(), 2);
+            _server.Stop();
+            // A server that has never seen the player.
+            StartServer(NetworkManager.Version);
+
+            var logic = StartGame();
+            Assert.Equal(string.Empty, TokenManager.Token);
+            Assert.False(logic.CanSave);
+            Assert.Equal(2, Travels(logic));
+        }
+
+        [Fact]
         public void A_game_whose_token_another_game_has_taken_stops_saving()
         {
             StartServer(NetworkManager.Version);
