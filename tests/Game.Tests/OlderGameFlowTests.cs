@@ -1,7 +1,11 @@
 using System.IO;
 using System.Linq;
+using CnControls;
+using Fishing;
+using GALMEZA.Patterns;
 using GameItems;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
@@ -135,6 +139,40 @@ namespace Game.Tests
             Assert.False(matrix[0][0].activate[2].activeSelf);
             Assert.False(matrix[0][1].activate[3].activeSelf);
             Assert.True(matrix[0][1].activate[2].activeSelf);
+        }
+
+        [Fact]
+        public void ARodCastCatchesAFishWhenThePlayerStrikesAtTheBiteAndSwipesItIn()
+        {
+            var canvas = StartGameScene(true);
+            var player = Object.Instantiate(Resources.Load<GameObject>("GameScene/Player"));
+            EngineLoop.Frame();
+            // The equipment hands the rod's attack type to the player's attack when the rod is taken in hand.
+            PlayerAttack.instance.weaponType = WeaponType.FishingRod;
+            PlayerAttack.instance.Attack(new Ray(player.transform.position, player.transform.forward));
+            var pull = canvas.transform.Find("Fishing/Pull").gameObject;
+            var swipe = canvas.transform.Find("Fishing/Swipe").gameObject;
+            for (int frame = 0; frame < 1000 && !pull.activeSelf; frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(pull.activeSelf);
+
+            Singleton<FishingSystem>.Instance.Pull();
+            EngineLoop.Frame();
+            Assert.True(swipe.activeSelf);
+            var touchpad = swipe.GetComponent<Touchpad>();
+            for (int frame = 0; frame < 500 && swipe.activeSelf; frame++)
+            {
+                touchpad.OnDrag(new PointerEventData { delta = new Vector2(0f, -20f) });
+                EngineLoop.Frame();
+            }
+
+            Assert.False(swipe.activeSelf);
+            var caught = InventoryDB.inventoryDB.GetRecord((int)AllItems.Fish).count;
+            Assert.InRange(caught, 1, 5);
+            var log = canvas.transform.Find("ItemsLog").GetComponentsInChildren<LoggingSlot>().Single();
+            Assert.Equal(caught.ToString(), log.countText.text);
         }
     }
 }
