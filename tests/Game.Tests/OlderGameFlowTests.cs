@@ -16,7 +16,7 @@ namespace Game.Tests
     [Collection("Engine")]
     public class OlderGameFlowTests
     {
-        // The game scene as it starts from the menu: a new game or the given save slot, with its canvas and building matrices.
+        // The game scene as it starts from the menu: a new game or the given save slot, with its canvas, player and building matrices.
         private static GameObject StartGameScene(bool isNewGame, int saveId = 0)
         {
             EngineLoop.Reset();
@@ -25,6 +25,7 @@ namespace Game.Tests
             SaveController.GlobalSaveId = saveId;
             Placeholders.Create<SaveController>();
             Placeholders.Create<MatrixManager>();
+            Object.Instantiate(Resources.Load<GameObject>("GameScene/Player"));
             var canvas = Object.Instantiate(Resources.Load<GameObject>("GameScene/GameCanvas"));
             EngineLoop.Frame();
             return canvas;
@@ -145,8 +146,7 @@ namespace Game.Tests
         public void ARodCastCatchesAFishWhenThePlayerStrikesAtTheBiteAndSwipesItIn()
         {
             var canvas = StartGameScene(true);
-            var player = Object.Instantiate(Resources.Load<GameObject>("GameScene/Player"));
-            EngineLoop.Frame();
+            var player = PlayerAttack.instance.gameObject;
             // The equipment hands the rod's attack type to the player's attack when the rod is taken in hand.
             PlayerAttack.instance.weaponType = WeaponType.FishingRod;
             PlayerAttack.instance.Attack(new Ray(player.transform.position, player.transform.forward));
@@ -173,6 +173,28 @@ namespace Game.Tests
             Assert.InRange(caught, 1, 5);
             var log = canvas.transform.Find("ItemsLog").GetComponentsInChildren<LoggingSlot>().Single();
             Assert.Equal(caught.ToString(), log.countText.text);
+        }
+
+        [Fact]
+        public void ANewGameTakesTheFirstFreeSlotWhichIsSavedLoadedAgainAndDeleted()
+        {
+            StartGameScene(true);
+            var saveId = SaveController.GlobalSaveId;
+            Assert.False(SaveController.IsSaveExist(saveId));
+            Assert.Equal(1, PlayerStats.CurrentLevel);
+            PlayerStats.CurrentLevel = 3;
+            SaveController.instance.Save();
+            Assert.True(SaveController.IsSaveExist(saveId));
+            Assert.False(string.IsNullOrEmpty(SaveController.GetKey<string>("SaveTime", saveId)));
+
+            StartGameScene(true);
+            Assert.Equal(saveId + 1, SaveController.GlobalSaveId);
+            Assert.Equal(1, PlayerStats.CurrentLevel);
+
+            StartGameScene(false, saveId);
+            Assert.Equal(3, PlayerStats.CurrentLevel);
+            SaveController.DeleteSave();
+            Assert.False(SaveController.IsSaveExist(saveId));
         }
     }
 }

@@ -46,6 +46,10 @@ public class PlayerStats : MonoBehaviour
     private void Awake()
     {
         instance = this;
+        if (MySingleton.isNewGame)
+        {
+            _currentLevel = 1;
+        }
         _defaultPosition = transform.position;
         _defaultRotation = transform.rotation;
     }
