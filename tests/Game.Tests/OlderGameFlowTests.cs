@@ -41,7 +41,12 @@ namespace Game.Tests
             {
                 new ItemDataDB { id = (int)AllItems.Plant, name = "Plant", stackCount = 20 },
                 new ItemDataDB { id = (int)AllItems.Fish, name = "Fish", stackCount = 20, eatScores = 10 },
-                new ItemDataDB { id = (int)AllItems.WoodenChest, name = "WoodenChest", stackCount = 1 }
+                new ItemDataDB { id = (int)AllItems.WoodenChest, name = "WoodenChest", stackCount = 1 },
+                new ItemDataDB
+                {
+                    id = (int)AllItems.FishingRod, name = "FishingRod", stackCount = 1, itemType = ItemTypes.Weapon,
+                    attackType = WeaponType.FishingRod, equip = EquipReference.Weapon, hand = EquipHand.Right, durability = 50
+                }
             });
         }
 
@@ -143,12 +148,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARodCastCatchesAFishWhenThePlayerStrikesAtTheBiteAndSwipesItIn()
+        public void AnEquippedRodCastsAndCatchesAFishWhenThePlayerStrikesAtTheBiteAndSwipesItIn()
         {
             var canvas = StartGameScene(true);
             var player = PlayerAttack.instance.gameObject;
-            // The equipment hands the rod's attack type to the player's attack when the rod is taken in hand.
-            PlayerAttack.instance.weaponType = WeaponType.FishingRod;
+            ShipItemTable();
+            InventoryDB.inventoryDB.AddItem((int)AllItems.FishingRod, 1, true);
+            GameEvents.EventManager.Instance.OnEquip((int)AllItems.FishingRod);
+            Assert.Equal(WeaponType.FishingRod, PlayerAttack.instance.weaponType);
+            Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)AllItems.FishingRod).count);
+            Assert.Equal((int)AllItems.FishingRod, canvas.transform.Find("Player/Equip/Weapon").GetComponent<EquipSlot>().items[0].id);
+            Assert.True(canvas.transform.Find("Game/Attack/Icon").gameObject.activeSelf);
             PlayerAttack.instance.Attack(new Ray(player.transform.position, player.transform.forward));
             var pull = canvas.transform.Find("Fishing/Pull").gameObject;
             var swipe = canvas.transform.Find("Fishing/Swipe").gameObject;

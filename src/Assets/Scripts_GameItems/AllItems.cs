@@ -8,6 +8,7 @@ namespace GameItems
     {
         Plant = 1,
         Fish = 11,
+        FishingRod = 15,
         FishingHook = 16,
         MakeshiftWoodenArrows = 22,
         WoodenChest = 31,
