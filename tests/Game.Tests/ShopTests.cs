@@ -155,13 +155,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALootboxInTheMailOpensFromTheMailTabIntoItsRolledItemsAndARerollCostsCoins()
+        public void ALootboxInTheMailOpensFromTheMailTabIntoItsRolledItemsAndARerollCostsCoinsAndIsRefusedWithoutThem()
         {
             var core = StartFresh();
             var shop = OpenShop();
             var mail = core.Get<MailStorageModule>();
             var money = core.Get<MoneyModule>();
-            money.AddMoney(10);
+            money.SpendMoney((uint)money.GetMoneyAmount());
             mail.AddLootbox("lootbox_common", 1, "LootboxFromTrade");
             EngineLoop.Frame();
 
@@ -174,8 +174,12 @@ namespace Game.Tests
             var rolled = mail.GetAllItems().Sum(m => m.Count.Value);
             Assert.True(rolled > 0);
 
+            var firstRoll = mail.GetAllItems().Select(m => m.ItemId + m.Count.Value).ToList();
             TapField(window, "_rerollButton");
+            Assert.Equal(firstRoll, mail.GetAllItems().Select(m => m.ItemId + m.Count.Value));
 
+            money.AddMoney(10);
+            TapField(window, "_rerollButton");
             Assert.Equal(9, money.GetMoneyAmount());
             Assert.True(mail.GetAllItems().Sum(m => m.Count.Value) > 0);
         }
