@@ -68,6 +68,10 @@ namespace BillingServer
             catch (ObjectDisposedException)
             {
             }
+            catch (InvalidOperationException)
+            {
+                // Stopped before the first client came.
+            }
         }
 
         private bool Verify(string line)

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: how JsonUtility reads a text field. As in Unity, an object or a list given for a text
-// field is passed over (the field keeps its value) instead of failing the whole read; a number or flag is read as its text.
+// field is passed over (the field keeps its value) instead of failing the whole read.
 using System;
-using System.Globalization;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -21,10 +20,8 @@ namespace UnityEngine
                 case JsonToken.StartArray:
                     reader.Skip();
                     return existingValue;
-                case JsonToken.Null:
-                    return null;
                 default:
-                    return Convert.ToString(reader.Value, CultureInfo.InvariantCulture);
+                    return serializer.Deserialize(reader, objectType);
             }
         }
 

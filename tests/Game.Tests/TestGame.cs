@@ -49,8 +49,9 @@ namespace Game.Tests
         {
             StopHost();
             typeof(Core.SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            // The scene name follows the scenes again, as it does from the game's first start.
-            typeof(SceneNames).TypeInitializer.Invoke(null, null);
+            // The scene name follows the scenes again, as it does from the game's first start (its type initializer,
+            // once run, does not run again).
+            SceneManager.activeSceneChanged += (from, to) => SceneNames.CurrentScene = to.name;
             Host.Program.Start();
         }
 

@@ -90,7 +90,7 @@ namespace  GALMEZA.CrossPromo.Statistic {
                 {
                     _socket.Shutdown(SocketShutdown.Both);
                 }
-                catch (SocketException ex)
+                catch (System.Exception ex)
                 {
                     Debug.Log(ex.Message);
                 }
