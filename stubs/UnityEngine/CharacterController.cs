@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.CharacterController. Move goes along each axis in turn until the
-// controller's box meets a solid collider, so it slides along walls and stands on the ground (no steps or slopes).
+// controller's box meets a solid collider, so it slides along walls, steps onto low edges and stands on the ground
+// (no slopes).
 namespace UnityEngine
 {
     public class CharacterController : Collider
@@ -38,7 +39,22 @@ namespace UnityEngine
             transform.position = start + down.normalized * fall;
             foreach (Vector3 along in new[] { new Vector3(motion.x, 0f, 0f), new Vector3(0f, 0f, motion.z) })
             {
-                transform.position = transform.position + along.normalized * Physics.FreeDistance(this, along);
+                float free = Physics.FreeDistance(this, along);
+                Vector3 step = Vector3.up * stepOffset;
+                Vector3 before = transform.position;
+                if (free < along.magnitude && Physics.FreeDistance(this, step) >= stepOffset)
+                {
+                    // A low edge in the way is stepped up onto, as far as stepOffset; the next move down lands on it.
+                    transform.position = before + step;
+                    float raised = Physics.FreeDistance(this, along);
+                    transform.position = before;
+                    if (raised > free)
+                    {
+                        before = before + step;
+                        free = raised;
+                    }
+                }
+                transform.position = before + along.normalized * free;
             }
             velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
         }
