@@ -68,7 +68,7 @@ namespace Host
                     // The tutorial, with its borders and its targets.
                     Placeholders.Create(typeof(Tutorial.BorderManager));
                     Object.Instantiate(Resources.Load<GameObject>("Tutorial/TargetManager"));
-                    Placeholders.Create(typeof(Tutorial.TutorialManager));
+                    Object.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialManager"));
                 }
             }
         }

@@ -4,6 +4,7 @@ using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
 using ConcreteSharedLogic.src.Modules;
+using Core.Building;
 using Core.Character;
 using Core.Character.AI;
 using Core.Character.FirstPersonHands;
@@ -231,6 +232,69 @@ namespace Game.Tests
             RunUntil(() => tutorial.GetStep() == TutorialStep.CloseInventory, 5);
             view.GetCloseBtnRect().GetComponent<Button>().onClick.Invoke();
             RunUntil(() => tutorial.GetStep() == TutorialStep.ResourceCollection, 5);
+        }
+
+        // Swipes across the touch pad by that much a frame until done.
+        private static void Swipe(Vector2 delta, Func<bool> done)
+        {
+            var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
+            touchpad.OnPointerDown(new PointerEventData());
+            RunUntil(() =>
+            {
+                touchpad.OnDrag(new PointerEventData { delta = delta });
+                return done();
+            }, 400);
+            touchpad.OnPointerUp(new PointerEventData());
+        }
+
+        [Fact]
+        public void AHeldChestIsPlacedOnTheRaftWithTheBuildButtonAndIsBackInTheNextRun()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var inventory = core.Get<PlayerInventoryModule>();
+
+            // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck.
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
+            Push(joystick, new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
+            TapChild(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>(), "_noButton");
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
+            Push(joystick, new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
+
+            // The building controls: with no chest held the chest is not offered; a held one is, and the build button places it.
+            UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Frame();
+            var chestEntry = UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true)
+                .Single(e => e.GetID() == "chest_wood");
+            Assert.False(chestEntry.gameObject.activeSelf);
+            inventory.Add("chest_wood", 1);
+            EngineLoop.Frame();
+            Assert.True(chestEntry.gameObject.activeSelf);
+            chestEntry.GetToggle().isOn = true;
+            RunFrames(3);
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(4);
+
+            Assert.Equal(0, inventory.Count("chest_wood"));
+            var placed = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
+            Assert.Equal(raft.Find("Deck").position, placed.transform.position);
+            Assert.Single(core.Get<FurnitureModule>().GetContainers());
+            var position = placed.transform.position;
+
+            // The player closes the game and starts it again.
+            Application.Quit();
+            EngineLoop.Frame();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
+            Assert.Equal(position, loaded.transform.position);
+            Assert.NotNull(loaded.GetComponent<BoxInteraction>());
         }
 }
 }
