@@ -52,7 +52,7 @@ namespace Host
             else if (loaded.name != SceneNames.WorldMap)
             {
                 // An island: where the player, the raft and the aggressive mobs come in, the camera, the ground,
-                // the island's objects from its map, the saved buildings and furniture, and the building controls.
+                // the island's objects from its map, the saved furniture, and the building controls.
                 CreateTagged(null, "PlayerSpawn");
                 CreateTagged(null, "RaftSpawn").transform.position = new Vector3(0f, 0f, -12f);
                 CreateTagged(null, "AggroMobPoint").transform.position = new Vector3(15f, 0f, 15f);
@@ -61,7 +61,6 @@ namespace Host
                 Object.Instantiate(Resources.Load<GameObject>("Island/Ground"));
                 Placeholders.Create(typeof(IslandGeneration.IslandMapTool));
                 Placeholders.Create(typeof(Core.Building.FurnSaver));
-                Placeholders.Create(typeof(Core.Building.BuildSaver));
                 Object.Instantiate(Resources.Load<GameObject>("Island/BuildingUI"));
                 if (loaded.name == SceneNames.HomeScene)
                 {
