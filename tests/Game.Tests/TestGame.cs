@@ -157,6 +157,15 @@ namespace Game.Tests
             File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(save));
         }
 
+        // Changes a running module's state as time passing would.
+        public static void ChangeState<TState>(object module, Action<TState> change)
+        {
+            var stateful = (IModule)module;
+            var state = Serializer.Deserialize<TState>(stateful.GetState());
+            change(state);
+            stateful.SetState(Serializer.Serialize(state));
+        }
+
         private static FieldInfo FieldOf(object target, string name)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)

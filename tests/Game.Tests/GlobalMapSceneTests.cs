@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Linq;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using Core;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SharedLogic.Core;
+using SharedLogic.SharedLogic.src.Core;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    // The global map as the game reaches it from Host.Program.Start(): the scene's roots come from the host.
+    [Collection("Engine")]
+    public class GlobalMapSceneTests : IDisposable
+    {
+        public GlobalMapSceneTests()
+        {
+            StopHost();
+            File.Delete(UnitySharedLogic.SavePath);
+        }
+
+        public void Dispose()
+        {
+            StopHost();
+        }
+
+        // The game starts anew from its save and, for a player who has left the first island, opens the global map.
+        private static SharedLogicCore Restart()
+        {
+            StartHost();
+            RunUntilScene(SceneNames.WorldMap);
+            RunFrames(3);
+            return UnitySharedLogic.Instance.SharedLogic;
+        }
+
+        // A player who has played on, left the first island and closed the game.
+        private static SharedLogicCore StartOnTheMap(Action<SharedLogicCore> played = null)
+        {
+            var logic = Placeholders.Create<UnitySharedLogic>();
+            logic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
+            played?.Invoke(logic.SharedLogic);
+            logic.Save();
+            return Restart();
+        }
+
+        private static T OnMapUi<T>() where T : Component
+        {
+            return GlobalMapUI.Instance.GetComponentInChildren<T>(true);
+        }
+
+        private static GameObject Child(Component owner, string name)
+        {
+            return owner.transform.Find(name).gameObject;
+        }
+
+        private static Vector3 IslandPosition(string nameKey)
+        {
+            return TravelManager.instance.GetIslandByName(nameKey).GetSwimToPoint();
+        }
+
+        // The player taps the island on the map, then the trip panel's start button.
+        private static StartTripUI ChooseAndStart(string nameKey)
+        {
+            TravelManager.instance.ShowStartTripInformationCanvas(nameKey);
+            var startTrip = OnMapUi<StartTripUI>();
+            Assert.True(Child(startTrip, "Panel").activeSelf);
+            TapChild(startTrip, "_startTripButton");
+            return startTrip;
+        }
+
+        // The trip's time passes; the next frame sees the raft arrive.
+        private static void FinishTrip(RaftTravelModule travel)
+        {
+            ChangeState<RaftTravelPositions>(travel, s => s.EndTravelTime = SharedTime.GetTimestamp());
+            EngineLoop.Frame();
+        }
+
+        // Arrived, the raft lies at the island and the island's button takes the player ashore.
+        private static void GoAshore(string nameKey, string sceneName)
+        {
+            Assert.Equal(IslandPosition(nameKey), RaftMover.instance.transform.position);
+            var onIsland = OnMapUi<OnIslandButtonUI>();
+            Assert.True(Child(onIsland, "_content").activeSelf);
+            TapChild(onIsland, "_button");
+            RunUntilScene(sceneName);
+        }
+
+        // The player walks onto the island's raft and answers yes to setting sail.
+        private static void BoardTheRaft()
+        {
+            GameObject.FindWithTag("Player").transform.position = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform.position;
+            RunFrames(2);
+            var dialog = UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>();
+            Assert.Equal("Set sail?", Child(dialog, "_title").GetComponent<TextMeshProUGUI>().text);
+            TapChild(dialog, "_yesButton");
+            RunUntilScene(SceneNames.WorldMap);
+            RunFrames(3);
+        }
+
+        [Fact]
+        public void FromHomeLocationTheRaftButtonShowsTheWayAndBoardingTheRaftTakesThePlayerToTheMap()
+        {
+            StartNewPlayerOnHomeIsland();
+            RunFrames(5);
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>();
+
+            Assert.Null(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>());
+
+            var raftButton = CustomInput.CustomButton.AllButtons1["Raft"];
+            raftButton.Press();
+            EngineLoop.Frame();
+            raftButton.Release();
+            RunFrames(3);
+            var way = UnityEngine.Object.FindObjectOfType<WayNotifier>();
+            Assert.NotNull(way);
+            var wayLine = Child(way, "_trailRenderer").GetComponent<LineRenderer>();
+            var wayEnd = wayLine.GetPosition(wayLine.positionCount - 1);
+            Assert.Equal(raft.transform.position, new Vector3(wayEnd.x, raft.transform.position.y, wayEnd.z));
+
+            BoardTheRaft();
+            Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+        }
+
+        [Fact]
+        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteOffersNoOtherTripAndArrivalLeadsToIsland1()
+        {
+            var core = StartOnTheMap();
+            var travel = core.Get<RaftTravelModule>();
+            var route = travel.TravelRoute("island_palm");
+            Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+
+            ChooseAndStart("island_palm");
+
+            Assert.Equal(100 - route.EnergyNeeded, core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.Equal("island_palm", travel.GetToTravel());
+            var destination = UnityEngine.Object.FindObjectOfType<DestinationTitleUI>();
+            Assert.Equal("Destination", Child(destination, "_destinationTitle").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Palm island", Child(destination, "_destinationName").GetComponent<TextMeshProUGUI>().text);
+            RunFrames(50);
+            Assert.True(RaftMover.instance.IsMoving);
+            Assert.InRange(RaftMover.instance.transform.position.x, 0.9f, 1.1f);
+            Assert.False(Child(OnMapUi<OnIslandButtonUI>(), "_content").activeSelf);
+            TravelManager.instance.ShowStartTripInformationCanvas("island_home");
+            Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
+
+            FinishTrip(travel);
+            GoAshore("island_palm", "Island_1");
+        }
+
+        [Fact]
+        public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReachedButNotToItself()
+        {
+            var core = StartOnTheMap(played =>
+            {
+                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
+                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+            });
+            Assert.Equal(IslandPosition("island_palm"), RaftMover.instance.transform.position);
+            TravelManager.instance.ShowStartTripInformationCanvas("island_palm");
+            Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
+
+            ChooseAndStart("island_home");
+
+            Assert.Equal("island_home", core.Get<RaftTravelModule>().GetToTravel());
+            Assert.Equal(IslandPosition("island_palm"), Child(RaftMover.instance, "_routeLine").GetComponent<LineRenderer>().GetPosition(0));
+        }
+
+        [Fact]
+        public void WithTooLittleEnergyThePanelShowsTheEnergyNeededTheTripDoesNotStartAndClosingClearsTheRoute()
+        {
+            var core = StartOnTheMap(played => Assert.True(played.Get<EnergyModule>().SpendEnergy(95)));
+
+            var startTrip = ChooseAndStart("island_palm");
+
+            Assert.Equal("10", Child(startTrip, "_energyNeeded").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("5/100", Child(OnMapUi<EnergyUI>(), "_counter").GetComponent<TextMeshProUGUI>().text);
+            Assert.False(Child(startTrip, "_startTripButton").GetComponent<Button>().interactable);
+            RunFrames(5);
+            Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
+            Assert.Equal(5, core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+
+            TapChild(startTrip, "_closeButton");
+            Assert.False(Child(startTrip, "Panel").activeSelf);
+            Assert.Equal(0, Child(RaftMover.instance, "_routeLine").GetComponent<LineRenderer>().positionCount);
+        }
+
+        [Fact]
+        public void ARandomIslandAppearsOnTheMapWithItsTimerAndPointerForItsLifeTime()
+        {
+            var core = StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2));
+            var island = TravelManager.instance.GetIslandByName("island_event_1");
+            var generator = core.Get<RandomIslandsGeneratorModule>();
+
+            Assert.True(island.CanTravel());
+            var shown = SimpleUI.SimpleUI.Instance.Get<EventIslandShow>();
+            Assert.Equal("Misty island", Child(shown, "_islandName").GetComponent<TextMeshProUGUI>().text);
+            var camera = Camera.main.transform;
+            var lookAt = island.transform.position + new Vector3(10, 102.1f, -135);
+            var distance = Vector3.Distance(camera.position, lookAt);
+            TapChild(shown, "_showIsland");
+            RunFrames(40);
+            Assert.False(shown.gameObject.activeSelf);
+            Assert.True(Vector3.Distance(camera.position, lookAt) < distance / 2);
+            var timer = OnMapUi<OnIslandTimer>();
+            Assert.Contains(Child(timer, "_timerText").GetComponent<TextMeshProUGUI>().text, new[] { "01:00:00", "00:59:59" });
+            Assert.NotNull(OnMapUi<GlobalMapObjectPointer>());
+
+            ChangeState<RandomIslands>(generator, s => s.AllRandomIslands.Values.Single(i => i.Name == "island_event_1").StartTime -= 3600 * 1000L);
+            RunFrames(60);
+            Assert.False(island.CanTravel());
+            Assert.False(timer);
+            Assert.Null(OnMapUi<GlobalMapObjectPointer>());
+        }
+
+        [Fact]
+        public void TheTradersIslandTripIsKeptOverARestartAndArrives()
+        {
+            StartOnTheMap(played =>
+            {
+                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
+                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+                played.Get<ExperienceModule>().AddExp(100);
+            });
+            GoAshore("island_palm", "Island_1");
+            RunFrames(5);
+            BoardTheRaft();
+            Assert.True(TravelManager.instance.GetIslandByName("trader_island").CanTravel());
+            ChooseAndStart("trader_island");
+            Assert.Equal(150f, UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetTimeLeft(), 1f);
+
+            Application.Quit();
+            EngineLoop.Frame();
+            var travel = Restart().Get<RaftTravelModule>();
+
+            Assert.Equal("trader_island", travel.GetToTravel());
+            Assert.InRange(travel.GetTimeLeft(), 140f, 150f);
+            Assert.True(RaftMover.instance.IsMoving);
+            FinishTrip(travel);
+            GoAshore("trader_island", "TraderIsland");
+        }
+    }
+}
