@@ -20,14 +20,6 @@ namespace UnityEngine
         [JsonIgnore]
         public Vector3 max { get { return center + extents; } }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 low = min;
-            Vector3 high = max;
-            return point.x >= low.x && point.x <= high.x && point.y >= low.y && point.y <= high.y
-                && point.z >= low.z && point.z <= high.z;
-        }
-
         public bool Intersects(Bounds other)
         {
             Vector3 low = min;

@@ -147,7 +147,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtAPalmTheAttackButtonChopsItAndWoodReachesTheInventory()
+        public void AtAPalmTheAttackButtonChopsItAndWoodReachesTheInventoryUntilItIsFelled()
         {
             var player = StartOnHomeLocation();
             var core = UnitySharedLogic.Instance.SharedLogic;
@@ -165,6 +165,14 @@ namespace Game.Tests
 
             Assert.Equal(1, core.Get<StatisticModule>().GetStatisticCount(ActionType.Interact, "palm_tree"));
             Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo(SceneNames.HomeScene, 2).AlreadyInteracted);
+
+            // The felled palm is gone in the next run too.
+            Application.Quit();
+            EngineLoop.Frame();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ChopInteraction>());
         }
 
         [Fact]
