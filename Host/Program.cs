@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -75,22 +74,22 @@ namespace Host
             else
             {
                 // An island: where the player, the raft and the aggressive mobs come in, the camera, the ground,
-                // the island's objects from its map, and the saved buildings and furniture.
+                // the island's objects from its map, the saved furniture, and the building controls.
                 CreateTagged(null, "PlayerSpawn");
                 CreateTagged(null, "RaftSpawn").transform.position = new Vector3(0f, 0f, -12f);
                 CreateTagged(null, "AggroMobPoint").transform.position = new Vector3(15f, 0f, 15f);
                 CreateTagged(null, "AggroMobPoint").transform.position = new Vector3(-15f, 0f, -15f);
                 CreateTagged(typeof(Camera), "MainCamera");
-                Object.Instantiate(Resources.Load<GameObject>("Island/Ground"));
+                GameObject.Instantiate(Resources.Load<GameObject>("Island/Ground"));
                 Placeholders.Create(typeof(IslandGeneration.IslandMapTool));
                 Placeholders.Create(typeof(Core.Building.FurnSaver));
-                Placeholders.Create(typeof(Core.Building.BuildSaver));
+                GameObject.Instantiate(Resources.Load<GameObject>("Island/BuildingUI"));
                 if (loaded.name == SceneNames.HomeScene)
                 {
                     // The tutorial, with its borders and its targets.
                     Placeholders.Create(typeof(Tutorial.BorderManager));
-                    Object.Instantiate(Resources.Load<GameObject>("Tutorial/TargetManager"));
-                    Placeholders.Create(typeof(Tutorial.TutorialManager));
+                    GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TargetManager"));
+                    GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialManager"));
                 }
             }
         }
