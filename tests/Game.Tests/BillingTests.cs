@@ -1,23 +1,44 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using BillingServer;
+using ContentService;
 using Dev.ConferenceCall.ADNUtilities;
 using GALMEZA.Billing.Verification;
+using GALMEZA.Shop;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class BillingTests
+    public class BillingTests : IDisposable
     {
         private static readonly VerificationTimers Timers = new VerificationTimers(1f, 0f, 0.1f);
 
+        private readonly VerificationServer _billing = new VerificationServer(0);
+        private readonly ContentServer _content = new ContentServer();
+
+        public BillingTests()
+        {
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+        }
+
+        public void Dispose()
+        {
+            _billing.Dispose();
+            _content.Dispose();
+            File.Delete(Path.Combine(Application.persistentDataPath, "contentserver.json"));
+            EngineLoop.Reset();
+            SingletonMonoBehaviours.DestroyAll();
+        }
+
         // Runs frames until the condition holds or a few seconds of real time have passed.
-        private static void RunFramesUntil(Func<bool> condition)
+        private static bool RunFramesUntil(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
             while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(10))
@@ -25,14 +46,67 @@ namespace Game.Tests
                 EngineLoop.Frame();
                 System.Threading.Thread.Sleep(1);
             }
+            return condition();
         }
 
-        private static BillingVerificator Verificator(int port, List<KeyValuePair<string, VerificationResult>> results)
+        // The game's purchase listener, once the app's settings from the content server name the billing server.
+        private void StartPurchaseListener()
+        {
+            var address = _content.Start();
+            _content.AddFile("Verify/VerifyConfig", "{\"Timers\": {\"VerifyPaymentTime\": 1, \"FirstMinuteVerifyTime\": 0.1},"
+                + " \"PrimaryBillingServer\": {\"IPAdress\": \"127.0.0.1\", \"Port\": " + _billing.Port + "}}");
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
+            Assert.NotNull(InAppListener.Instance);
+            Assert.True(RunFramesUntil(() => Verify.Instance.JsonLoaded));
+        }
+
+        private static string ForgedToken(string productId)
+        {
+            using (var other = RSA.Create(2048))
+            {
+                var json = Encoding.UTF8.GetBytes("{\"orderId\":\"GPA.X\",\"productId\":\"" + productId + "\"}");
+                return Convert.ToBase64String(json) + "." + Convert.ToBase64String(
+                    other.SignData(json, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+            }
+        }
+
+        [Fact]
+        public void APurchaseTheStoreAnswersUnpaidGivesNoCoinsAndIsNotSentForVerification()
+        {
+            StartPurchaseListener();
+            var gold = Wallet.Instance.Gold;
+
+            InAppController.Instance.Buy(InAppController.Instance.ShopManager.GetModel("coins100"));
+            TestGame.RunFrames(20);
+
+            Assert.Equal(gold, Wallet.Instance.Gold);
+            Assert.Equal(0, _billing.Requests);
+        }
+
+        [Fact]
+        public void APaidPurchaseIsVerifiedByTheServerAndGivesItsCoinsWhileAForgedOneGivesNothing()
+        {
+            StartPurchaseListener();
+            var gold = Wallet.Instance.Gold;
+            var coins = InAppController.Instance.ShopManager.GetModel("coins100");
+
+            InAppController.Instance.Buy(coins);
+            UM_InAppPurchaseManager.CompletePurchaseForTest("coins100", ForgedToken("coins100"));
+            Assert.True(RunFramesUntil(() => _billing.Requests == 1));
+            TestGame.RunFrames(2);
+            Assert.Equal(gold, Wallet.Instance.Gold);
+
+            InAppController.Instance.Buy(coins);
+            UM_InAppPurchaseManager.CompletePurchaseForTest("coins100");
+            Assert.True(RunFramesUntil(() => Wallet.Instance.Gold == gold + 100));
+            Assert.Equal(2, _billing.Requests);
+        }
+
+        private static BillingVerificator Verificator(int port, List<VerificationResult> results)
         {
             var verificator = new GameObject("Verificator").AddComponent<BillingVerificator>();
             verificator.Setup(2, Timers, new ConnectionInfo("127.0.0.1", port));
-            verificator.OnVerificationResult += (result, data) =>
-                results.Add(new KeyValuePair<string, VerificationResult>(data.ProductID, result));
+            verificator.OnVerificationResult += (result, data) => results.Add(result);
             return verificator;
         }
 
@@ -42,50 +116,36 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheServerRefusesATokenTheStoreDidNotSignOneForAnotherProductAndOneUsedBefore()
+        public void TheServerRefusesATokenForAnotherProductAndOneUsedBefore()
         {
-            EngineLoop.Reset();
-            using (var server = new VerificationServer(0))
-            using (var other = RSA.Create(2048))
-            {
-                var results = new List<KeyValuePair<string, VerificationResult>>();
-                var verificator = Verificator(server.Port, results);
-                var signed = StoreSigner.Sign("coins100");
-                var json = Encoding.UTF8.GetBytes("{\"orderId\":\"GPA.X\",\"productId\":\"coins6000\"}");
-                var forged = Convert.ToBase64String(json) + "." + Convert.ToBase64String(
-                    other.SignData(json, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+            var results = new List<VerificationResult>();
+            var verificator = Verificator(_billing.Port, results);
+            var signed = StoreSigner.Sign("coins100");
 
-                verificator.WritePurchaseData(Purchase("coins6000", forged));
-                verificator.WritePurchaseData(Purchase("coins1000", signed));
-                verificator.WritePurchaseData(Purchase("coins100", signed));
-                verificator.WritePurchaseData(Purchase("coins100", signed));
-                RunFramesUntil(() => results.Count == 4);
+            verificator.WritePurchaseData(Purchase("coins1000", signed));
+            verificator.WritePurchaseData(Purchase("coins100", signed));
+            verificator.WritePurchaseData(Purchase("coins100", signed));
+            RunFramesUntil(() => results.Count == 3);
 
-                Assert.Equal(new[] { VerificationResult.Refused, VerificationResult.Refused, VerificationResult.Success, VerificationResult.Refused },
-                    results.ConvertAll(r => r.Value));
-            }
+            Assert.Equal(new[] { VerificationResult.Refused, VerificationResult.Success, VerificationResult.Refused }, results);
         }
 
         [Fact]
         public void APurchaseWaitsWhileTheServerIsDownAndIsVerifiedOnceItListens()
         {
-            EngineLoop.Reset();
-            int port;
-            using (var probe = new VerificationServer(0))
-            {
-                port = probe.Port;
-            }
-            var results = new List<KeyValuePair<string, VerificationResult>>();
+            var port = _billing.Port;
+            _billing.Dispose();
+            var results = new List<VerificationResult>();
             var verificator = Verificator(port, results);
 
             verificator.WritePurchaseData(Purchase("coins100", StoreSigner.Sign("coins100")));
             TestGame.RunFrames(30);
             Assert.Empty(results);
 
-            using (var server = new VerificationServer(port))
+            using (new VerificationServer(port))
             {
                 RunFramesUntil(() => results.Count == 1);
-                Assert.Equal(VerificationResult.Success, results[0].Value);
+                Assert.Equal(new[] { VerificationResult.Success }, results);
             }
         }
     }

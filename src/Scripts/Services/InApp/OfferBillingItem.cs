@@ -3,10 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GALMEZA.StoreSale.Core;
-using GameUI.Common;
+using GALMEZA.Shop;
 
-using Shop;
-using Shop.Data;
+using Core;
 
 public class OfferBillingItem : MonoBehaviour
 {
