@@ -192,7 +192,7 @@ namespace Game.Tests
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
             SceneManager.sceneLoaded += CreateBannerSceneRoot;
 
-            Assert.NotNull(BannerController.Instance);
+            Assert.NotNull(GALMEZA.Banners.BannerController.Instance);
             Assert.NotNull(Verify.Instance);
 
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BannerListener>() != null
