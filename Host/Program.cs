@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -15,9 +17,16 @@ namespace Host
             int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
             Start();
             string shownScene = null;
+            var clock = Stopwatch.StartNew();
             for (int frame = 0; frame < frames && !EngineLoop.QuitRequested; frame++)
             {
                 EngineLoop.Frame();
+                // As in Unity, frames take real time: the game's server answers within as many frames as it would there.
+                int ahead = (int)(Time.realtimeSinceStartup * 1000 - clock.ElapsedMilliseconds);
+                if (ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
                 string activeScene = SceneManager.GetActiveScene().name;
                 if (activeScene != shownScene)
                 {
@@ -49,7 +58,21 @@ namespace Host
                 Placeholders.Create(typeof(Core.SceneLoader));
                 Placeholders.Create(typeof(CheatsManager));
             }
-            else if (loaded.name != SceneNames.WorldMap)
+            else if (loaded.name == SceneNames.WorldMap)
+            {
+                // The global map: its UI first (the islands put their timers and pointers on it), the islands with
+                // the travel manager, the raft, the energy, the random islands with the map's events, the regions, the camera and its mover.
+                GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/GlobalMapUI"));
+                Placeholders.Create(typeof(DestinationTitleUI));
+                GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/TravelManager"));
+                Placeholders.Create(typeof(RaftMover));
+                Placeholders.Create(typeof(EnergyManager));
+                GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/RandomIslandGenerator"));
+                Placeholders.Create(typeof(AreaManager));
+                CreateTagged(typeof(Camera), "MainCamera");
+                Placeholders.Create(typeof(Core.GlobalMap.CameraMover));
+            }
+            else
             {
                 // An island: where the player, the raft and the aggressive mobs come in, the camera, the ground,
                 // the island's objects from its map, and the saved buildings and furniture.

@@ -49,8 +49,6 @@ namespace Game.Tests
         {
             StopHost();
             typeof(Core.SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            // The scene name follows the scenes again, as it does from the game's first start.
-            typeof(SceneNames).TypeInitializer.Invoke(null, null);
             Host.Program.Start();
         }
 
@@ -157,6 +155,15 @@ namespace Game.Tests
             change(state);
             save._savedSates[key] = Serializer.Serialize(state);
             File.WriteAllBytes(UnitySharedLogic.SavePath, Serializer.Serialize(save));
+        }
+
+        // Changes a running module's state as time passing would.
+        public static void ChangeState<TState>(object module, Action<TState> change)
+        {
+            var stateful = (IModule)module;
+            var state = Serializer.Deserialize<TState>(stateful.GetState());
+            change(state);
+            stateful.SetState(Serializer.Serialize(state));
         }
 
         private static FieldInfo FieldOf(object target, string name)
