@@ -39,10 +39,11 @@ namespace Game.Tests
             File.Delete(_configPath);
         }
 
-        // Runs frames until the replies have come in.
+        // Runs frames until the replies have come in (ten seconds at the most).
         private void RunUntil(Func<bool> done)
         {
-            for (int i = 0; i < 1000 && !done(); i++)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < 10)
             {
                 EngineLoop.Frame();
                 Thread.Sleep(1);
@@ -240,6 +241,24 @@ namespace Game.Tests
             Assert.Equal(2, back.itemId);
             Assert.Equal(2, back.count);
             Assert.Empty(_errors);
+        }
+
+        [Fact]
+        public void TheSourcesShopAndRecipesComeFromTheServer()
+        {
+            string token = CreatePerson("Robin");
+            string device = NetworkController.DeviceIdentifier;
+            _network.RatingSever.SendCommand(new CmdGetSource().Data(token, device));
+            _network.RatingSever.SendCommand(new CmdGetShopItem().Data(token, device));
+            _network.RatingSever.SendCommand(new CmdGetCraftRecord().Data(token, device));
+            RunUntil(() => _network.CraftRecordReady);
+
+            Assert.True(_network.SourceListReady && _network.ShopListReady);
+            BalanceManager.Resource tree = _network.SourceList.Single(source => source.Name == "Tree");
+            Assert.Equal(5, tree.HP);
+            Assert.Equal("Wood", tree.files.Single().Item);
+            Assert.Equal(10, _network.ShopList.Single(item => item.Name == "WoodPack").HP);
+            Assert.Equal(new[] { 1, 4 }, _network.CraftRecords.Where(record => record.item_id == 22).Select(record => record.res_id));
         }
 
         [Fact]

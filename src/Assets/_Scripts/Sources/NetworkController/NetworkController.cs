@@ -35,6 +35,8 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
     public bool RatingSaved;
 
     #region Craft
+    public List<CraftRecord> CraftRecords = new List<CraftRecord>();
+    public bool CraftRecordReady;
     public int CraftItemId;
     public int CraftMultipier;
     public int CraftTime;
@@ -51,6 +53,13 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
     public bool ReadyToBreakCraft;
     public int EnableWorkbenches;
     public bool WorkbenchesVerified;
+    #endregion
+
+    #region Balance
+    public List<BalanceManager.Resource> SourceList;
+    public bool SourceListReady;
+    public List<BalanceManager.Resource> ShopList;
+    public bool ShopListReady;
     #endregion
 
     /// <summary>

@@ -96,7 +96,8 @@ public class ServerConnection
         try
         {
             int available = _client.Available;
-            if (available == 0 && _client.Client.Poll(0, SelectMode.SelectRead))
+            // readable with nothing to read: the server has closed the connection
+            if (available == 0 && _client.Client.Poll(0, SelectMode.SelectRead) && (available = _client.Available) == 0)
             {
                 Debug.LogWarning("Game server closed the connection");
                 Close();
