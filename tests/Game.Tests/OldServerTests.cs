@@ -15,7 +15,7 @@ namespace Game.Tests
     [Collection("Engine")]
     public class OldServerTests : IDisposable
     {
-        private readonly GameServer _server;
+        private readonly OldGameServer.GameServer _server;
         private readonly string _configPath = Path.Combine(Application.persistentDataPath, "gameserver.json");
         private readonly NetworkController _network;
         private readonly List<CommandProcessor.ERROR_CODE> _errors = new List<CommandProcessor.ERROR_CODE>();
@@ -23,7 +23,7 @@ namespace Game.Tests
         public OldServerTests()
         {
             EngineLoop.Reset();
-            _server = new GameServer(GameContent.Load(Path.Combine(AppContext.BaseDirectory, "content.json")));
+            _server = new OldGameServer.GameServer(GameContent.Load(Path.Combine(AppContext.BaseDirectory, "content.json")));
             _server.Start(0);
             File.WriteAllText(_configPath, "{\"ip\": \"127.0.0.1\", \"port\": \"" + _server.Port + "\"}");
             _network = new GameObject("NetworkController").AddComponent<NetworkController>();
