@@ -48,14 +48,19 @@ namespace Game.Tests
             Assert.Equal(gold, Wallet.Instance.Gold);
         }
 
+        // The sale config the game cached from its last download: coins1000 at 50% off between the two days.
+        private static void CacheSaleConfig(DateTime start, DateTime end)
+        {
+            Func<DateTime, string> date = d => d.Day + "." + d.Month + "." + d.Year;
+            PlayerPrefs.SetString("SALE_CFG", "{\"ActionSurvival\": [{\"SKU\": \"coins1000.50\", \"Active\": \"1\", \"StartDate\": \""
+                + date(start) + "\", \"EndDate\": \"" + date(end) + "\"}]}");
+            MySingleton.isNewGame = false;
+        }
+
         [Fact]
         public void TheTimedSaleButtonShowsTheRunningSalesDiscountAndTheTimeLeft()
         {
-            // The sale config the game cached from its last download: coins1000 at 50% off until three days on.
-            Func<DateTime, string> date = d => d.Day + "." + d.Month + "." + d.Year;
-            PlayerPrefs.SetString("SALE_CFG", "{\"ActionSurvival\": [{\"SKU\": \"coins1000.50\", \"Active\": \"1\", \"StartDate\": \""
-                + date(DateTime.Now.AddDays(-1)) + "\", \"EndDate\": \"" + date(DateTime.Now.AddDays(3)) + "\"}]}");
-            MySingleton.isNewGame = false;
+            CacheSaleConfig(DateTime.Now.AddDays(-1), DateTime.Now.AddDays(3));
 
             var button = Placeholders.Create<TimedSaleButton>();
             RunFrames(3);
@@ -63,6 +68,17 @@ namespace Game.Tests
             Assert.True(button.gameObject.activeSelf);
             Assert.Equal("-50%", GetField<Text>(button, "_discountLabel").text);
             Assert.Matches(@"^2d:\d+h:\d+m$", GetField<Text>(button, "_timerLabel").text);
+        }
+
+        [Fact]
+        public void TheTimedSaleButtonHidesWhenTheSaleHasEnded()
+        {
+            CacheSaleConfig(DateTime.Now.AddDays(-5), DateTime.Now.AddDays(-1));
+
+            var button = Placeholders.Create<TimedSaleButton>();
+            RunFrames(3);
+
+            Assert.False(button.gameObject.activeSelf);
         }
     }
 }
