@@ -26,11 +26,20 @@ public class DataService
     {
         var path = GetPath(databaseName, saveId);
         var shipped = Path.Combine(Application.streamingAssetsPath, databaseName);
-        if (!File.Exists(path) && File.Exists(shipped))
+        var isShipped = File.Exists(shipped);
+        var isNew = !File.Exists(path) && !isShipped;
+        if (!File.Exists(path) && isShipped)
         {
             File.Copy(shipped, path);
         }
         _connection = new SQLiteConnection(path);
+        if (isNew)
+        {
+            // a database the game does not ship gets the item tables empty, for the server to fill
+            _connection.CreateTable<CraftRecord>();
+            _connection.CreateTable<ItemDataDB>();
+            _connection.CreateTable<BeastRecord>();
+        }
     }
 
     public static string GetPath(string databaseName, string saveId)

@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CnControls;
 using Fishing;
 using GALMEZA.Patterns;
+using GameCook;
 using GameItems;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -41,12 +43,23 @@ namespace Game.Tests
             {
                 new ItemDataDB { id = (int)AllItems.Plant, name = "Plant", stackCount = 20 },
                 new ItemDataDB { id = (int)AllItems.Fish, name = "Fish", stackCount = 20, eatScores = 10 },
-                new ItemDataDB { id = (int)AllItems.WoodenChest, name = "WoodenChest", stackCount = 1 },
+                new ItemDataDB { id = (int)AllItems.WoodenChest, name = "WoodenChest", stackCount = 1, craftTime = 1 },
+                new ItemDataDB { id = (int)AllItems.CookedFish, name = "CookedFish", stackCount = 20, craftTime = 2 },
                 new ItemDataDB
                 {
                     id = (int)AllItems.FishingRod, name = "FishingRod", stackCount = 1, itemType = ItemTypes.Weapon,
                     attackType = WeaponType.FishingRod, equip = EquipReference.Weapon, hand = EquipHand.Right, durability = 50
                 }
+            });
+        }
+
+        // The recipes the server sends: a wooden chest from three plants, a cooked fish from a fish.
+        private static void ReceiveRecipes()
+        {
+            Singleton<InventoryDB>.Instance.PopulateNewCraftDBFromServer(new List<CraftRecord>
+            {
+                new CraftRecord { item_id = (int)AllItems.WoodenChest, res_id = (int)AllItems.Plant, res_count = 3, player_level = 1 },
+                new CraftRecord { item_id = (int)AllItems.CookedFish, res_id = (int)AllItems.Fish, res_count = 1, player_level = 1 }
             });
         }
 
@@ -192,6 +205,8 @@ namespace Game.Tests
             var saveId = SaveController.GlobalSaveId;
             Assert.False(SaveController.IsSaveExist(saveId));
             Assert.Equal(1, PlayerStats.CurrentLevel);
+            ShipItemTable();
+            ReceiveRecipes();
             PlayerStats.CurrentLevel = 3;
             SaveController.instance.Save();
             Assert.True(SaveController.IsSaveExist(saveId));
@@ -205,6 +220,55 @@ namespace Game.Tests
             Assert.Equal(3, PlayerStats.CurrentLevel);
             SaveController.DeleteSave();
             Assert.False(SaveController.IsSaveExist(saveId));
+        }
+
+        [Fact]
+        public void ACraftTakesItsIngredientsTimesTheMultiplierAndGivesItsProductsAndWithoutThemTheDialogSays()
+        {
+            var canvas = StartGameScene(true);
+            ShipItemTable();
+            ReceiveRecipes();
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 7, true);
+            InterfaceController.Instance.SetActiveTab(InterfaceController.Instance.PlayerTabs[1]);
+            CraftManager.instance.CreatSlots(0);
+            var craftSlots = Slots<CraftSlot>(canvas.transform.Find("Player/Craft/Items"));
+            Assert.Equal(new[] { 12, 31 }, craftSlots.Select(s => s.items[0].id).OrderBy(id => id));
+
+            craftSlots.Single(s => s.items[0].id == (int)AllItems.WoodenChest).SetActive();
+            CraftManager.instance.AddMultiplier(1);
+            var recipe = Slots<CraftSlot>(canvas.transform.Find("Player/Craft/Recipe")).Single();
+            Assert.Equal((1, "6"), (recipe.items[0].id, recipe.countText.text));
+            CraftManager.instance.CraftItem();
+            Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
+            RunFrames(90);
+            Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)AllItems.WoodenChest).count);
+            RunFrames(20);
+            Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.WoodenChest).count);
+
+            CraftManager.instance.CraftItem();
+            Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
+            Assert.True(canvas.transform.Find("ErrorDialog/Panel").gameObject.activeSelf);
+            Assert.Contains("Not enough resources", canvas.transform.Find("ErrorDialog/Panel/Text").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void AFishIsCookedAtAPlacedPotThePlayerStandsBy()
+        {
+            var canvas = StartGameScene(true);
+            ShipItemTable();
+            ReceiveRecipes();
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Fish, 2, true);
+            var pot = Object.Instantiate(Resources.Load<GameObject>("Items/CookingPot"));
+            pot.GetComponent<PlaceItem>().Place();
+            RunFrames(3);
+            Assert.Same(pot.GetComponent<CookingPot>(), CraftManager.nearestPot);
+
+            var dish = Object.Instantiate(Resources.Load<GameObject>("Items/CookedFish")).GetComponent<DB_Core>();
+            CookingSystem.instance.SetInfo(dish);
+            Assert.Equal("2", canvas.transform.Find("Cooking/Fire").GetComponent<Text>().text);
+            CookingSystem.instance.CookButton();
+            Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)AllItems.Fish).count);
+            Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)AllItems.CookedFish).count);
         }
     }
 }

@@ -8,10 +8,12 @@ namespace GameItems
     {
         Plant = 1,
         Fish = 11,
+        CookedFish = 12,
         FishingRod = 15,
         FishingHook = 16,
         MakeshiftWoodenArrows = 22,
         WoodenChest = 31,
-        WoodenFloor = 32
+        WoodenFloor = 32,
+        CookingPot = 33
     }
 }
