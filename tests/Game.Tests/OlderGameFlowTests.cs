@@ -270,5 +270,39 @@ namespace Game.Tests
             Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)AllItems.Fish).count);
             Assert.Equal(1, InventoryDB.inventoryDB.GetRecord((int)AllItems.CookedFish).count);
         }
+
+        [Fact]
+        public void TheErrorDialogShowsItsMessageRunsItsActionAndItsStoreButtonTurnsTheOpenShopToItsCoins()
+        {
+            var canvas = StartGameScene(true);
+            var panel = canvas.transform.Find("ErrorDialog/Panel");
+            var text = panel.Find("Text").GetComponent<Text>();
+            var actions = 0;
+            ErrorDialog.Instance.SetError("Are you sure, you want to delete this save?", () => actions++);
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal("Are you sure, you want to delete this save?", text.text);
+            Assert.False(panel.Find("Store").gameObject.activeSelf);
+            TapChild(panel, "Action");
+            Assert.Equal(1, actions);
+            TapChild(panel, "Close");
+            Assert.False(panel.gameObject.activeSelf);
+
+            // The shop is open on the player's screen at its default tab.
+            InterfaceController.Instance.SetActiveTab(InterfaceController.Instance.PlayerTabs[3]);
+            EngineLoop.Frame();
+            var shop = canvas.transform.Find("Player/Shop");
+            Assert.True(shop.Find("Resources").gameObject.activeSelf);
+            Assert.False(shop.Find("Coins").gameObject.activeSelf);
+
+            ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.NotEnoughtMoney);
+            Assert.Equal("Not enough money!", text.text);
+            Assert.True(panel.Find("Store").gameObject.activeSelf);
+            ErrorDialog.Instance.Btn_visitStore();
+            Assert.False(panel.gameObject.activeSelf);
+            Assert.True(InterfaceController.Instance.PlayerCanvas.activeSelf);
+            Assert.False(shop.Find("Resources").gameObject.activeSelf);
+            Assert.True(shop.Find("Coins").gameObject.activeSelf);
+            Assert.True(shop.Find("CoinsToggle").GetComponent<Toggle>().isOn);
+        }
     }
 }
