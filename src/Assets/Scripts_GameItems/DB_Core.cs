@@ -41,6 +41,29 @@ namespace GameItems
             Destroy(gameObject);
         }
 
+        public void Init(bool isPickup)
+        {
+            isPickupAble = isPickup;
+        }
+
+        /// <summary>
+        /// Drops its items at the point (each by its rate), as items lying there for the player to pick up.
+        /// </summary>
+        public void GetDrop(Vector3 point)
+        {
+            foreach (var item in items)
+            {
+                if (UnityEngine.Random.value > item.rate)
+                {
+                    continue;
+                }
+                var drop = SmartPool.Instance.Spawn(Resources.Load<GameObject>("Items/" + IdToName(item.id)), point, Quaternion.identity);
+                var dropCore = drop.GetComponent<DB_Core>() ?? drop.AddComponent<DB_Core>();
+                dropCore.items = new[] { new Item { id = item.id, count = item.count } };
+                dropCore.isPickupAble = true;
+            }
+        }
+
         public static string IdToName(int id)
         {
             return ((AllItems)id).ToString();

@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// The GALMEZA library's file and bit helpers that the older game calls as Base.*; its XML helpers are GALMEZA.Patterns.Base.XmlSerial.
+/// The GALMEZA library's file, bit and text helpers that the older game calls as Base.*; its XML helpers are GALMEZA.Patterns.Base.XmlSerial.
 /// </summary>
 public static class Base
 {
@@ -37,6 +37,11 @@ public static class Base
         {
             Debug.LogWarning("Can't load " + path + ": " + www.error);
         }
+    }
+
+    public static T StringToEnum<T>(this string value)
+    {
+        return (T)Enum.Parse(typeof(T), value, true);
     }
 
     public static BitArray ToBitArray(this int value)
