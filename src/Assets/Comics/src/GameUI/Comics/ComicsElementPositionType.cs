@@ -2,5 +2,7 @@ namespace GameUI.Comics
 {
     public enum ComicsElementPositionType
     {
+        Top,
+        Bottom
     }
 }

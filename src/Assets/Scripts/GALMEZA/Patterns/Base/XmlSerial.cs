@@ -20,7 +20,7 @@ namespace GALMEZA.Patterns.Base
             }
         }
 
-        public static T GetObjectFromXML<T>(string xml)
+        public static T GetObjectFromXML<T>(this string xml)
         {
             if (string.IsNullOrEmpty(xml))
             {
@@ -36,7 +36,7 @@ namespace GALMEZA.Patterns.Base
         /// <summary>
         /// Reads an object from an XML file; the type's default when the file is missing or unreadable.
         /// </summary>
-        public static T ReadXml<T>(string path)
+        public static T ReadXml<T>(this string path)
         {
             if (!File.Exists(path))
             {

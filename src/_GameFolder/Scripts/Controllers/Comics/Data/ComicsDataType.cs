@@ -2,5 +2,6 @@ namespace Comics.Data
 {
     public enum ComicsDataType
     {
+        NewGame
     }
 }
