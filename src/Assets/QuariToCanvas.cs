@@ -33,8 +33,6 @@ namespace PelteTra.Unity.Api
             }
         }
 
-        public BannerObject Banner { get; private set; }
-
         private void Awake()
         {
             _bannerButton.onClick.AddListener(Click);
@@ -45,7 +43,6 @@ namespace PelteTra.Unity.Api
 
         public void Show(BannerObject banner)
         {
-            Banner = banner;
             _bannerImage.sprite = banner.sprite;
             _shownAt = Time.realtimeSinceStartup;
             _bannerPanel.SetActive(true);
