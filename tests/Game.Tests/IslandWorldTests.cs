@@ -4,6 +4,7 @@ using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
 using ConcreteSharedLogic.src.Modules;
+using Core.Building;
 using Core.Character;
 using Core.Character.AI;
 using Core.Character.FirstPersonHands;
@@ -16,9 +17,11 @@ using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using Core;
+using SimpleUI.Inventory;
 using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
 
@@ -76,7 +79,7 @@ namespace Game.Tests
 
             var tool = UnityEngine.Object.FindObjectOfType<IslandMapTool>();
             var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
-            Assert.Equal(2, objects.Length);
+            Assert.Equal(3, objects.Length);
             Assert.NotNull(objects.Single(o => o.name.StartsWith("PalmTree")).GetComponent<ChopInteraction>());
             var chest = objects.Single(o => o.name.StartsWith("PirateChest")).GetComponent<BoxInteraction>();
             Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Contains(chest.Id));
@@ -144,7 +147,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtAPalmTheAttackButtonChopsItAndWoodReachesTheInventory()
+        public void AtAPalmTheAttackButtonChopsItAndWoodReachesTheInventoryUntilItIsFelled()
         {
             var player = StartOnHomeLocation();
             var core = UnitySharedLogic.Instance.SharedLogic;
@@ -162,6 +165,14 @@ namespace Game.Tests
 
             Assert.Equal(1, core.Get<StatisticModule>().GetStatisticCount(ActionType.Interact, "palm_tree"));
             Assert.True(core.Get<IslandObjectsModule>().GetIslandObjectInfo(SceneNames.HomeScene, 2).AlreadyInteracted);
+
+            // The felled palm is gone in the next run too.
+            Application.Quit();
+            EngineLoop.Frame();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ChopInteraction>());
         }
 
         [Fact]
@@ -191,6 +202,107 @@ namespace Game.Tests
             RunFrames(55);
 
             Assert.Equal(health - crab.DamageOfMob * 2, stats.GetHealth());
+        }
+
+        [Fact]
+        public void ANewPlayerGoesThroughTheTutorialsFirstStepsWithTheHudsControls()
+        {
+            var player = StartOnHomeLocation();
+            var tutorial = UnitySharedLogic.Instance.SharedLogic.Get<TutorialModule>();
+            Assert.Equal(TutorialStep.EyeСontrol, tutorial.GetStep());
+
+            // A swipe across the touch pad turns the player round.
+            var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
+            touchpad.OnPointerDown(new PointerEventData());
+            RunUntil(() =>
+            {
+                touchpad.OnDrag(new PointerEventData { delta = new Vector2(40f, 0f) });
+                return tutorial.GetStep() == TutorialStep.OpenContainer;
+            }, 200);
+            touchpad.OnPointerUp(new PointerEventData());
+
+            // The container beside the player opens while the attack button is held on it, and its items are taken.
+            var attack = CustomButton.AllButtons1["Attack"];
+            Assert.IsType<BoxInteraction>(AbstractInteraction.CurrentSelected);
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => tutorial.GetStep() == TutorialStep.GetItemsFromContainer, 150);
+            attack.OnPointerUp(new PointerEventData());
+            var view = SimpleUI.SimpleUI.Instance.Get<InventoryView>();
+            view.GetTakeAllBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.OpenInvetory, 5);
+            Assert.Equal(1, UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>().Count("pickaxe_stone"));
+
+            // The HUD's inventory button, the pickaxe put in hand, and the inventory closed: on to gathering.
+            TapChild(Hud(), "InventoryButton");
+            RunUntil(() => tutorial.GetStep() == TutorialStep.ItemsEquiping, 5);
+            view.GetRectTransformByName("pickaxe_stone").GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+            view.GetUseBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.CloseInventory, 5);
+            view.GetCloseBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.ResourceCollection, 5);
+        }
+
+        // Swipes across the touch pad by that much a frame until done.
+        private static void Swipe(Vector2 delta, Func<bool> done)
+        {
+            var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
+            touchpad.OnPointerDown(new PointerEventData());
+            RunUntil(() =>
+            {
+                touchpad.OnDrag(new PointerEventData { delta = delta });
+                return done();
+            }, 400);
+            touchpad.OnPointerUp(new PointerEventData());
+        }
+
+        [Fact]
+        public void AHeldChestIsPlacedOnTheRaftWithTheBuildButtonAndIsBackInTheNextRun()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var inventory = core.Get<PlayerInventoryModule>();
+
+            // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck.
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
+            Push(joystick, new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
+            TapChild(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>(), "_noButton");
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
+            Push(joystick, new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
+
+            // The building controls: with no chest held the chest is not offered; a held one is, and the build button places it.
+            UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Frame();
+            var chestEntry = UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true)
+                .Single(e => e.GetID() == "chest_wood");
+            Assert.False(chestEntry.gameObject.activeSelf);
+            inventory.Add("chest_wood", 1);
+            EngineLoop.Frame();
+            Assert.True(chestEntry.gameObject.activeSelf);
+            chestEntry.GetToggle().isOn = true;
+            RunFrames(3);
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(4);
+
+            Assert.Equal(0, inventory.Count("chest_wood"));
+            var placed = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
+            Assert.Equal(raft.Find("Deck").position, placed.transform.position);
+            Assert.Single(core.Get<FurnitureModule>().GetContainers());
+            var position = placed.transform.position;
+
+            // The player closes the game and starts it again.
+            Application.Quit();
+            EngineLoop.Frame();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
+            Assert.Equal(position, loaded.transform.position);
+            Assert.NotNull(loaded.GetComponent<BoxInteraction>());
         }
 }
 }
