@@ -304,5 +304,41 @@ namespace Game.Tests
             Assert.Equal(position, loaded.transform.position);
             Assert.NotNull(loaded.GetComponent<BoxInteraction>());
         }
+
+        [Fact]
+        public void AFoundationIsBuiltBesideTheRaftFromHeldPlanksAndRefusedWithoutThem()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
+
+            // The player turns to the raft, walks up to it and looks down at the free place beside its deck.
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            Push(Hud().Joystick.GetComponent<CustomJoyStick>(), new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 6f, 100);
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 30f);
+
+            // The foundation chosen in the building controls; the build button is refused without its planks.
+            UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Frame();
+            UnityEngine.Object.FindObjectOfType<BuildManager>().GetComponentsInChildren<SimpleUI.BuildUnitUI>()[0].GetToggle().isOn = true;
+            RunFrames(3);
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(2);
+            Assert.Equal(0, core.Get<StatisticModule>().GetStatisticCount(ActionType.Build, "found_1"));
+
+            core.Get<PlayerInventoryModule>().Add("plank", 4);
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(2);
+
+            Assert.Equal(1, core.Get<StatisticModule>().GetStatisticCount(ActionType.Build, "found_1"));
+            Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("plank"));
+            var foundation = raft.Find("Deck").GetComponentInChildren<BuildUnit>();
+            Assert.Equal(1, foundation.GetLevel());
+            Assert.Equal(raft.Find("FoundAnchor").position, foundation.transform.position);
+        }
 }
 }
