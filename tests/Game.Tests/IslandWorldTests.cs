@@ -4,6 +4,7 @@ using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
 using ConcreteSharedLogic.src.Modules;
+using Core;
 using Core.Building;
 using Core.Character;
 using Core.Character.AI;
@@ -16,7 +17,6 @@ using CustomInput;
 using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
-using Core;
 using SimpleUI.Inventory;
 using UI.PlayerControls;
 using UnityEngine;
@@ -60,8 +60,9 @@ namespace Game.Tests
         }
 
         // A finger on the joystick's stick, pushed by that offset and held until done or for that many frames.
-        private static void Push(CustomJoyStick joystick, Vector2 offset, Func<bool> done, int frames)
+        private static void Push(Vector2 offset, Func<bool> done, int frames)
         {
+            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
             var stick = joystick.transform.Find("Stick").position;
             joystick.OnPointerDown(new PointerEventData { position = new Vector2(stick.x, stick.y) });
             for (int i = 0; i < frames && !done(); i++)
@@ -70,6 +71,19 @@ namespace Game.Tests
                 EngineLoop.Frame();
             }
             joystick.OnPointerUp(new PointerEventData());
+        }
+
+        // Swipes across the touch pad by that much a frame until done.
+        private static void Swipe(Vector2 delta, Func<bool> done)
+        {
+            var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
+            touchpad.OnPointerDown(new PointerEventData());
+            RunUntil(() =>
+            {
+                touchpad.OnDrag(new PointerEventData { delta = delta });
+                return done();
+            }, 400);
+            touchpad.OnPointerUp(new PointerEventData());
         }
 
         [Fact]
@@ -92,7 +106,7 @@ namespace Game.Tests
             var player = StartOnHomeLocation();
             var start = player.transform.position;
             // A finger on the stick, held and pulled down: the player walks back, away from the chest in front.
-            Push(Hud().Joystick.GetComponent<CustomJoyStick>(), new Vector2(0f, -80f), () => false, 25);
+            Push(new Vector2(0f, -80f), () => false, 25);
 
             Assert.True(start.z - player.transform.position.z > 3f);
             Assert.Equal(start.x, player.transform.position.x, 3);
@@ -152,9 +166,8 @@ namespace Game.Tests
             var player = StartOnHomeLocation();
             var core = UnitySharedLogic.Instance.SharedLogic;
             var palm = UnityEngine.Object.FindObjectOfType<ChopInteraction>().gameObject;
-            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
-            Push(joystick, new Vector2(80f, 0f), () => player.transform.position.x >= palm.transform.position.x, 40);
-            Push(joystick, new Vector2(0f, 80f), () => false, 30);
+            Push(new Vector2(80f, 0f), () => player.transform.position.x >= palm.transform.position.x, 40);
+            Push(new Vector2(0f, 80f), () => false, 30);
             Assert.Same(palm.GetComponent<ChopInteraction>(), AbstractInteraction.CurrentSelected);
 
             var attack = CustomButton.AllButtons1["Attack"];
@@ -194,10 +207,9 @@ namespace Game.Tests
             Assert.Equal("crab", crab.GetMobID());
 
             // The player walks up to it, along one side and then the other, and is struck once a second.
-            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
             var at = crab.transform.position;
-            Push(joystick, new Vector2(Math.Sign(at.x) * 80f, 0f), () => Math.Abs(player.transform.position.x - at.x) < 0.1f, 150);
-            Push(joystick, new Vector2(0f, Math.Sign(at.z) * 80f), () => stats.GetHealth() < health, 150);
+            Push(new Vector2(Math.Sign(at.x) * 80f, 0f), () => Math.Abs(player.transform.position.x - at.x) < 0.1f, 150);
+            Push(new Vector2(0f, Math.Sign(at.z) * 80f), () => stats.GetHealth() < health, 150);
             Assert.Equal(health - crab.DamageOfMob, stats.GetHealth());
             RunFrames(55);
 
@@ -212,14 +224,7 @@ namespace Game.Tests
             Assert.Equal(TutorialStep.EyeСontrol, tutorial.GetStep());
 
             // A swipe across the touch pad turns the player round.
-            var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
-            touchpad.OnPointerDown(new PointerEventData());
-            RunUntil(() =>
-            {
-                touchpad.OnDrag(new PointerEventData { delta = new Vector2(40f, 0f) });
-                return tutorial.GetStep() == TutorialStep.OpenContainer;
-            }, 200);
-            touchpad.OnPointerUp(new PointerEventData());
+            Swipe(new Vector2(40f, 0f), () => tutorial.GetStep() == TutorialStep.OpenContainer);
 
             // The container beside the player opens while the attack button is held on it, and its items are taken.
             var attack = CustomButton.AllButtons1["Attack"];
@@ -242,19 +247,6 @@ namespace Game.Tests
             RunUntil(() => tutorial.GetStep() == TutorialStep.ResourceCollection, 5);
         }
 
-        // Swipes across the touch pad by that much a frame until done.
-        private static void Swipe(Vector2 delta, Func<bool> done)
-        {
-            var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
-            touchpad.OnPointerDown(new PointerEventData());
-            RunUntil(() =>
-            {
-                touchpad.OnDrag(new PointerEventData { delta = delta });
-                return done();
-            }, 400);
-            touchpad.OnPointerUp(new PointerEventData());
-        }
-
         [Fact]
         public void AHeldChestIsPlacedOnTheRaftWithTheBuildButtonAndIsBackInTheNextRun()
         {
@@ -264,11 +256,10 @@ namespace Game.Tests
 
             // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck.
             Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
-            var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
-            Push(joystick, new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
+            Push(new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
             TapChild(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>(), "_noButton");
             var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
-            Push(joystick, new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
+            Push(new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
             var head = player.GetComponent<FirstPersonControl>().CameraParent;
             Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
 
@@ -314,7 +305,7 @@ namespace Game.Tests
 
             // The player turns to the raft, walks up to it and looks down at the free place beside its deck.
             Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
-            Push(Hud().Joystick.GetComponent<CustomJoyStick>(), new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 6f, 100);
+            Push(new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 6f, 100);
             var head = player.GetComponent<FirstPersonControl>().CameraParent;
             Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 30f);
 
