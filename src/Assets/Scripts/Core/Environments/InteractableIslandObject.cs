@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Core.Environments
 {
-    public class InteractableIslandObject : MonoBehaviour, IIslandObject, IExtractable
+    public class InteractableIslandObject : MonoBehaviour, IIslandObject
     {
         private IIslandSpawnable _config;
         private IslandObjectConfig _data;
@@ -53,9 +53,9 @@ namespace Core.Environments
             box.SetObjectToSave(data.ObjectID, 0, objectInfo);
         }
 
-        // A stroke of a tool on a tree or a rock: its drop goes to the player's inventory with a chop's experience;
-        // after its last chop it is felled, counts for the quests and stays gone.
-        public void Extract()
+        // A chop at a tree or a rock: its drop goes to the player's inventory with a chop's experience; after its
+        // last chop it is felled, counts for the quests and stays gone.
+        public void Chop()
         {
             var prefab = _config as IslandPrefabs;
             if (prefab == null)

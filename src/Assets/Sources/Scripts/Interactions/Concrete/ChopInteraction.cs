@@ -1,9 +1,11 @@
+using Core.Environments;
 using UnityEngine;
 
 namespace Core.Interactions.Concrete
 {
-    // A tree the player chops: the strokes of a melee weapon extract from it only while it is being chopped.
-    public class ChopInteraction : AbstractInteraction
+    // A tree the player chops: the strokes of a melee weapon extract from it only while it is being chopped, each
+    // a chop of its island object.
+    public class ChopInteraction : AbstractInteraction, IExtractable
     {
         private bool _isChopping;
 
@@ -27,6 +29,11 @@ namespace Core.Interactions.Concrete
             {
                 _isChopping = false;
             }
+        }
+
+        public void Extract()
+        {
+            GetComponent<InteractableIslandObject>().Chop();
         }
 
         public bool IsChopping()
