@@ -17,6 +17,7 @@ using CustomInput;
 using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SimpleUI.Craft;
 using SimpleUI.Inventory;
 using UI.PlayerControls;
 using UnityEngine;
@@ -217,7 +218,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewPlayerGoesThroughTheTutorialsFirstStepsWithTheHudsControls()
+        public void ANewPlayerGoesThroughTheTutorialFromLookingAroundToChoppingWithTheHudsControls()
         {
             var player = StartOnHomeLocation();
             var tutorial = UnitySharedLogic.Instance.SharedLogic.Get<TutorialModule>();
@@ -245,6 +246,30 @@ namespace Game.Tests
             RunUntil(() => tutorial.GetStep() == TutorialStep.CloseInventory, 5);
             view.GetCloseBtnRect().GetComponent<Button>().onClick.Invoke();
             RunUntil(() => tutorial.GetStep() == TutorialStep.ResourceCollection, 5);
+
+            // Wood from the palm with the pickaxe, the chest's stones, and the axe crafted on the HUD's craft screen.
+            var inventory = UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>();
+            var palm = UnityEngine.Object.FindObjectOfType<ChopInteraction>().transform.position;
+            Swipe(new Vector2(-40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 0f)) < 3f);
+            Push(new Vector2(80f, 0f), () => player.transform.position.x >= palm.x, 40);
+            Push(new Vector2(0f, 80f), () => false, 30);
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => inventory.Count("wood") >= 3, 60);
+            attack.OnPointerUp(new PointerEventData());
+            Assert.Equal(2, inventory.Count("stone"));
+            TapChild(Hud(), "CraftButton");
+            EngineLoop.Frame();
+            var craft = SimpleUI.SimpleUI.Instance.Get<CraftView>();
+            craft.NotifyOnSelect("axe_stone");
+            craft.GetRectOfCraftButton().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.CloseCraftAfterAxe, 400);
+            craft.GetCloseButtonRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.Chop, 5);
+
+            // A stroke more at the palm: on to the shop.
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => tutorial.GetStep() == TutorialStep.OpenShop, 100);
+            attack.OnPointerUp(new PointerEventData());
         }
 
         [Fact]
