@@ -11,7 +11,10 @@ namespace UnityEngine
 
         public Collider()
         {
-            _all.Add(this);
+            lock (_all)
+            {
+                _all.Add(this);
+            }
         }
 
         public bool enabled { get; set; } = true;
@@ -46,13 +49,19 @@ namespace UnityEngine
         // The colliders that take part in physics now: enabled, on an active object in a scene.
         internal static List<Collider> Live()
         {
-            _all.RemoveAll(c => c._destroyed || (c.gameObject != null && c.gameObject._destroyed));
-            return _all.FindAll(c => c.enabled && c.gameObject != null && c.gameObject.IsLiveActive);
+            lock (_all)
+            {
+                _all.RemoveAll(c => c._destroyed || (c.gameObject != null && c.gameObject._destroyed));
+                return _all.FindAll(c => c.enabled && c.gameObject != null && c.gameObject.IsLiveActive);
+            }
         }
 
         internal static void Clear()
         {
-            _all.Clear();
+            lock (_all)
+            {
+                _all.Clear();
+            }
         }
     }
 }
