@@ -86,7 +86,7 @@ namespace OldGameServer
             {
                 return JsonConvert.SerializeObject(new { cmd = name, error = e.Code }) + "\n";
             }
-            catch (JsonException)
+            catch (Exception e) when (e is JsonException || e is FormatException || e is InvalidCastException || e is ArgumentException)
             {
                 return JsonConvert.SerializeObject(new { cmd = name, error = JSON_ERROR_REQUEST }) + "\n";
             }

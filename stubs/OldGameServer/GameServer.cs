@@ -69,11 +69,9 @@ namespace OldGameServer
                     }
                 }
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException)
             {
-            }
-            catch (ObjectDisposedException)
-            {
+                // the client left, or the server stops
             }
             finally
             {
