@@ -126,6 +126,9 @@ public class SaveController : MonoBehaviour
         DeleteSave(GlobalSaveId);
     }
 
+    /// <summary>
+    /// Drops the slot: its keys and its inventory database.
+    /// </summary>
     public static void DeleteSave(int saveId)
     {
         _slots.Remove(GetSlotPath(saveId));
@@ -133,6 +136,11 @@ public class SaveController : MonoBehaviour
         {
             File.Delete(GetSlotPath(saveId));
         }
+        if (saveId == GlobalSaveId)
+        {
+            InventoryDB.DisposeInventoryDb();
+        }
+        File.Delete(DataService.GetPath(InventoryDB.INVENTORY_DB_KEY, saveId.ToString()));
     }
 
     public static T GetKey<T>(string key, int saveId)

@@ -8,6 +8,7 @@ using GameCook;
 using GameItems;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
@@ -16,8 +17,17 @@ namespace Game.Tests
 {
     // The older version's game scene: its save slots, its inventory database, chests and building matrices.
     [Collection("Engine")]
-    public class OlderGameFlowTests
+    public class OlderGameFlowTests : System.IDisposable
     {
+        // The slot each test played in goes, with its inventory, and so do the items and recipes it shipped.
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            SaveController.DeleteSave();
+            InventoryDB.itemsDB._connection.DeleteAll<ItemDataDB>();
+            InventoryDB.new_craftDB._connection.DeleteAll<CraftRecord>();
+        }
+
         // The game scene as it starts from the menu: a new game or the given save slot, with its canvas, player and building matrices.
         private static GameObject StartGameScene(bool isNewGame, int saveId = 0)
         {
@@ -25,6 +35,11 @@ namespace Game.Tests
             InventoryDB.DisposeInventoryDb();
             MySingleton.isNewGame = isNewGame;
             SaveController.GlobalSaveId = saveId;
+            return PutGameSceneRoots();
+        }
+
+        private static GameObject PutGameSceneRoots()
+        {
             Placeholders.Create<SaveController>();
             Placeholders.Create<MatrixManager>();
             Object.Instantiate(Resources.Load<GameObject>("GameScene/Player"));
@@ -207,6 +222,7 @@ namespace Game.Tests
             Assert.Equal(1, PlayerStats.CurrentLevel);
             ShipItemTable();
             ReceiveRecipes();
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 2, true);
             PlayerStats.CurrentLevel = 3;
             SaveController.instance.Save();
             Assert.True(SaveController.IsSaveExist(saveId));
@@ -218,8 +234,11 @@ namespace Game.Tests
 
             StartGameScene(false, saveId);
             Assert.Equal(3, PlayerStats.CurrentLevel);
+            Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
             SaveController.DeleteSave();
             Assert.False(SaveController.IsSaveExist(saveId));
+            StartGameScene(false, saveId);
+            Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
         }
 
         [Fact]
@@ -303,6 +322,41 @@ namespace Game.Tests
             Assert.False(shop.Find("Resources").gameObject.activeSelf);
             Assert.True(shop.Find("Coins").gameObject.activeSelf);
             Assert.True(shop.Find("CoinsToggle").GetComponent<Toggle>().isOn);
+        }
+
+        [Fact]
+        public void ASavedSlotShowsInTheMenuWithItsTimeAndLoadsThroughTheLoadingScene()
+        {
+            SaveController.DeleteSave(1);
+            StartGameScene(true);
+            Assert.Equal(1, SaveController.GlobalSaveId);
+            ShipItemTable();
+            ReceiveRecipes();
+            PlayerStats.CurrentLevel = 2;
+            SaveController.instance.Save();
+
+            // The menu, once the game has started.
+            EngineLoop.Reset();
+            EngineLoop.Frame();
+            var slot = Object.Instantiate(Resources.Load<GameObject>("MainMenu/SaveSlot1")).GetComponent<LoadSlot>();
+            Assert.True(slot.gameObject.activeSelf);
+            Assert.Equal(SaveController.GetKey<string>("SaveTime", 1), slot.transform.Find("Date").GetComponent<Text>().text);
+            slot.Loading();
+            EngineLoop.Frame();
+            Assert.Equal("loadingScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("GameScene", LevelLoader.LevelToLoad);
+            Object.Instantiate(Resources.Load<GameObject>("loadingScene/Loader"));
+            EngineLoop.Frame();
+            var gameScene = SceneManager.GetSceneByName("GameScene");
+            Assert.True(gameScene.isLoaded);
+
+            // The game scene's roots, as Unity puts them into it.
+            SceneManager.SetActiveScene(gameScene);
+            Object.Instantiate(Resources.Load<GameObject>("GameScene/Unloader"));
+            PutGameSceneRoots();
+            Assert.False(SceneManager.GetSceneByName("loadingScene").isLoaded);
+            Assert.Equal(1, SaveController.GlobalSaveId);
+            Assert.Equal(2, PlayerStats.CurrentLevel);
         }
     }
 }

@@ -59,6 +59,23 @@ namespace UnityEngine.SceneManagement
             return new Scene(null);
         }
 
+        // New objects go into the active scene, as in Unity.
+        public static bool SetActiveScene(Scene scene)
+        {
+            SceneData data = _loaded.Find(s => s.Name == scene.name);
+            if (data == null)
+            {
+                return false;
+            }
+            SceneData previous = Active;
+            _active = data;
+            if (previous != data)
+            {
+                RaiseActiveSceneChanged(previous, data);
+            }
+            return true;
+        }
+
         public static void LoadScene(string sceneName)
         {
             LoadScene(sceneName, LoadSceneMode.Single);
