@@ -44,6 +44,11 @@ namespace Game.Tests
         [Fact]
         public void AHintShowsWhenThePlayerHasAnItemToEquipInTheOpenInventoryAndIsReportedDoneWhenClosed()
         {
+            // The item database the game ships: a fishing hook is a weapon.
+            var items = InventoryDB.itemsDB._connection;
+            items.CreateTable<ItemDataDB>();
+            items.DeleteAll<ItemDataDB>();
+            items.Insert(new ItemDataDB { id = (int)AllItems.FishingHook, name = "FishingHook", itemType = ItemTypes.Weapon, stackCount = 1 });
             var helper = HelperController.Instance;
             var shown = new List<HelperMessageType>();
             var done = new List<HelperMessageType>();
@@ -61,10 +66,6 @@ namespace Game.Tests
             Placeholders.Create<SaveController>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GameScene/GameCanvas"));
             EngineLoop.Frame();
-            var items = InventoryDB.itemsDB._connection;
-            items.CreateTable<ItemDataDB>();
-            items.DeleteAll<ItemDataDB>();
-            items.Insert(new ItemDataDB { id = (int)AllItems.FishingHook, name = "FishingHook", itemType = ItemTypes.Weapon, stackCount = 1 });
             InventoryDB.inventoryDB.AddItem((int)AllItems.FishingHook, 1, true);
             RunFrames(2);
             Assert.Empty(shown);
