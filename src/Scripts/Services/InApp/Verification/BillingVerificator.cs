@@ -55,8 +55,9 @@ namespace GALMEZA.Billing.Verification
                 {
                     return;
                 }
-                OnReply(_requestData, _request.IsFaulted ? null : _request.Result);
+                var reply = _request.IsFaulted ? null : _request.Result;
                 _request = null;
+                OnReply(_requestData, reply);
             }
 
             if (_pending.Count == 0 || _connectionInfo == null || Time.realtimeSinceStartup < _nextTry)
@@ -78,7 +79,8 @@ namespace GALMEZA.Billing.Verification
 
         private void OnReply(VerificationData data, string reply)
         {
-            if (reply == null)
+            var verdict = ReadVerdict(reply);
+            if (verdict == null)
             {
                 Debug.Log("Billing server can't be reached, purchase " + data.productId + " waits");
                 _nextTry = Time.realtimeSinceStartup + _timers.NextTry(Time.realtimeSinceStartup - _writtenAt[data]);
@@ -87,9 +89,22 @@ namespace GALMEZA.Billing.Verification
 
             _pending.Remove(data);
             _writtenAt.Remove(data);
-            var result = (string)JObject.Parse(reply)["result"] == "Success" ? VerificationResult.Success : VerificationResult.Refused;
+            var result = verdict == "Success" ? VerificationResult.Success : VerificationResult.Refused;
             Debug.Log("Purchase " + data.productId + " verification: " + result);
             OnVerificationResult(result, data);
+        }
+
+        // The server's verdict, or null when there was no readable answer.
+        private static string ReadVerdict(string reply)
+        {
+            try
+            {
+                return reply == null ? null : (string)JObject.Parse(reply)["result"];
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
 
         private static string Send(ConnectionInfo info, string line)
