@@ -15,7 +15,7 @@ namespace GALMEZA.StoreSale.Core
         public ItemModel(UM_InAppProduct product, int coins)
         {
             _product = product;
-            Items = new List<ProductItem> { new ProductItem("coins", coins) };
+            Items = new List<ProductItem> { new ProductItem(coins) };
         }
 
         public event Action OnUpdate = delegate { };
@@ -31,10 +31,5 @@ namespace GALMEZA.StoreSale.Core
         }
 
         public List<ProductItem> Items { get; private set; }
-
-        public void Update()
-        {
-            OnUpdate();
-        }
     }
 }

@@ -1,16 +1,14 @@
 namespace Core.Items
 {
     /// <summary>
-    /// What a product gives: an item and how many.
+    /// What a product gives: how many of its item.
     /// </summary>
     public sealed class ProductItem
     {
-        public readonly string ID;
         public readonly int Count;
 
-        public ProductItem(string id, int count)
+        public ProductItem(int count)
         {
-            ID = id;
             Count = count;
         }
     }
