@@ -45,12 +45,14 @@ namespace OldGameServer
             int count = (int)Long(b, "count");
             List<JObject> recipe = Verify(person, itemId, count);
             var craft = new Craft { ItemId = itemId, Count = count, CraftTime = (int)Long(recipe[0], "timer"), StartedAt = Now(), ItemDataId = _nextId++ };
+            // each ingredient with what the person has left of it
             var changed = new List<JObject>();
             foreach (JObject record in recipe)
             {
                 var ingredient = new KeyValuePair<int, int>((int)Long(record, "res_id"), (int)Long(record, "res_count") * count);
-                changed.AddRange(Take(person, ingredient.Key, ingredient.Value, -1));
+                Take(person, ingredient.Key, ingredient.Value, -1);
                 craft.Ingredients.Add(ingredient);
+                changed.Add(new JObject { ["itemId"] = ingredient.Key, ["count"] = CountOf(person, ingredient.Key), ["personId"] = person.Id });
             }
             person.Craft = craft;
             return new object[] { new { itemDataId = craft.ItemDataId.ToString(), craftTime = craft.CraftTime, itemData = changed.ToArray() } };

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using GALMEZA.Patterns;
+using GameItems;
 using OldGameServer;
 using Rating;
 using UnityEngine;
@@ -17,8 +19,8 @@ namespace Game.Tests
     {
         private readonly OldGameServer.GameServer _server;
         private readonly string _configPath = Path.Combine(Application.persistentDataPath, "gameserver.json");
-        private readonly NetworkController _network;
         private readonly List<CommandProcessor.ERROR_CODE> _errors = new List<CommandProcessor.ERROR_CODE>();
+        private NetworkController _network;
 
         public OldServerTests()
         {
@@ -26,13 +28,35 @@ namespace Game.Tests
             _server = new OldGameServer.GameServer(GameContent.Load(Path.Combine(AppContext.BaseDirectory, "content.json")));
             _server.Start(0);
             File.WriteAllText(_configPath, "{\"ip\": \"127.0.0.1\", \"port\": \"" + _server.Port + "\"}");
+            Connect();
+        }
+
+        // The network controller of the scene, connected to the server the setting names.
+        private void Connect()
+        {
             _network = new GameObject("NetworkController").AddComponent<NetworkController>();
             _network.RatingConnect();
             _network.RatingSever.OnCommandError += (command, error) => _errors.Add(error);
         }
 
+        // The older game scene playing on the server.
+        private GameObject StartMultiplayerScene()
+        {
+            GameObject canvas = OlderGameFlowTests.StartGameScene(true);
+            OlderGameFlowTests.ShipItemTable();
+            MySingleton.isMultiplayer = true;
+            Connect();
+            return canvas;
+        }
+
         public void Dispose()
         {
+            if (MySingleton.isMultiplayer)
+            {
+                BalanceManager.SourceBalance = null;
+                BalanceManager.ShopBalance = null;
+                MySingleton.isMultiplayer = false;
+            }
             GooglePlayConnection.SetConnectedByTest(false);
             _network.RatingSever.Close();
             _server.Dispose();
@@ -110,7 +134,7 @@ namespace Game.Tests
         private static void ChooseMenu(object component, string item)
         {
             component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .Single(m => m.GetCustomAttributes<ContextMenu>().Any(menu => menu.menuItem == item)).Invoke(component, null);
+                .Single(m => m.GetCustomAttributes<UnityEngine.ContextMenu>().Any(menu => menu.menuItem == item)).Invoke(component, null);
         }
 
         [Fact]
@@ -217,64 +241,65 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACraftRunsOnTheServerAndAnotherIsBroken()
+        public void TheCraftScreenCraftsOnTheServerAndBreaksACraft()
         {
+            GameObject canvas = StartMultiplayerScene();
             string token = CreatePerson("Robin");
-            GiveItems(token, 1, 4, 4, 2, 2, 2);
-            _network.DoCraft(22, 2);
-            RunUntil(() => _network.ReadyToStartCraft);
-            Assert.Equal(22, _network.CraftItemId);
-            Assert.Equal(2, _network.CraftMultipier);
+            _network.RatingSever.SendCommand(new CmdGetCraftRecord().Data(token, NetworkController.DeviceIdentifier));
+            GiveItems(token, (int)AllItems.Plant, 9);
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 9, true);
+            RunUntil(() => InventoryDB.new_craftDB._connection.Table<CraftRecord>().Count(r => r.item_id == (int)AllItems.WoodenChest) == 1);
+            InterfaceController.Instance.SetActiveTab(InterfaceController.Instance.PlayerTabs[1]);
+            CraftManager.instance.CreatSlots(0);
+            canvas.transform.Find("Player/Craft/Items").GetComponentsInChildren<CraftSlot>().Single(slot => slot.items[0].id == (int)AllItems.WoodenChest).SetActive();
+            CraftManager.instance.AddMultiplier(1);
 
-            _network.FinishCraft();
-            RunUntil(() => _network.CraftItemSkipped);
-            _network.RatingSever.SendCommand(new CmdEndCraft().Data());
-            RunUntil(() => _network.ItemCrafted);
-            Assert.Equal(22, _network.CraftedItem.itemId);
-            Assert.Equal(2, _network.CraftedItem.count);
+            // The server checks and takes the ingredients; skipped, the craft ends there and its product comes.
+            CraftManager.instance.CraftItem();
+            RunUntil(() => InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count == 3);
+            Assert.True(CraftManager.instance.CraftProgress < 1f);
+            CraftManager.instance.Skip();
+            RunUntil(() => InventoryDB.inventoryDB.GetRecord((int)AllItems.WoodenChest).count == 2);
 
-            _network.DoCraft(4, 2);
-            RunUntil(() => _network.ReadyToStartCraft);
-            _network.BreakCraft();
-            RunUntil(() => _network.ReadyToBreakCraft);
-            ItemDataInfo back = _network.BreakCraftItems.Single();
-            Assert.Equal(2, back.itemId);
-            Assert.Equal(2, back.count);
-            Assert.Empty(_errors);
+            // A craft broken off gives its ingredients back.
+            CraftManager.instance.AddMultiplier(-1);
+            CraftManager.instance.CraftItem();
+            RunUntil(() => InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count == 0);
+            CraftManager.instance.Cancel();
+            RunUntil(() => InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count == 3);
+            Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.WoodenChest).count);
         }
 
         [Fact]
-        public void TheSourcesShopAndRecipesComeFromTheServer()
+        public void TheSourcesAndShopOfTheServerBecomeTheBalance()
         {
+            StartMultiplayerScene();
             string token = CreatePerson("Robin");
-            string device = NetworkController.DeviceIdentifier;
-            _network.RatingSever.SendCommand(new CmdGetSource().Data(token, device));
-            _network.RatingSever.SendCommand(new CmdGetShopItem().Data(token, device));
-            _network.RatingSever.SendCommand(new CmdGetCraftRecord().Data(token, device));
-            RunUntil(() => _network.CraftRecordReady);
+            _network.RatingSever.SendCommand(new CmdGetSource().Data(token, NetworkController.DeviceIdentifier));
+            _network.RatingSever.SendCommand(new CmdGetShopItem().Data(token, NetworkController.DeviceIdentifier));
+            RunUntil(() => _network.ShopList != null && !_network.ShopListReady);
 
-            Assert.True(_network.SourceListReady && _network.ShopListReady);
-            BalanceManager.Resource tree = _network.SourceList.Single(source => source.Name == "Tree");
-            Assert.Equal(5, tree.HP);
-            Assert.Equal("Wood", tree.files.Single().Item);
-            Assert.Equal(10, _network.ShopList.Single(item => item.Name == "WoodPack").HP);
-            Assert.Equal(new[] { 1, 4 }, _network.CraftRecords.Where(record => record.item_id == 22).Select(record => record.res_id));
+            BalanceManager.Resource bush = BalanceManager.GetItemRes("Bush");
+            Assert.Equal(5, bush.HP);
+            Assert.Equal("Plant", bush.files.Single().Item);
+            Assert.Equal(10, BalanceManager.ShopBalance.Single(item => item.Name == "PlantPack").HP);
         }
 
         [Fact]
         public void ACraftWantsItsIngredientsAndItsTime()
         {
             string token = CreatePerson("Robin");
-            GiveItems(token, 1, 3, 2, 1);
-            _network.DoCraft(30, 1);
+            GiveItems(token, (int)AllItems.Plant, 3);
+            _network.DoCraft((int)AllItems.FishingRod, 1);
             RunUntil(() => _errors.Count == 2);
             Assert.All(_errors, error => Assert.Equal(CommandProcessor.ERROR_CODE.LOGIC_ERROR, error));
             Assert.False(_network.ReadyToStartCraft);
 
-            GiveItems(token, 2, 1);
-            _network.DoCraft(30, 1);
+            GiveItems(token, (int)AllItems.FishingHook, 1);
+            _network.DoCraft((int)AllItems.FishingRod, 1);
             RunUntil(() => _network.ReadyToStartCraft);
-            _network.RatingSever.SendCommand(new CmdEndCraft().Data());
+            Assert.Equal(1, _network.ChangedCraftItems.Single(item => item.id == (int)AllItems.Plant).stackCount);
+            _network.GetItemData((int)AllItems.FishingRod);
             RunUntil(() => _errors.Count == 3);
             Assert.False(_network.ItemCrafted);
         }

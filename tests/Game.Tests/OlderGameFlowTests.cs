@@ -19,7 +19,7 @@ namespace Game.Tests
     public class OlderGameFlowTests
     {
         // The game scene as it starts from the menu: a new game or the given save slot, with its canvas, player and building matrices.
-        private static GameObject StartGameScene(bool isNewGame, int saveId = 0)
+        internal static GameObject StartGameScene(bool isNewGame, int saveId = 0)
         {
             EngineLoop.Reset();
             InventoryDB.DisposeInventoryDb();
@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         // The item table of the item database the game ships.
-        private static void ShipItemTable()
+        internal static void ShipItemTable()
         {
             var items = InventoryDB.itemsDB._connection;
             items.CreateTable<ItemDataDB>();

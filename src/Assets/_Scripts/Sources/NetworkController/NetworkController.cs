@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GALMEZA.Patterns;
 using GameItems;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -70,6 +71,75 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
     private void Update()
     {
         RatingSever.Poll();
+        HandOnReplies();
+    }
+
+    /// <summary>
+    /// Ответы сервера -- в игру: рецепты в базу ремесла, источники и магазин в баланс, шаги ремесла в CraftManager
+    /// </summary>
+    private void HandOnReplies()
+    {
+        if (CraftRecordReady)
+        {
+            CraftRecordReady = false;
+            Singleton<InventoryDB>.Instance.PopulateNewCraftDBFromServer(CraftRecords);
+        }
+        if (SourceListReady)
+        {
+            SourceListReady = false;
+            BalanceManager.SourceBalance = SourceList;
+        }
+        if (ShopListReady)
+        {
+            ShopListReady = false;
+            BalanceManager.ShopBalance = ShopList;
+        }
+
+        CraftManager craft = CraftManager.instance;
+        if (!craft)
+        {
+            return;
+        }
+        if (ReadyToStartCraft)
+        {
+            ReadyToStartCraft = false;
+            foreach (ItemData item in ChangedCraftItems)
+            {
+                SetInventoryCount(item.id, item.stackCount);
+            }
+            craft.ContinueCraft(CraftItemId, CraftMultipier, CraftTime, 0f);
+        }
+        if (CraftItemSkipped)
+        {
+            CraftItemSkipped = false;
+            craft.SkipCraft(SkippedCraftItemId);
+        }
+        if (ItemCrafted)
+        {
+            ItemCrafted = false;
+            craft.FinishCraftFromServer(CraftedItem);
+        }
+        if (ReadyToBreakCraft)
+        {
+            ReadyToBreakCraft = false;
+            craft.CancelCraft(BreakCraftItems);
+        }
+    }
+
+    /// <summary>
+    /// Столько предметов, сколько их у персонажа на сервере
+    /// </summary>
+    private static void SetInventoryCount(int itemId, int count)
+    {
+        int difference = count - InventoryDB.inventoryDB.GetRecord(itemId).count;
+        if (difference > 0)
+        {
+            InventoryDB.inventoryDB.AddItem(itemId, difference, true);
+        }
+        else if (difference < 0)
+        {
+            InventoryDB.inventoryDB.RemoveItem(itemId, -difference);
+        }
     }
 
     protected override void OnReleaseResource()
@@ -133,9 +203,13 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
         RatingSever.SendCommand(new CmdFinishCraft().Data(PersonToken, DeviceIdentifier));
     }
 
-    public void GetItemData(long itemDataId)
+    /// <summary>
+    /// Конец ремесла: сервер завершает его и отвечает данными созданного предмета (itemId -- что создавалось)
+    /// </summary>
+    public void GetItemData(int itemId)
     {
-        RatingSever.SendCommand(new CmdGetItemData().Data(PersonToken, DeviceIdentifier, itemDataId));
+        ItemCrafted = false;
+        RatingSever.SendCommand(new CmdEndCraft().Data());
     }
 
     public void PopulateEnvironmentList(LocationListItem[] items)
