@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using GALMEZA.Patterns;
 using GameItems;
 using OldGameServer;
 using Rating;
@@ -94,16 +93,6 @@ namespace Game.Tests
             return _network.AccountToken;
         }
 
-        [Fact]
-        public void AnAccountIsCreatedForTheDeviceAndItsTokenComesBack()
-        {
-            Assert.True(_network.RatingSever.IsConnected);
-            string token = SignIn();
-
-            Assert.False(string.IsNullOrEmpty(token));
-            Assert.Equal(token, SignIn());
-        }
-    
         private string CreatePerson(string name)
         {
             _network.PersonTokenReady = false;
@@ -135,6 +124,16 @@ namespace Game.Tests
         {
             component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                 .Single(m => m.GetCustomAttributes<UnityEngine.ContextMenu>().Any(menu => menu.menuItem == item)).Invoke(component, null);
+        }
+
+        [Fact]
+        public void AnAccountIsCreatedForTheDeviceAndItsTokenComesBack()
+        {
+            Assert.True(_network.RatingSever.IsConnected);
+            string token = SignIn();
+
+            Assert.False(string.IsNullOrEmpty(token));
+            Assert.Equal(token, SignIn());
         }
 
         [Fact]
