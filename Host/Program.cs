@@ -73,10 +73,10 @@ namespace Host
             }
             else
             {
-                // An island: where the player, the raft and the aggressive mobs come in, the camera, the ground,
+                // An island: where the player, the raft (with the saver of what is built on it) and the aggressive mobs come in, the camera, the ground,
                 // the island's objects from its map, the saved furniture, and the building controls.
                 CreateTagged(null, "PlayerSpawn");
-                CreateTagged(null, "RaftSpawn").transform.position = new Vector3(0f, 0f, -12f);
+                CreateTagged(typeof(Core.Building.BuildSaver), "RaftSpawn").transform.position = new Vector3(0f, 0f, -14f);
                 CreateTagged(null, "AggroMobPoint").transform.position = new Vector3(15f, 0f, 15f);
                 CreateTagged(null, "AggroMobPoint").transform.position = new Vector3(-15f, 0f, -15f);
                 CreateTagged(typeof(Camera), "MainCamera");

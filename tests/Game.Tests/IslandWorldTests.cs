@@ -321,24 +321,31 @@ namespace Game.Tests
             Assert.NotNull(loaded.GetComponent<BoxInteraction>());
         }
 
-        [Fact]
-        public void AFoundationIsBuiltBesideTheRaftFromHeldPlanksAndRefusedWithoutThem()
+        // The player turns to the raft, walks up to it, looks down at the free place beside its deck and chooses
+        // the foundation in the building controls; gives the raft.
+        private static Transform ChooseAFoundationBesideTheRaft(GameObject player)
         {
-            var player = StartOnHomeLocation();
-            var core = UnitySharedLogic.Instance.SharedLogic;
             var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
-
-            // The player turns to the raft, walks up to it and looks down at the free place beside its deck.
             Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
             Push(new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 6f, 100);
             var head = player.GetComponent<FirstPersonControl>().CameraParent;
             Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 30f);
 
-            // The foundation chosen in the building controls; the build button is refused without its planks.
             UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
             EngineLoop.Frame();
             UnityEngine.Object.FindObjectOfType<BuildManager>().GetComponentsInChildren<SimpleUI.BuildUnitUI>()[0].GetToggle().isOn = true;
             RunFrames(3);
+            return raft;
+        }
+
+        [Fact]
+        public void AFoundationIsBuiltBesideTheRaftFromHeldPlanksAndRefusedWithoutThem()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+
+            // The foundation chosen beside the raft; the build button is refused without its planks.
+            var raft = ChooseAFoundationBesideTheRaft(player);
             var build = CustomButton.AllButtons1["Build"];
             build.OnPointerDown(new PointerEventData());
             build.OnPointerUp(new PointerEventData());
@@ -355,6 +362,34 @@ namespace Game.Tests
             var foundation = raft.Find("Deck").GetComponentInChildren<BuildUnit>();
             Assert.Equal(1, foundation.GetLevel());
             Assert.Equal(raft.Find("FoundAnchor").position, foundation.transform.position);
+        }
+
+        [Fact]
+        public void AFoundationBuiltBesideTheRaftIsBackWithTheRaftsBaseInTheNextRun()
+        {
+            var player = StartOnHomeLocation();
+            var saver = UnityEngine.Object.FindObjectOfType<BuildSaver>();
+            Assert.Equal(41, saver.GetComponentsInChildren<BuildUnit>().Length);
+
+            var raft = ChooseAFoundationBesideTheRaft(player);
+            UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>().Add("plank", 4);
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(4);
+            var position = raft.Find("Deck").GetComponentInChildren<BuildUnit>().transform.position;
+
+            // The player closes the game and starts it again.
+            Application.Quit();
+            EngineLoop.Frame();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            var units = UnityEngine.Object.FindObjectOfType<BuildSaver>().GetComponentsInChildren<BuildUnit>();
+            Assert.Equal(42, units.Length);
+            var loaded = Assert.Single(units, u => u.transform.position == position);
+            Assert.Equal(1, loaded.GetLevel());
+            Assert.Equal("FoundWoodNew", loaded.GetPath());
         }
 }
 }

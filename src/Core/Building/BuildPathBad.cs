@@ -1,14 +1,13 @@
 namespace Core.Building
 {
+    // The build prefabs under Builds/, by the numbers the saved build units hold.
     public enum BuildPathBad : byte
     {
         None,
-        Found,
-        Wall,
-        HalfWall,
-        Window,
-        Door,
-        Column,
-        Stair
+        FoundWoodNew = 2,
+        HalfWallWoodNew,
+        DoorWoodNew,
+        WallWoodNew,
+        WindowWoodNew
     }
 }
