@@ -325,9 +325,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASavedSlotShowsInTheMenuWithItsTimeAndLoadsThroughTheLoadingScene()
+        public void OnlyASavedSlotShowsInTheMenuWithItsTimeAndItLoadsThroughTheLoadingScene()
         {
+            // An empty slot does not show in the menu.
             SaveController.DeleteSave(1);
+            EngineLoop.Reset();
+            EngineLoop.Frame();
+            Assert.False(Object.Instantiate(Resources.Load<GameObject>("MainMenu/SaveSlot1")).activeSelf);
+
             StartGameScene(true);
             Assert.Equal(1, SaveController.GlobalSaveId);
             ShipItemTable();
