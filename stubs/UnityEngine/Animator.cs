@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Animator. There is no animator controller: parameters are kept
-// in dictionaries (by name hash, so the string and int forms agree), and the state named by the last Play,
-// CrossFade or trigger is the current one.
+// in dictionaries (by name hash, so the string and int forms agree), and the state named by the last Play
+// or trigger is the current one.
 using System;
 using System.Collections.Generic;
 
@@ -73,11 +73,6 @@ namespace UnityEngine
         public void Play(string stateName)
         {
             _stateHash = StringToHash(stateName);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration)
-        {
-            Play(stateName);
         }
 
         public void SetInteger(string name, int value)

@@ -11,7 +11,7 @@ namespace GALMEZA.StoreSale
 {
     public class StoreSaleController : SingletonMonoBehaviour<StoreSaleController>
     {
-        private const string URL = "http://203.0.113.12/actionConfig";
+        private static string URL { get { return ContentManager.SERVER_IP + "/actionConfig"; } }
         private const string SALE_CFG = "SALE_CFG";
   
         private string _textConfig;
