@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
@@ -45,12 +46,35 @@ namespace Host
         // Loads the first scene of the build.
         public static void Start()
         {
+            Start(SceneNames.LoadingScene);
+        }
+
+        // Loads the given first scene: the older version's build starts at its menu, "MainMenu".
+        public static void Start(string firstScene)
+        {
             SceneManager.activeSceneChanged += CreateRoots;
-            SceneManager.LoadScene(SceneNames.LoadingScene);
+            SceneManager.sceneLoaded -= CreateAdditiveRoots;
+            SceneManager.sceneLoaded += CreateAdditiveRoots;
+            SceneManager.LoadScene(firstScene);
+        }
+
+        // A scene of the older version loaded beside the active one: its roots wake in the active scene, as in Unity, and belong to it.
+        public static void CreateAdditiveRoots(Scene loaded, LoadSceneMode mode)
+        {
+            List<GameObject> roots = mode == LoadSceneMode.Additive ? CreateOlderRoots(loaded.name) : null;
+            foreach (GameObject root in roots ?? new List<GameObject>())
+            {
+                SceneManager.MoveGameObjectToScene(root, loaded);
+            }
         }
 
         public static void CreateRoots(Scene previous, Scene loaded)
         {
+            // A scene that holds its roots already was loaded beside another and is made the active one.
+            if (loaded.rootCount > 0 || CreateOlderRoots(loaded.name) != null)
+            {
+                return;
+            }
             if (loaded.name == SceneNames.LoadingScene)
             {
                 Placeholders.Create(typeof(SimpleUI.SimpleUI));
@@ -92,6 +116,43 @@ namespace Host
                     GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialManager"));
                 }
             }
+        }
+
+        // The older version's scenes: the menu (the two promos, the privacy policy, the ads, the save slot and the cross-promotion's banner), the loading scene, the game scene,
+        // the older promo's banner, the helper's hints and the new game comics; null for another scene.
+        private static List<GameObject> CreateOlderRoots(string sceneName)
+        {
+            switch (sceneName)
+            {
+                case "MainMenu":
+                    return new List<GameObject>
+                    {
+                        Placeholders.Create(typeof(GALMEZA.Banners.BannerController)), Placeholders.Create(typeof(GALMEZA.CrossPromo.BannerController)),
+                        Placeholders.Create(typeof(Core.PrivacyPolicy.PrivacyPolicyController)), Placeholders.Create(typeof(Advertise.AdvertiseService)),
+                        Placeholders.Create(typeof(LevelLoader)), Load("MainMenu/SaveSlot1"), Load("MainMenu/PromoBanner")
+                    };
+                case "loadingScene":
+                    return new List<GameObject> { Load("loadingScene/Loader") };
+                case "GameScene":
+                    return new List<GameObject>
+                    {
+                        Load("GameScene/Unloader"), Placeholders.Create(typeof(SaveController)), Placeholders.Create(typeof(MatrixManager)),
+                        Load("GameScene/Player"), Load("GameScene/GameCanvas")
+                    };
+                case "Banner":
+                    return new List<GameObject> { Load("Banner/BannerListener") };
+                case "Message Helper":
+                    return new List<GameObject> { Load("UI/Helper/MessageHelper") };
+                case "Comics":
+                    return new List<GameObject> { Placeholders.Create(typeof(GameUI.Comics.ComicsUIView)), Placeholders.Create(typeof(Comics.ComicsController)) };
+                default:
+                    return null;
+            }
+        }
+
+        private static GameObject Load(string path)
+        {
+            return GameObject.Instantiate(Resources.Load<GameObject>(path));
         }
 
         private static GameObject CreateTagged(Type componentType, string tag)

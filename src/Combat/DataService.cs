@@ -3,15 +3,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameItems;
+using Newtonsoft.Json;
 using SQLite4Unity3d;
 using UnityEngine;
 
 /// <summary>
 /// A local SQLite database of the older game in persistentDataPath (a copy of the one shipped in the streaming
 /// assets when there is one): the player's inventory, the chests and their contents, and the item tables.
+/// The item table the game ships as text (Resources "Databases/name") fills the database when it is made.
 /// </summary>
 public class DataService
 {
+    private const string SHIPPED_ITEMS = "Databases/";
+
     private const string INVENTORY_TABLE = "InventoryDB_Record";
     private const string CHEST_TABLE = "ChestDB_Record";
     private const string CHEST_INFO_TABLE = "ChestInfo_Record";
@@ -39,6 +43,11 @@ public class DataService
             _connection.CreateTable<CraftRecord>();
             _connection.CreateTable<ItemDataDB>();
             _connection.CreateTable<BeastRecord>();
+            var items = Resources.Load<TextAsset>(SHIPPED_ITEMS + databaseName);
+            if (items != null)
+            {
+                _connection.InsertAll(JsonConvert.DeserializeObject<List<ItemDataDB>>(items.text));
+            }
         }
     }
 

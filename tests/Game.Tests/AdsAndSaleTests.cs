@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Advertise;
-using Core.PrivacyPolicy;
-using GALMEZA.StoreSale.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,38 +8,38 @@ using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
+    // The older game scene's rewarded ad button and timed sale button.
     [Collection("Engine")]
     public class AdsAndSaleTests : IDisposable
     {
-        public AdsAndSaleTests()
-        {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-        }
-
         public void Dispose()
         {
             PlayerPrefs.DeleteKey("PrivacyPolicy.AgreedVersion");
             PlayerPrefs.DeleteKey("SALE_CFG");
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
+            StopHost();
+            SaveController.DeleteSave();
         }
 
         [Fact]
-        public void ARewardedAdThatIsNotReadyGivesNoReward()
+        public void TheShopsFreeCoinsButtonCannotBeTappedWhileNoAdIsReadyAndGivesNoReward()
         {
             // The player agreed to the privacy policy in force on an earlier start.
             PlayerPrefs.SetInt("PrivacyPolicy.AgreedVersion", 1);
-            var privacy = new GameObject("PrivacyPolicy").AddComponent<PrivacyPolicyController>();
-            var ads = AdvertiseService.Instance;
-            var button = Placeholders.Create<AdButton>();
+            var canvas = OlderGameFlowTests.StartGameScene(true);
             var rewards = new List<RewardType>();
-            ads.OnRewardRecieved += rewards.Add;
+            AdvertiseService.Instance.OnRewardRecieved += rewards.Add;
             var gold = Wallet.Instance.Gold;
-            RunFrames(3);
 
-            Assert.True(privacy.IsAgreementConfirmed);
-            button.ShowRewarded((int)RewardType.ADD_GOLD);
+            // The shop's coins tab.
+            InterfaceController.Instance.SetActivePanel(InterfaceController.Instance.PlayerCanvas);
+            InterfaceController.Instance.SetActiveTab(InterfaceController.Instance.PlayerTabs[3]);
+            canvas.transform.Find("Player/Shop").GetComponent<GameUI.Shop.GameShopUIController>().SetTab(GameUI.Shop.GameShopUIController.ShopTabType.Coins);
+            RunFrames(3);
+            var freeCoins = canvas.transform.Find("Player/Shop/Coins/FreeCoins");
+            Assert.True(freeCoins.gameObject.activeInHierarchy);
+            Assert.False(freeCoins.GetComponent<Button>().interactable);
+
+            freeCoins.GetComponent<AdButton>().ShowRewarded((int)RewardType.ADD_GOLD);
             RunFrames(3);
 
             Assert.Empty(rewards);
@@ -54,30 +52,26 @@ namespace Game.Tests
             Func<DateTime, string> date = d => d.Day + "." + d.Month + "." + d.Year;
             PlayerPrefs.SetString("SALE_CFG", "{\"ActionSurvival\": [{\"SKU\": \"coins1000.50\", \"Active\": \"1\", \"StartDate\": \""
                 + date(start) + "\", \"EndDate\": \"" + date(end) + "\"}]}");
-            MySingleton.isNewGame = false;
+        }
+
+        // A saved game's scene (a new game shows no sale button): its timed sale button.
+        private static Transform StartSavedGameWithSale(DateTime start, DateTime end)
+        {
+            CacheSaleConfig(start, end);
+            var canvas = OlderGameFlowTests.StartGameScene(false, 1);
+            RunFrames(3);
+            return canvas.transform.Find("Game/TimedSale");
         }
 
         [Fact]
-        public void TheTimedSaleButtonShowsTheRunningSalesDiscountAndTheTimeLeft()
+        public void TheTimedSaleButtonShowsTheRunningSalesDiscountAndTimeLeftAndHidesOnceTheSaleHasEnded()
         {
-            CacheSaleConfig(DateTime.Now.AddDays(-1), DateTime.Now.AddDays(3));
-
-            var button = Placeholders.Create<TimedSaleButton>();
-            RunFrames(3);
-
+            var button = StartSavedGameWithSale(DateTime.Now.AddDays(-1), DateTime.Now.AddDays(3));
             Assert.True(button.gameObject.activeSelf);
-            Assert.Equal("-50%", GetField<Text>(button, "_discountLabel").text);
-            Assert.Matches(@"^2d:\d+h:\d+m$", GetField<Text>(button, "_timerLabel").text);
-        }
+            Assert.Equal("-50%", button.Find("Discount").GetComponent<Text>().text);
+            Assert.Matches(@"^2d:\d+h:\d+m$", button.Find("Timer").GetComponent<Text>().text);
 
-        [Fact]
-        public void TheTimedSaleButtonHidesWhenTheSaleHasEnded()
-        {
-            CacheSaleConfig(DateTime.Now.AddDays(-5), DateTime.Now.AddDays(-1));
-
-            var button = Placeholders.Create<TimedSaleButton>();
-            RunFrames(3);
-
+            button = StartSavedGameWithSale(DateTime.Now.AddDays(-5), DateTime.Now.AddDays(-1));
             Assert.False(button.gameObject.activeSelf);
         }
     }

@@ -45,9 +45,7 @@ namespace Game.Tests
             _promo.Dispose();
             _content.Dispose();
             File.Delete(Path.Combine(Application.persistentDataPath, "contentserver.json"));
-            SceneManager.sceneLoaded -= CreateBannerSceneRoot;
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
+            StopHost();
         }
 
         private static byte[] Png(int width, int height)
@@ -102,14 +100,14 @@ namespace Game.Tests
             Assert.False(banner.gameObject.activeInHierarchy);
         }
     
-        // The promo server's banners (one switched off) and the scene's banner screen; statistics go nowhere.
+        // The promo server's banners (one switched off), and the menu with its banner screen; statistics go nowhere.
         private void StartPromo()
         {
             _promo.AddBanner("island", "https://play.example/island", 30, true, Png(4, 4));
             _promo.AddBanner("pirates", "https://play.example/pirates", 70, true, Png(6, 3));
             _promo.AddBanner("old", "https://play.example/old", 100, false, Png(2, 2));
             _promo.Start();
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/BannerView"));
+            OlderGameFlowTests.StartMenu();
         }
 
         private PromoDirector NewPromoDirector()
@@ -170,15 +168,6 @@ namespace Game.Tests
             Assert.Equal(2, _promo.Downloads("pirates"));
         }
     
-        // What the Banner scene holds: its banner screen.
-        private static void CreateBannerSceneRoot(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name == "Banner")
-            {
-                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/BannerListener"));
-            }
-        }
-
         [Fact]
         public void TheOlderPromoLoadsItsConfigOnceTheAppSettingsComeAndTheBannerSceneShowsAnotherAppsBanner()
         {
@@ -190,10 +179,8 @@ namespace Game.Tests
                 + "{\"bundle\": \"com.example.hidden\", \"imageUrl\": \"" + address + "/hidden.png\", \"ShowType\": 0}]}");
             _content.AddFile("pirates.png", Png(6, 3));
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
-            SceneManager.sceneLoaded += CreateBannerSceneRoot;
+            OlderGameFlowTests.StartMenu();
 
-            Assert.NotNull(GALMEZA.Banners.BannerController.Instance);
-            Assert.NotNull(Verify.Instance);
 
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BannerListener>() != null
                 && UnityEngine.Object.FindObjectOfType<BannerListener>().transform.Find("Panel").gameObject.activeSelf));

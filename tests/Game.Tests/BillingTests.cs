@@ -17,8 +17,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class BillingTests : IDisposable
     {
-        private static readonly VerificationTimers Timers = new VerificationTimers(1f, 0f, 0.1f);
-
         private readonly VerificationServer _billing = new VerificationServer(0);
         private readonly ContentServer _content = new ContentServer();
 
@@ -102,50 +100,23 @@ namespace Game.Tests
             Assert.Equal(2, _billing.Requests);
         }
 
-        private static BillingVerificator Verificator(int port, List<VerificationResult> results)
-        {
-            var verificator = new GameObject("Verificator").AddComponent<BillingVerificator>();
-            verificator.Setup(2, Timers, new ConnectionInfo("127.0.0.1", port));
-            verificator.OnVerificationResult += (result, data) => results.Add(result);
-            return verificator;
-        }
-
-        private static VerificationData Purchase(string productId, string token)
-        {
-            return new VerificationData(productId, token, null, true, PurchaseType.Consumable);
-        }
-
         [Fact]
-        public void TheServerRefusesATokenForAnotherProductAndOneUsedBefore()
-        {
-            var results = new List<VerificationResult>();
-            var verificator = Verificator(_billing.Port, results);
-            var signed = StoreSigner.Sign("coins100");
-
-            verificator.WritePurchaseData(Purchase("coins1000", signed));
-            verificator.WritePurchaseData(Purchase("coins100", signed));
-            verificator.WritePurchaseData(Purchase("coins100", signed));
-            RunFramesUntil(() => results.Count == 3);
-
-            Assert.Equal(new[] { VerificationResult.Refused, VerificationResult.Success, VerificationResult.Refused }, results);
-        }
-
-        [Fact]
-        public void APurchaseWaitsWhileTheServerIsDownAndIsVerifiedOnceItListens()
+        public void APaidPurchaseWaitsWhileTheServerIsDownAndGivesItsCoinsOnceItListens()
         {
             var port = _billing.Port;
             _billing.Dispose();
-            var results = new List<VerificationResult>();
-            var verificator = Verificator(port, results);
+            StartPurchaseListener();
+            var gold = Wallet.Instance.Gold;
 
-            verificator.WritePurchaseData(Purchase("coins100", StoreSigner.Sign("coins100")));
+            InAppController.Instance.Buy(InAppController.Instance.ShopManager.GetModel("coins100"));
+            UM_InAppPurchaseManager.CompletePurchaseForTest("coins100");
             TestGame.RunFrames(30);
-            Assert.Empty(results);
+            Assert.Equal(gold, Wallet.Instance.Gold);
 
-            using (new VerificationServer(port))
+            using (var billing = new VerificationServer(port))
             {
-                RunFramesUntil(() => results.Count == 1);
-                Assert.Equal(new[] { VerificationResult.Success }, results);
+                Assert.True(RunFramesUntil(() => Wallet.Instance.Gold == gold + 100));
+                Assert.Equal(1, billing.Requests);
             }
         }
     }

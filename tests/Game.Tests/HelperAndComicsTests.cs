@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Comics;
 using GameItems;
 using GameUI.Comics;
 using GameUI.Helper;
@@ -17,55 +16,28 @@ namespace Game.Tests
     [Collection("Engine")]
     public class HelperAndComicsTests : IDisposable
     {
-        public HelperAndComicsTests()
-        {
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-            InventoryDB.DisposeInventoryDb();
-            SceneManager.sceneLoaded += CreateHelperSceneRoot;
-        }
-
         public void Dispose()
         {
-            SceneManager.sceneLoaded -= CreateHelperSceneRoot;
-            EngineLoop.Reset();
-            SingletonMonoBehaviours.DestroyAll();
-        }
-
-        // What Unity finds in the helper's scene when it loads: its canvas.
-        private static void CreateHelperSceneRoot(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name == "Message Helper")
-            {
-                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Helper/MessageHelper"));
-            }
+            StopHost();
+            SaveController.DeleteSave();
         }
 
         [Fact]
         public void AHintShowsWhenThePlayerHasAnItemToEquipInTheOpenInventoryAndIsReportedDoneWhenClosed()
         {
-            // The item database the game ships: a fishing hook is a weapon.
-            var items = InventoryDB.itemsDB._connection;
-            items.CreateTable<ItemDataDB>();
-            items.DeleteAll<ItemDataDB>();
-            items.Insert(new ItemDataDB { id = (int)AllItems.FishingHook, name = "FishingHook", itemType = ItemTypes.Weapon, stackCount = 1 });
+            // A saved game's scene (its tutorial is behind), with the helper's scene beside it.
+            OlderGameFlowTests.StartGameScene(false, 1);
             var helper = HelperController.Instance;
+            for (int i = 0; i < 10 && helper.UIController == null; i++)
+            {
+                EngineLoop.Frame();
+            }
             var shown = new List<HelperMessageType>();
             var done = new List<HelperMessageType>();
             helper.OnCompleteCondition += shown.Add;
             helper.OnCompleteAction += done.Add;
 
-            // A saved game's scene (its tutorial is behind): the slot is loaded, the player carries a weapon and opens the inventory.
-            MySingleton.isNewGame = false;
-            SaveController.GlobalSaveId = 1;
-            SceneManager.LoadSceneAsync("GameScene");
-            for (int i = 0; i < 10 && helper.UIController == null; i++)
-            {
-                EngineLoop.Frame();
-            }
-            Placeholders.Create<SaveController>();
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GameScene/GameCanvas"));
-            EngineLoop.Frame();
+            // The player carries a fishing hook, a weapon in the item table the game ships, and opens the inventory.
             InventoryDB.inventoryDB.AddItem((int)AllItems.FishingHook, 1, true);
             RunFrames(2);
             Assert.Empty(shown);
@@ -86,28 +58,28 @@ namespace Game.Tests
             Assert.False(helper.IsShowing);
             Assert.True(helper.IsComplete(HelperMessageType.HasItemToEquip));
 
-            // The slot is saved; on the next start the hint stays done.
+            // The slot is saved; when it is loaded again the hint stays done.
             SaveController.instance.Save();
-            SingletonMonoBehaviours.DestroyAll();
-            Assert.False(HelperController.Instance.IsComplete(HelperMessageType.HasItemToEquip));
-            SaveController.instance.Load();
+            OlderGameFlowTests.StartGameScene(false, 1);
             Assert.True(HelperController.Instance.IsComplete(HelperMessageType.HasItemToEquip));
         }
 
         [Fact]
         public void TheNewGameComicsTurnsItsPagesAndThenStartsANewGame()
         {
-            var view = Placeholders.Create<ComicsUIView>();
-            var pages = new List<int>();
-            view.OnSlideChanged += pages.Add;
-
-            Placeholders.Create<ComicsController>();
+            OlderGameFlowTests.StartAt("Comics");
+            var view = UnityEngine.Object.FindObjectOfType<ComicsUIView>();
+            var pages = new List<int> { view.CurrentSlideID };
             for (int i = 0; i < 3000 && SceneManager.GetActiveScene().name != "loadingScene"; i++)
             {
                 EngineLoop.Frame();
+                if (view != null && view.CurrentSlideID != pages[pages.Count - 1])
+                {
+                    pages.Add(view.CurrentSlideID);
+                }
             }
 
-            Assert.Equal(new[] { 0, 1, 2 }, pages);
+            Assert.Equal(new[] { 0, 1, 2, 3 }, pages);
             Assert.Equal("loadingScene", SceneManager.GetActiveScene().name);
             Assert.Equal("GameScene", LevelLoader.LevelToLoad);
             Assert.True(MySingleton.isNewGame);

@@ -19,53 +19,51 @@ namespace Game.Tests
     [Collection("Engine")]
     public class OlderGameFlowTests : System.IDisposable
     {
-        // The slot each test played in goes, with its inventory, and so do the items and recipes it shipped.
+        // The slot each test played in goes, with its inventory, and so do the recipes the server sent.
         public void Dispose()
         {
-            EngineLoop.Reset();
+            StopHost();
             SaveController.DeleteSave();
-            InventoryDB.itemsDB._connection.DeleteAll<ItemDataDB>();
             InventoryDB.new_craftDB._connection.DeleteAll<CraftRecord>();
         }
 
-        // The game scene as it starts from the menu: a new game or the given save slot, with its canvas, player and building matrices.
+        // A scene of the older version started as the first scene: the game takes it through its loading scene, SceneLoader.
+        internal static void StartAt(string sceneName)
+        {
+            StopHost();
+            InventoryDB.DisposeInventoryDb();
+            Host.Program.Start(sceneName);
+            EngineLoop.Frame();
+            RunUntilScene(sceneName);
+        }
+
+        internal static void StartMenu()
+        {
+            StartAt("MainMenu");
+        }
+
+        // The game scene as the menu starts it, through the loading scene: a new game or the given save slot; returns its canvas.
         internal static GameObject StartGameScene(bool isNewGame, int saveId = 0)
         {
-            EngineLoop.Reset();
-            InventoryDB.DisposeInventoryDb();
-            MySingleton.isNewGame = isNewGame;
-            SaveController.GlobalSaveId = saveId;
-            return PutGameSceneRoots();
-        }
-
-        private static GameObject PutGameSceneRoots()
-        {
-            Placeholders.Create<SaveController>();
-            Placeholders.Create<MatrixManager>();
-            Object.Instantiate(Resources.Load<GameObject>("GameScene/Player"));
-            var canvas = Object.Instantiate(Resources.Load<GameObject>("GameScene/GameCanvas"));
+            StartMenu();
+            if (isNewGame)
+            {
+                LevelLoader.Instance.NewGame("GameScene");
+            }
+            else
+            {
+                SaveController.GlobalSaveId = saveId;
+                LevelLoader.Instance.LoadLevelUnstatic("GameScene");
+            }
+            RunUntilScene("GameScene");
             EngineLoop.Frame();
-            return canvas;
+            return InterfaceController.Instance.gameObject;
         }
 
-        // The item table of the item database the game ships.
+        // The item table the game ships (Databases/_ItemDataDB) is what the item database reads.
         internal static void ShipItemTable()
         {
-            var items = InventoryDB.itemsDB._connection;
-            items.CreateTable<ItemDataDB>();
-            items.DeleteAll<ItemDataDB>();
-            items.InsertAll(new[]
-            {
-                new ItemDataDB { id = (int)AllItems.Plant, name = "Plant", stackCount = 20 },
-                new ItemDataDB { id = (int)AllItems.Fish, name = "Fish", stackCount = 20, eatScores = 10 },
-                new ItemDataDB { id = (int)AllItems.WoodenChest, name = "WoodenChest", stackCount = 1, craftTime = 1 },
-                new ItemDataDB { id = (int)AllItems.CookedFish, name = "CookedFish", stackCount = 20, craftTime = 2 },
-                new ItemDataDB
-                {
-                    id = (int)AllItems.FishingRod, name = "FishingRod", stackCount = 1, itemType = ItemTypes.Weapon,
-                    attackType = WeaponType.FishingRod, equip = EquipReference.Weapon, hand = EquipHand.Right, durability = 50
-                }
-            });
+            Assert.Equal("FishingRod", InventoryDB.itemsDB.GetTable<ItemDataDB>().Single(i => i.id == (int)AllItems.FishingRod).name);
         }
 
         // The recipes the server sends: a wooden chest from three plants, a cooked fish from a fish.
@@ -94,7 +92,6 @@ namespace Game.Tests
             var canvas = StartGameScene(true);
             var saveId = SaveController.GlobalSaveId;
             Assert.True(saveId > 0);
-            ShipItemTable();
             InventoryDB.inventoryDB.AddItem((int)AllItems.Fish, 5, true);
             InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 3, true);
 
@@ -180,7 +177,6 @@ namespace Game.Tests
         {
             var canvas = StartGameScene(true);
             var player = PlayerAttack.instance.gameObject;
-            ShipItemTable();
             InventoryDB.inventoryDB.AddItem((int)AllItems.FishingRod, 1, true);
             GameEvents.EventManager.Instance.OnEquip((int)AllItems.FishingRod);
             Assert.Equal(WeaponType.FishingRod, PlayerAttack.instance.weaponType);
@@ -214,38 +210,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewGameTakesTheFirstFreeSlotWhichIsSavedLoadedAgainAndDeleted()
-        {
-            StartGameScene(true);
-            var saveId = SaveController.GlobalSaveId;
-            Assert.False(SaveController.IsSaveExist(saveId));
-            Assert.Equal(1, PlayerStats.CurrentLevel);
-            ShipItemTable();
-            ReceiveRecipes();
-            InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 2, true);
-            PlayerStats.CurrentLevel = 3;
-            SaveController.instance.Save();
-            Assert.True(SaveController.IsSaveExist(saveId));
-            Assert.False(string.IsNullOrEmpty(SaveController.GetKey<string>("SaveTime", saveId)));
-
-            StartGameScene(true);
-            Assert.Equal(saveId + 1, SaveController.GlobalSaveId);
-            Assert.Equal(1, PlayerStats.CurrentLevel);
-
-            StartGameScene(false, saveId);
-            Assert.Equal(3, PlayerStats.CurrentLevel);
-            Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
-            SaveController.DeleteSave();
-            Assert.False(SaveController.IsSaveExist(saveId));
-            StartGameScene(false, saveId);
-            Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
-        }
-
-        [Fact]
         public void ACraftTakesItsIngredientsTimesTheMultiplierAndGivesItsProductsAndWithoutThemTheDialogSays()
         {
             var canvas = StartGameScene(true);
-            ShipItemTable();
             ReceiveRecipes();
             InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 7, true);
             InterfaceController.Instance.SetActiveTab(InterfaceController.Instance.PlayerTabs[1]);
@@ -274,7 +241,6 @@ namespace Game.Tests
         public void AFishIsCookedAtAPlacedPotThePlayerStandsBy()
         {
             var canvas = StartGameScene(true);
-            ShipItemTable();
             ReceiveRecipes();
             InventoryDB.inventoryDB.AddItem((int)AllItems.Fish, 2, true);
             var pot = Object.Instantiate(Resources.Load<GameObject>("Items/CookingPot"));
@@ -306,12 +272,13 @@ namespace Game.Tests
             TapChild(panel, "Close");
             Assert.False(panel.gameObject.activeSelf);
 
-            // The shop is open on the player's screen at its default tab.
+            // The shop is open on the player's screen at its default tab, the resources.
             InterfaceController.Instance.SetActiveTab(InterfaceController.Instance.PlayerTabs[3]);
             EngineLoop.Frame();
             var shop = canvas.transform.Find("Player/Shop");
-            Assert.True(shop.Find("Resources").gameObject.activeSelf);
+            Assert.True(shop.Find("Resources").gameObject.activeInHierarchy);
             Assert.False(shop.Find("Coins").gameObject.activeSelf);
+            Assert.True(shop.Find("ResourcesToggle").GetComponent<Toggle>().isOn);
 
             ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.NotEnoughtMoney);
             Assert.Equal("Not enough money!", text.text);
@@ -322,46 +289,55 @@ namespace Game.Tests
             Assert.False(shop.Find("Resources").gameObject.activeSelf);
             Assert.True(shop.Find("Coins").gameObject.activeSelf);
             Assert.True(shop.Find("CoinsToggle").GetComponent<Toggle>().isOn);
+            Assert.True(shop.Find("Coins/FreeCoins").gameObject.activeInHierarchy);
+        }
+
+        private static LoadSlot MenuSlot()
+        {
+            return SceneManager.GetActiveScene().GetRootGameObjects().Select(r => r.GetComponent<LoadSlot>()).Single(s => s != null);
         }
 
         [Fact]
-        public void OnlyASavedSlotShowsInTheMenuWithItsTimeAndItLoadsThroughTheLoadingScene()
+        public void ANewGameTakesTheFirstFreeSlotWhichShowsInTheMenuWithItsTimeLoadsThroughTheLoadingSceneAndIsDeleted()
         {
             // An empty slot does not show in the menu.
             SaveController.DeleteSave(1);
-            EngineLoop.Reset();
-            EngineLoop.Frame();
-            Assert.False(Object.Instantiate(Resources.Load<GameObject>("MainMenu/SaveSlot1")).activeSelf);
+            StartMenu();
+            Assert.False(MenuSlot().gameObject.activeSelf);
 
             StartGameScene(true);
             Assert.Equal(1, SaveController.GlobalSaveId);
-            ShipItemTable();
+            Assert.False(SaveController.IsSaveExist(1));
+            Assert.Equal(1, PlayerStats.CurrentLevel);
             ReceiveRecipes();
-            PlayerStats.CurrentLevel = 2;
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 2, true);
+            PlayerStats.CurrentLevel = 3;
             SaveController.instance.Save();
+            Assert.True(SaveController.IsSaveExist(1));
 
-            // The menu, once the game has started.
-            EngineLoop.Reset();
-            EngineLoop.Frame();
-            var slot = Object.Instantiate(Resources.Load<GameObject>("MainMenu/SaveSlot1")).GetComponent<LoadSlot>();
+            // The next new game takes the next slot, and starts anew.
+            StartGameScene(true);
+            Assert.Equal(2, SaveController.GlobalSaveId);
+            Assert.Equal(1, PlayerStats.CurrentLevel);
+            SaveController.DeleteSave();
+
+            // The menu shows the saved slot with its time; it loads through the loading scene, which goes.
+            StartMenu();
+            var slot = MenuSlot();
             Assert.True(slot.gameObject.activeSelf);
             Assert.Equal(SaveController.GetKey<string>("SaveTime", 1), slot.transform.Find("Date").GetComponent<Text>().text);
             slot.Loading();
-            EngineLoop.Frame();
-            Assert.Equal("loadingScene", SceneManager.GetActiveScene().name);
-            Assert.Equal("GameScene", LevelLoader.LevelToLoad);
-            Object.Instantiate(Resources.Load<GameObject>("loadingScene/Loader"));
-            EngineLoop.Frame();
-            var gameScene = SceneManager.GetSceneByName("GameScene");
-            Assert.True(gameScene.isLoaded);
-
-            // The game scene's roots, as Unity puts them into it.
-            SceneManager.SetActiveScene(gameScene);
-            Object.Instantiate(Resources.Load<GameObject>("GameScene/Unloader"));
-            PutGameSceneRoots();
+            RunUntilScene("GameScene");
             Assert.False(SceneManager.GetSceneByName("loadingScene").isLoaded);
             Assert.Equal(1, SaveController.GlobalSaveId);
-            Assert.Equal(2, PlayerStats.CurrentLevel);
+            Assert.Equal(3, PlayerStats.CurrentLevel);
+            Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
+
+            // The slot is deleted with its inventory.
+            SaveController.DeleteSave();
+            Assert.False(SaveController.IsSaveExist(1));
+            StartGameScene(false, 1);
+            Assert.Equal(0, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
         }
     }
 }

@@ -19,5 +19,20 @@ namespace UnityEngine.SceneManagement
         {
             get { return _data != null && _data.IsLoaded; }
         }
+
+        public int rootCount
+        {
+            get { return _data != null ? _data.Roots.Count : 0; }
+        }
+
+        internal SceneData Data
+        {
+            get { return _data; }
+        }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            return _data != null ? _data.Roots.ConvertAll(root => root.gameObject).ToArray() : new GameObject[0];
+        }
     }
 }

@@ -128,6 +128,18 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
+        // A root object goes over into another loaded scene, and is unloaded with it.
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            if (!scene.isLoaded || !ReferenceEquals(go.transform.parent, null))
+            {
+                Debug.LogError("MoveGameObjectToScene needs a root object and a loaded scene");
+                return;
+            }
+            RemoveRoot(go);
+            AddRootTo(go, scene.Data);
+        }
+
         internal static int ActiveBuildIndex
         {
             get { return Active.BuildIndex; }
