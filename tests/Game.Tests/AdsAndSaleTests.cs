@@ -16,6 +16,7 @@ namespace Game.Tests
         {
             PlayerPrefs.DeleteKey("PrivacyPolicy.AgreedVersion");
             PlayerPrefs.DeleteKey("SALE_CFG");
+            PlayerPrefs.Save();
             StopHost();
             SaveController.DeleteSave();
         }
@@ -25,6 +26,7 @@ namespace Game.Tests
         {
             // The player agreed to the privacy policy in force on an earlier start.
             PlayerPrefs.SetInt("PrivacyPolicy.AgreedVersion", 1);
+            PlayerPrefs.Save();
             var canvas = OlderGameFlowTests.StartGameScene(true);
             var rewards = new List<RewardType>();
             AdvertiseService.Instance.OnRewardRecieved += rewards.Add;
@@ -33,8 +35,9 @@ namespace Game.Tests
             // The shop's coins tab.
             InterfaceController.Instance.SetActivePanel(InterfaceController.Instance.PlayerCanvas);
             InterfaceController.Instance.SetActiveTab(InterfaceController.Instance.PlayerTabs[3]);
+            EngineLoop.Frame();
             canvas.transform.Find("Player/Shop").GetComponent<GameUI.Shop.GameShopUIController>().SetTab(GameUI.Shop.GameShopUIController.ShopTabType.Coins);
-            RunFrames(3);
+            RunFrames(1);
             var freeCoins = canvas.transform.Find("Player/Shop/Coins/FreeCoins");
             Assert.True(freeCoins.gameObject.activeInHierarchy);
             Assert.False(freeCoins.GetComponent<Button>().interactable);
@@ -52,6 +55,7 @@ namespace Game.Tests
             Func<DateTime, string> date = d => d.Day + "." + d.Month + "." + d.Year;
             PlayerPrefs.SetString("SALE_CFG", "{\"ActionSurvival\": [{\"SKU\": \"coins1000.50\", \"Active\": \"1\", \"StartDate\": \""
                 + date(start) + "\", \"EndDate\": \"" + date(end) + "\"}]}");
+            PlayerPrefs.Save();
         }
 
         // A saved game's scene (a new game shows no sale button): its timed sale button.

@@ -181,7 +181,6 @@ namespace Game.Tests
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
             OlderGameFlowTests.StartMenu();
 
-
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BannerListener>() != null
                 && UnityEngine.Object.FindObjectOfType<BannerListener>().transform.Find("Panel").gameObject.activeSelf));
             Assert.True(Verify.Instance.JsonLoaded);

@@ -27,14 +27,16 @@ namespace Game.Tests
             InventoryDB.new_craftDB._connection.DeleteAll<CraftRecord>();
         }
 
-        // A scene of the older version started as the first scene: the game takes it through its loading scene, SceneLoader.
+        // The older version's build started at one of its scenes. Its player loop runs before the scene loads, so the current
+        // version's start, which takes a first scene through its own loading scene, SceneLoader, finds none to take.
         internal static void StartAt(string sceneName)
         {
             StopHost();
             InventoryDB.DisposeInventoryDb();
+            EngineLoop.Frame();
             Host.Program.Start(sceneName);
             EngineLoop.Frame();
-            RunUntilScene(sceneName);
+            Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
         }
 
         internal static void StartMenu()
