@@ -48,11 +48,11 @@ namespace Game.Tests
         }
 
         // The game's purchase listener, once the app's settings from the content server name the billing server.
-        private void StartPurchaseListener()
+        private void StartPurchaseListener(int billingPort)
         {
             var address = _content.Start();
             _content.AddFile("Verify/VerifyConfig", "{\"Timers\": {\"VerifyPaymentTime\": 1, \"FirstMinuteVerifyTime\": 0.1},"
-                + " \"PrimaryBillingServer\": {\"IPAdress\": \"127.0.0.1\", \"Port\": " + _billing.Port + "}}");
+                + " \"PrimaryBillingServer\": {\"IPAdress\": \"127.0.0.1\", \"Port\": " + billingPort + "}}");
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
             Assert.NotNull(InAppListener.Instance);
             Assert.True(RunFramesUntil(() => Verify.Instance.JsonLoaded));
@@ -71,7 +71,7 @@ namespace Game.Tests
         [Fact]
         public void APurchaseTheStoreAnswersUnpaidGivesNoCoinsAndIsNotSentForVerification()
         {
-            StartPurchaseListener();
+            StartPurchaseListener(_billing.Port);
             var gold = Wallet.Instance.Gold;
 
             InAppController.Instance.Buy(InAppController.Instance.ShopManager.GetModel("coins100"));
@@ -84,7 +84,7 @@ namespace Game.Tests
         [Fact]
         public void APaidPurchaseIsVerifiedByTheServerAndGivesItsCoinsWhileAForgedOneGivesNothing()
         {
-            StartPurchaseListener();
+            StartPurchaseListener(_billing.Port);
             var gold = Wallet.Instance.Gold;
             var coins = InAppController.Instance.ShopManager.GetModel("coins100");
 
@@ -105,7 +105,7 @@ namespace Game.Tests
         {
             var port = _billing.Port;
             _billing.Dispose();
-            StartPurchaseListener();
+            StartPurchaseListener(port);
             var gold = Wallet.Instance.Gold;
 
             InAppController.Instance.Buy(InAppController.Instance.ShopManager.GetModel("coins100"));
