@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.PlayerPrefs (kept in PlayerPrefs.json in Application.persistentDataPath).
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -39,6 +40,28 @@ namespace UnityEngine
             }
         }
 
+        private static T Get<T>(Func<Store, Dictionary<string, T>> table, string key, T defaultValue)
+        {
+            lock (_lock)
+            {
+                return table(Data).TryGetValue(key, out T value) ? value : defaultValue;
+            }
+        }
+
+        // A key holds one kind of value: setting it drops what it held of another kind.
+        private static void Set<T>(Func<Store, Dictionary<string, T>> table, string key, T value)
+        {
+            lock (_lock)
+            {
+                Store data = Data;
+                data.Ints.Remove(key);
+                data.Floats.Remove(key);
+                data.Strings.Remove(key);
+                table(data)[key] = value;
+                _dirty = true;
+            }
+        }
+
         public static bool HasKey(string key)
         {
             lock (_lock)
@@ -64,22 +87,12 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue)
         {
-            lock (_lock)
-            {
-                return Data.Ints.TryGetValue(key, out int value) ? value : defaultValue;
-            }
+            return Get(data => data.Ints, key, defaultValue);
         }
 
         public static void SetInt(string key, int value)
         {
-            lock (_lock)
-            {
-                Store data = Data;
-                data.Floats.Remove(key);
-                data.Strings.Remove(key);
-                data.Ints[key] = value;
-                _dirty = true;
-            }
+            Set(data => data.Ints, key, value);
         }
 
         public static float GetFloat(string key)
@@ -89,22 +102,12 @@ namespace UnityEngine
 
         public static float GetFloat(string key, float defaultValue)
         {
-            lock (_lock)
-            {
-                return Data.Floats.TryGetValue(key, out float value) ? value : defaultValue;
-            }
+            return Get(data => data.Floats, key, defaultValue);
         }
 
         public static void SetFloat(string key, float value)
         {
-            lock (_lock)
-            {
-                Store data = Data;
-                data.Ints.Remove(key);
-                data.Strings.Remove(key);
-                data.Floats[key] = value;
-                _dirty = true;
-            }
+            Set(data => data.Floats, key, value);
         }
 
         public static string GetString(string key)
@@ -114,22 +117,12 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue)
         {
-            lock (_lock)
-            {
-                return Data.Strings.TryGetValue(key, out string value) ? value : defaultValue;
-            }
+            return Get(data => data.Strings, key, defaultValue);
         }
 
         public static void SetString(string key, string value)
         {
-            lock (_lock)
-            {
-                Store data = Data;
-                data.Ints.Remove(key);
-                data.Floats.Remove(key);
-                data.Strings[key] = value;
-                _dirty = true;
-            }
+            Set(data => data.Strings, key, value);
         }
 
         public static void Save()
