@@ -55,6 +55,8 @@ namespace Game.Tests
                 BalanceManager.SourceBalance = null;
                 BalanceManager.ShopBalance = null;
                 MySingleton.isMultiplayer = false;
+                // the older game scene leaves no slot, items or recipes behind, as in its own tests
+                new OlderGameFlowTests().Dispose();
             }
             GooglePlayConnection.SetConnectedByTest(false);
             _network.RatingSever.Close();
