@@ -67,7 +67,7 @@ namespace Host
                 Placeholders.Create(typeof(RaftMover));
                 Placeholders.Create(typeof(EnergyManager));
                 GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/RandomIslandGenerator"));
-                Placeholders.Create(typeof(AreaManager));
+                GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/AreaManager"));
                 CreateTagged(typeof(Camera), "MainCamera");
                 Placeholders.Create(typeof(Core.GlobalMap.CameraMover));
             }

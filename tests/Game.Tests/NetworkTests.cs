@@ -6,8 +6,10 @@ using ConcreteSharedLogic.src;
 using GameServer;
 using Networking;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
+using ConcreteSharedLogic.Modules;
 using SharedLogic.SharedLogic.src.Core;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.TestGame;
 
@@ -35,6 +37,7 @@ namespace Game.Tests
             File.Delete(ConfigPath);
             File.Delete(UnitySharedLogic.SavePath);
             TokenManager.Token = string.Empty;
+            StopHost();
             if (_server != null)
             {
                 _server.Stop();
@@ -76,6 +79,11 @@ namespace Game.Tests
             return logic.SharedLogic.Get<StatisticModule>().GetStatisticCount(ActionType.Travel, "Island_1");
         }
 
+        private static void RunUntilScene(string sceneName)
+        {
+            RunUntil(() => SceneManager.GetActiveScene().name == sceneName);
+        }
+
         private static void RunUntil(Func<bool> done)
         {
             var clock = Stopwatch.StartNew();
@@ -112,17 +120,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_save_sent_to_the_server_comes_back_after_the_local_save_is_gone()
-        {
-            StartServer(NetworkManager.Version);
-            TravelAndSave(StartGame(), 3);
-
-            File.Delete(UnitySharedLogic.SavePath);
-            Assert.Equal(3, Travels(StartGame()));
-        }
-
-        [Fact]
-        public void A_delta_goes_onto_the_server_save_and_the_next_load_has_it()
+        public void A_save_and_then_a_delta_sent_to_the_server_come_back_after_the_local_save_is_gone()
         {
             StartServer(NetworkManager.Version);
             TravelAndSave(StartGame(), 1);
@@ -132,6 +130,25 @@ namespace Game.Tests
 
             File.Delete(UnitySharedLogic.SavePath);
             Assert.Equal(3, Travels(StartGame()));
+        }
+
+        [Fact]
+        public void The_game_started_as_the_host_starts_it_reaches_home_location_and_keeps_its_save_on_the_server()
+        {
+            StartServer(NetworkManager.Version);
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            var logic = UnitySharedLogic.Instance;
+            Assert.False(UnitySharedLogic.UseLocalState);
+            logic.SharedLogic.Get<ExperienceModule>().AddExp(120);
+            SaveToServer(logic);
+
+            StopHost();
+            File.Delete(UnitySharedLogic.SavePath);
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            Assert.False(UnitySharedLogic.UseLocalState);
+            Assert.Equal(120f, UnitySharedLogic.Instance.SharedLogic.Get<ExperienceModule>().GetXP());
         }
 
         [Fact]

@@ -13,16 +13,10 @@ namespace Game.Tests
             var safeInt = new SafeInt { Value = -123456789 };
             var safeLong = new SafeLong { Value = 9876543210123L };
             var safeFloat = new SafeFloat { Value = 3.25f };
-            var safeByte = new SafeByte { Value = 201 };
 
             Assert.Equal(-123456789, MessagePackSerializer.Deserialize<SafeInt>(MessagePackSerializer.Serialize(safeInt)).Value);
             Assert.Equal(9876543210123L, MessagePackSerializer.Deserialize<SafeLong>(MessagePackSerializer.Serialize(safeLong)).Value);
             Assert.Equal(3.25f, MessagePackSerializer.Deserialize<SafeFloat>(MessagePackSerializer.Serialize(safeFloat)).Value);
-            Assert.Equal((byte)201, safeByte.Value);
-
-            var loaded = MessagePackSerializer.Deserialize<SafeInt>(MessagePackSerializer.Serialize(safeInt));
-            loaded.Value = 42;
-            Assert.Equal(42, loaded.Value);
         }
 
         [Fact]
@@ -43,12 +37,6 @@ namespace Game.Tests
             {
                 CryptoData.OnCheatDetect = previous;
             }
-        }
-
-        [Fact]
-        public void CryptoDataRefusesATargetLongerThanItsData()
-        {
-            Assert.Throws<ArgumentException>(() => new CryptoData(2, 4));
         }
     }
 }

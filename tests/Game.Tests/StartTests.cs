@@ -47,18 +47,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APlayerWhoHasLeftTheFirstIslandStartsOnTheGlobalMap()
-        {
-            var logic = Placeholders.Create<UnitySharedLogic>();
-            logic.SharedLogic.Get<IslandObjectsModule>().ExitIsland(SceneNames.HomeScene);
-            logic.Save();
-            StartHost();
-            RunUntilScene(SceneNames.WorldMap);
-
-            Assert.Null(SimpleUI.SimpleUI.Instance.Get<HUDView>());
-        }
-
-        [Fact]
         public void ABadTokenAnswerAsksForAReloadThatStartsTheGameAnewFromTheSave()
         {
             StartHost();

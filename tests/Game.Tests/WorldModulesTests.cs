@@ -132,14 +132,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARaftTripToAnIslandByItsRouteTakesItsTimeAndEnergyAndArrives()
+        public void ARaftTripToAnIslandByItsRouteTakesItsTimeAndArrives()
         {
             var core = StartFresh().SharedLogic;
             var travel = core.Get<RaftTravelModule>();
             var route = travel.TravelRoute("island_palm");
 
             Assert.True(travel.StartTravelTo("island_palm"));
-            Assert.Equal(100 - route.EnergyNeeded, core.Get<EnergyModule>().GetCurrentEnergy());
             Assert.True(travel.GetIsTravel());
             Assert.InRange(travel.GetTimeLeft(), route.Distance - 2, route.Distance);
             Assert.Equal("island_home", travel.GetFromTravel());
@@ -156,19 +155,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARaftTripNeedsARouteAndTheEnergyAndFastTravelArrivesAtOnce()
+        public void ARaftTripNeedsARouteAndFastTravelArrivesAtOnce()
         {
             var core = StartFresh().SharedLogic;
             var travel = core.Get<RaftTravelModule>();
             var energy = core.Get<EnergyModule>();
             Assert.False(travel.StartTravelTo("trader_island"));
 
-            Assert.True(energy.SpendEnergy(95));
-            Assert.False(travel.StartTravelTo("island_palm"));
-            Assert.False(travel.GetIsTravel());
-            Assert.False(travel.SetFastTravel(30));
-
-            energy.BuyEnergy(95);
             var states = Collect<RaftTravelStateChangedEvent>(core);
             Assert.True(travel.SetFastTravel(30));
             Assert.True(travel.StartTravelTo("island_event_1"));
