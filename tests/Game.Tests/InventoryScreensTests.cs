@@ -44,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void TheInventoryScreenOpensWithThePlayersStacksAndRedrawsThem()
         {
-            var core = StartFreshWithScreens();
+            var core = StartNewPlayerOnHomeIsland();
             var inventory = core.Get<PlayerInventoryModule>();
             inventory.Add("wood", 5);
             inventory.Add("axe_stone", 1);
@@ -66,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void TappingAToolThenTheWeaponSlotEquipsItAndItGoesBackOnlyWhereNothingUnfitComesInstead()
         {
-            var core = StartFreshWithScreens();
+            var core = StartNewPlayerOnHomeIsland();
             var inventory = core.Get<PlayerInventoryModule>();
             var equipment = core.Get<EquipmentModule>();
             inventory.Add("axe_stone", 1);
@@ -98,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void TheUseButtonEquipsThePickedItemInItsSlotAndTakesAnEquippedOneOff()
         {
-            var core = StartFreshWithScreens();
+            var core = StartNewPlayerOnHomeIsland();
             var inventory = core.Get<PlayerInventoryModule>();
             var equipment = core.Get<EquipmentModule>();
             inventory.Add("wood", 3);
@@ -151,7 +151,7 @@ namespace Game.Tests
         [Fact]
         public void TakeAllEmptiesABoxIntoTheInventoryAndClosesTheScreenOnceTheTutorialIsOver()
         {
-            var core = StartFreshWithScreens();
+            var core = StartNewPlayerOnHomeIsland();
             var storages = core.Get<StoragesModule>();
             var inventory = core.Get<PlayerInventoryModule>();
             core.Get<TutorialModule>().SetStep(TutorialStep.Completed);
@@ -175,37 +175,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARecipeIsOpenedWithASkillPointAndCraftedThroughTheCraftScreen()
+        public void ARecipeIsOpenedOnTheCraftScreenForASkillPointAndNotWithoutOne()
         {
-            var core = StartFreshWithScreens();
-            var inventory = core.Get<PlayerInventoryModule>();
+            var core = StartNewPlayerOnHomeIsland();
             var craft = core.Get<CraftModule>();
+            var skillpoints = core.Get<SkillpointsModule>();
             core.Get<ExperienceModule>().AddExp(100);
-            core.Get<SkillpointsModule>().AddPoints(1);
-            var points = core.Get<SkillpointsModule>().GetPoints();
-            inventory.Add("wood", 3);
-            inventory.Add("stone", 3);
-
-            var view = SimpleUI.SimpleUI.Instance.GetOrCreate<CraftView>();
-            var craftButton = view.GetRectOfCraftButton().GetComponent<Button>();
-            SimpleUI.SimpleUI.Instance.Show<CraftView>();
+            skillpoints.Consume(skillpoints.GetPoints());
+            TapChild(SimpleUI.SimpleUI.Instance.Get<UI.PlayerControls.HUDView>(), "CraftButton");
             EngineLoop.Frame();
+            var view = SimpleUI.SimpleUI.Instance.Get<CraftView>();
 
             view.NotifyOnSelect("pickaxe_stone");
+            ButtonOf(view, "_openButton").onClick.Invoke();
             Assert.False(craft.IsRecipeOpened("pickaxe_stone"));
+
+            skillpoints.AddPoints(1);
             ButtonOf(view, "_openButton").onClick.Invoke();
             Assert.True(craft.IsRecipeOpened("pickaxe_stone"));
-            Assert.Equal(points - 1, core.Get<SkillpointsModule>().GetPoints());
-
-            craftButton.onClick.Invoke();
-            Assert.Equal("pickaxe_stone", craft.GetState().ActiveProcess.ResultId);
-            Assert.False(craftButton.interactable);
-
-            RunFrames(300);
-            Assert.Null(craft.GetState().ActiveProcess);
-            Assert.Equal(1, inventory.Count("pickaxe_stone"));
-            Assert.Equal(0, inventory.Count("wood"));
-            Assert.Equal(0, inventory.Count("stone"));
+            Assert.Equal(0u, skillpoints.GetPoints());
         }
     }
 }

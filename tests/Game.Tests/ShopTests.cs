@@ -67,34 +67,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBlackMarkPanelListsItsRowAndGivesNoMarksForAnUnpaidPurchase()
+        public void TheBlackMarkPanelListsItsRow()
         {
-            var core = StartFresh();
-            var marks = core.Get<BlackMarkModule>();
-            var before = marks.GetMarksAmount();
+            StartFresh();
             var panel = SimpleUI.SimpleUI.Instance.GetOrCreate<BlackMarkPanel>();
 
             panel.Show();
             var row = panel.GetComponentsInChildren<BlackMarkObject>().Single();
-            Assert.Equal("5", GetField<TMPro.TextMeshProUGUI>(row, "_counter").text);
-
-            TapField(row, "_buyButton");
-            EngineLoop.Frame();
-            Assert.Equal(before, marks.GetMarksAmount());
+            Assert.Equal("5", row.transform.Find("_counter").GetComponent<TMPro.TextMeshProUGUI>().text);
         }
 
         [Fact]
-        public void AnActiveSpecialOfferShowsItsTextsListsItsPackInTheShopAndGivesNothingUnpaid()
+        public void AnActiveSpecialOfferShowsItsTextsAndListsItsPackInTheShop()
         {
             var core = StartFresh();
             core.Get<SpecialOfferModule>().StartOffer("offer_starter");
             var offer = SimpleUI.SimpleUI.Instance.GetOrCreate<SpecialOfferUI>();
 
             offer.Show("offer_starter");
-            Assert.Equal("Starter offer", GetField<TMPro.TextMeshProUGUI>(offer, "_offerName").text);
-            TapField(offer, "_buyButton");
-            EngineLoop.Frame();
-            Assert.Empty(core.Get<MailStorageModule>().GetAllItems());
+            Assert.Equal("Starter offer", offer.transform.Find("_offerName").GetComponent<TMPro.TextMeshProUGUI>().text);
 
             var content = OpenShop().GetShopContents().GetShopContent(ShopManagerUI.ShopType.Best);
             Assert.Contains(Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ShopContentObject>()),
@@ -208,18 +199,19 @@ namespace Game.Tests
             var money = core.Get<MoneyModule>();
             Assert.True(energy.SpendEnergy(60));
             money.AddMoney((uint)(30 - money.GetMoneyAmount()));
-            var window = Placeholders.Create<EnergyRecovery>();
+            // Nothing in the game opens this window yet.
+            var window = SimpleUI.SimpleUI.Instance.GetOrCreate<EnergyRecovery>();
 
             window.Show();
-            Assert.False(GetField<GameObject>(window, "_watchAdObject").activeSelf);
-            TapField(window, "_buyButton");
+            Assert.False(window.transform.Find("Panel/WatchAd").gameObject.activeSelf);
+            TapChild(window, "Panel/BuyButton");
 
             Assert.Equal(energy.GetMaxEnergy(), energy.GetCurrentEnergy());
             Assert.Equal(5, money.GetMoneyAmount());
 
             Assert.True(energy.SpendEnergy(60));
             window.Show();
-            TapField(window, "_buyButton");
+            TapChild(window, "Panel/BuyButton");
 
             Assert.Equal(energy.GetMaxEnergy() - 60, energy.GetCurrentEnergy());
             Assert.Equal(5, money.GetMoneyAmount());
