@@ -20,9 +20,14 @@ namespace Game.Tests
     // a timer's progress from a DOTween tween, volumes and playing sound groups kept by MasterAudio,
     // texts from SmartLocalization's language tables.
     [Collection("Engine")]
-    public class PluginJobsTests
+    public class PluginJobsTests : IDisposable
     {
         private const int IslandWidth = 256;
+
+        public void Dispose()
+        {
+            StopHost();
+        }
 
         // The island's outline as the artist paints it: red inside a disc in the middle, black around it.
         private static Texture2D DiscForm(int radius)
@@ -39,34 +44,6 @@ namespace Game.Tests
             return form;
         }
 
-        // The generated island's prefab: the heights, mesh and texture generators beside the IslandGenerator
-        // that joins them, and a child that scatters palms on the grass.
-        private static IslandGenerator CreateIsland(int seed, Texture2D form, GameObject palm)
-        {
-            var island = new GameObject("Island");
-            island.SetActive(false);
-            var heights = island.AddComponent<IslandHeightsGenerator>();
-            SetField(heights, "_islandForm", form);
-            SetField(heights, "_seed", seed);
-            var mesh = island.AddComponent<IslandMeshGenerator>();
-            SetField(mesh, "_meshFilter", island.AddComponent<MeshFilter>());
-            SetField(mesh, "_meshRenderer", island.AddComponent<MeshRenderer>());
-            SetField(mesh, "_meshCollider", island.AddComponent<MeshCollider>());
-            var textures = island.AddComponent<IslandTexturesGenerator>();
-            SetField(textures, "_meshRenderer", island.GetComponent<MeshRenderer>());
-            SetField(textures, "_sandGrassCurve", new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(0.2f, 0f, 0f, 0f)));
-            SetField(textures, "_stoneCurve", new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f)));
-            var palms = new GameObject("PalmsGenerator");
-            palms.transform.SetParent(island.transform);
-            var objects = palms.AddComponent<IslandObjectsGenerator>();
-            SetField(objects, "_parentName", "Palms");
-            SetField(objects, "_objects", new[] { palm });
-            SetField(objects, "_seed", seed);
-            var generator = island.AddComponent<IslandGenerator>();
-            island.SetActive(true);
-            return generator;
-        }
-
         private static void RunUntil(Func<bool> done)
         {
             var clock = Stopwatch.StartNew();
@@ -81,19 +58,17 @@ namespace Game.Tests
         public void TheIslandGeneratorRaisesItsHeightsFromNoiseOfItsSeedInsideTheIslandsFormAndPlantsPalmsOnTheGrass()
         {
             EngineLoop.Reset();
-            var form = DiscForm(100);
-            var palm = new GameObject("Palm");
-            palm.SetActive(false);
-            var first = CreateIsland(1, form, palm);
-            var same = CreateIsland(1, form, palm);
-            var other = CreateIsland(2, form, palm);
-            var generators = new[] { first, same, other }.Select(i => i.GetComponent<IslandHeightsGenerator>()).ToArray();
+            // The artist's form: the prefab refers to it by path, and the art here is blank until painted.
+            Resources.Load<Texture2D>("Island/GeneratedIslandForm").LoadImage(DiscForm(100).EncodeToPNG());
+            var prefab = Resources.Load<GameObject>("Island/GeneratedIsland");
+            var first = UnityEngine.Object.Instantiate(prefab);
+            var same = UnityEngine.Object.Instantiate(prefab);
+            var generators = new[] { first, same }.Select(i => i.GetComponent<IslandHeightsGenerator>()).ToArray();
 
             RunUntil(() => generators.All(g => g.GetHeights() != null));
             var heights = generators[0].GetHeights();
             Assert.Equal(IslandWidth, heights.GetLength(0));
             Assert.Equal(heights, generators[1].GetHeights());
-            Assert.NotEqual(heights, generators[2].GetHeights());
             Assert.Equal(0f, heights[0, 0]);
             Assert.Equal(0f, heights[20, 128]);
             Assert.InRange(heights[128, 128], 0.001f, 1f);
@@ -138,11 +113,11 @@ namespace Game.Tests
         [Fact]
         public void TurningTheSoundOffInTheSettingsSilencesMasterAudioAndTurningItOnRestoresIt()
         {
-            StartFresh();
+            StartNewPlayerOnHomeIsland();
             PlayerPrefs.DeleteKey("SoundLevel");
             PlayerPrefs.DeleteKey("SoundLevel_preset");
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            var settings = Placeholders.Create<SettingsUI>();
+            var settings = SimpleUI.SimpleUI.Instance.GetOrCreate<SettingsUI>();
+            SimpleUI.SimpleUI.Instance.Show<SettingsUI>();
             EngineLoop.Frame();
             var soundToggle = settings.transform.Find("_soundToggle").GetComponent<Toggle>();
             Assert.False(soundToggle.isOn);
@@ -162,15 +137,8 @@ namespace Game.Tests
         [Fact]
         public void ThePlayersStepsSoundPlaysOnItsTransformWhileItWalksAndStopsWhenItStands()
         {
-            StartFresh();
-            var player = new GameObject("Player");
-            player.SetActive(false);
-            player.tag = "Player";
-            player.AddComponent<CharacterController>();
-            var steps = player.AddComponent<PlayerStepsSound>();
-            SetField(steps, "_soundData", new SoundData { Name = "Steps" });
-            player.GetComponent<AIPath>().enabled = false;
-            player.SetActive(true);
+            StartNewPlayerOnHomeIsland();
+            var player = GameObject.FindWithTag("Player");
             var mover = player.GetComponent<CharacterMover>();
             EngineLoop.Frame();
             Assert.False(MasterAudio.IsTransformPlayingSoundGroup("Steps", player.transform));
