@@ -46,6 +46,12 @@ namespace Game.Tests
             return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<T>()).First(c => c != null);
         }
 
+        // The row's title, as the player reads it.
+        private static string NameOf(ShopContentObject row)
+        {
+            return row.transform.Find("_contentObjName").GetComponent<TMPro.TextMeshProUGUI>().text;
+        }
+
         [Fact]
         public void TheHudsShopButtonOpensTheShopWithItsRowsOnEachTab()
         {
@@ -55,7 +61,7 @@ namespace Game.Tests
             var shop = SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
             var contents = shop.GetShopContents();
 
-            Assert.Equal("shop_lootbox_common", GetField<ShopResource>(RowOf<ShopContentObject>(shop, ShopManagerUI.ShopType.Best), "_currentResource").id);
+            Assert.Equal("Common lootbox", NameOf(RowOf<ShopContentObject>(shop, ShopManagerUI.ShopType.Best)));
             Assert.NotNull(RowOf<ResourceContentObject>(shop, ShopManagerUI.ShopType.Resource));
             Assert.NotNull(RowOf<GoldContentObject>(shop, ShopManagerUI.ShopType.Gold));
             Assert.NotNull(RowOf<BlackMarkContentObject>(shop, ShopManagerUI.ShopType.BlackMark));
@@ -89,7 +95,7 @@ namespace Game.Tests
 
             var content = OpenShop().GetShopContents().GetShopContent(ShopManagerUI.ShopType.Best);
             Assert.Contains(Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ShopContentObject>()),
-                row => row != null && GetField<ShopResource>(row, "_currentResource").id == "offer_starter");
+                row => row != null && NameOf(row) == "Starter offer");
         }
 
         [Fact]
@@ -107,7 +113,7 @@ namespace Game.Tests
             var coinsWindow = SimpleUI.SimpleUI.Instance.GetOrCreate<CoinsShopUI>();
             coinsWindow.Show((uint)before + 10);
             Assert.True(coinsWindow.gameObject.activeInHierarchy);
-            TapField(coinsWindow, "_buyButton");
+            TapChild(coinsWindow, "_buyButton");
             EngineLoop.Frame();
 
             Assert.Equal(new[] { coinsRow.InappID }, unpaid);
@@ -123,21 +129,21 @@ namespace Game.Tests
             var mail = core.Get<MailStorageModule>();
             var content = shop.GetShopContents().GetShopContent(ShopManagerUI.ShopType.Best);
             var row = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ShopContentObject>())
-                .First(r => r != null && GetField<ShopResource>(r, "_currentResource").id == "shop_lootbox_common");
+                .First(r => r != null && NameOf(r) == "Common lootbox");
             var unpaid = new List<string>();
             StoreManager.Instance.onPurchaseFailed += unpaid.Add;
 
-            TapField(row, "_buyButton");
-            TapField(shop.LootboxBuyWindowUI, "_buyButton");
-            var lootboxShop = GetField<LootboxShopUI>(shop.LootboxBuyWindowUI, "_lootboxShopUI");
-            var offer = GetField<Transform>(lootboxShop, "_lootboxContent").GetChild(0).GetComponent<LootBoxObject>();
-            TapField(offer, "_buyButton");
+            TapChild(row, "_buyButton");
+            TapChild(shop.LootboxBuyWindowUI, "_buyButton");
+            var lootboxShop = shop.GetComponentInChildren<LootboxShopUI>(true);
+            var offer = lootboxShop.transform.Find("_lootboxContent").GetChild(0).GetComponent<LootBoxObject>();
+            TapChild(offer, "_buyButton");
             EngineLoop.Frame();
 
             Assert.Equal(new[] { "lootbox_common" }, unpaid);
             Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
 
-            TapField(offer, "_buyButton");
+            TapChild(offer, "_buyButton");
             UnityPurchasing.CompletePurchaseForTest("lootbox_common", "GPA.1", SignedReceipt("lootbox_common"));
             EngineLoop.Frame();
 
@@ -157,20 +163,20 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             var row = RowOf<MailShopObject>(shop, ShopManagerUI.ShopType.Mail);
-            TapField(row, "_openButton");
+            TapChild(row, "_openButton");
             var window = shop.LootboxBuyWindowUI;
-            TapField(window, "_openButoon");
+            TapChild(window, "_openButoon");
 
             Assert.Equal(0, mail.GetItemCountByID("lootbox_common"));
             var rolled = mail.GetAllItems().Sum(m => m.Count.Value);
             Assert.True(rolled > 0);
 
             var firstRoll = mail.GetAllItems().Select(m => m.ItemId + m.Count.Value).ToList();
-            TapField(window, "_rerollButton");
+            TapChild(window, "_rerollButton");
             Assert.Equal(firstRoll, mail.GetAllItems().Select(m => m.ItemId + m.Count.Value));
 
             money.AddMoney(10);
-            TapField(window, "_rerollButton");
+            TapChild(window, "_rerollButton");
             Assert.Equal(9, money.GetMoneyAmount());
             Assert.True(mail.GetAllItems().Sum(m => m.Count.Value) > 0);
         }
@@ -181,10 +187,10 @@ namespace Game.Tests
             var core = StartFresh();
             var shop = OpenShop();
             var adChest = Definitions.Get<ShopResource>("shop_ad_chest");
-            var item = GetField<ShopResourceItem>(RowOf<ResourceContentObject>(shop, ShopManagerUI.ShopType.Resource), "_resItem1");
+            var item = RowOf<ResourceContentObject>(shop, ShopManagerUI.ShopType.Resource).transform.Find("_resItem1").GetComponent<ShopResourceItem>();
 
             Assert.False(AdsManager.Instance.RewardedVideoReady());
-            TapField(item, "_button");
+            TapChild(item, "_button");
             EngineLoop.Frame();
 
             Assert.Empty(core.Get<MailStorageModule>().GetAllItems());
