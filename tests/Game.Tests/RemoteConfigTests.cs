@@ -15,7 +15,7 @@ namespace Game.Tests
             var saved = Application.persistentDataPath + FirebaseRemoteConfigTest.SAVE_PATH;
             File.Delete(saved);
             EngineLoop.Reset();
-            var config = new GameObject("RemoteConfig").AddComponent<FirebaseRemoteConfigTest>();
+            var config = FirebaseRemoteConfigTest.Instance;
             RunFrames(2);
 
             Assert.True(FirebaseRemoteConfigTest.IsInited);
@@ -24,7 +24,7 @@ namespace Game.Tests
 
             XmlSerial.WriteXml(saved, new PairArray(new[] { new Pair("statistics_ip", "http://127.0.0.1:5080") }), false);
             EngineLoop.Reset();
-            config = new GameObject("RemoteConfig").AddComponent<FirebaseRemoteConfigTest>();
+            config = FirebaseRemoteConfigTest.Instance;
             RunFrames(2);
             File.Delete(saved);
 
