@@ -7,7 +7,6 @@ using GALMEZA.Banners;
 using GALMEZA.CrossPromo;
 using PelteTra.Unity.Api;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
@@ -24,6 +23,8 @@ namespace Game.Tests
         private readonly AdNetworkServer _adNetwork = new AdNetworkServer();
         private readonly PromoServer _promo = new PromoServer(ApplicationId);
         private readonly ContentServer _content = new ContentServer();
+        private bool? _promoShown;
+        private bool _promoClosed;
 
         public BannerAdsTests()
         {
@@ -45,6 +46,8 @@ namespace Game.Tests
             _promo.Dispose();
             _content.Dispose();
             File.Delete(Path.Combine(Application.persistentDataPath, "contentserver.json"));
+            GALMEZA.CrossPromo.BannerController.OnBannerShow -= OnPromoShown;
+            GALMEZA.CrossPromo.BannerController.OnBannerClosed -= OnPromoClosed;
             StopHost();
         }
 
@@ -100,14 +103,22 @@ namespace Game.Tests
             Assert.False(banner.gameObject.activeInHierarchy);
         }
     
-        // The promo server's banners (one switched off), and the menu with its banner screen; statistics go nowhere.
-        private void StartPromo()
+        // The promo server's banners (one switched off); statistics go nowhere.
+        private void StartPromoServer()
         {
             _promo.AddBanner("island", "https://play.example/island", 30, true, Png(4, 4));
             _promo.AddBanner("pirates", "https://play.example/pirates", 70, true, Png(6, 3));
             _promo.AddBanner("old", "https://play.example/old", 100, false, Png(2, 2));
             _promo.Start();
-            OlderGameFlowTests.StartMenu();
+        }
+
+        // The content server with the app's settings, and the game finds it.
+        private string StartContentServer()
+        {
+            var address = _content.Start();
+            _content.AddFile("Verify/VerifyConfig", "{\"Timers\": {\"VerifyPaymentTime\": 30}, \"PrimaryBillingServer\": {\"IPAdress\": \"127.0.0.1\", \"Port\": 1}}");
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
+            return address;
         }
 
         private PromoDirector NewPromoDirector()
@@ -116,23 +127,41 @@ namespace Game.Tests
             return new PromoDirector(false, _promo.ConfigUrl, null, new JsonCollection { IPAdress = "127.0.0.1" }, banners);
         }
 
-        [Fact]
-        public void TheCrossPromoPicksABannerByWeightFromItsConfigAndShowsIt()
+        private void OnPromoShown(bool isShown)
         {
-            StartPromo();
-            var director = NewPromoDirector();
-            bool? shown = null;
-            var closed = false;
-            director.SubscribeOnShow(status => shown = status);
-            director.SubscribeOnClose(() => closed = true);
+            _promoShown = isShown;
+        }
 
-            director.LoadAndShow();
+        private void OnPromoClosed()
+        {
+            _promoClosed = true;
+        }
 
-            Assert.True(RunUntil(() => shown.HasValue));
-            Assert.True(shown.Value);
-            Assert.True(director.IsConfigLoaded && director.BannersLoaded);
+        [Fact]
+        public void TheMenusCrossPromoShowsABannerFromThePromoSettingsAndPicksBannersByWeight()
+        {
+            // The promo's settings on the content server name its config and its banners server.
+            StartPromoServer();
+            StartContentServer();
+            _content.AddFile("Promo/PromoSettings", "{\"ConfigUrl\": \"" + _promo.ConfigUrl + "\", \"StatisticServer\": {\"IPAdress\": \"127.0.0.1\"},"
+                + " \"BannersServer\": {\"IPAdress\": \"127.0.0.1\", \"Port\": " + _promo.Port + "}}");
+            GALMEZA.CrossPromo.BannerController.OnBannerShow += OnPromoShown;
+            GALMEZA.CrossPromo.BannerController.OnBannerClosed += OnPromoClosed;
+            OlderGameFlowTests.StartMenu();
+
+            Assert.True(RunUntil(() => _promoShown.HasValue));
+            Assert.True(_promoShown.Value);
             Assert.Equal(0, _promo.Downloads("old"));
             var image = UnityEngine.Object.FindObjectOfType<GALMEZA.CrossPromo.UI.BannerView>().transform.Find("Panel/Image");
+            Assert.True(image.gameObject.activeInHierarchy);
+            image.parent.Find("Close").GetComponent<Button>().onClick.Invoke();
+            Assert.True(_promoClosed);
+            Assert.False(image.gameObject.activeInHierarchy);
+
+            // Of many banners shown, the pirates' (weight 70) are about seven in ten.
+            var director = NewPromoDirector();
+            director.LoadPromo();
+            Assert.True(RunUntil(() => director.BannersLoaded));
             var pirates = 0;
             for (int i = 0; i < 400; i++)
             {
@@ -141,17 +170,13 @@ namespace Game.Tests
                 pirates += image.GetComponent<Image>().sprite.texture.width == 6 ? 1 : 0;
             }
             Assert.InRange(pirates, 240, 320);
-
-            image.parent.Find("Close").GetComponent<Button>().onClick.Invoke();
-            Assert.True(closed);
-            Assert.False(image.gameObject.activeInHierarchy);
         }
 
         [Fact]
         public void CachedPromoBannersAreKeptWhileTheConfigVersionStaysAndLoadedAgainOnANewOne()
         {
             PlayerPrefs.DeleteKey("BannerConfigurationVersion" + ApplicationId);
-            StartPromo();
+            StartPromoServer();
             var director = NewPromoDirector();
             director.LoadPromo();
             Assert.True(RunUntil(() => director.BannersLoaded));
@@ -171,14 +196,12 @@ namespace Game.Tests
         [Fact]
         public void TheOlderPromoLoadsItsConfigOnceTheAppSettingsComeAndTheBannerSceneShowsAnotherAppsBanner()
         {
-            var address = _content.Start();
-            _content.AddFile("Verify/VerifyConfig", "{\"Timers\": {\"VerifyPaymentTime\": 30}, \"PrimaryBillingServer\": {\"IPAdress\": \"127.0.0.1\", \"Port\": 1}}");
+            var address = StartContentServer();
             _content.AddFile("Banners/BannersConfig", "{\"bannersData\": ["
                 + "{\"bundle\": \"com.example.pirates\", \"imageUrl\": \"" + address + "/pirates.png\", \"ShowType\": 2},"
                 + "{\"bundle\": \"com.example.beta\", \"imageUrl\": \"" + address + "/beta.png\", \"ShowType\": 1},"
                 + "{\"bundle\": \"com.example.hidden\", \"imageUrl\": \"" + address + "/hidden.png\", \"ShowType\": 0}]}");
             _content.AddFile("pirates.png", Png(6, 3));
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "contentserver.json"), "{\"url\": \"" + address + "\"}");
             OlderGameFlowTests.StartMenu();
 
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BannerListener>() != null
