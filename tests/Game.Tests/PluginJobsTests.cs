@@ -153,36 +153,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChoosingAnotherLanguageInTheMenuShowsItsTextsOnTheLabels()
+        public void ChoosingAnotherLanguageInTheSettingsShowsItsTextsOnTheLabels()
         {
-            EngineLoop.Reset();
             PlayerPrefs.DeleteKey("Language");
-            var localization = Placeholders.Create<Localization>();
-            var title = new GameObject("Title").AddComponent<Text>();
-            title.text = "Time";
-            localization.allTexts = new[] { title };
-            var labelObject = new GameObject("TimeLabel");
-            labelObject.SetActive(false);
-            var label = labelObject.AddComponent<Text>();
-            var localized = labelObject.AddComponent<LocalizedText>();
-            SetField(localized, "_label", label);
-            SetField(localized, "_localizationCategory", "Game.");
-            SetField(localized, "_localizationKey", "Time");
-            labelObject.SetActive(true);
+            var canvas = OlderGameFlowTests.StartGameScene(true);
+            var settings = canvas.transform.Find("Settings").gameObject;
+            InterfaceController.Instance.SetActivePanel(settings);
             EngineLoop.Frame();
+            var label = settings.transform.Find("TimeLabel").GetComponent<Text>();
+            var title = settings.transform.Find("Title").GetComponent<Text>();
             Assert.Equal("en-GB", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
             Assert.Equal("Time", label.text);
 
-            var dropdown = new GameObject("Languages").AddComponent<Dropdown>();
-            dropdown.AddOptions(new[] { "en-GB", "ru" }.Select(code => new Dropdown.OptionData(code)).ToList());
+            var dropdown = settings.transform.Find("Languages").GetComponent<Dropdown>();
             dropdown.value = 1;
-            localization.SetLocale(dropdown);
+            canvas.GetComponent<Localization>().SetLocale(dropdown);
 
             Assert.Equal("ru", Localization.CurrentLocale);
             Assert.Equal("Время", label.text);
             Assert.Equal("Время", title.text);
             Assert.Equal("Недостаточно денег!", Localization.GetValueWithinCategory("Error.", "Not enough money!"));
             PlayerPrefs.DeleteKey("Language");
+            SaveController.DeleteSave();
         }
     }
 }
