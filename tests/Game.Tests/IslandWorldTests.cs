@@ -218,7 +218,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewPlayerGoesThroughTheTutorialFromLookingAroundToChoppingWithTheHudsControls()
+        public void ANewPlayerGoesThroughTheTutorialFromLookingAroundToItsEndWithTheHudsControls()
         {
             var player = StartOnHomeLocation();
             var tutorial = UnitySharedLogic.Instance.SharedLogic.Get<TutorialModule>();
@@ -270,6 +270,63 @@ namespace Game.Tests
             attack.OnPointerDown(new PointerEventData());
             RunUntil(() => tutorial.GetStep() == TutorialStep.OpenShop, 100);
             attack.OnPointerUp(new PointerEventData());
+
+            // The HUD's shop button, the mail's tab and its items taken, and the shop closed: on to the chest.
+            TapChild(Hud(), "ShopButton");
+            RunUntil(() => tutorial.GetStep() == TutorialStep.OpenMailItems, 5);
+            var shop = SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
+            var mail = UnitySharedLogic.Instance.SharedLogic.Get<MailStorageModule>();
+            mail.AddItem("plank", 6, "Tutorial");
+            shop.GetShopContents().GetToggle(ShopManagerUI.ShopType.Mail).isOn = true;
+            RunFrames(2);
+            Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
+            while (mail.GetAllItems().Count > 0)
+            {
+                ShopTests.RowOf<MailShopObject>(shop, ShopManagerUI.ShopType.Mail).GetButton.onClick.Invoke();
+                EngineLoop.Frame();
+            }
+            RunUntil(() => tutorial.GetStep() == TutorialStep.CloseShop, 5);
+            shop.BtnClose.onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.Build, 5);
+
+            // The chest's recipe, opened for skill points at the third level, crafted from the mail's planks.
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            core.Get<ExperienceModule>().AddExp(1000);
+            core.Get<SkillpointsModule>().AddPoints(2);
+            Assert.Equal(6, inventory.Count("plank"));
+            TapChild(Hud(), "CraftButton");
+            EngineLoop.Frame();
+            craft.NotifyOnSelect("chest_wood");
+            craft.GetComponentsInChildren<Button>(true).First(b => b.name == "_openButton").onClick.Invoke();
+            craft.GetRectOfCraftButton().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.CloseCraftAfterBox, 700);
+            craft.GetCloseButtonRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.BuildChest, 5);
+
+            // The chest placed on the raft with the build button.
+            Push(new Vector2(-80f, 0f), () => player.transform.position.x <= 0f, 40);
+            var raft = WalkOntoTheRaftAndLookDown(player);
+            UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Frame();
+            PlaceWithTheBuildButton(ChestEntry());
+            RunUntil(() => tutorial.GetStep() == TutorialStep.OpenPirateContainer, 5);
+            Assert.Equal(raft.Find("Deck").position, Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).transform.position);
+
+            // Back to the pirates' chest, opened with the attack button and emptied: the tutorial ends.
+            var pirateChest = UnityEngine.Object.FindObjectsOfType<BoxInteraction>().Single(b => b.name.StartsWith("PirateChest"));
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, 40f), () => head.eulerAngles.x <= 1f || head.eulerAngles.x > 180f);
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 0f)) < 5f);
+            Push(new Vector2(0f, 80f), () => AbstractInteraction.CurrentSelected == pirateChest, 200);
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => tutorial.GetStep() == TutorialStep.GetPirateLoot, 400);
+            attack.OnPointerUp(new PointerEventData());
+            Assert.Equal(pirateChest.Id, view.GetOtherInventoryIndex());
+            view.GetTakeAllBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.Completed, 5);
+            RunFrames(2);
+            Assert.True(UnityEngine.Object.FindObjectOfType<Tutorial.TutorialManager>() == null);
+            Assert.False(FirstPersonControl.IsLockMove);
         }
 
         [Fact]
@@ -280,29 +337,17 @@ namespace Game.Tests
             var inventory = core.Get<PlayerInventoryModule>();
 
             // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck.
-            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
-            Push(new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
-            TapChild(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>(), "_noButton");
-            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
-            Push(new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
-            var head = player.GetComponent<FirstPersonControl>().CameraParent;
-            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
+            var raft = WalkOntoTheRaftAndLookDown(player);
 
             // The building controls: with no chest held the chest is not offered; a held one is, and the build button places it.
             UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
             EngineLoop.Frame();
-            var chestEntry = UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true)
-                .Single(e => e.GetID() == "chest_wood");
+            var chestEntry = ChestEntry();
             Assert.False(chestEntry.gameObject.activeSelf);
             inventory.Add("chest_wood", 1);
             EngineLoop.Frame();
             Assert.True(chestEntry.gameObject.activeSelf);
-            chestEntry.GetToggle().isOn = true;
-            RunFrames(3);
-            var build = CustomButton.AllButtons1["Build"];
-            build.OnPointerDown(new PointerEventData());
-            build.OnPointerUp(new PointerEventData());
-            RunFrames(4);
+            PlaceWithTheBuildButton(chestEntry);
 
             Assert.Equal(0, inventory.Count("chest_wood"));
             var placed = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
@@ -319,6 +364,37 @@ namespace Game.Tests
             var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
             Assert.Equal(position, loaded.transform.position);
             Assert.NotNull(loaded.GetComponent<BoxInteraction>());
+        }
+
+        // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck; gives the raft.
+        private static Transform WalkOntoTheRaftAndLookDown(GameObject player)
+        {
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            Push(new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
+            TapChild(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>(), "_noButton");
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
+            Push(new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
+            return raft;
+        }
+
+        // The chest's entry in the open building controls.
+        private static SimpleUI.FurnUnitUI ChestEntry()
+        {
+            return UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true)
+                .Single(e => e.GetID() == "chest_wood");
+        }
+
+        // Chooses the entry in the building controls and taps the build button.
+        private static void PlaceWithTheBuildButton(SimpleUI.FurnUnitUI entry)
+        {
+            entry.GetToggle().isOn = true;
+            RunFrames(3);
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(4);
         }
 
         // The player turns to the raft, walks up to it, looks down at the free place beside its deck and chooses

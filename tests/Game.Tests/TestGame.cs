@@ -48,7 +48,6 @@ namespace Game.Tests
         public static void StartHost()
         {
             StopHost();
-            typeof(Core.SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Host.Program.Start();
         }
 
@@ -56,6 +55,11 @@ namespace Game.Tests
         public static void StopHost()
         {
             SceneManager.activeSceneChanged -= Host.Program.CreateRoots;
+            if (UnitySharedLogic.HasInstance)
+            {
+                // The game's own full reset: the next start chooses its first scene from the save again.
+                Core.SceneLoader.FullReload();
+            }
             EngineLoop.Reset();
             SingletonMonoBehaviours.DestroyAll();
             Notifications.Queue.Clear();
