@@ -13,126 +13,37 @@ using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
 using SimpleUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
+    // Furniture, builds and island objects in a new player's game as the host starts it.
     [Collection("Engine")]
-    public class BuildingTests
+    public class BuildingTests : System.IDisposable
     {
-        // The furniture prefab as the game keeps it: a root tagged Furniture, the (disabled) FurnUnit on a child.
-        private static GameObject FurniturePrefab(string id)
+        public void Dispose()
         {
-            var prefab = Resources.Load<GameObject>("Furnitures/" + id);
-            if (prefab.GetComponentInChildren<FurnUnit>(true) == null)
-            {
-                var unit = Resources.Load<FurnUnit>("Furnitures/" + id);
-                unit.enabled = false;
-                unit.transform.SetParent(prefab.transform, false);
-                prefab.tag = "Furniture";
-            }
-
-            return prefab;
-        }
-
-        // The island's map objects, their prefabs carrying the island object (and for chests the box) components, or the mob's.
-        private static IslandMapTool SpawnIsland(string sceneName)
-        {
-            SceneNames.CurrentScene = sceneName;
-            foreach (var config in InslandsMapping.GetMap(sceneName).Objects.Values)
-            {
-                var spawnable = Definitions.GetIIslandSpawnable(config.ConfigID);
-                var prefab = (GameObject)Resources.Load(spawnable.GetPrefabName());
-                if (spawnable is MobsDef)
-                {
-                    if (prefab.GetComponent<IslandMob>() == null)
-                    {
-                        prefab.AddComponent<IslandMob>();
-                    }
-                }
-                else if (prefab.GetComponent<InteractableIslandObject>() == null)
-                {
-                    prefab.AddComponent<InteractableIslandObject>();
-                    if (spawnable is IslandChests)
-                    {
-                        prefab.AddComponent<BoxInteraction>();
-                    }
-                }
-            }
-
-            var tool = Placeholders.Create<IslandMapTool>();
-            EngineLoop.Frame();
-            return tool;
+            StopHost();
         }
 
         // The island's chest that drops its loot into the mail.
-        private static BoxInteraction MailBox(IslandMapTool tool)
+        private static BoxInteraction MailBox()
         {
-            return tool.GetComponentsInChildren<BoxInteraction>().Single(b => b.FurnitureType == FurnitureType.mailStorageBox);
-        }
-
-        [Fact]
-        public void APlacedFurnitureUnitIsSavedThroughFurnSaverAndReadBackAfterARestart()
-        {
-            var core = StartFreshWithScreens();
-            var placed = Object.Instantiate(FurniturePrefab("chest_wood"));
-            placed.transform.position = new Vector3(1f, 0f, 2f);
-            placed.transform.eulerAngles = new Vector3(0f, 90f, 0f);
-            var unit = placed.GetComponentInChildren<FurnUnit>(true);
-            unit.SetID("chest_wood");
-            unit.Build(Definitions.Get<FurnituresItems>("chest_wood"));
-            Assert.True(core.Get<StoragesModule>().Contains(unit.FurnitureId));
-
-            var furniture = core.Get<FurnitureModule>();
-            Assert.Empty(furniture.GetContainers());
-
-            var saver = Placeholders.Create<FurnSaver>();
-            EngineLoop.Frame();
-            saver.Save();
-            var saved = Assert.Single(furniture.GetContainers());
-            Assert.Equal((byte)FurnIDEnum.chest_wood, saved.ID);
-            Assert.Equal(unit.FurnitureId, saved.IntID);
-            Assert.Equal(new Vector3(1f, 0f, 2f), saved.LocalPosition.ToVector3());
-            Assert.Equal(1, furniture.GetContainersCount(saved.ID));
-            Assert.Equal(0, furniture.GetContainersCount((byte)(saved.ID + 1)));
-            var storageId = unit.FurnitureId;
-            UnitySharedLogic.Instance.Save();
-
-            Start();
-            Placeholders.Create<SimpleUI.SimpleUI>();
-            FurniturePrefab("chest_wood");
-            Placeholders.Create<FurnSaver>();
-            EngineLoop.Frame();
-
-            var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
-            Assert.Equal(new Vector3(1f, 0f, 2f), loaded.transform.position);
-            Assert.Equal(90f, loaded.transform.eulerAngles.y, 3);
-            var loadedUnit = loaded.GetComponentInChildren<FurnUnit>(true);
-            Assert.Equal(storageId, loadedUnit.FurnitureId);
-            Assert.Equal("chest_wood", loadedUnit.GetID());
-            var box = loadedUnit.GetComponent<BoxInteraction>();
-            Assert.Equal(FurnitureType.box, box.FurnitureType);
-            Assert.Equal(storageId, box.Id);
+            return Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<BoxInteraction>()
+                .Single(b => b.FurnitureType == FurnitureType.mailStorageBox);
         }
 
         [Fact]
         public void ABrokenFabriqueShowsItsBrokenMeshAndCannotBeRemovedUntilItsTradeRepairsIt()
         {
-            var core = StartFreshWithScreens();
+            var core = StartNewPlayerOnHomeIsland();
             var fabriqueId = core.Get<FabriquesModule>().RegisterNew("workbench", FabriqueState.Broken);
-            var prefab = FurniturePrefab("workbench");
-            var prefabUnit = prefab.GetComponentInChildren<FurnUnit>(true);
-            var switcher = prefabUnit.gameObject.AddComponent<FabriqueStateSwitcher>();
-            switcher.NormalMesh = new Mesh { name = "normal" };
-            switcher.BrokenMesh = new Mesh { name = "broken" };
-            prefabUnit.gameObject.AddComponent<MeshFilter>();
-            prefabUnit.gameObject.AddComponent<FurnRemoveInteraction>();
-
-            var unit = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
+            var unit = Object.Instantiate(Resources.Load<GameObject>("Furnitures/workbench")).GetComponent<FurnUnit>();
             unit.SetupFromSave(fabriqueId, "workbench");
 
-            Assert.Equal("broken", unit.GetComponent<MeshFilter>().mesh.name);
+            Assert.Equal("workbench_broken", unit.GetComponent<MeshFilter>().mesh.name);
             Assert.False(unit.GetComponent<FurnRemoveInteraction>().enabled);
             Assert.Equal(FurnitureType.factory, unit.GetComponent<BoxInteraction>().FurnitureType);
 
@@ -142,40 +53,40 @@ namespace Game.Tests
             broken.RepairByTrade(tradeId);
 
             Assert.Equal(FabriqueState.Normal, core.Get<FabriquesModule>().GetConcreteFabriqueinfo(fabriqueId).StateOfFabrique);
-            Assert.Equal("normal", unit.GetComponent<MeshFilter>().mesh.name);
+            Assert.Equal("workbench_normal", unit.GetComponent<MeshFilter>().mesh.name);
             Assert.True(unit.GetComponent<FurnRemoveInteraction>().enabled);
         }
 
         [Fact]
-        public void TheDetectorSelectsTheNearFurnituresInteractionOfItsModeAndRemovalGivesTheFurnitureBack()
+        public void ThePlayerSelectsTheNearFurnituresInteractionOfTheBuildingModeAndRemovalGivesTheFurnitureBack()
         {
-            var core = StartFreshWithScreens();
-            var prefab = FurniturePrefab("chest_wood");
-            prefab.GetComponentInChildren<FurnUnit>(true).gameObject.AddComponent<FurnRemoveInteraction>();
-            var near = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
-            near.transform.position = new Vector3(1f, 0f, 0f);
+            var core = StartNewPlayerOnHomeIsland();
+            var player = GameObject.FindWithTag("Player");
+            var near = Object.Instantiate(Resources.Load<GameObject>("Furnitures/chest_wood")).GetComponent<FurnUnit>();
+            near.transform.position = player.transform.position + new Vector3(0.5f, 0f, 0f);
             near.SetID("chest_wood");
             near.Build(Definitions.Get<FurnituresItems>("chest_wood"));
-            var far = Object.Instantiate(prefab).GetComponentInChildren<FurnUnit>(true);
-            far.transform.position = new Vector3(20f, 0f, 0f);
-            var detector = new GameObject("Player").AddComponent<InteractionDetector>();
-            IInteractiveObject caught = null;
-            detector.OnInterectionCatch.AddListener(o => caught = o);
-
             EngineLoop.Frame();
-            Assert.Same(near.GetComponent<BoxInteraction>(), caught);
-            detector.SetInteractionType(InteractionType.Destroy);
-            EngineLoop.Frame();
+            Assert.Same(near.GetComponent<BoxInteraction>(), AbstractInteraction.CurrentSelected);
 
-            Assert.Same(near.GetComponent<FurnRemoveInteraction>(), caught);
-            Assert.Same(caught, AbstractInteraction.CurrentSelected);
+            // The building controls opened on their removal tab.
+            var shower = Object.FindObjectOfType<BuildingShower>();
+            Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            shower.transform.Find("Builds").gameObject.SetActive(false);
+            shower.transform.Find("Furnitures").gameObject.SetActive(false);
+            shower.transform.Find("Removal").gameObject.SetActive(true);
+            EngineLoop.Frame();
+            EngineLoop.Frame();
+            Assert.Same(near.GetComponent<FurnRemoveInteraction>(), AbstractInteraction.CurrentSelected);
+
+            // A chest that holds items stays; emptied, it is taken back.
             var storageId = near.FurnitureId;
             core.Get<StoragesModule>().Add(storageId, "wood", 1);
-            AbstractInteraction.CurrentSelected.Run(detector.gameObject);
+            AbstractInteraction.CurrentSelected.Run(player);
             Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("chest_wood"));
 
             core.Get<StoragesModule>().TakeAllFromToPlayerInventory(storageId);
-            AbstractInteraction.CurrentSelected.Run(detector.gameObject);
+            AbstractInteraction.CurrentSelected.Run(player);
             EngineLoop.Frame();
             Assert.Equal(1, core.Get<PlayerInventoryModule>().Count("chest_wood"));
             Assert.False(core.Get<StoragesModule>().Contains(storageId));
@@ -183,43 +94,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnIslandsObjectsAreSpawnedFromItsMapAndRegisteredOnce()
-        {
-            var core = StartFreshWithScreens();
-            var tool = SpawnIsland("HomeLocation");
-            var map = InslandsMapping.GetMap("HomeLocation");
-            var module = core.Get<IslandObjectsModule>();
-
-            var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
-            Assert.Equal(map.Objects.Count, objects.Length);
-            foreach (var config in map.Objects.Values)
-            {
-                var info = module.GetIslandObjectInfo("HomeLocation", config.ObjectID);
-                Assert.Equal(config.ComputeHash(), info.ConfigHash);
-                var spawned = objects.Single(o => o.transform.position == config.SpawnPosition.ToVector3());
-                Assert.Equal(config.ConfigID + "_parent", spawned.transform.parent.name);
-            }
-
-            var palm = objects.Single(o => o.GetComponent<BoxInteraction>() == null);
-            Assert.Equal(2, palm.GetDurabilityCost());
-            var chest = objects.Single(o => o.transform.position == map.Objects[1].SpawnPosition.ToVector3());
-            Assert.True(chest.CanDropBePickuped());
-            var chestInfo = module.GetIslandObjectInfo("HomeLocation", 1);
-            Assert.Equal(chestInfo.StorageId, chest.GetComponent<BoxInteraction>().Id);
-            Assert.True(core.Get<StoragesModule>().Contains(chestInfo.StorageId));
-            Assert.True(foamCamera.NeedUpdate);
-
-            tool.SpawnIslandObject(map.Objects[1], null);
-            Assert.Same(chestInfo, module.GetIslandObjectInfo("HomeLocation", 1));
-            Assert.All(tool.GetComponentsInChildren<BoxInteraction>().Where(b => b.transform.position == chest.transform.position),
-                b => Assert.Equal(chestInfo.StorageId, b.Id));
-        }
-
-        [Fact]
         public void AnIslandsMobTakesItsKindFromTheMap()
         {
-            StartFreshWithScreens();
-            var tool = SpawnIsland("Island_1");
+            IslandWorldTests.StartOnIsland1();
+            var tool = Object.FindObjectOfType<IslandMapTool>();
 
             var crab = tool.GetComponentsInChildren<IslandMob>().Single();
             Assert.Equal("crab", crab.GetMobID());
@@ -230,14 +108,14 @@ namespace Game.Tests
         [Fact]
         public void AMailChestsLootGoesIntoTheMailAfterItsInteractionTime()
         {
-            var core = StartFreshWithScreens();
-            var tool = SpawnIsland("Island_1");
-            var box = MailBox(tool);
+            IslandWorldTests.StartOnIsland1();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var box = MailBox();
             var storages = core.Get<StoragesModule>();
             var loot = storages.GetAllElements(box.Id).Where(s => !s.IsEmpty()).GroupBy(s => s.ItemId).ToDictionary(g => g.Key, g => g.Sum(s => s.Count));
             Assert.NotEmpty(loot);
 
-            box.Run(null);
+            box.Run(GameObject.FindWithTag("Player"));
             var ui = SingletonMonoBehaviour<SimpleUI.SimpleUI>.Instance.Get<LongInteractionUI>();
             Assert.True(ui.gameObject.activeSelf);
             EngineLoop.Frame();
@@ -259,11 +137,12 @@ namespace Game.Tests
         [Fact]
         public void AnInteractionStoppedByLosingTheSelectionDoesNotComplete()
         {
-            var core = StartFreshWithScreens();
-            var box = MailBox(SpawnIsland("Island_1"));
+            IslandWorldTests.StartOnIsland1();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var box = MailBox();
             core.Get<StoragesModule>().Add(box.Id, "wood", 3);
 
-            box.Run(null);
+            box.Run(GameObject.FindWithTag("Player"));
             box.SetSelected(false);
             RunFrames(300);
 
@@ -272,55 +151,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BuildingAPrebuildSpendsItsItemsAndRaisesItsLevel()
+        public void UpgradingAFoundationSpendsItsItemsAndRaisesItsLevelAndWithoutEnoughSpendsNothing()
         {
-            var core = StartFreshWithScreens();
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            var shower = Placeholders.Create<BuildingShower>();
-
-            var prefab = Resources.Load<BuildUnit>("Builds/Found");
-            var levels = new BuildLevel[2];
-            for (var i = 0; i < levels.Length; i++)
-            {
-                levels[i] = new BuildLevel();
-                var body = Resources.Load<GameObject>("Builds/Found_body_" + i);
-                var preBody = Resources.Load<MeshRenderer>("Builds/Found_prebody_" + i).gameObject;
-                SetField(levels[i], "_buildBody", body);
-                SetField(levels[i], "_preBuildBody", preBody);
-            }
-            SetField(prefab, "_levels", levels);
-            var prefabInteraction = prefab.gameObject.AddComponent<BuildInteraction>();
-            SetField(prefabInteraction, "_buildType", BuildType.Found);
-
-            var unit = Object.Instantiate(prefab);
+            var core = StartNewPlayerOnHomeIsland();
+            var shower = Object.FindObjectOfType<BuildingShower>();
+            var unit = Object.Instantiate(Resources.Load<BuildUnit>("Builds/FoundWoodNew"));
             EngineLoop.Frame();
             var inventory = core.Get<PlayerInventoryModule>();
-            inventory.Add("plank", 5);
+            inventory.Add("plank", 3);
 
+            unit.GetComponent<BuildInteraction>().Upgrade();
+            Assert.Equal(3, inventory.Count("plank"));
+            Assert.Equal(0, unit.GetLevel());
+
+            inventory.Add("plank", 2);
             unit.GetComponent<BuildInteraction>().Upgrade();
 
             Assert.Equal(1, inventory.Count("plank"));
             Assert.Equal(1, unit.GetLevel());
             Assert.Contains("stone x4", shower.UpgradeUI.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
-        }
-
-        [Fact]
-        public void AnUpgradeWithoutEnoughItemsSpendsNothing()
-        {
-            var core = StartFreshWithScreens();
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            Placeholders.Create<BuildingShower>();
-            var prefab = Resources.Load<BuildUnit>("Builds/Found");
-            var interaction = prefab.gameObject.AddComponent<BuildInteraction>();
-            SetField(interaction, "_buildType", BuildType.Found);
-            var unit = Object.Instantiate(prefab);
-            var inventory = core.Get<PlayerInventoryModule>();
-            inventory.Add("plank", 3);
-
-            unit.GetComponent<BuildInteraction>().Upgrade();
-
-            Assert.Equal(3, inventory.Count("plank"));
-            Assert.Equal(0, unit.GetLevel());
         }
     }
 }

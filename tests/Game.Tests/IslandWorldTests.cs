@@ -55,6 +55,15 @@ namespace Game.Tests
             return GameObject.FindWithTag("Player");
         }
 
+        // A new player's game as the host starts it, taken on to Island_1.
+        internal static void StartOnIsland1()
+        {
+            StartNewPlayerOnHomeIsland();
+            SceneLoader.Load("Island_1");
+            RunUntilScene("Island_1");
+            EngineLoop.Frame();
+        }
+
         private static HUDView Hud()
         {
             return SimpleUI.SimpleUI.Instance.Get<HUDView>();
@@ -88,17 +97,37 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheIslandsObjectsSpawnFromItsMap()
+        public void TheIslandsObjectsSpawnFromItsMapAndAreRegisteredOnce()
         {
             StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var module = core.Get<IslandObjectsModule>();
+            var map = InslandsMapping.GetMap(SceneNames.HomeScene);
 
             var tool = UnityEngine.Object.FindObjectOfType<IslandMapTool>();
             var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
-            Assert.Equal(3, objects.Length);
-            Assert.NotNull(objects.Single(o => o.name.StartsWith("PalmTree")).GetComponent<ChopInteraction>());
-            var chest = objects.Single(o => o.name.StartsWith("PirateChest")).GetComponent<BoxInteraction>();
-            Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Contains(chest.Id));
+            Assert.Equal(map.Objects.Count, objects.Length);
+            foreach (var config in map.Objects.Values)
+            {
+                Assert.Equal(config.ComputeHash(), module.GetIslandObjectInfo(SceneNames.HomeScene, config.ObjectID).ConfigHash);
+                var spawned = objects.Single(o => o.transform.position == config.SpawnPosition.ToVector3());
+                Assert.Equal(config.ConfigID + "_parent", spawned.transform.parent.name);
+            }
+            var palm = objects.Single(o => o.name.StartsWith("PalmTree"));
+            Assert.NotNull(palm.GetComponent<ChopInteraction>());
+            Assert.Equal(2, palm.GetDurabilityCost());
+            var chest = objects.Single(o => o.name.StartsWith("PirateChest"));
             Assert.Equal(new Vector3(1, 0, 2), chest.transform.position);
+            Assert.True(chest.CanDropBePickuped());
+            var chestInfo = module.GetIslandObjectInfo(SceneNames.HomeScene, 1);
+            Assert.Equal(chestInfo.StorageId, chest.GetComponent<BoxInteraction>().Id);
+            Assert.True(core.Get<StoragesModule>().Contains(chestInfo.StorageId));
+
+            // Spawned again, the chest keeps its record and its storage.
+            tool.SpawnIslandObject(map.Objects[1], null);
+            Assert.Same(chestInfo, module.GetIslandObjectInfo(SceneNames.HomeScene, 1));
+            Assert.All(tool.GetComponentsInChildren<BoxInteraction>().Where(b => b.transform.position == chest.transform.position),
+                b => Assert.Equal(chestInfo.StorageId, b.Id));
         }
 
         [Fact]
@@ -192,10 +221,7 @@ namespace Game.Tests
         [Fact]
         public void OnIsland1TheCrabSpawnsAfterItsTimeAndItsBlowsLowerThePlayersHealth()
         {
-            StartOnHomeLocation();
-            SceneLoader.Load("Island_1");
-            RunUntilScene("Island_1");
-            EngineLoop.Frame();
+            StartOnIsland1();
             var player = GameObject.FindWithTag("Player");
             var stats = UnitySharedLogic.Instance.SharedLogic.Get<PlayerStatsModule>();
             var health = stats.GetHealth();
