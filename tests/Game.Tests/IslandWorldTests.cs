@@ -9,6 +9,7 @@ using Core.Building;
 using Core.Character;
 using Core.Character.AI;
 using Core.Character.FirstPersonHands;
+using Core.Character.InputSpace;
 using Core.Environments;
 using Core.Interactions;
 using Core.Interactions.Concrete;
@@ -38,7 +39,7 @@ namespace Game.Tests
             FirstPersonControl.IsLockMove = false;
         }
 
-        private static void RunUntil(Func<bool> done, int frames)
+        internal static void RunUntil(Func<bool> done, int frames)
         {
             for (int frame = 0; frame < frames && !done(); frame++)
             {
@@ -70,7 +71,7 @@ namespace Game.Tests
         }
 
         // A finger on the joystick's stick, pushed by that offset and held until done or for that many frames.
-        private static void Push(Vector2 offset, Func<bool> done, int frames)
+        internal static void Push(Vector2 offset, Func<bool> done, int frames)
         {
             var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
             var stick = joystick.transform.Find("Stick").position;
@@ -84,7 +85,7 @@ namespace Game.Tests
         }
 
         // Swipes across the touch pad by that much a frame until done.
-        private static void Swipe(Vector2 delta, Func<bool> done)
+        internal static void Swipe(Vector2 delta, Func<bool> done)
         {
             var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
             touchpad.OnPointerDown(new PointerEventData());
@@ -161,23 +162,42 @@ namespace Game.Tests
             Assert.Equal(hunger - 1, player.GetComponent<SharedLogicPlayerStats>().GetThirst());
         }
 
+        // The player, holding wood, is struck until dead; gives the dead pop-up once it shows.
+        private static DeadPopUp DieHoldingWood(GameObject player, int wood)
+        {
+            UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>().Add("wood", wood);
+            var receiver = player.GetComponent<DamageReceiver>();
+            while (receiver.CanBeDamaged())
+            {
+                receiver.Damage(30f, null);
+            }
+            RunUntil(() => SimpleUI.SimpleUI.Instance.Get<DeadPopUp>() != null
+                && SimpleUI.SimpleUI.Instance.Get<DeadPopUp>().gameObject.activeSelf, 200);
+            return SimpleUI.SimpleUI.Instance.Get<DeadPopUp>();
+        }
+
         [Fact]
         public void AtNoHealthThePlayerDiesTheCorpseKeepsTheItemsAndTheDeadPopUpShows()
         {
             var player = StartOnHomeLocation();
             var core = UnitySharedLogic.Instance.SharedLogic;
-            core.Get<PlayerInventoryModule>().Add("wood", 5);
-            var receiver = player.GetComponent<DamageReceiver>();
+            var islands = core.Get<IslandObjectsModule>();
+            var deaths = 0;
+            islands.OnDeathRegistration += () => deaths++;
+            var position = player.transform.position;
 
-            while (receiver.CanBeDamaged())
-            {
-                receiver.Damage(30f, null);
-            }
+            DieHoldingWood(player, 5);
             Assert.Equal(0f, core.Get<PlayerStatsModule>().GetHealth());
-            RunUntil(() => SimpleUI.SimpleUI.Instance.Get<DeadPopUp>() != null
-                && SimpleUI.SimpleUI.Instance.Get<DeadPopUp>().gameObject.activeSelf, 200);
+            Assert.True(player.GetComponent<SharedLogicPlayerStats>().IsDied());
+            Assert.False(player.GetComponent<DamageReceiver>().CanBeDamaged());
+            Assert.False(player.GetComponent<PlayerAutoHarvester>().enabled);
 
-            var corpse = core.Get<IslandObjectsModule>().GetDieInfo();
+            // The death is registered once, where the player fell, and the corpse holds the items.
+            var corpse = islands.GetDieInfo();
+            Assert.Equal(1, deaths);
+            Assert.Equal(SceneNames.HomeScene, corpse.IslandName);
+            Assert.Equal(position, corpse.DieCoords.ToVector3());
+            Assert.True(core.Get<StatisticModule>().GetTempStats(TemporaryStats.IsDeadLastTime, SceneNames.HomeScene));
             Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("wood"));
             Assert.Equal(5, core.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
 
@@ -188,6 +208,27 @@ namespace Game.Tests
             var body = UnityEngine.Object.FindObjectOfType<DeadPlayer>();
             Assert.Equal(corpse.InventoryId, body.GetComponent<BoxInteraction>().Id);
             Assert.Equal(5, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
+        }
+
+        [Fact]
+        public void TheDeadPopUpRespawnsThePlayerWithTheItemsForABlackMarkAndNotWithoutOne()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var islands = core.Get<IslandObjectsModule>();
+            var marks = core.Get<BlackMarkModule>();
+            var popUp = DieHoldingWood(player, 5);
+            var corpse = islands.GetDieInfo();
+
+            TapChild(popUp, "_buyButton");
+            Assert.NotNull(islands.GetDieInfo());
+            marks.AddMark(1);
+            TapChild(popUp, "_buyButton");
+
+            Assert.Equal(0, marks.GetMarksAmount());
+            Assert.Null(islands.GetDieInfo());
+            Assert.Equal(5, core.Get<PlayerInventoryModule>().Count("wood"));
+            Assert.False(core.Get<StoragesModule>().Contains(corpse.InventoryId));
         }
 
         [Fact]
