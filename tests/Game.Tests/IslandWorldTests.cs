@@ -132,7 +132,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePlayerWalksWithTheJoystickOnTheGround()
+        public void ThePlayerWalksWithTheJoystickOnTheGroundAtTheEquipmentsSpeed()
         {
             var player = StartOnHomeLocation();
             var start = player.transform.position;
@@ -143,6 +143,16 @@ namespace Game.Tests
             Assert.Equal(start.x, player.transform.position.x, 3);
             Assert.Equal(start.y, player.transform.position.y, 3);
             Assert.True(player.GetComponent<CharacterController>().isGrounded);
+
+            // Boots put on make the same push carry the player further.
+            start = player.transform.position;
+            Push(new Vector2(80f, 0f), () => false, 8);
+            var barefoot = player.transform.position.x - start.x;
+            UnitySharedLogic.Instance.SharedLogic.Get<EquipmentModule>().Add("boots_leather", 1);
+            start = player.transform.position;
+            Push(new Vector2(-80f, 0f), () => false, 8);
+            // The walking speed, 10, gains the equipment's speed stat over 15: 20 barefoot, 25 in leather boots.
+            Assert.Equal(barefoot * (10f + 25f / 15f) / (10f + 20f / 15f), start.x - player.transform.position.x, 3);
         }
 
         [Fact]
