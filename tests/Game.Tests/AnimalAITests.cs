@@ -1,3 +1,4 @@
+using System;
 using Core.Audio;
 using Core.Character;
 using Core.Character.AI;
@@ -5,19 +6,28 @@ using MiniMap;
 using Pathfinding;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.IslandWorldTests;
 using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
+    // An animal that flees, on the first island of a new player's game as the host starts it.
     [Collection("Engine")]
-    public class AnimalAITests
+    public class AnimalAITests : IDisposable
     {
-        // An animal that flees, as its prefab has it: its components in place before it wakes.
-        private static SafetyInput CreateAnimal(Vector3 position)
+        public void Dispose()
+        {
+            StopHost();
+        }
+
+        // An animal that flees, at that distance behind the player and facing away:
+        // its components in place before it wakes, as a scene holds it.
+        private static SafetyInput CreateAnimalBehind(GameObject player, float distance)
         {
             var animal = new GameObject("Animal");
             animal.SetActive(false);
-            animal.transform.position = position;
+            animal.transform.position = player.transform.position - new Vector3(0f, 0f, distance);
+            animal.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
             animal.AddComponent<Animator>();
             animal.AddComponent<AIPath>();
             animal.AddComponent<AIDestinationSetter>();
@@ -29,49 +39,48 @@ namespace Game.Tests
         [Fact]
         public void AnAnimalRunsFromThePlayerWhoComesNearAndPicksAnotherPointWhenItCannotGetAway()
         {
-            EngineLoop.Reset();
-            var animal = CreateAnimal(Vector3.zero);
+            StartNewPlayerOnHomeIsland();
+            var player = GameObject.FindWithTag("Player");
+            var animal = CreateAnimalBehind(player, 6f);
             RunFrames(3);
             Assert.False(animal.GetFleed());
             Assert.Null(animal.GetDestSetter().target);
             Assert.False(animal.GetAIPath().canMove);
 
-            CreatePlayer().transform.position = new Vector3(0f, 0f, 2f);
-            EngineLoop.Frame();
-            Assert.True(animal.GetFleed());
+            // The player walks back up to it with the joystick.
+            Push(new Vector2(0f, -80f), () => animal.GetFleed(), 60);
+            Assert.True(Vector3.Distance(player.transform.position, animal.transform.position) < 3f);
             Assert.True(animal.GetAIPath().canMove);
             var destination = animal.GetDestSetter().target;
             Assert.NotNull(destination);
-            Assert.True(Vector3.Distance(destination.position, Vector3.zero) <= 50f);
+            Assert.True(Vector3.Distance(destination.position, animal.transform.position) <= 50f);
 
             // The stand-in path does not move it: after a second of standing it gives that point up and runs for another.
-            RunFrames((int)System.Math.Ceiling(1f / Time.deltaTime) + 3);
+            RunFrames((int)Math.Ceiling(1f / Time.deltaTime) + 3);
             Assert.True(destination == null);
             Assert.True(animal.GetFleed());
             Assert.NotNull(animal.GetDestSetter().target);
         }
 
         [Fact]
-        public void AnAnimalOutOfSightBeyondTheNearRadiusIsNotStartled()
+        public void AnAnimalOutOfSightBeyondTheNearRadiusIsNotStartledUntilItTurnsToThePlayer()
         {
-            EngineLoop.Reset();
-            var animal = CreateAnimal(Vector3.zero);
-            CreatePlayer().transform.position = new Vector3(0f, 0f, -5f);
+            StartNewPlayerOnHomeIsland();
+            var animal = CreateAnimalBehind(GameObject.FindWithTag("Player"), 5f);
             RunFrames(3);
             Assert.False(animal.GetFleed());
 
-            animal.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            animal.transform.rotation = Quaternion.identity;
             EngineLoop.Frame();
             Assert.True(animal.GetFleed());
         }
 
         [Fact]
-        public void AKilledAnimalStopsThinkingAndMovingAndShowsDeadOnTheMiniMap()
+        public void AKilledAnimalStopsThinkingAndMovingAndShowsDeadOnTheHudsMiniMap()
         {
-            EngineLoop.Reset();
-            var miniMap = Placeholders.Create<MiniMapMain>();
-            miniMap._materialForMiniMapUnit = Resources.Load<Material>("Materials/MiniMapUnit");
-            var animal = CreateAnimal(Vector3.zero);
+            StartNewPlayerOnHomeIsland();
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<MiniMapMain>()._materialForMiniMapUnit);
+            var animal = CreateAnimalBehind(GameObject.FindWithTag("Player"), 20f);
             var body = animal.gameObject;
             body.AddComponent<MiniMapReceiver>();
             body.AddComponent<IslandObjectSoundController>();

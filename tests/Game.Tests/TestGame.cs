@@ -85,20 +85,6 @@ namespace Game.Tests
             Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
         }
 
-        // The player's object, tagged as the game finds it, with its components.
-        public static GameObject CreatePlayer(params Type[] components)
-        {
-            var player = new GameObject("Player");
-            player.SetActive(false);
-            player.tag = "Player";
-            foreach (var component in components)
-            {
-                player.AddComponent(component);
-            }
-            player.SetActive(true);
-            return player;
-        }
-
         // Runs the player loop for that many frames, or until the game quits.
         public static void RunFrames(int frames)
         {
