@@ -353,7 +353,7 @@ namespace Game.Tests
             RunUntil(() => tutorial.GetStep() == TutorialStep.OpenMailItems, 5);
             var shop = SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
             var mail = UnitySharedLogic.Instance.SharedLogic.Get<MailStorageModule>();
-            mail.AddItem("plank", 6, "Tutorial");
+            mail.AddItem("plank", 6, "Tutorial"); // as a reward sends them
             shop.GetShopContents().GetToggle(ShopManagerUI.ShopType.Mail).isOn = true;
             RunFrames(2);
             Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
