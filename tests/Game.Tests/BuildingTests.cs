@@ -7,12 +7,14 @@ using Core.Building;
 using Core.Environments;
 using Core.Interactions;
 using Core.Interactions.Concrete;
+using CustomInput;
 using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
 using SimpleUI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.TestGame;
@@ -33,6 +35,25 @@ namespace Game.Tests
         {
             return Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<BoxInteraction>()
                 .Single(b => b.FurnitureType == FurnitureType.mailStorageBox);
+        }
+
+        // The player turns round, walks along to the box and up to it until it is selected.
+        private static void WalkUpTo(BoxInteraction box)
+        {
+            var player = GameObject.FindWithTag("Player");
+            IslandWorldTests.Swipe(new Vector2(40f, 0f), () => Mathf.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            IslandWorldTests.Push(new Vector2(80f, 0f), () => player.transform.position.x <= box.transform.position.x, 150);
+            IslandWorldTests.Push(new Vector2(0f, 80f), () => AbstractInteraction.CurrentSelected == box, 150);
+            Assert.Same(box, AbstractInteraction.CurrentSelected);
+        }
+
+        private static void TapAttack()
+        {
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            EngineLoop.Frame();
+            attack.OnPointerUp(new PointerEventData());
+            EngineLoop.Frame();
         }
 
         [Fact]
@@ -58,36 +79,34 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePlayerSelectsTheNearFurnituresInteractionOfTheBuildingModeAndRemovalGivesTheFurnitureBack()
+        public void ThePlayerSelectsTheNearFurnituresInteractionOfTheBuildingControlsTabAndRemovalGivesTheFurnitureBack()
         {
             var core = StartNewPlayerOnHomeIsland();
             var player = GameObject.FindWithTag("Player");
-            var near = Object.Instantiate(Resources.Load<GameObject>("Furnitures/chest_wood")).GetComponent<FurnUnit>();
-            near.transform.position = player.transform.position + new Vector3(0.5f, 0f, 0f);
-            near.SetID("chest_wood");
-            near.Build(Definitions.Get<FurnituresItems>("chest_wood"));
+            core.Get<PlayerInventoryModule>().Add("chest_wood", 1);
+            IslandWorldTests.WalkOntoTheRaftAndLookDown(player);
+            Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
             EngineLoop.Frame();
+            IslandWorldTests.PlaceWithTheBuildButton(IslandWorldTests.ChestEntry());
+            var near = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<FurnUnit>();
             Assert.Same(near.GetComponent<BoxInteraction>(), AbstractInteraction.CurrentSelected);
 
-            // The building controls opened on their removal tab.
+            // The building controls' removal tab.
             var shower = Object.FindObjectOfType<BuildingShower>();
-            Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
-            shower.transform.Find("Builds").gameObject.SetActive(false);
             shower.transform.Find("Furnitures").gameObject.SetActive(false);
+            shower.transform.Find("Builds").gameObject.SetActive(false);
             shower.transform.Find("Removal").gameObject.SetActive(true);
-            EngineLoop.Frame();
-            EngineLoop.Frame();
+            RunFrames(2);
             Assert.Same(near.GetComponent<FurnRemoveInteraction>(), AbstractInteraction.CurrentSelected);
 
-            // A chest that holds items stays; emptied, it is taken back.
+            // With the attack button, a chest that holds items stays; emptied, it is taken back.
             var storageId = near.FurnitureId;
             core.Get<StoragesModule>().Add(storageId, "wood", 1);
-            AbstractInteraction.CurrentSelected.Run(player);
+            TapAttack();
             Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("chest_wood"));
 
             core.Get<StoragesModule>().TakeAllFromToPlayerInventory(storageId);
-            AbstractInteraction.CurrentSelected.Run(player);
-            EngineLoop.Frame();
+            TapAttack();
             Assert.Equal(1, core.Get<PlayerInventoryModule>().Count("chest_wood"));
             Assert.False(core.Get<StoragesModule>().Contains(storageId));
             Assert.True(near == null);
@@ -106,7 +125,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMailChestsLootGoesIntoTheMailAfterItsInteractionTime()
+        public void AMailChestsLootGoesIntoTheMailWhileTheAttackButtonIsHeldForItsInteractionTime()
         {
             IslandWorldTests.StartOnIsland1();
             var core = UnitySharedLogic.Instance.SharedLogic;
@@ -114,11 +133,13 @@ namespace Game.Tests
             var storages = core.Get<StoragesModule>();
             var loot = storages.GetAllElements(box.Id).Where(s => !s.IsEmpty()).GroupBy(s => s.ItemId).ToDictionary(g => g.Key, g => g.Sum(s => s.Count));
             Assert.NotEmpty(loot);
+            WalkUpTo(box);
 
-            box.Run(GameObject.FindWithTag("Player"));
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            EngineLoop.Frame();
             var ui = SingletonMonoBehaviour<SimpleUI.SimpleUI>.Instance.Get<LongInteractionUI>();
             Assert.True(ui.gameObject.activeSelf);
-            EngineLoop.Frame();
             Assert.All(loot, item => Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID(item.Key)));
 
             var time = Definitions.GetAll<IslandChests>().First(c => c.Id == "sunken_chest").InteractionTime;
@@ -126,6 +147,7 @@ namespace Game.Tests
             {
                 EngineLoop.Frame();
             }
+            attack.OnPointerUp(new PointerEventData());
 
             Assert.False(ui.gameObject.activeSelf);
             Assert.All(loot, item => Assert.Equal(item.Value, core.Get<MailStorageModule>().GetItemCountByID(item.Key)));
@@ -135,15 +157,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnInteractionStoppedByLosingTheSelectionDoesNotComplete()
+        public void AnInteractionStoppedByWalkingAwayDoesNotComplete()
         {
             IslandWorldTests.StartOnIsland1();
             var core = UnitySharedLogic.Instance.SharedLogic;
             var box = MailBox();
             core.Get<StoragesModule>().Add(box.Id, "wood", 3);
+            WalkUpTo(box);
 
-            box.Run(GameObject.FindWithTag("Player"));
-            box.SetSelected(false);
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            EngineLoop.Frame();
+            Assert.True(SingletonMonoBehaviour<SimpleUI.SimpleUI>.Instance.Get<LongInteractionUI>().gameObject.activeSelf);
+            attack.OnPointerUp(new PointerEventData());
+            IslandWorldTests.Push(new Vector2(0f, -80f), () => AbstractInteraction.CurrentSelected != box, 100);
             RunFrames(300);
 
             Assert.Equal(0, core.Get<MailStorageModule>().GetItemCountByID("wood"));

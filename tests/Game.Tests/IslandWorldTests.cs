@@ -444,7 +444,7 @@ namespace Game.Tests
         }
 
         // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck; gives the raft.
-        private static Transform WalkOntoTheRaftAndLookDown(GameObject player)
+        internal static Transform WalkOntoTheRaftAndLookDown(GameObject player)
         {
             Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
             Push(new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
@@ -457,14 +457,14 @@ namespace Game.Tests
         }
 
         // The chest's entry in the open building controls.
-        private static SimpleUI.FurnUnitUI ChestEntry()
+        internal static SimpleUI.FurnUnitUI ChestEntry()
         {
             return UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true)
                 .Single(e => e.GetID() == "chest_wood");
         }
 
         // Chooses the entry in the building controls and taps the build button.
-        private static void PlaceWithTheBuildButton(SimpleUI.FurnUnitUI entry)
+        internal static void PlaceWithTheBuildButton(SimpleUI.FurnUnitUI entry)
         {
             entry.GetToggle().isOn = true;
             RunFrames(3);
