@@ -1,13 +1,12 @@
 using System;
 using System.Linq;
 using ConcreteSharedLogic.src;
-using ConcreteSharedLogic.src.Modules;
 using Core.Character.FirstPersonHands;
 using Core.Environments;
 using Core.Weapons;
-using SharedLogic.ConcreteSharedLogic.src.Modules;
 using CustomInput;
 using IslandGeneration;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;

@@ -1,9 +1,8 @@
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
-using SharedLogic.ConcreteSharedLogic.src.Modules;
-using SharedLogic.ConcreteSharedLogic.src.Items;
 using Core.Character.FirstPersonHands;
 using Core.Character.InputSpace;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.TestGame;
