@@ -9,6 +9,7 @@ using Core.Building;
 using Core.Character;
 using Core.Character.AI;
 using Core.Character.FirstPersonHands;
+using Core.Character.InputSpace;
 using Core.Environments;
 using Core.Interactions;
 using Core.Interactions.Concrete;
@@ -38,7 +39,7 @@ namespace Game.Tests
             FirstPersonControl.IsLockMove = false;
         }
 
-        private static void RunUntil(Func<bool> done, int frames)
+        internal static void RunUntil(Func<bool> done, int frames)
         {
             for (int frame = 0; frame < frames && !done(); frame++)
             {
@@ -55,13 +56,22 @@ namespace Game.Tests
             return GameObject.FindWithTag("Player");
         }
 
+        // A new player's game as the host starts it, taken on to Island_1.
+        internal static void StartOnIsland1()
+        {
+            StartNewPlayerOnHomeIsland();
+            SceneLoader.Load("Island_1");
+            RunUntilScene("Island_1");
+            EngineLoop.Frame();
+        }
+
         private static HUDView Hud()
         {
             return SimpleUI.SimpleUI.Instance.Get<HUDView>();
         }
 
         // A finger on the joystick's stick, pushed by that offset and held until done or for that many frames.
-        private static void Push(Vector2 offset, Func<bool> done, int frames)
+        internal static void Push(Vector2 offset, Func<bool> done, int frames)
         {
             var joystick = Hud().Joystick.GetComponent<CustomJoyStick>();
             var stick = joystick.transform.Find("Stick").position;
@@ -75,7 +85,7 @@ namespace Game.Tests
         }
 
         // Swipes across the touch pad by that much a frame until done.
-        private static void Swipe(Vector2 delta, Func<bool> done)
+        internal static void Swipe(Vector2 delta, Func<bool> done)
         {
             var touchpad = Hud().Touchpad.GetComponent<CustomTouchPad>();
             touchpad.OnPointerDown(new PointerEventData());
@@ -88,21 +98,41 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheIslandsObjectsSpawnFromItsMap()
+        public void TheIslandsObjectsSpawnFromItsMapAndAreRegisteredOnce()
         {
             StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var module = core.Get<IslandObjectsModule>();
+            var map = InslandsMapping.GetMap(SceneNames.HomeScene);
 
             var tool = UnityEngine.Object.FindObjectOfType<IslandMapTool>();
             var objects = tool.GetComponentsInChildren<InteractableIslandObject>();
-            Assert.Equal(3, objects.Length);
-            Assert.NotNull(objects.Single(o => o.name.StartsWith("PalmTree")).GetComponent<ChopInteraction>());
-            var chest = objects.Single(o => o.name.StartsWith("PirateChest")).GetComponent<BoxInteraction>();
-            Assert.True(UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Contains(chest.Id));
+            Assert.Equal(map.Objects.Count, objects.Length);
+            foreach (var config in map.Objects.Values)
+            {
+                Assert.Equal(config.ComputeHash(), module.GetIslandObjectInfo(SceneNames.HomeScene, config.ObjectID).ConfigHash);
+                var spawned = objects.Single(o => o.transform.position == config.SpawnPosition.ToVector3());
+                Assert.Equal(config.ConfigID + "_parent", spawned.transform.parent.name);
+            }
+            var palm = objects.Single(o => o.name.StartsWith("PalmTree"));
+            Assert.NotNull(palm.GetComponent<ChopInteraction>());
+            Assert.Equal(2, palm.GetDurabilityCost());
+            var chest = objects.Single(o => o.name.StartsWith("PirateChest"));
             Assert.Equal(new Vector3(1, 0, 2), chest.transform.position);
+            Assert.True(chest.CanDropBePickuped());
+            var chestInfo = module.GetIslandObjectInfo(SceneNames.HomeScene, 1);
+            Assert.Equal(chestInfo.StorageId, chest.GetComponent<BoxInteraction>().Id);
+            Assert.True(core.Get<StoragesModule>().Contains(chestInfo.StorageId));
+
+            // Spawned again, the chest keeps its record and its storage.
+            tool.SpawnIslandObject(map.Objects[1], null);
+            Assert.Same(chestInfo, module.GetIslandObjectInfo(SceneNames.HomeScene, 1));
+            Assert.All(tool.GetComponentsInChildren<BoxInteraction>().Where(b => b.transform.position == chest.transform.position),
+                b => Assert.Equal(chestInfo.StorageId, b.Id));
         }
 
         [Fact]
-        public void ThePlayerWalksWithTheJoystickOnTheGround()
+        public void ThePlayerWalksWithTheJoystickOnTheGroundAtTheEquipmentsSpeed()
         {
             var player = StartOnHomeLocation();
             var start = player.transform.position;
@@ -113,6 +143,16 @@ namespace Game.Tests
             Assert.Equal(start.x, player.transform.position.x, 3);
             Assert.Equal(start.y, player.transform.position.y, 3);
             Assert.True(player.GetComponent<CharacterController>().isGrounded);
+
+            // Boots put on make the same push carry the player further.
+            start = player.transform.position;
+            Push(new Vector2(80f, 0f), () => false, 8);
+            var barefoot = player.transform.position.x - start.x;
+            UnitySharedLogic.Instance.SharedLogic.Get<EquipmentModule>().Add("boots_leather", 1);
+            start = player.transform.position;
+            Push(new Vector2(-80f, 0f), () => false, 8);
+            // The walking speed, 10, gains the equipment's speed stat over 15: 20 barefoot, 25 in leather boots.
+            Assert.Equal(barefoot * (10f + 25f / 15f) / (10f + 20f / 15f), start.x - player.transform.position.x, 3);
         }
 
         [Fact]
@@ -132,23 +172,42 @@ namespace Game.Tests
             Assert.Equal(hunger - 1, player.GetComponent<SharedLogicPlayerStats>().GetThirst());
         }
 
+        // The player, holding wood, is struck until dead; gives the dead pop-up once it shows.
+        private static DeadPopUp DieHoldingWood(GameObject player, int wood)
+        {
+            UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>().Add("wood", wood);
+            var receiver = player.GetComponent<DamageReceiver>();
+            while (receiver.CanBeDamaged())
+            {
+                receiver.Damage(30f, null);
+            }
+            RunUntil(() => SimpleUI.SimpleUI.Instance.Get<DeadPopUp>() != null
+                && SimpleUI.SimpleUI.Instance.Get<DeadPopUp>().gameObject.activeSelf, 200);
+            return SimpleUI.SimpleUI.Instance.Get<DeadPopUp>();
+        }
+
         [Fact]
         public void AtNoHealthThePlayerDiesTheCorpseKeepsTheItemsAndTheDeadPopUpShows()
         {
             var player = StartOnHomeLocation();
             var core = UnitySharedLogic.Instance.SharedLogic;
-            core.Get<PlayerInventoryModule>().Add("wood", 5);
-            var receiver = player.GetComponent<DamageReceiver>();
+            var islands = core.Get<IslandObjectsModule>();
+            var deaths = 0;
+            islands.OnDeathRegistration += () => deaths++;
+            var position = player.transform.position;
 
-            while (receiver.CanBeDamaged())
-            {
-                receiver.Damage(30f, null);
-            }
+            DieHoldingWood(player, 5);
             Assert.Equal(0f, core.Get<PlayerStatsModule>().GetHealth());
-            RunUntil(() => SimpleUI.SimpleUI.Instance.Get<DeadPopUp>() != null
-                && SimpleUI.SimpleUI.Instance.Get<DeadPopUp>().gameObject.activeSelf, 200);
+            Assert.True(player.GetComponent<SharedLogicPlayerStats>().IsDied());
+            Assert.False(player.GetComponent<DamageReceiver>().CanBeDamaged());
+            Assert.False(player.GetComponent<PlayerAutoHarvester>().enabled);
 
-            var corpse = core.Get<IslandObjectsModule>().GetDieInfo();
+            // The death is registered once, where the player fell, and the corpse holds the items.
+            var corpse = islands.GetDieInfo();
+            Assert.Equal(1, deaths);
+            Assert.Equal(SceneNames.HomeScene, corpse.IslandName);
+            Assert.Equal(position, corpse.DieCoords.ToVector3());
+            Assert.True(core.Get<StatisticModule>().GetTempStats(TemporaryStats.IsDeadLastTime, SceneNames.HomeScene));
             Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("wood"));
             Assert.Equal(5, core.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
 
@@ -159,6 +218,27 @@ namespace Game.Tests
             var body = UnityEngine.Object.FindObjectOfType<DeadPlayer>();
             Assert.Equal(corpse.InventoryId, body.GetComponent<BoxInteraction>().Id);
             Assert.Equal(5, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(corpse.InventoryId, "wood"));
+        }
+
+        [Fact]
+        public void TheDeadPopUpRespawnsThePlayerWithTheItemsForABlackMarkAndNotWithoutOne()
+        {
+            var player = StartOnHomeLocation();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var islands = core.Get<IslandObjectsModule>();
+            var marks = core.Get<BlackMarkModule>();
+            var popUp = DieHoldingWood(player, 5);
+            var corpse = islands.GetDieInfo();
+
+            TapChild(popUp, "_buyButton");
+            Assert.NotNull(islands.GetDieInfo());
+            marks.AddMark(1);
+            TapChild(popUp, "_buyButton");
+
+            Assert.Equal(0, marks.GetMarksAmount());
+            Assert.Null(islands.GetDieInfo());
+            Assert.Equal(5, core.Get<PlayerInventoryModule>().Count("wood"));
+            Assert.False(core.Get<StoragesModule>().Contains(corpse.InventoryId));
         }
 
         [Fact]
@@ -192,10 +272,7 @@ namespace Game.Tests
         [Fact]
         public void OnIsland1TheCrabSpawnsAfterItsTimeAndItsBlowsLowerThePlayersHealth()
         {
-            StartOnHomeLocation();
-            SceneLoader.Load("Island_1");
-            RunUntilScene("Island_1");
-            EngineLoop.Frame();
+            StartOnIsland1();
             var player = GameObject.FindWithTag("Player");
             var stats = UnitySharedLogic.Instance.SharedLogic.Get<PlayerStatsModule>();
             var health = stats.GetHealth();
@@ -218,7 +295,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewPlayerGoesThroughTheTutorialFromLookingAroundToChoppingWithTheHudsControls()
+        public void ANewPlayerGoesThroughTheTutorialFromLookingAroundToItsEndWithTheHudsControls()
         {
             var player = StartOnHomeLocation();
             var tutorial = UnitySharedLogic.Instance.SharedLogic.Get<TutorialModule>();
@@ -270,6 +347,63 @@ namespace Game.Tests
             attack.OnPointerDown(new PointerEventData());
             RunUntil(() => tutorial.GetStep() == TutorialStep.OpenShop, 100);
             attack.OnPointerUp(new PointerEventData());
+
+            // The HUD's shop button, the mail's tab and its items taken, and the shop closed: on to the chest.
+            TapChild(Hud(), "ShopButton");
+            RunUntil(() => tutorial.GetStep() == TutorialStep.OpenMailItems, 5);
+            var shop = SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
+            var mail = UnitySharedLogic.Instance.SharedLogic.Get<MailStorageModule>();
+            mail.AddItem("plank", 6, "Tutorial"); // as a reward sends them
+            shop.GetShopContents().GetToggle(ShopManagerUI.ShopType.Mail).isOn = true;
+            RunFrames(2);
+            Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
+            while (mail.GetAllItems().Count > 0)
+            {
+                ShopTests.RowOf<MailShopObject>(shop, ShopManagerUI.ShopType.Mail).GetButton.onClick.Invoke();
+                EngineLoop.Frame();
+            }
+            RunUntil(() => tutorial.GetStep() == TutorialStep.CloseShop, 5);
+            shop.BtnClose.onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.Build, 5);
+
+            // The chest's recipe, opened for skill points at the third level, crafted from the mail's planks.
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            core.Get<ExperienceModule>().AddExp(1000);
+            core.Get<SkillpointsModule>().AddPoints(2);
+            Assert.Equal(6, inventory.Count("plank"));
+            TapChild(Hud(), "CraftButton");
+            EngineLoop.Frame();
+            craft.NotifyOnSelect("chest_wood");
+            craft.GetComponentsInChildren<Button>(true).First(b => b.name == "_openButton").onClick.Invoke();
+            craft.GetRectOfCraftButton().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.CloseCraftAfterBox, 700);
+            craft.GetCloseButtonRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.BuildChest, 5);
+
+            // The chest placed on the raft with the build button.
+            Push(new Vector2(-80f, 0f), () => player.transform.position.x <= 0f, 40);
+            var raft = WalkOntoTheRaftAndLookDown(player);
+            UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Frame();
+            PlaceWithTheBuildButton(ChestEntry());
+            RunUntil(() => tutorial.GetStep() == TutorialStep.OpenPirateContainer, 5);
+            Assert.Equal(raft.Find("Deck").position, Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).transform.position);
+
+            // Back to the pirates' chest, opened with the attack button and emptied: the tutorial ends.
+            var pirateChest = UnityEngine.Object.FindObjectsOfType<BoxInteraction>().Single(b => b.name.StartsWith("PirateChest"));
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, 40f), () => head.eulerAngles.x <= 1f || head.eulerAngles.x > 180f);
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 0f)) < 5f);
+            Push(new Vector2(0f, 80f), () => AbstractInteraction.CurrentSelected == pirateChest, 200);
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => tutorial.GetStep() == TutorialStep.GetPirateLoot, 400);
+            attack.OnPointerUp(new PointerEventData());
+            Assert.Equal(pirateChest.Id, view.GetOtherInventoryIndex());
+            view.GetTakeAllBtnRect().GetComponent<Button>().onClick.Invoke();
+            RunUntil(() => tutorial.GetStep() == TutorialStep.Completed, 5);
+            RunFrames(2);
+            Assert.True(UnityEngine.Object.FindObjectOfType<Tutorial.TutorialManager>() == null);
+            Assert.False(FirstPersonControl.IsLockMove);
         }
 
         [Fact]
@@ -280,29 +414,17 @@ namespace Game.Tests
             var inventory = core.Get<PlayerInventoryModule>();
 
             // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck.
-            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
-            Push(new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
-            TapChild(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>(), "_noButton");
-            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
-            Push(new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
-            var head = player.GetComponent<FirstPersonControl>().CameraParent;
-            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
+            var raft = WalkOntoTheRaftAndLookDown(player);
 
             // The building controls: with no chest held the chest is not offered; a held one is, and the build button places it.
             UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
             EngineLoop.Frame();
-            var chestEntry = UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true)
-                .Single(e => e.GetID() == "chest_wood");
+            var chestEntry = ChestEntry();
             Assert.False(chestEntry.gameObject.activeSelf);
             inventory.Add("chest_wood", 1);
             EngineLoop.Frame();
             Assert.True(chestEntry.gameObject.activeSelf);
-            chestEntry.GetToggle().isOn = true;
-            RunFrames(3);
-            var build = CustomButton.AllButtons1["Build"];
-            build.OnPointerDown(new PointerEventData());
-            build.OnPointerUp(new PointerEventData());
-            RunFrames(4);
+            PlaceWithTheBuildButton(chestEntry);
 
             Assert.Equal(0, inventory.Count("chest_wood"));
             var placed = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
@@ -319,6 +441,37 @@ namespace Game.Tests
             var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
             Assert.Equal(position, loaded.transform.position);
             Assert.NotNull(loaded.GetComponent<BoxInteraction>());
+        }
+
+        // The player turns round to the raft, walks onto it (staying on the island), and looks down at its deck; gives the raft.
+        internal static Transform WalkOntoTheRaftAndLookDown(GameObject player)
+        {
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            Push(new Vector2(0f, 80f), () => UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>() != null, 100);
+            TapChild(UnityEngine.Object.FindObjectOfType<SimpleUI.YesNoDialog.YesNoDialog>(), "_noButton");
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
+            Push(new Vector2(0f, 80f), () => player.transform.position.z <= raft.position.z + 1f, 100);
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
+            return raft;
+        }
+
+        // The chest's entry in the open building controls.
+        internal static SimpleUI.FurnUnitUI ChestEntry()
+        {
+            return UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true)
+                .Single(e => e.GetID() == "chest_wood");
+        }
+
+        // Chooses the entry in the building controls and taps the build button.
+        internal static void PlaceWithTheBuildButton(SimpleUI.FurnUnitUI entry)
+        {
+            entry.GetToggle().isOn = true;
+            RunFrames(3);
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(4);
         }
 
         // The player turns to the raft, walks up to it, looks down at the free place beside its deck and chooses

@@ -48,7 +48,6 @@ namespace Game.Tests
         public static void StartHost()
         {
             StopHost();
-            typeof(Core.SceneLoader).GetField("_sceneToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Host.Program.Start();
         }
 
@@ -56,6 +55,11 @@ namespace Game.Tests
         public static void StopHost()
         {
             SceneManager.activeSceneChanged -= Host.Program.CreateRoots;
+            if (UnitySharedLogic.HasInstance)
+            {
+                // The game's own full reset: the next start chooses its first scene from the save again.
+                Core.SceneLoader.FullReload();
+            }
             EngineLoop.Reset();
             SingletonMonoBehaviours.DestroyAll();
             Notifications.Queue.Clear();
@@ -79,20 +83,6 @@ namespace Game.Tests
                 EngineLoop.Frame();
             }
             Assert.Equal(sceneName, SceneManager.GetActiveScene().name);
-        }
-
-        // The player's object, tagged as the game finds it, with its components.
-        public static GameObject CreatePlayer(params Type[] components)
-        {
-            var player = new GameObject("Player");
-            player.SetActive(false);
-            player.tag = "Player";
-            foreach (var component in components)
-            {
-                player.AddComponent(component);
-            }
-            player.SetActive(true);
-            return player;
         }
 
         // Runs the player loop for that many frames, or until the game quits.
