@@ -348,33 +348,30 @@ namespace Game.Tests
             RunUntil(() => tutorial.GetStep() == TutorialStep.OpenShop, 100);
             attack.OnPointerUp(new PointerEventData());
 
-            // The HUD's shop button, the mail's tab and its items taken, and the shop closed: on to the chest.
+            // The HUD's shop button and the mail's tab, empty for a new player, and the shop closed: on to the chest.
             TapChild(Hud(), "ShopButton");
             RunUntil(() => tutorial.GetStep() == TutorialStep.OpenMailItems, 5);
             var shop = SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
-            var mail = UnitySharedLogic.Instance.SharedLogic.Get<MailStorageModule>();
-            mail.AddItem("plank", 6, "Tutorial"); // as a reward sends them
+            Assert.Empty(UnitySharedLogic.Instance.SharedLogic.Get<MailStorageModule>().GetAllItems());
             shop.GetShopContents().GetToggle(ShopManagerUI.ShopType.Mail).isOn = true;
-            RunFrames(2);
-            Assert.Equal(TutorialStep.OpenMailItems, tutorial.GetStep());
-            while (mail.GetAllItems().Count > 0)
-            {
-                ShopTests.RowOf<MailShopObject>(shop, ShopManagerUI.ShopType.Mail).GetButton.onClick.Invoke();
-                EngineLoop.Frame();
-            }
             RunUntil(() => tutorial.GetStep() == TutorialStep.CloseShop, 5);
             shop.BtnClose.onClick.Invoke();
             RunUntil(() => tutorial.GetStep() == TutorialStep.Build, 5);
 
-            // The chest's recipe, opened for skill points at the third level, crafted from the mail's planks.
-            var core = UnitySharedLogic.Instance.SharedLogic;
-            core.Get<ExperienceModule>().AddExp(1000);
-            core.Get<SkillpointsModule>().AddPoints(2);
-            Assert.Equal(6, inventory.Count("plank"));
+            // The palm's wood (a stroke more if needed) made into six planks, and the chest, open from the start, crafted from them.
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => inventory.Count("wood") >= 6, 100);
+            attack.OnPointerUp(new PointerEventData());
             TapChild(Hud(), "CraftButton");
             EngineLoop.Frame();
+            craft.NotifyOnSelect("plank");
+            for (var planks = 2; planks <= 6; planks += 2)
+            {
+                craft.GetRectOfCraftButton().GetComponent<Button>().onClick.Invoke();
+                RunUntil(() => inventory.Count("plank") >= planks, 200);
+            }
+            Assert.Equal(TutorialStep.Build, tutorial.GetStep());
             craft.NotifyOnSelect("chest_wood");
-            craft.GetComponentsInChildren<Button>(true).First(b => b.name == "_openButton").onClick.Invoke();
             craft.GetRectOfCraftButton().GetComponent<Button>().onClick.Invoke();
             RunUntil(() => tutorial.GetStep() == TutorialStep.CloseCraftAfterBox, 700);
             craft.GetCloseButtonRect().GetComponent<Button>().onClick.Invoke();
