@@ -110,10 +110,9 @@ namespace Host
                 GameObject.Instantiate(Resources.Load<GameObject>("Island/BuildingUI"));
                 if (loaded.name == SceneNames.HomeScene)
                 {
-                    // The tutorial, with its borders and its targets.
+                    // The tutorial's borders and its targets (the tutorial itself is a part of the HUD, beside the buttons it leads through).
                     Placeholders.Create(typeof(Tutorial.BorderManager));
                     GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TargetManager"));
-                    GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialManager"));
                 }
             }
         }

@@ -314,6 +314,8 @@ namespace Game.Tests
             view.GetTakeAllBtnRect().GetComponent<Button>().onClick.Invoke();
             RunUntil(() => tutorial.GetStep() == TutorialStep.OpenInvetory, 5);
             Assert.Equal(1, UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>().Count("pickaxe_stone"));
+            var raftButton = Hud().transform.Find("ActionButtons/Raft").GetComponent<Image>();
+            Assert.False(raftButton.enabled);
 
             // The HUD's inventory button, the pickaxe put in hand, and the inventory closed: on to gathering.
             TapChild(Hud(), "InventoryButton");
@@ -400,6 +402,7 @@ namespace Game.Tests
             RunUntil(() => tutorial.GetStep() == TutorialStep.Completed, 5);
             RunFrames(2);
             Assert.True(UnityEngine.Object.FindObjectOfType<Tutorial.TutorialManager>() == null);
+            Assert.True(raftButton.enabled);
             Assert.False(FirstPersonControl.IsLockMove);
         }
 

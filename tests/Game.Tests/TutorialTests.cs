@@ -35,12 +35,11 @@ namespace Game.Tests
         public void ClosingTheContainerLeadsTheTutorialToOpeningTheInventory()
         {
             var tutorial = StartTutorialAt(TutorialStep.CloseContainer);
-            EngineLoop.Frame();
-            Assert.True(PlayerInput.IsLockMove);
 
-            // The container's inventory screen is not open: the player has closed it.
+            // The container's inventory screen is not open: the player has closed it; the step frees the movement it locked.
             EngineLoop.Frame();
             Assert.Equal(TutorialStep.OpenInvetory, tutorial.GetStep());
+            Assert.False(PlayerInput.IsLockMove);
         }
 
         [Fact]
