@@ -94,12 +94,6 @@ namespace Game.Tests
             }
         }
 
-        // Sets an inspector field, declared on the object's type or one of its bases, as a scene would.
-        public static void SetField(object target, string name, object value)
-        {
-            FieldOf(target, name).SetValue(target, value);
-        }
-
         public static T GetField<T>(object owner, string name)
         {
             return (T)FieldOf(owner, name).GetValue(owner);
