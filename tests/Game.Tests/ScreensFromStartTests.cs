@@ -146,12 +146,12 @@ namespace Game.Tests
             var quests = _core.Get<QuestModule>();
             var coins = money.GetMoneyAmount();
 
-            TapField(cheats, "_addCoinsButton");
+            TapChild(cheats, "_addCoinsButton");
             Assert.Equal(coins + 1, money.GetMoneyAmount());
 
             // The first quest of the list, quest_chop, requires quest_first_axe done (GreaterEqual).
             Assert.False(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
-            TapField(cheats, "_takeQuest");
+            TapChild(cheats, "_takeQuest");
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
         }
     }

@@ -99,12 +99,6 @@ namespace Game.Tests
             return (T)FieldOf(owner, name).GetValue(owner);
         }
 
-        // Taps the button held in the owner's field of that name.
-        public static void TapField(object owner, string buttonField)
-        {
-            GetField<Button>(owner, buttonField).onClick.Invoke();
-        }
-
         // Taps the button on the child of that name.
         public static void TapChild(Component parent, string buttonName)
         {
