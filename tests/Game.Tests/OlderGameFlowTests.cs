@@ -29,8 +29,10 @@ namespace Game.Tests
 
         // The older version's build started at one of its scenes. Its player loop runs before the scene loads, so the current
         // version's start, which takes a first scene through its own loading scene, SceneLoader, finds none to take.
+        // Its working folder is the editor's project, which has the streaming assets folder the building matrices are saved in.
         internal static void StartAt(string sceneName)
         {
+            Directory.CreateDirectory("Assets/StreamingAssets");
             StopHost();
             InventoryDB.DisposeInventoryDb();
             EngineLoop.Frame();
