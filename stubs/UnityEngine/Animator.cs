@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Animator. There is no animator controller: parameters are kept
 // in dictionaries (by name hash, so the string and int forms agree), and the state named by the last Play
-// or trigger is the current one.
+// or trigger is the current one. The clips' events come from the prefab file (clipEvents) and are sent after
+// the frame's Update, while their state still plays.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +15,11 @@ namespace UnityEngine
         private readonly Dictionary<int, int> _integers = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly Dictionary<HumanBodyBones, Transform> _bones = new Dictionary<HumanBodyBones, Transform>();
+        private static readonly List<(Animator, AnimatorClipEvent)> _pendingEvents = new List<(Animator, AnimatorClipEvent)>();
+
         private int _stateHash;
+
+        public List<AnimatorClipEvent> clipEvents = new List<AnimatorClipEvent>();
 
         public float speed { get; set; } = 1f;
 
@@ -49,6 +54,10 @@ namespace UnityEngine
 
         public void SetBool(int id, bool value)
         {
+            if (value && !GetBool(id))
+            {
+                StatePlays(id);
+            }
             _bools[id] = value;
         }
 
@@ -68,11 +77,50 @@ namespace UnityEngine
         {
             _bools[id] = true;
             _stateHash = id;
+            StatePlays(id);
         }
 
         public void Play(string stateName)
         {
             _stateHash = StringToHash(stateName);
+            StatePlays(_stateHash);
+        }
+
+        private void StatePlays(int id)
+        {
+            foreach (AnimatorClipEvent clipEvent in clipEvents)
+            {
+                if (StringToHash(clipEvent.state) == id)
+                {
+                    _pendingEvents.Add((this, clipEvent));
+                }
+            }
+        }
+
+        // The clips' events of this frame, sent to the scripts of each animator that still plays their state.
+        internal static void SendClipEvents()
+        {
+            (Animator, AnimatorClipEvent)[] pending = _pendingEvents.ToArray();
+            _pendingEvents.Clear();
+            foreach ((Animator animator, AnimatorClipEvent clipEvent) in pending)
+            {
+                int id = StringToHash(clipEvent.state);
+                if (IsAlive(animator) && animator.isActiveAndEnabled && (animator.GetBool(id) || animator._stateHash == id))
+                {
+                    foreach (Component component in animator.gameObject._components.ToArray())
+                    {
+                        if (component is MonoBehaviour behaviour && !behaviour._destroyed && behaviour._awakeCalled)
+                        {
+                            Messages.Send(behaviour, clipEvent.function);
+                        }
+                    }
+                }
+            }
+        }
+
+        internal static void ClearClipEvents()
+        {
+            _pendingEvents.Clear();
         }
 
         public void SetInteger(string name, int value)

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -217,8 +218,13 @@ namespace UnityEngine
             }
             if (IsUnityEvent(type))
             {
-                // Only the listeners set in the inspector are serialized, and there are none: the copy gets an empty event.
-                copy = Activator.CreateInstance(type);
+                // Only the calls set in the inspector are serialized: the copy gets them, pointed at the copies.
+                UnityEventBase copiedEvent = (UnityEventBase)Activator.CreateInstance(type);
+                foreach (PersistentCall call in ((UnityEventBase)value)._persistentCalls)
+                {
+                    copiedEvent._persistentCalls.Add(call.Remap(target => map.TryGetValue(target, out Object mapped) ? mapped : target));
+                }
+                copy = copiedEvent;
                 return true;
             }
             if (value is Delegate || depth >= MaxDepth)

@@ -54,6 +54,7 @@ namespace UnityEngine
             try
             {
                 Time.Advance(FrameStep);
+                Input.NextFrame();
                 if (!_initializersRun)
                 {
                     _initializersRun = true;
@@ -66,6 +67,7 @@ namespace UnityEngine
                 RunMessage("Update");
                 RunInvokes();
                 RunCoroutines(false);
+                Animator.SendClipEvents();
                 RunMessage("LateUpdate");
                 RunCoroutines(true);
                 RunTimedDestroys();
@@ -120,6 +122,8 @@ namespace UnityEngine
             PlayerPrefs.ClearCache();
             Resources.ClearCache();
             Physics.Reset();
+            Animator.ClearClipEvents();
+            Input.ResetTouches();
             QuitRequested = false;
             _quitRaised = false;
             _initializersRun = false;

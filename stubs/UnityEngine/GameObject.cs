@@ -136,6 +136,7 @@ namespace UnityEngine
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.gameObject = this;
             _components.Add(component);
+            Placeholders.FillValues(component);
             if (component is MonoBehaviour behaviour && !_isAsset)
             {
                 EngineLoop.Register(behaviour);

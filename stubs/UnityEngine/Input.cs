@@ -1,12 +1,28 @@
-// Stand-in for the Unity engine: UnityEngine.Input. No input device is attached: axes are 0, no key or button
-// is pressed and there are no touches.
+// Stand-in for the Unity engine: UnityEngine.Input. No keyboard, mouse or axes: axes are 0 and no key or button
+// is pressed. A plain touch screen: a caller puts a finger down, moves and lifts it, and each frame reports the
+// finger's touch as Unity does (Began, then Moved or Stationary, then Ended for one frame).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        public static int touchCount { get { return 0; } }
+        private sealed class Finger
+        {
+            public int Id;
+            public Vector2 Position;
+            public Vector2 Reported;
+            public bool Began;
+            public bool Lifted;
+            public bool Ended;
+        }
+
+        private static readonly List<Finger> _fingers = new List<Finger>();
+        private static Touch[] _touches = new Touch[0];
+        private static int _nextFingerId;
+
+        public static int touchCount { get { return _touches.Length; } }
         public static bool anyKey { get { return false; } }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
 
@@ -22,7 +38,52 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index)
         {
-            throw new ArgumentException("Index out of bounds.");
+            if (index < 0 || index >= _touches.Length)
+            {
+                throw new ArgumentException("Index out of bounds.");
+            }
+            return _touches[index];
+        }
+
+        // A finger touches the screen at that point (pixels from the bottom left); its touch begins next frame.
+        public static int PutFingerDown(Vector2 position)
+        {
+            _fingers.Add(new Finger { Id = _nextFingerId, Position = position, Reported = position });
+            return _nextFingerId++;
+        }
+
+        public static void MoveFinger(int fingerId, Vector2 position)
+        {
+            _fingers.Find(f => f.Id == fingerId).Position = position;
+        }
+
+        // The finger leaves the screen: its touch ends next frame.
+        public static void LiftFinger(int fingerId)
+        {
+            _fingers.Find(f => f.Id == fingerId).Lifted = true;
+        }
+
+        // The touches of the new frame.
+        internal static void NextFrame()
+        {
+            _fingers.RemoveAll(f => f.Ended);
+            List<Touch> touches = new List<Touch>();
+            foreach (Finger finger in _fingers)
+            {
+                Vector2 delta = finger.Began ? finger.Position - finger.Reported : Vector2.zero;
+                TouchPhase phase = !finger.Began ? TouchPhase.Began : finger.Lifted ? TouchPhase.Ended : delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+                touches.Add(new Touch(finger.Id, finger.Position, delta, phase));
+                finger.Began = true;
+                finger.Ended = phase == TouchPhase.Ended;
+                finger.Reported = finger.Position;
+            }
+            _touches = touches.ToArray();
+        }
+
+        internal static void ResetTouches()
+        {
+            _fingers.Clear();
+            _touches = new Touch[0];
         }
 
         public static bool GetKey(KeyCode key)

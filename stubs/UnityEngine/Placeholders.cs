@@ -117,6 +117,23 @@ namespace UnityEngine
             }
         }
 
+        // The defaults Unity's serializer gives a component added at run time: blank values for its serialized
+        // fields that are no engine object (references stay null).
+        internal static void FillValues(Component component)
+        {
+            foreach (FieldInfo field in SerializedFields.Of(component.GetType(), false))
+            {
+                if (field.GetValue(component) == null && !typeof(Object).IsAssignableFrom(field.FieldType))
+                {
+                    object blank = BlankValue(field.FieldType, 0);
+                    if (blank != null)
+                    {
+                        field.SetValue(component, blank);
+                    }
+                }
+            }
+        }
+
         // What Unity's deserializer gives a field that has no data: "" for strings, empty arrays and lists, new [Serializable] objects.
         private static object BlankValue(Type type, int depth)
         {

@@ -37,7 +37,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnAnimalRunsFromThePlayerWhoComesNearAndPicksAnotherPointWhenItCannotGetAway()
+        public void AnAnimalRunsFromThePlayerWhoComesNearToAPointAndStopsThere()
         {
             StartNewPlayerOnHomeIsland();
             var player = GameObject.FindWithTag("Player");
@@ -55,11 +55,13 @@ namespace Game.Tests
             Assert.NotNull(destination);
             Assert.True(Vector3.Distance(destination.position, animal.transform.position) <= 50f);
 
-            // The stand-in path does not move it: after a second of standing it gives that point up and runs for another.
-            RunFrames((int)Math.Ceiling(1f / Time.deltaTime) + 3);
-            Assert.True(destination == null);
-            Assert.True(animal.GetFleed());
-            Assert.NotNull(animal.GetDestSetter().target);
+            // It runs for that point and, there, gives it up and waits.
+            Vector3 point = destination.position;
+            float before = Vector3.Distance(point, animal.transform.position);
+            RunFrames(5);
+            Assert.True(Vector3.Distance(point, animal.transform.position) < before);
+            RunUntil(() => destination == null, 700);
+            Assert.True(Vector3.Distance(point, animal.transform.position) < 1f);
         }
 
         [Fact]

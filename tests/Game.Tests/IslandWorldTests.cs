@@ -270,7 +270,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnIsland1TheCrabSpawnsAfterItsTimeAndItsBlowsLowerThePlayersHealth()
+        public void OnIsland1TheCrabSpawnsAfterItsTimeWalksUpToThePlayerAndItsBlowsLowerThePlayersHealth()
         {
             StartOnIsland1();
             var player = GameObject.FindWithTag("Player");
@@ -284,10 +284,9 @@ namespace Game.Tests
             var crab = HumanoidInput.HumanoidEnemyList.Single(mob => mob.IsAgressive).GetComponent<AggroIslandMob>();
             Assert.Equal("crab", crab.GetMobID());
 
-            // The player walks up to it, along one side and then the other, and is struck once a second.
-            var at = crab.transform.position;
-            Push(new Vector2(Math.Sign(at.x) * 80f, 0f), () => Math.Abs(player.transform.position.x - at.x) < 0.1f, 150);
-            Push(new Vector2(0f, Math.Sign(at.z) * 80f), () => stats.GetHealth() < health, 150);
+            // It walks up to the player, who stands still, and strikes once a second.
+            RunUntil(() => stats.GetHealth() < health, 400);
+            Assert.True(Vector3.Distance(player.transform.position, crab.transform.position) < 1.5f);
             Assert.Equal(health - crab.DamageOfMob, stats.GetHealth());
             RunFrames(55);
 

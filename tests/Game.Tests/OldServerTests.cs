@@ -278,7 +278,7 @@ namespace Game.Tests
             string token = CreatePerson("Robin");
             _network.RatingSever.SendCommand(new CmdGetSource().Data(token, NetworkController.DeviceIdentifier));
             _network.RatingSever.SendCommand(new CmdGetShopItem().Data(token, NetworkController.DeviceIdentifier));
-            RunUntil(() => _network.ShopList != null && !_network.ShopListReady);
+            RunUntil(() => _network.ShopList.Count > 0 && !_network.ShopListReady);
 
             BalanceManager.Resource bush = BalanceManager.GetItemRes("Bush");
             Assert.Equal(5, bush.HP);

@@ -1,4 +1,4 @@
-// Stand-in for the A* Pathfinding Project plug-in: Pathfinding.AIDestinationSetter, which points the AIPath of its object at a target. The stand-in AIPath does not move, so the target is only kept.
+// Stand-in for the A* Pathfinding Project plug-in: Pathfinding.AIDestinationSetter, which gives the AIPath of its object its target's position as the destination each frame.
 using UnityEngine;
 
 namespace Pathfinding
@@ -6,5 +6,20 @@ namespace Pathfinding
     public class AIDestinationSetter : MonoBehaviour
     {
         public Transform target;
+
+        private AIPath _ai;
+
+        private void OnEnable()
+        {
+            _ai = GetComponent<AIPath>();
+        }
+
+        private void Update()
+        {
+            if (target != null && _ai != null)
+            {
+                _ai.destination = target.position;
+            }
+        }
     }
 }

@@ -18,6 +18,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistentCalls(arg0, arg1);
             foreach (Delegate call in Snapshot())
             {
                 ((UnityAction<T0, T1>)call)(arg0, arg1);

@@ -8,6 +8,9 @@ namespace UnityEngine.Events
     {
         private readonly List<Delegate> _listeners = new List<Delegate>();
 
+        // The calls set in the inspector (a prefab file's), invoked before the listeners added in code.
+        internal readonly List<PersistentCall> _persistentCalls = new List<PersistentCall>();
+
         public void RemoveAllListeners()
         {
             _listeners.Clear();
@@ -27,6 +30,14 @@ namespace UnityEngine.Events
             if (index >= 0)
             {
                 _listeners.RemoveAt(index);
+            }
+        }
+
+        protected void InvokePersistentCalls(params object[] arguments)
+        {
+            foreach (PersistentCall call in _persistentCalls.ToArray())
+            {
+                call.Invoke(arguments);
             }
         }
 
