@@ -73,6 +73,47 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBestTabsPackRowsShowWithoutATimerAndTheirBuyButtonsOpenTheirWindows()
+        {
+            StartFresh();
+            var shop = OpenShop();
+            var content = shop.GetShopContents().GetShopContent(ShopManagerUI.ShopType.Best);
+            var rows = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ShopContentObject>()).Where(r => r != null).ToList();
+
+            Assert.Equal(new[] { "Common lootbox", "Starter offer" }, rows.Select(NameOf));
+            Assert.All(rows, row => Assert.True(row.transform.Find("_buyButton").gameObject.activeInHierarchy));
+            Assert.All(rows, row => Assert.False(row.transform.Find("TimerPanel").gameObject.activeSelf));
+
+            TapChild(rows[0], "_buyButton");
+            Assert.True(shop.LootboxBuyWindowUI.gameObject.activeInHierarchy);
+            TapChild(rows[1], "_buyButton");
+            Assert.True(shop.transform.Find("BuyWindow").gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheBlackMarksCoinsAndLootboxCountWindowsCloseWithTheirCloseButtons()
+        {
+            var core = StartFresh();
+            var shop = OpenShop();
+            var money = core.Get<MoneyModule>();
+            var blackMarks = SimpleUI.SimpleUI.Instance.GetOrCreate<BlackMarkPanel>();
+            blackMarks.Show();
+            Assert.False(money.SpendMoney((uint)money.GetMoneyAmount() + 10));
+            TapChild(RowOf<ShopContentObject>(shop, ShopManagerUI.ShopType.Best), "_buyButton");
+            TapChild(shop.LootboxBuyWindowUI, "_buyButton");
+            PopUp[] windows = { blackMarks, SimpleUI.SimpleUI.Instance.Get<CoinsShopUI>(), shop.GetComponentInChildren<LootboxShopUI>() };
+            Assert.All(windows, window => Assert.True(window.gameObject.activeInHierarchy));
+
+            foreach (var window in windows)
+            {
+                TapChild(window, "Panel/CloseButton");
+            }
+            EngineLoop.Frame();
+
+            Assert.All(windows, window => Assert.False(window.gameObject.activeSelf));
+        }
+
+        [Fact]
         public void TheBlackMarkPanelListsItsRow()
         {
             StartFresh();
