@@ -154,5 +154,21 @@ namespace Game.Tests
             TapChild(cheats, "_takeQuest");
             Assert.True(quests.GetQuestState(QuestModule.QuestParameterType.IsRewardTaken, "quest_first_axe"));
         }
+
+        [Fact]
+        public void TheCheatsPanelsHealButtonHealsUpToFullHealth()
+        {
+            var cheats = UnityEngine.Object.FindObjectOfType<CheatsManager>();
+            var stats = _core.Get<PlayerStatsModule>();
+
+            TapChild(cheats, "_doDamageButton");
+            TapChild(cheats, "_doDamageButton");
+            TapChild(cheats, "_healButton");
+            Assert.Equal(PlayerStatsModule.MaxHealth - 10, stats.GetHealth());
+
+            TapChild(cheats, "_healButton");
+            TapChild(cheats, "_healButton");
+            Assert.Equal(PlayerStatsModule.MaxHealth, stats.GetHealth());
+        }
     }
 }

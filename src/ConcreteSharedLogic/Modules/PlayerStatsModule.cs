@@ -97,7 +97,7 @@ namespace ConcreteSharedLogic.Modules
 
         private bool ApplyDamage(float value)
         {
-            if (value <= 0 || State.Health.Value <= 0)
+            if (value == 0 || State.Health.Value <= 0)
             {
                 return false;
             }
