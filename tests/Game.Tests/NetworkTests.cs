@@ -152,6 +152,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_save_made_on_quitting_reaches_the_server_and_the_next_start_has_it()
+        {
+            StartServer(NetworkManager.Version);
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            var logic = UnitySharedLogic.Instance;
+            SaveToServer(logic);
+            var money = logic.SharedLogic.Get<MoneyModule>().GetMoneyAmount();
+            logic.SharedLogic.Get<MoneyModule>().AddMoney(40);
+
+            // The player closes the game, as the host does at its end.
+            Application.Quit();
+            EngineLoop.Frame();
+
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            Assert.False(UnitySharedLogic.UseLocalState);
+            Assert.Equal(money + 40, UnitySharedLogic.Instance.SharedLogic.Get<MoneyModule>().GetMoneyAmount());
+        }
+
+        [Fact]
         public void A_client_of_another_version_is_told_so_and_stops_saving()
         {
             StartServer((short)(NetworkManager.Version + 1));

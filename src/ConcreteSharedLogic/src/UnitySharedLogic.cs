@@ -367,9 +367,11 @@ namespace ConcreteSharedLogic.src
             }
         }
 
+        // The game is gone after this: the network stops once the save made on quitting is delivered.
         private void OnApplicationQuit()
         {
             Save();
+            StopNetwork();
         }
     }
 }

@@ -1,19 +1,26 @@
 // Stand-in for LiteNetLib (old API): LiteNetLib.NetManager, handed on to the NetManager of the LiteNetLib package.
 extern alias LiteNetLibPackage;
 
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using Package = LiteNetLibPackage::LiteNetLib;
 
 namespace LiteNetLib
 {
     public class NetManager
     {
+        // How long a stop waits for the messages sent to be delivered.
+        private const int StopDeliveryTimeoutMs = 1000;
+
         private readonly Package.NetManager _manager;
         private readonly string _connectKey;
 
         public NetManager(INetEventListener listener, string connectKey)
         {
             _connectKey = connectKey;
-            _manager = new Package.NetManager(new PackageListener(listener, connectKey));
+            // Deliveries are counted on the package's own thread, so that a stop can wait for them.
+            _manager = new Package.NetManager(new PackageListener(listener, connectKey)) { UnsyncedDeliveryEvent = true };
         }
 
         public int MaxConnectAttempts
@@ -48,8 +55,17 @@ namespace LiteNetLib
             _manager.PollEvents();
         }
 
+        // A graceful stop: the messages sent go out and are delivered (or the time for it runs out) before the peers are disconnected.
         public void Stop()
         {
+            var peers = new List<Package.NetPeer>();
+            _manager.GetConnectedPeers(peers);
+            var clock = Stopwatch.StartNew();
+            while (peers.Exists(peer => NetPeer.Wrap(peer).HasUndelivered) && clock.ElapsedMilliseconds < StopDeliveryTimeoutMs)
+            {
+                _manager.TriggerUpdate();
+                Thread.Sleep(1);
+            }
             _manager.Stop();
         }
     }

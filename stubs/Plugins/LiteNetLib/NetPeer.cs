@@ -1,6 +1,7 @@
 // Stand-in for LiteNetLib (old API): LiteNetLib.NetPeer, handed on to a peer of the LiteNetLib package.
 extern alias LiteNetLibPackage;
 
+using System.Threading;
 using Package = LiteNetLibPackage::LiteNetLib;
 
 namespace LiteNetLib
@@ -8,6 +9,8 @@ namespace LiteNetLib
     public class NetPeer
     {
         private readonly Package.NetPeer _peer;
+        // The messages sent that the remote host has not yet acknowledged.
+        private int _undelivered;
 
         private NetPeer(Package.NetPeer peer)
         {
@@ -38,7 +41,18 @@ namespace LiteNetLib
 
         public void Send(LiteNetLib.Utils.NetDataWriter dataWriter, SendOptions options)
         {
-            _peer.Send(dataWriter.Writer, ToDeliveryMethod(options));
+            Interlocked.Increment(ref _undelivered);
+            _peer.SendWithDeliveryEvent(dataWriter.Writer, ToDeliveryMethod(options), this);
+        }
+
+        internal bool HasUndelivered
+        {
+            get { return Volatile.Read(ref _undelivered) > 0; }
+        }
+
+        internal void Delivered()
+        {
+            Interlocked.Decrement(ref _undelivered);
         }
 
         internal static NetPeer Wrap(Package.NetPeer peer)

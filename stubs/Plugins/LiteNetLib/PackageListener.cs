@@ -58,6 +58,11 @@ namespace LiteNetLib
             _listener.OnNetworkLatencyUpdate(NetPeer.Wrap(peer), latency);
         }
 
+        public void OnMessageDelivered(Package.NetPeer peer, object userData)
+        {
+            ((NetPeer)userData).Delivered();
+        }
+
         public void OnConnectionRequest(Package.ConnectionRequest request)
         {
             request.AcceptIfKey(_connectKey);
