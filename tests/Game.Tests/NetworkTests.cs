@@ -4,10 +4,12 @@ using System.IO;
 using System.Threading;
 using ConcreteSharedLogic.src;
 using GameServer;
+using Core;
 using Networking;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using ConcreteSharedLogic.Modules;
 using SharedLogic.SharedLogic.src.Core;
+using SimpleUI.YesNoDialog;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -209,6 +211,27 @@ namespace Game.Tests
             Assert.Equal(string.Empty, TokenManager.Token);
             Assert.False(logic.CanSave);
             Assert.Equal(2, Travels(logic));
+        }
+
+        [Fact]
+        public void A_token_the_server_does_not_know_keeps_its_dialog_up_on_the_loader_and_the_reload_registers_anew()
+        {
+            StartServer(NetworkManager.Version);
+            StartGame();
+            _server.Stop();
+            // A server that has never seen the player.
+            StartServer(NetworkManager.Version);
+
+            StartHost();
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<YesNoDialog>() != null);
+            RunFrames(100);
+            Assert.Equal(nameof(SceneLoader), SceneManager.GetActiveScene().name);
+            TapChild(UnityEngine.Object.FindObjectOfType<YesNoDialog>(), "_yesButton");
+
+            RunUntilScene(SceneNames.HomeScene);
+            Assert.False(string.IsNullOrEmpty(TokenManager.Token));
+            Assert.False(UnitySharedLogic.UseLocalState);
+            Assert.True(UnitySharedLogic.Instance.CanSave);
         }
 
         [Fact]

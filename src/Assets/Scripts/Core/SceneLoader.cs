@@ -117,7 +117,8 @@ namespace Core
             
             var unityShared = UnitySharedLogic.Instance;
 
-            while (!unityShared.IsInitialized)
+            // While a dialog is up (the server's: another version, a token it does not know), the loader waits for its button.
+            while (!unityShared.IsInitialized || FindObjectOfType<YesNoDialog>() != null)
             {
                 yield return null;
             }
