@@ -5,6 +5,7 @@ using System.Threading;
 using ConcreteSharedLogic.src;
 using GameServer;
 using Core;
+using LiteNetLib;
 using Networking;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using ConcreteSharedLogic.Modules;
@@ -232,6 +233,18 @@ namespace Game.Tests
             Assert.False(string.IsNullOrEmpty(TokenManager.Token));
             Assert.False(UnitySharedLogic.UseLocalState);
             Assert.True(UnitySharedLogic.Instance.CanSave);
+        }
+
+        [Fact]
+        public void With_a_mistyped_port_the_game_sends_nothing_to_the_address_in_the_code_and_starts_from_its_local_save()
+        {
+            File.WriteAllText(ConfigPath, "{\"ip\": \"127.0.0.1\", \"port\": \"9O50\"}");
+            var logic = UnitySharedLogic.Instance;
+            EngineLoop.Frame();
+            Assert.Equal(ConnectionState.Disconnected, GetField<NetworkManager>(logic, "_network").GetConnectionState());
+
+            RunUntil(() => logic.IsInitialized);
+            Assert.True(UnitySharedLogic.UseLocalState);
         }
 
         [Fact]

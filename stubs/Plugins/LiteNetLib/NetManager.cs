@@ -1,8 +1,10 @@
 // Stand-in for LiteNetLib (old API): LiteNetLib.NetManager, handed on to the NetManager of the LiteNetLib package.
+// Only this machine is reachable: a connection to any other address than 127.0.0.1 or localhost fails, as with no network.
 extern alias LiteNetLibPackage;
 
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net;
 using System.Threading;
 using Package = LiteNetLibPackage::LiteNetLib;
 
@@ -45,8 +47,14 @@ namespace LiteNetLib
             _manager.TriggerUpdate();
         }
 
+        // No peer for another machine: nothing is sent there and nothing connects.
         public NetPeer Connect(string address, int port)
         {
+            IPAddress ip;
+            if (address != "localhost" && !(IPAddress.TryParse(address, out ip) && IPAddress.IsLoopback(ip)))
+            {
+                return null;
+            }
             return NetPeer.Wrap(_manager.Connect(address, port, _connectKey));
         }
 
