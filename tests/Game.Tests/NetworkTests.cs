@@ -4,10 +4,13 @@ using System.IO;
 using System.Threading;
 using ConcreteSharedLogic.src;
 using GameServer;
+using Core;
+using LiteNetLib;
 using Networking;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using ConcreteSharedLogic.Modules;
 using SharedLogic.SharedLogic.src.Core;
+using SimpleUI.YesNoDialog;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -152,6 +155,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_save_made_on_quitting_reaches_the_server_and_the_next_start_has_it()
+        {
+            StartServer(NetworkManager.Version);
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            var logic = UnitySharedLogic.Instance;
+            SaveToServer(logic);
+            var money = logic.SharedLogic.Get<MoneyModule>().GetMoneyAmount();
+            logic.SharedLogic.Get<MoneyModule>().AddMoney(40);
+
+            // The player closes the game, as the host does at its end.
+            Application.Quit();
+            EngineLoop.Frame();
+
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            Assert.False(UnitySharedLogic.UseLocalState);
+            Assert.Equal(money + 40, UnitySharedLogic.Instance.SharedLogic.Get<MoneyModule>().GetMoneyAmount());
+        }
+
+        [Fact]
         public void A_client_of_another_version_is_told_so_and_stops_saving()
         {
             StartServer((short)(NetworkManager.Version + 1));
@@ -188,6 +212,39 @@ namespace Game.Tests
             Assert.Equal(string.Empty, TokenManager.Token);
             Assert.False(logic.CanSave);
             Assert.Equal(2, Travels(logic));
+        }
+
+        [Fact]
+        public void A_token_the_server_does_not_know_keeps_its_dialog_up_on_the_loader_and_the_reload_registers_anew()
+        {
+            StartServer(NetworkManager.Version);
+            StartGame();
+            _server.Stop();
+            // A server that has never seen the player.
+            StartServer(NetworkManager.Version);
+
+            StartHost();
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<YesNoDialog>() != null);
+            RunFrames(100);
+            Assert.Equal(nameof(SceneLoader), SceneManager.GetActiveScene().name);
+            TapChild(UnityEngine.Object.FindObjectOfType<YesNoDialog>(), "_yesButton");
+
+            RunUntilScene(SceneNames.HomeScene);
+            Assert.False(string.IsNullOrEmpty(TokenManager.Token));
+            Assert.False(UnitySharedLogic.UseLocalState);
+            Assert.True(UnitySharedLogic.Instance.CanSave);
+        }
+
+        [Fact]
+        public void With_a_mistyped_port_the_game_sends_nothing_to_the_address_in_the_code_and_starts_from_its_local_save()
+        {
+            File.WriteAllText(ConfigPath, "{\"ip\": \"127.0.0.1\", \"port\": \"9O50\"}");
+            var logic = UnitySharedLogic.Instance;
+            EngineLoop.Frame();
+            Assert.Equal(ConnectionState.Disconnected, GetField<NetworkManager>(logic, "_network").GetConnectionState());
+
+            RunUntil(() => logic.IsInitialized);
+            Assert.True(UnitySharedLogic.UseLocalState);
         }
 
         [Fact]
