@@ -196,7 +196,7 @@ namespace Game.Tests
 
             Assert.Equal(1, inventory.Count("plank"));
             Assert.Equal(1, unit.GetLevel());
-            Assert.Contains("stone x4", shower.UpgradeUI.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            Assert.Contains(GameLocalization.Localize("stone") + " x4", shower.UpgradeUI.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
         }
     }
 }
