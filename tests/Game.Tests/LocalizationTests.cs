@@ -49,9 +49,6 @@ namespace Game.Tests
             var english = Table(GameLocalization.LanguageType.en);
             var keys = new HashSet<string>(english.Keys.Select(Shown));
             var looksLikeKey = new Regex(@"^[A-Z0-9]+(_[A-Z0-9]+)+$");
-            // A key with an empty text names a text the game hides (the ribbon of a shop row with no offer), which the
-            // prefab files here leave beside the ribbon.
-            var hidden = new HashSet<string>(english.Where(p => p.Value == "").Select(p => Shown(p.Key)));
 
             // English last, the language a new player's game starts in here.
             foreach (var language in Languages.OrderBy(l => l == GameLocalization.LanguageType.en))
@@ -69,7 +66,7 @@ namespace Game.Tests
                 {
                     var shown = screen.GetComponentsInChildren<Text>().Select(t => t.text)
                         .Concat(screen.GetComponentsInChildren<TMP_Text>().Select(t => t.text))
-                        .Select(Shown).Where(t => t != "" && !hidden.Contains(t)).ToList();
+                        .Select(Shown).Where(t => t != "").ToList();
                     var where = $"{language} {screen.name}: {string.Join(" | ", shown)}";
                     Assert.True(shown.Any(translated.Contains), where);
                     Assert.False(shown.Any(t => keys.Contains(t) || looksLikeKey.IsMatch(t) || untranslated.Contains(t)), where);
@@ -91,7 +88,7 @@ namespace Game.Tests
                 TapChild(hud, "ShopButton");
                 EngineLoop.Frame();
                 var shop = SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>();
-                foreach (var tab in new[] { ShopManagerUI.ShopType.Resource, ShopManagerUI.ShopType.Gold, ShopManagerUI.ShopType.BlackMark })
+                foreach (var tab in new[] { ShopManagerUI.ShopType.Best, ShopManagerUI.ShopType.Resource, ShopManagerUI.ShopType.Gold, ShopManagerUI.ShopType.BlackMark })
                 {
                     shop.ShowContent(tab);
                     Check(shop);

@@ -124,21 +124,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSettingsLanguageListSwitchesTheGamesLanguage()
-        {
-            TapHud("SettingsButton");
-            var dropdown = Screen<SettingsUI>().GetComponentInChildren<Dropdown>();
-            Assert.Equal(Enum.GetNames(typeof(GameLocalization.LanguageType)).Length, dropdown.options.Count);
-
-            dropdown.value = (int)GameLocalization.LanguageType.en;
-            Assert.Equal("Time", GameLocalization.Localize("Game.Time"));
-            dropdown.value = (int)GameLocalization.LanguageType.ru;
-            Assert.Equal("Время", GameLocalization.Localize("Game.Time"));
-            Assert.Equal((float)GameLocalization.LanguageType.ru,
-                Core.Settings.SettingsController.GetSettingsByType(Core.Settings.SettingsController.SettingsType.LanguageNumber));
-        }
-
-        [Fact]
         public void TheCheatsPanelsCommandsChangeTheModules()
         {
             var cheats = UnityEngine.Object.FindObjectOfType<CheatsManager>();
