@@ -92,10 +92,7 @@ namespace Game.Tests
             Assert.Same(near.GetComponent<BoxInteraction>(), AbstractInteraction.CurrentSelected);
 
             // The building controls' removal tab.
-            var shower = Object.FindObjectOfType<BuildingShower>();
-            shower.transform.Find("Furnitures").gameObject.SetActive(false);
-            shower.transform.Find("Builds").gameObject.SetActive(false);
-            shower.transform.Find("Removal").gameObject.SetActive(true);
+            IslandWorldTests.TapTab("Removal");
             RunFrames(2);
             Assert.Same(near.GetComponent<FurnRemoveInteraction>(), AbstractInteraction.CurrentSelected);
 

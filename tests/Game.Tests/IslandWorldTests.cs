@@ -221,7 +221,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDeadPopUpRespawnsThePlayerWithTheItemsForABlackMarkAndNotWithoutOne()
+        public void TheDeadPopUpRespawnsThePlayerWithTheItemsAndFullStatsForABlackMarkAndNotWithoutOne()
         {
             var player = StartOnHomeLocation();
             var core = UnitySharedLogic.Instance.SharedLogic;
@@ -239,6 +239,14 @@ namespace Game.Tests
             Assert.Null(islands.GetDieInfo());
             Assert.Equal(5, core.Get<PlayerInventoryModule>().Count("wood"));
             Assert.False(core.Get<StoragesModule>().Contains(corpse.InventoryId));
+
+            // Back on the island with full stats, the player is hurt by a blow again.
+            RunUntil(() => GameObject.FindWithTag("Player") != player, 10);
+            EngineLoop.Frame();
+            var stats = core.Get<PlayerStatsModule>();
+            Assert.Equal(PlayerStatsModule.MaxHealth, stats.GetHealth());
+            GameObject.FindWithTag("Player").GetComponent<DamageReceiver>().Damage(30f, null);
+            Assert.Equal(PlayerStatsModule.MaxHealth - 30f, stats.GetHealth());
         }
 
         [Fact]
@@ -462,6 +470,12 @@ namespace Game.Tests
                 .Single(e => e.GetID() == "chest_wood");
         }
 
+        // Taps the building controls' tab of that name.
+        internal static void TapTab(string name)
+        {
+            UnityEngine.Object.FindObjectOfType<SimpleUI.BuildingShower>().transform.Find("Tabs/" + name).GetComponent<Toggle>().isOn = true;
+        }
+
         // Chooses the entry in the building controls and taps the build button.
         internal static void PlaceWithTheBuildButton(SimpleUI.FurnUnitUI entry)
         {
@@ -475,7 +489,7 @@ namespace Game.Tests
 
         // The player turns to the raft, walks up to it, looks down at the free place beside its deck and chooses
         // the foundation in the building controls; gives the raft.
-        private static Transform ChooseAFoundationBesideTheRaft(GameObject player)
+        internal static Transform ChooseAFoundationBesideTheRaft(GameObject player)
         {
             var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
             Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
@@ -484,6 +498,7 @@ namespace Game.Tests
             Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 30f);
 
             UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            TapTab("Builds");
             EngineLoop.Frame();
             UnityEngine.Object.FindObjectOfType<BuildManager>().GetComponentsInChildren<SimpleUI.BuildUnitUI>()[0].GetToggle().isOn = true;
             RunFrames(3);

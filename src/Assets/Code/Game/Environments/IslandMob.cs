@@ -1,6 +1,9 @@
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Items;
 using Core.Character;
 using Core.Character.AI;
+using Core.Interactions.Concrete;
 using IslandGeneration;
 using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
@@ -88,6 +91,7 @@ namespace Core.Environments
                 {
                     dieController.Die();
                 }
+                LeaveDrop(mobDef);
                 return;
             }
 
@@ -95,6 +99,25 @@ namespace Core.Environments
             if (humanoidInput != null && mobDef.DMG > 0)
             {
                 humanoidInput.SetAgression(true);
+            }
+        }
+
+        // The kill's experience, and its drop in a storage of the kind's slots that the body holds, opened as a chest is.
+        private void LeaveDrop(MobsDef mobDef)
+        {
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            core.Get<ExperienceModule>().AddExp(mobDef.exp);
+            var storages = core.Get<StoragesModule>();
+            var body = gameObject.AddComponent<BoxInteraction>();
+            body.FurnitureType = FurnitureType.box;
+            body._boxNameKey = mobDef.GetNameKey();
+            body.Id = storages.RegisterStorage(mobDef.Slots);
+            foreach (var dropId in mobDef.DropId)
+            {
+                foreach (var item in core.Get<DropModule>().GetDrop(dropId).Items)
+                {
+                    storages.GetById(body.Id).Add(item.ID, item.Count, 0, item.DurabilityMult);
+                }
             }
         }
 

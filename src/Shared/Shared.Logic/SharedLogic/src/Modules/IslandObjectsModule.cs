@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
 using SharedLogic.SharedLogic.src.Core;
@@ -110,6 +111,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
         [SharedLogicCommand]
         internal void RessurectForFree()
         {
+            SharedLogic.Get<PlayerStatsModule>().Reset();
             if (State.DieInfo != null)
             {
                 State.DieInfo.NotFinished = false;
@@ -124,6 +126,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
                 return false;
             }
 
+            SharedLogic.Get<PlayerStatsModule>().Reset();
             if (State.DieInfo != null)
             {
                 var storages = SharedLogic.Get<StoragesModule>();

@@ -1,0 +1,199 @@
+using System;
+using System.Linq;
+using ConcreteSharedLogic.Modules;
+using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Items;
+using ConcreteSharedLogic.src.Modules;
+using Core.Building;
+using Core.Character.AI;
+using Core.Character.FirstPersonHands;
+using Core.Environments;
+using Core.Interactions;
+using Core.Interactions.Concrete;
+using CustomInput;
+using IslandGeneration;
+using SharedLogic.ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
+using SimpleUI.Inventory;
+using UI.PlayerControls;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.IslandWorldTests;
+using static Game.Tests.TestGame;
+
+namespace Game.Tests
+{
+    // The island's jobs that follow the first steps: furniture in use, the building controls' tabs, a killed mob, respawn.
+    [Collection("Engine")]
+    public class IslandJobsTests : IDisposable
+    {
+        public void Dispose()
+        {
+            StopHost();
+        }
+
+        // One of the item from the cheats panel: the item chosen in its list and its first add button tapped.
+        private static void CheatItem(string itemId)
+        {
+            var cheats = UnityEngine.Object.FindObjectOfType<CheatsManager>();
+            var list = cheats.transform.Find("_itemsDropdown").GetComponent<Dropdown>();
+            list.value = list.options.FindIndex(o => o.text == itemId);
+            TapChild(cheats, "_add10");
+        }
+
+        private static void Tap(Component item)
+        {
+            item.GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+        }
+
+        private static void TapAttack()
+        {
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            EngineLoop.Frame();
+            attack.OnPointerUp(new PointerEventData());
+            EngineLoop.Frame();
+        }
+
+        [Fact]
+        public void APlacedChestOpensWithTheAttackButtonBesideTheInventoryAndKeepsWhatIsPutInIt()
+        {
+            var core = StartNewPlayerOnHomeIsland();
+            var player = GameObject.FindWithTag("Player");
+            CheatItem("chest_wood");
+            CheatItem("wood");
+            WalkOntoTheRaftAndLookDown(player);
+            UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Frame();
+            PlaceWithTheBuildButton(ChestEntry());
+            var chest = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<BoxInteraction>();
+            Assert.Same(chest, AbstractInteraction.CurrentSelected);
+
+            // The attack button opens it: its own slots beside the inventory; the wood tapped, then the chest's first slot.
+            TapAttack();
+            var view = SimpleUI.SimpleUI.Instance.Get<InventoryView>();
+            Assert.True(view.gameObject.activeSelf);
+            Assert.Equal(chest.Id, view.GetOtherInventoryIndex());
+            var elements = view.GetComponentsInChildren<InventoryElement>(true);
+            Assert.Equal(Definitions.Get<FurnituresItems>("chest_wood").Slots, elements.Count(e => e.StorageIndex == chest.Id));
+            Tap(elements.First(e => e.StorageIndex == 0 && e.Item != null && e.Item.Id == "wood"));
+            Tap(elements.First(e => e.StorageIndex == chest.Id && e.IndexOfStack == 0));
+            Assert.Equal(1, core.Get<StoragesModule>().Count(chest.Id, "wood"));
+
+            // The player closes the game and starts it again.
+            Application.Quit();
+            EngineLoop.Frame();
+            StartHost();
+            RunUntilScene(SceneNames.HomeScene);
+            EngineLoop.Frame();
+            var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<BoxInteraction>();
+            Assert.Equal(1, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(loaded.Id, "wood"));
+        }
+
+        [Fact]
+        public void TheBuildingControlsTabsLeadFromBuildingAFoundationToItsUpgrade()
+        {
+            StartNewPlayerOnHomeIsland();
+            var player = GameObject.FindWithTag("Player");
+            CheatItem("plank");
+            CheatItem("plank");
+            CheatItem("plank");
+            CheatItem("plank");
+
+            // The builds' tab, a foundation beside the raft and the build button.
+            var raft = ChooseAFoundationBesideTheRaft(player);
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(2);
+            var foundation = raft.Find("Deck").GetComponentInChildren<BuildUnit>();
+
+            // The upgrades' tab: the foundation in front is chosen and its next level's cost shown.
+            TapTab("Upgrades");
+            RunFrames(2);
+            Assert.Same(foundation.GetComponent<BuildInteraction>(), AbstractInteraction.CurrentSelected);
+            var upgrade = UnityEngine.Object.FindObjectOfType<SimpleUI.BuildingShower>().UpgradeUI;
+            Assert.Contains("stone x4", upgrade.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+        }
+
+        [Fact]
+        public void EachFurnitureIsChosenInTheBuildingControlsAndAWorkbenchIsPlacedUpToItsLimit()
+        {
+            var core = StartNewPlayerOnHomeIsland();
+            var player = GameObject.FindWithTag("Player");
+            var furniture = new[] { "oven_stone", "mail_box", "palm_decor", "workbench" };
+            foreach (var id in furniture)
+            {
+                CheatItem(id);
+            }
+            CheatItem("workbench");
+            WalkOntoTheRaftAndLookDown(player);
+            UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Frame();
+
+            // Each one chosen in the furniture's tab, open first, is held in front of the player to be placed.
+            var entries = UnityEngine.Object.FindObjectOfType<FurnManager>().GetComponentsInChildren<SimpleUI.FurnUnitUI>(true);
+            foreach (var id in furniture)
+            {
+                entries.Single(e => e.GetID() == id).GetToggle().isOn = true;
+                RunFrames(2);
+                Assert.Equal(id, UnityEngine.Object.FindObjectsOfType<FurnUnit>().Single(u => u.enabled).GetID());
+            }
+
+            // The workbench is placed with the build button; at its limit, one, the second is refused.
+            var build = CustomButton.AllButtons1["Build"];
+            build.OnPointerDown(new PointerEventData());
+            build.OnPointerUp(new PointerEventData());
+            RunFrames(4);
+            Assert.Equal("workbench", Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<FurnUnit>().GetID());
+            PlaceWithTheBuildButton(entries.Single(e => e.GetID() == "workbench"));
+            Assert.Equal(1, core.Get<PlayerInventoryModule>().Count("workbench"));
+            var shown = SimpleUI.SimpleUI.Instance.Get<HUDView>().transform.Find("SmallNotifications")
+                .GetComponentsInChildren<SimpleUI.NotificationView>(true).Where(n => n.IsShowing);
+            Assert.Contains(GameLocalization.Localize("BuildingUI_LimitReached"), shown.Select(n => n.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text));
+        }
+
+        [Fact]
+        public void TheKilledCrabGivesItsExperienceAndItsBodyHoldsItsDropOpenedWithTheAttackButton()
+        {
+            StartOnIsland1();
+            var core = UnitySharedLogic.Instance.SharedLogic;
+            var player = GameObject.FindWithTag("Player");
+
+            // The player turns round, walks up to the crab, looks down at it and holds the attack button until it dies.
+            var crab = UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<IslandMob>().Single();
+            var experience = core.Get<ExperienceModule>().GetXP();
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            var at = crab.transform.position;
+            Push(new Vector2(80f, 0f), () => player.transform.position.x <= at.x, 150);
+            Push(new Vector2(0f, 80f), () => player.transform.position.z - at.z <= 1.2f, 150);
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 35f);
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            RunUntil(() => crab.IsDead, 700);
+            attack.OnPointerUp(new PointerEventData());
+            EngineLoop.Frame();
+
+            var kind = Definitions.GetAll<MobsDef>().Single(m => m.Id == "crab");
+            Assert.Equal(experience + kind.exp, core.Get<ExperienceModule>().GetXP());
+            Assert.DoesNotContain(crab.GetComponent<HumanoidInput>(), HumanoidInput.HumanoidEnemyList);
+
+            // The body, in front, holds the drop in a storage of the crab's slots; the attack button opens it, and all is taken.
+            var body = Assert.IsType<BoxInteraction>(AbstractInteraction.CurrentSelected);
+            Assert.Same(crab.gameObject, body.gameObject);
+            var stacks = core.Get<StoragesModule>().GetAllElements(body.Id);
+            Assert.Equal(kind.Slots, stacks.Count);
+            var drop = stacks.Where(s => !s.IsEmpty()).GroupBy(s => s.ItemId).ToDictionary(g => g.Key, g => g.Sum(s => s.Count));
+            Assert.NotEmpty(drop);
+            TapAttack();
+            var view = SimpleUI.SimpleUI.Instance.Get<InventoryView>();
+            Assert.True(view.gameObject.activeSelf);
+            Assert.Equal(body.Id, view.GetOtherInventoryIndex());
+            view.GetTakeAllBtnRect().GetComponent<Button>().onClick.Invoke();
+            Assert.All(drop, item => Assert.Equal(item.Value, core.Get<PlayerInventoryModule>().Count(item.Key)));
+        }
+    }
+}
