@@ -115,7 +115,7 @@ namespace Game.Tests
             RunFrames(2);
             Assert.Same(foundation.GetComponent<BuildInteraction>(), AbstractInteraction.CurrentSelected);
             var upgrade = UnityEngine.Object.FindObjectOfType<SimpleUI.BuildingShower>().UpgradeUI;
-            Assert.Contains("stone x4", upgrade.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            Assert.Contains(GameLocalization.Localize("stone") + " x4", upgrade.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
         }
 
         [Fact]
