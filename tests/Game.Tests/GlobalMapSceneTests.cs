@@ -50,6 +50,14 @@ namespace Game.Tests
             return Restart();
         }
 
+        // The player's raft has reached the palm island, the lighthouse that opened the map's second region.
+        private static void ReachedThePalmIsland(SharedLogicCore played)
+        {
+            Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
+            Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+            played.Get<GlobalMapRegionModule>().ActivateDeactivateRegion("Second", true);
+        }
+
         private static T OnMapUi<T>() where T : Component
         {
             return GlobalMapUI.Instance.GetComponentInChildren<T>(true);
@@ -65,10 +73,23 @@ namespace Game.Tests
             return TravelManager.instance.GetIslandByName(nameKey).GetSwimToPoint();
         }
 
+        // Once the screens (the fade of the scene's load) are gone, the player's finger taps the island on the map.
+        private static void TapIsland(string nameKey)
+        {
+            for (int frame = 0; frame < 150 && SimpleUI.SimpleUI.Instance.IsActiveAny(); frame++)
+            {
+                EngineLoop.Frame();
+            }
+            var finger = Input.PutFingerDown(Camera.main.WorldToScreenPoint(TravelManager.instance.GetIslandTrans(nameKey).position));
+            EngineLoop.Frame();
+            Input.LiftFinger(finger);
+            RunFrames(2);
+        }
+
         // The player taps the island on the map, then the trip panel's start button.
         private static StartTripUI ChooseAndStart(string nameKey)
         {
-            TravelManager.instance.ShowStartTripInformationCanvas(nameKey);
+            TapIsland(nameKey);
             var startTrip = OnMapUi<StartTripUI>();
             Assert.True(Child(startTrip, "Panel").activeSelf);
             TapChild(startTrip, "_startTripButton");
@@ -147,7 +168,7 @@ namespace Game.Tests
             Assert.True(RaftMover.instance.IsMoving);
             Assert.InRange(RaftMover.instance.transform.position.x, 0.9f, 1.1f);
             Assert.False(Child(OnMapUi<OnIslandButtonUI>(), "_content").activeSelf);
-            TravelManager.instance.ShowStartTripInformationCanvas("island_home");
+            TapIsland("island_home");
             Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
 
             FinishTrip(travel);
@@ -157,13 +178,9 @@ namespace Game.Tests
         [Fact]
         public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReachedButNotToItself()
         {
-            var core = StartOnTheMap(played =>
-            {
-                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
-                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
-            });
+            var core = StartOnTheMap(ReachedThePalmIsland);
             Assert.Equal(IslandPosition("island_palm"), RaftMover.instance.transform.position);
-            TravelManager.instance.ShowStartTripInformationCanvas("island_palm");
+            TapIsland("island_palm");
             Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
 
             ChooseAndStart("island_home");
@@ -225,14 +242,14 @@ namespace Game.Tests
         {
             StartOnTheMap(played =>
             {
-                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
-                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+                ReachedThePalmIsland(played);
                 played.Get<ExperienceModule>().AddExp(100);
             });
             GoAshore("island_palm", "Island_1");
             RunFrames(5);
             BoardTheRaft();
             Assert.True(TravelManager.instance.GetIslandByName("trader_island").CanTravel());
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
             ChooseAndStart("trader_island");
             Assert.Equal(150f, UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetTimeLeft(), 1f);
 
