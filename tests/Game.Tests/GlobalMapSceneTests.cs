@@ -86,13 +86,13 @@ namespace Game.Tests
             RunFrames(2);
         }
 
-        // The player taps the island on the map, then the trip panel's start button.
-        private static StartTripUI ChooseAndStart(string nameKey)
+        // The player taps the island on the map, then the trip panel's start (or fast travel) button.
+        private static StartTripUI ChooseAndStart(string nameKey, string button = "_startTripButton")
         {
             TapIsland(nameKey);
             var startTrip = OnMapUi<StartTripUI>();
             Assert.True(Child(startTrip, "Panel").activeSelf);
-            TapChild(startTrip, "_startTripButton");
+            TapChild(startTrip, button);
             return startTrip;
         }
 
@@ -176,6 +176,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFastTripSpendsTheRoutesEnergyAndArrivesAtOnce()
+        {
+            var core = StartOnTheMap();
+
+            ChooseAndStart("island_palm", "_fastTravelButton");
+            EngineLoop.Frame();
+
+            Assert.Equal(90, core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
+            GoAshore("island_palm", "Island_1");
+        }
+
+        [Fact]
         public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReachedButNotToItself()
         {
             var core = StartOnTheMap(ReachedThePalmIsland);
@@ -199,6 +212,8 @@ namespace Game.Tests
             Assert.Equal("10", Child(startTrip, "_energyNeeded").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("5/100", Child(OnMapUi<EnergyUI>(), "_counter").GetComponent<TextMeshProUGUI>().text);
             Assert.False(Child(startTrip, "_startTripButton").GetComponent<Button>().interactable);
+            Assert.False(Child(startTrip, "_fastTravelButton").GetComponent<Button>().interactable);
+            TapChild(startTrip, "_fastTravelButton");
             RunFrames(5);
             Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
             Assert.Equal(5, core.Get<EnergyModule>().GetCurrentEnergy());

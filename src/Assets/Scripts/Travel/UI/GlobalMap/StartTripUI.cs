@@ -27,6 +27,9 @@ public class StartTripUI : MonoBehaviour
     private Button _startTripButton;
 
     [SerializeField]
+    private Button _fastTravelButton;
+
+    [SerializeField]
     private Button _closeButton;
 
     private AreaIsland _island;
@@ -48,16 +51,20 @@ public class StartTripUI : MonoBehaviour
         _tripTime.text = $"{seconds / 60 / 60:00}:{seconds / 60 % 60:00}:{seconds % 60:00}";
         _energyNeeded.text = route.EnergyNeeded.ToString();
         _startTripButton.interactable = EnergyManager.instance.CanTravel(route.EnergyNeeded);
+        _fastTravelButton.interactable = _startTripButton.interactable;
 
         _startTripButton.onClick.RemoveAllListeners();
-        _startTripButton.onClick.AddListener(StartTrip);
+        _startTripButton.onClick.AddListener(() => StartTrip(false));
+        _fastTravelButton.onClick.RemoveAllListeners();
+        _fastTravelButton.onClick.AddListener(() => StartTrip(true));
         _closeButton.onClick.RemoveAllListeners();
         _closeButton.onClick.AddListener(Close);
 
         _panel.SetActive(true);
     }
 
-    private void StartTrip()
+    // A fast trip spends the route's energy at once and arrives at once.
+    private void StartTrip(bool asFastTravel)
     {
         MasterAudio.PlaySound("GUI (1)", 1);
         if (!EnergyManager.instance.CanTravel(_route.EnergyNeeded))
@@ -65,7 +72,7 @@ public class StartTripUI : MonoBehaviour
             return;
         }
 
-        TravelManager.instance.StartNewTrip(_island.nameKey, false);
+        TravelManager.instance.StartNewTrip(_island.nameKey, asFastTravel, _route.EnergyNeeded);
         _panel.SetActive(false);
     }
 
