@@ -225,6 +225,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheEnergyButtonSellsEnergyForTwentyFiveCoinsAndNotWithoutThemAndTheCoinButtonOpensTheShop()
+        {
+            var core = StartOnTheMap(played =>
+            {
+                Assert.True(played.Get<EnergyModule>().SpendEnergy(60));
+                played.Get<MoneyModule>().AddMoney((uint)(30 - played.Get<MoneyModule>().GetMoneyAmount()));
+            });
+            var energy = core.Get<EnergyModule>();
+            var window = OnMapUi<EnergyRecovery>();
+
+            TapChild(GlobalMapUI.Instance, "EnergyButton");
+            Assert.True(window.gameObject.activeSelf);
+            Assert.False(Child(window, "Panel/WatchAd").activeSelf);
+            TapChild(window, "Panel/BuyButton");
+            RunFrames(15);
+
+            Assert.False(window.gameObject.activeSelf);
+            Assert.Equal(energy.GetMaxEnergy(), energy.GetCurrentEnergy());
+            Assert.Equal(5, core.Get<MoneyModule>().GetMoneyAmount());
+
+            Assert.True(energy.SpendEnergy(60));
+            TapChild(GlobalMapUI.Instance, "EnergyButton");
+            TapChild(window, "Panel/BuyButton");
+            Assert.Equal(energy.GetMaxEnergy() - 60, energy.GetCurrentEnergy());
+            Assert.Equal(5, core.Get<MoneyModule>().GetMoneyAmount());
+
+            TapChild(GlobalMapUI.Instance, "CoinButton");
+            Assert.True(SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>().gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ARandomIslandAppearsOnTheMapWithItsTimerAndPointerForItsLifeTime()
         {
             var core = StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2));

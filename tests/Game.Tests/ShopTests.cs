@@ -198,32 +198,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EnergyIsRecoveredForTwentyFiveCoinsAndNotWithoutThem()
-        {
-            var core = StartFresh();
-            var energy = core.Get<EnergyModule>();
-            var money = core.Get<MoneyModule>();
-            Assert.True(energy.SpendEnergy(60));
-            money.AddMoney((uint)(30 - money.GetMoneyAmount()));
-            // Nothing in the game opens this window yet.
-            var window = SimpleUI.SimpleUI.Instance.GetOrCreate<EnergyRecovery>();
-
-            window.Show();
-            Assert.False(window.transform.Find("Panel/WatchAd").gameObject.activeSelf);
-            TapChild(window, "Panel/BuyButton");
-
-            Assert.Equal(energy.GetMaxEnergy(), energy.GetCurrentEnergy());
-            Assert.Equal(5, money.GetMoneyAmount());
-
-            Assert.True(energy.SpendEnergy(60));
-            window.Show();
-            TapChild(window, "Panel/BuyButton");
-
-            Assert.Equal(energy.GetMaxEnergy() - 60, energy.GetCurrentEnergy());
-            Assert.Equal(5, money.GetMoneyAmount());
-        }
-
-        [Fact]
         public void AReceiptVerifiesOnlyUntouchedAndAgainstTheKeyThatSignedIt()
         {
             using (var signer = System.Security.Cryptography.RSA.Create(2048))
