@@ -150,7 +150,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteOffersNoOtherTripAndArrivalLeadsToIsland1()
+        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteOffersNoOtherTripArrivalLeadsToIsland1AndLeavingItRaisesTheMistyIsland()
         {
             var core = StartOnTheMap();
             var travel = core.Get<RaftTravelModule>();
@@ -173,6 +173,10 @@ namespace Game.Tests
 
             FinishTrip(travel);
             GoAshore("island_palm", "Island_1");
+            RunFrames(5);
+            BoardTheRaft();
+            var shown = SimpleUI.SimpleUI.Instance.Get<EventIslandShow>();
+            Assert.Equal("Misty island", Child(shown, "_islandName").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]
@@ -192,6 +196,7 @@ namespace Game.Tests
         public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReachedButNotToItself()
         {
             var core = StartOnTheMap(ReachedThePalmIsland);
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
             Assert.Equal(IslandPosition("island_palm"), RaftMover.instance.transform.position);
             TapIsland("island_palm");
             Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
@@ -258,7 +263,7 @@ namespace Game.Tests
         [Fact]
         public void ARandomIslandAppearsOnTheMapWithItsTimerAndPointerForItsLifeTime()
         {
-            var core = StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2));
+            var core = StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "Island_1", 2));
             var island = TravelManager.instance.GetIslandByName("island_event_1");
             var generator = core.Get<RandomIslandsGeneratorModule>();
 
@@ -291,6 +296,8 @@ namespace Game.Tests
                 ReachedThePalmIsland(played);
                 played.Get<ExperienceModule>().AddExp(100);
             });
+            // The misty island rose as the last island is the palm island; the trader's comes once it is out.
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
             GoAshore("island_palm", "Island_1");
             RunFrames(5);
             BoardTheRaft();

@@ -151,7 +151,7 @@ namespace Game.Tests
             Assert.False(arrivedCore.Get<RaftTravelModule>().GetIsTravel());
             Assert.Equal("island_palm", Assert.Single(reached).IslandName);
             Assert.Equal(1, arrivedCore.Get<StatisticModule>().GetStatisticCount(ActionType.Travel, "island_palm"));
-            Assert.True(arrivedCore.Get<StatisticModule>().GetTempStats(TemporaryStats.LastIsland, "island_palm"));
+            Assert.True(arrivedCore.Get<StatisticModule>().GetTempStats(TemporaryStats.LastIsland, "Island_1"));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ConcreteSharedLogic.src.Items;
+using SharedLogic.ConcreteSharedLogic.src.Items;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
 using SharedLogic.SharedLogic.src.Core;
@@ -114,7 +115,8 @@ namespace ConcreteSharedLogic.Modules
             State.IsTravel = false;
             State.From = State.To;
             var statistic = SharedLogic.Get<StatisticModule>();
-            statistic.StoreTempStats(TemporaryStats.LastIsland, State.To);
+            // The last island is kept by its scene's name, as the raft that leaves an island keeps it.
+            statistic.StoreTempStats(TemporaryStats.LastIsland, Definitions.GetAll<Island>().First(i => i.Id == State.To).SceneName);
             statistic.StoreStatitic(ActionType.Travel, State.To, 1);
             SharedLogic.EventManager.PushEvent(new RaftTravelStateChangedEvent(false));
             SharedLogic.EventManager.PushEvent(new IslandReachedEvent(State.To));
