@@ -114,6 +114,11 @@ namespace Host
                     Placeholders.Create(typeof(Tutorial.BorderManager));
                     GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TargetManager"));
                 }
+                else if (loaded.name == "EventIsland_1")
+                {
+                    // The event island has no fixed map: its island is generated.
+                    GameObject.Instantiate(Resources.Load<GameObject>("Island/GeneratedIsland"));
+                }
             }
         }
 

@@ -289,6 +289,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMistyIslandIsGeneratedWithItsPalmsAndItsRaftSailsBack()
+        {
+            StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "Island_1", 2));
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
+            ChooseAndStart("island_event_1", "_fastTravelButton");
+            EngineLoop.Frame();
+            GoAshore("island_event_1", "EventIsland_1");
+
+            var island = UnityEngine.Object.FindObjectOfType<IslandGeneration.IslandGenerator>();
+            for (int frame = 0; frame < 1000 && !island.transform.Find("PalmsGenerator/Palms"); frame++)
+            {
+                EngineLoop.Frame();
+            }
+            var palms = island.transform.Find("PalmsGenerator/Palms").Cast<Transform>().ToList();
+            Assert.NotEmpty(palms);
+            // Each palm is put down on the island (or a palm beside it), not left up where the generator looks down from.
+            Assert.All(palms, palm => Assert.InRange(palm.position.y, 0f, 10f));
+            BoardTheRaft();
+        }
+
+        [Fact]
         public void TheTradersIslandTripIsKeptOverARestartAndArrives()
         {
             StartOnTheMap(played =>
