@@ -117,7 +117,12 @@ namespace Host
                 else if (loaded.name == "EventIsland_1")
                 {
                     // The event island has no fixed map: its island is generated.
-                    GameObject.Instantiate(Resources.Load<GameObject>("Island/GeneratedIsland"));
+                    Load("Island/GeneratedIsland");
+                }
+                else if (loaded.name == "TraderIsland")
+                {
+                    // The trader stands where the player comes ashore.
+                    Load("Island/Trader");
                 }
             }
         }

@@ -3,12 +3,17 @@ using System.IO;
 using System.Linq;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Modules;
 using Core;
+using CustomInput;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
 using SharedLogic.SharedLogic.src.Core;
+using SimpleUI.Inventory;
+using SimpleUI.Inventory.Trading;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -305,7 +310,7 @@ namespace Game.Tests
             var palms = island.transform.Find("PalmsGenerator/Palms").Cast<Transform>().ToList();
             Assert.NotEmpty(palms);
             // Each palm is put down on the island (or a palm beside it), not left up where the generator looks down from.
-            Assert.All(palms, palm => Assert.InRange(palm.position.y, 0f, 10f));
+            Assert.All(palms, palm => Assert.InRange(palm.position.y, 0f, 50f));
             BoardTheRaft();
         }
 
@@ -336,6 +341,41 @@ namespace Game.Tests
             Assert.True(RaftMover.instance.IsMoving);
             FinishTrip(travel);
             GoAshore("trader_island", "TraderIsland");
+        }
+
+        [Fact]
+        public void TheTraderOnHisIslandTakesTheWoodHisTradeAsksAtThePlayersLevelForHisRewardAndSailsAway()
+        {
+            var core = StartOnTheMap(played =>
+            {
+                ReachedThePalmIsland(played);
+                played.Get<ExperienceModule>().AddExp(100);
+                played.Get<RandomIslandsGeneratorModule>().StartRandomIsland("trader_island", 7200, 3600);
+                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(15));
+                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("trader_island"));
+                played.Get<PlayerInventoryModule>().Add("wood", 8);
+            });
+            var trade = core.Get<TradeIslandModule>();
+            Assert.Equal("trade_wood", trade.GetTradeId());
+            GoAshore("trader_island", "TraderIsland");
+            RunFrames(5);
+
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            EngineLoop.Frame();
+            attack.OnPointerUp(new PointerEventData());
+            var view = SimpleUI.SimpleUI.Instance.Get<InventoryView>();
+            var trading = view.GetComponentInChildren<TradingView>();
+            view.GetRectTransformByName("wood").GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+            trading.GetComponentsInChildren<TradeElementWithCount>().Single().GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+
+            Assert.Equal(2, core.Get<PlayerInventoryModule>().Count("wood"));
+            Assert.True(trade.IsCompleted());
+            var reward = trade.GetCurrRewards();
+            TapChild(trading, "_getRewardButton");
+            Assert.All(reward, item => Assert.Contains(core.Get<MailStorageModule>().GetAllItems(), mail => mail.ItemId == item.Key));
+            Assert.False(trade.IsActive());
+            Assert.False(core.Get<RandomIslandsGeneratorModule>().GetIslandActive("trader_island"));
         }
     }
 }

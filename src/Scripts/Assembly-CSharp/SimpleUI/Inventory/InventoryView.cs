@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 namespace SimpleUI.Inventory
 {
-    // The inventory screen: the player's inventory beside the player doll, a box, a fabrique or a trade.
+    // The inventory screen: the player's inventory beside the player doll, a box, a fabrique, a trade or the trader's trade.
     public class InventoryView : MonoBehaviour
     {
         public float TakeAllCloseTimeOffset = 0.5f;
@@ -24,6 +24,7 @@ namespace SimpleUI.Inventory
         [SerializeField] private InventoryElementsController _equipment;
         [SerializeField] private OtherInventory _otherInventory;
         [SerializeField] private CommonTrade _commonTrade;
+        [SerializeField] private TradingView _tradingView;
         [SerializeField] private GameObject _equipingAnim;
 
         private IGameItemReciever _selected;
@@ -61,6 +62,13 @@ namespace SimpleUI.Inventory
             HidePanels();
             _commonTrade.ShowFor(tradeId, preBuildId);
             Show(_commonTrade.gameObject);
+        }
+
+        // The trader's trade: what he asks for, taken from the player's inventory, and his reward.
+        public void ShowWithTrader()
+        {
+            HidePanels();
+            Show(_tradingView.gameObject);
         }
 
         // A working fabrique: the player's inventory with what the fabrique makes from it.
@@ -178,6 +186,11 @@ namespace SimpleUI.Inventory
             {
                 _commonTrade.Colorise(reciever);
             }
+
+            if (_tradingView.gameObject.activeSelf)
+            {
+                _tradingView.ColoriseRecievers(reciever);
+            }
         }
 
         private void DeselectAll()
@@ -187,6 +200,7 @@ namespace SimpleUI.Inventory
             _equipment.DeselectAllAtThis();
             _otherInventory.DeselectAll();
             _commonTrade.DeselectAll();
+            _tradingView.DeselectAll();
         }
 
         private void HidePanels()
@@ -195,6 +209,7 @@ namespace SimpleUI.Inventory
             _playerDoll.SetActive(false);
             _otherInventory.gameObject.SetActive(false);
             _commonTrade.gameObject.SetActive(false);
+            _tradingView.gameObject.SetActive(false);
             StopPlayingEquipingAnim();
         }
 

@@ -38,6 +38,12 @@ namespace ConcreteSharedLogic.Modules
             island.StartTime = SharedTime.GetTimestamp();
             island.IsActive = true;
             island.ForceDeactivate = false;
+            if (name.IndexOf(TraderIslandMark, StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                // The trader comes with his island, with a trade for the player's level; his reward sends the island away.
+                SharedLogic.Get<TradeIslandModule>().CreateNew();
+            }
+
             SharedLogic.EventManager.PushEvent(new IslandShowEvent(name));
         }
 
