@@ -114,6 +114,16 @@ namespace Host
                     Placeholders.Create(typeof(Tutorial.BorderManager));
                     GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TargetManager"));
                 }
+                else if (loaded.name == "EventIsland_1")
+                {
+                    // The event island has no fixed map: its island is generated.
+                    Load("Island/GeneratedIsland");
+                }
+                else if (loaded.name == "TraderIsland")
+                {
+                    // The trader stands where the player comes ashore.
+                    Load("Island/Trader");
+                }
             }
         }
 

@@ -3,12 +3,17 @@ using System.IO;
 using System.Linq;
 using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
+using ConcreteSharedLogic.src.Modules;
 using Core;
+using CustomInput;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
 using SharedLogic.SharedLogic.src.Core;
+using SimpleUI.Inventory;
+using SimpleUI.Inventory.Trading;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -50,6 +55,14 @@ namespace Game.Tests
             return Restart();
         }
 
+        // The player's raft has reached the palm island, the lighthouse that opened the map's second region.
+        private static void ReachedThePalmIsland(SharedLogicCore played)
+        {
+            Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
+            Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+            played.Get<GlobalMapRegionModule>().ActivateDeactivateRegion("Second", true);
+        }
+
         private static T OnMapUi<T>() where T : Component
         {
             return GlobalMapUI.Instance.GetComponentInChildren<T>(true);
@@ -65,13 +78,26 @@ namespace Game.Tests
             return TravelManager.instance.GetIslandByName(nameKey).GetSwimToPoint();
         }
 
-        // The player taps the island on the map, then the trip panel's start button.
-        private static StartTripUI ChooseAndStart(string nameKey)
+        // Once the screens (the fade of the scene's load) are gone, the player's finger taps the island on the map.
+        private static void TapIsland(string nameKey)
         {
-            TravelManager.instance.ShowStartTripInformationCanvas(nameKey);
+            for (int frame = 0; frame < 150 && SimpleUI.SimpleUI.Instance.IsActiveAny(); frame++)
+            {
+                EngineLoop.Frame();
+            }
+            var finger = Input.PutFingerDown(Camera.main.WorldToScreenPoint(TravelManager.instance.GetIslandTrans(nameKey).position));
+            EngineLoop.Frame();
+            Input.LiftFinger(finger);
+            RunFrames(2);
+        }
+
+        // The player taps the island on the map, then the trip panel's start (or fast travel) button.
+        private static StartTripUI ChooseAndStart(string nameKey, string button = "_startTripButton")
+        {
+            TapIsland(nameKey);
             var startTrip = OnMapUi<StartTripUI>();
             Assert.True(Child(startTrip, "Panel").activeSelf);
-            TapChild(startTrip, "_startTripButton");
+            TapChild(startTrip, button);
             return startTrip;
         }
 
@@ -129,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteOffersNoOtherTripAndArrivalLeadsToIsland1()
+        public void ATripToThePalmIslandSpendsItsEnergySailsTheRaftAlongItsRouteOffersNoOtherTripArrivalLeadsToIsland1AndLeavingItRaisesTheMistyIsland()
         {
             var core = StartOnTheMap();
             var travel = core.Get<RaftTravelModule>();
@@ -147,23 +173,37 @@ namespace Game.Tests
             Assert.True(RaftMover.instance.IsMoving);
             Assert.InRange(RaftMover.instance.transform.position.x, 0.9f, 1.1f);
             Assert.False(Child(OnMapUi<OnIslandButtonUI>(), "_content").activeSelf);
-            TravelManager.instance.ShowStartTripInformationCanvas("island_home");
+            TapIsland("island_home");
             Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
 
             FinishTrip(travel);
+            GoAshore("island_palm", "Island_1");
+            RunFrames(5);
+            BoardTheRaft();
+            var shown = SimpleUI.SimpleUI.Instance.Get<EventIslandShow>();
+            Assert.Equal("Misty island", Child(shown, "_islandName").GetComponent<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void AFastTripSpendsTheRoutesEnergyAndArrivesAtOnce()
+        {
+            var core = StartOnTheMap();
+
+            ChooseAndStart("island_palm", "_fastTravelButton");
+            EngineLoop.Frame();
+
+            Assert.Equal(90, core.Get<EnergyModule>().GetCurrentEnergy());
+            Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
             GoAshore("island_palm", "Island_1");
         }
 
         [Fact]
         public void AfterArrivingTheNextTripIsOfferedAndDrawnFromTheIslandReachedButNotToItself()
         {
-            var core = StartOnTheMap(played =>
-            {
-                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
-                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
-            });
+            var core = StartOnTheMap(ReachedThePalmIsland);
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
             Assert.Equal(IslandPosition("island_palm"), RaftMover.instance.transform.position);
-            TravelManager.instance.ShowStartTripInformationCanvas("island_palm");
+            TapIsland("island_palm");
             Assert.False(Child(OnMapUi<StartTripUI>(), "Panel").activeSelf);
 
             ChooseAndStart("island_home");
@@ -182,6 +222,8 @@ namespace Game.Tests
             Assert.Equal("10", Child(startTrip, "_energyNeeded").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("5/100", Child(OnMapUi<EnergyUI>(), "_counter").GetComponent<TextMeshProUGUI>().text);
             Assert.False(Child(startTrip, "_startTripButton").GetComponent<Button>().interactable);
+            Assert.False(Child(startTrip, "_fastTravelButton").GetComponent<Button>().interactable);
+            TapChild(startTrip, "_fastTravelButton");
             RunFrames(5);
             Assert.False(core.Get<RaftTravelModule>().GetIsTravel());
             Assert.Equal(5, core.Get<EnergyModule>().GetCurrentEnergy());
@@ -193,9 +235,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheEnergyButtonSellsEnergyForTwentyFiveCoinsAndNotWithoutThemAndTheCoinButtonOpensTheShop()
+        {
+            var core = StartOnTheMap(played =>
+            {
+                Assert.True(played.Get<EnergyModule>().SpendEnergy(60));
+                played.Get<MoneyModule>().AddMoney((uint)(30 - played.Get<MoneyModule>().GetMoneyAmount()));
+            });
+            var energy = core.Get<EnergyModule>();
+            var window = OnMapUi<EnergyRecovery>();
+
+            TapChild(GlobalMapUI.Instance, "EnergyButton");
+            Assert.True(window.gameObject.activeSelf);
+            Assert.False(Child(window, "Panel/WatchAd").activeSelf);
+            TapChild(window, "Panel/BuyButton");
+            RunFrames(15);
+
+            Assert.False(window.gameObject.activeSelf);
+            Assert.Equal(energy.GetMaxEnergy(), energy.GetCurrentEnergy());
+            Assert.Equal(5, core.Get<MoneyModule>().GetMoneyAmount());
+
+            Assert.True(energy.SpendEnergy(60));
+            TapChild(GlobalMapUI.Instance, "EnergyButton");
+            TapChild(window, "Panel/BuyButton");
+            Assert.Equal(energy.GetMaxEnergy() - 60, energy.GetCurrentEnergy());
+            Assert.Equal(5, core.Get<MoneyModule>().GetMoneyAmount());
+
+            TapChild(GlobalMapUI.Instance, "CoinButton");
+            Assert.True(SimpleUI.SimpleUI.Instance.Get<ShopManagerUI>().gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ARandomIslandAppearsOnTheMapWithItsTimerAndPointerForItsLifeTime()
         {
-            var core = StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "island_palm", 2));
+            var core = StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "Island_1", 2));
             var island = TravelManager.instance.GetIslandByName("island_event_1");
             var generator = core.Get<RandomIslandsGeneratorModule>();
 
@@ -221,18 +294,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMistyIslandIsGeneratedWithItsPalmsAndItsRaftSailsBack()
+        {
+            StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "Island_1", 2));
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
+            ChooseAndStart("island_event_1", "_fastTravelButton");
+            EngineLoop.Frame();
+            GoAshore("island_event_1", "EventIsland_1");
+
+            var island = UnityEngine.Object.FindObjectOfType<IslandGeneration.IslandGenerator>();
+            for (int frame = 0; frame < 1000 && !island.transform.Find("PalmsGenerator/Palms"); frame++)
+            {
+                EngineLoop.Frame();
+            }
+            var palms = island.transform.Find("PalmsGenerator/Palms").Cast<Transform>().ToList();
+            Assert.NotEmpty(palms);
+            // Each palm is put down on the island (or a palm beside it), not left up where the generator looks down from.
+            Assert.All(palms, palm => Assert.InRange(palm.position.y, 0f, 50f));
+            BoardTheRaft();
+        }
+
+        [Fact]
         public void TheTradersIslandTripIsKeptOverARestartAndArrives()
         {
             StartOnTheMap(played =>
             {
-                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(10));
-                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_palm"));
+                ReachedThePalmIsland(played);
                 played.Get<ExperienceModule>().AddExp(100);
             });
+            // The misty island rose as the last island is the palm island; the trader's comes once it is out.
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
             GoAshore("island_palm", "Island_1");
             RunFrames(5);
             BoardTheRaft();
             Assert.True(TravelManager.instance.GetIslandByName("trader_island").CanTravel());
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
             ChooseAndStart("trader_island");
             Assert.Equal(150f, UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetTimeLeft(), 1f);
 
@@ -245,6 +341,41 @@ namespace Game.Tests
             Assert.True(RaftMover.instance.IsMoving);
             FinishTrip(travel);
             GoAshore("trader_island", "TraderIsland");
+        }
+
+        [Fact]
+        public void TheTraderOnHisIslandTakesTheWoodHisTradeAsksAtThePlayersLevelForHisRewardAndSailsAway()
+        {
+            var core = StartOnTheMap(played =>
+            {
+                ReachedThePalmIsland(played);
+                played.Get<ExperienceModule>().AddExp(100);
+                played.Get<RandomIslandsGeneratorModule>().StartRandomIsland("trader_island", 7200, 3600);
+                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(15));
+                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("trader_island"));
+                played.Get<PlayerInventoryModule>().Add("wood", 8);
+            });
+            var trade = core.Get<TradeIslandModule>();
+            Assert.Equal("trade_wood", trade.GetTradeId());
+            GoAshore("trader_island", "TraderIsland");
+            RunFrames(5);
+
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            EngineLoop.Frame();
+            attack.OnPointerUp(new PointerEventData());
+            var view = SimpleUI.SimpleUI.Instance.Get<InventoryView>();
+            var trading = view.GetComponentInChildren<TradingView>();
+            view.GetRectTransformByName("wood").GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+            trading.GetComponentsInChildren<TradeElementWithCount>().Single().GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+
+            Assert.Equal(2, core.Get<PlayerInventoryModule>().Count("wood"));
+            Assert.True(trade.IsCompleted());
+            var reward = trade.GetCurrRewards();
+            TapChild(trading, "_getRewardButton");
+            Assert.All(reward, item => Assert.Contains(core.Get<MailStorageModule>().GetAllItems(), mail => mail.ItemId == item.Key));
+            Assert.False(trade.IsActive());
+            Assert.False(core.Get<RandomIslandsGeneratorModule>().GetIslandActive("trader_island"));
         }
     }
 }
