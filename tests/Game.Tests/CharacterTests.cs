@@ -10,6 +10,7 @@ using SharedLogic.ConcreteSharedLogic.src.Modules;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static Game.Tests.IslandToolsAndAnimalsTests;
 using static Game.Tests.IslandWorldTests;
 using static Game.Tests.TestGame;
 
@@ -25,13 +26,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheAttackButtonAtTheCrabDamagesItAndWearsTheHeldAxe()
+        public void TheAxeEquippedOnTheInventoryScreenIsTakenInHandAndTheAttackButtonAtTheCrabDealsItsDamageAndWearsIt()
         {
-            StartOnIsland1();
+            StartNewPlayerOnHomeIsland();
+            CheatItems("axe_stone", "_add10");
+            CheatToScene("Island_1");
             var equipment = UnitySharedLogic.Instance.SharedLogic.Get<EquipmentModule>();
-            Assert.Equal(1, equipment.Add("axe_stone", 1));
             var player = GameObject.FindWithTag("Player");
-            var crab = UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<IslandMob>().Single();
+            Assert.StartsWith("Hands", player.GetComponentInChildren<MeleeWeapon>().name);
+
+            // Equipped, the axe replaces the hands in the right hand, with the axe's damage.
+            UseFromTheInventory("axe_stone");
+            var weapon = player.GetComponentInChildren<MeleeWeapon>();
+            Assert.StartsWith("AxeStone", weapon.name);
+            Assert.Equal("RightHand", weapon.transform.parent.name);
+            Assert.Equal(10f, weapon.OverridedDamage);
+            var crab = UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<IslandMob>().Single(m => m.GetMobID() == "crab");
             var health = crab.GetHealth();
 
             // The player turns round, walks along to the crab and up to it, looks down at it and holds the attack button.
@@ -46,8 +56,8 @@ namespace Game.Tests
             RunUntil(() => crab.GetHealth() < health, 100);
             attack.OnPointerUp(new PointerEventData());
 
-            var weapon = player.GetComponentInChildren<MeleeWeapon>();
-            Assert.Equal(health - weapon.OverridedDamage, crab.GetHealth());
+            // A first blow at a crab not yet set on the player is a critical one: the axe's damage times its multiplier.
+            Assert.Equal(health - 10f * 1.5f, crab.GetHealth());
             Assert.Equal(0.99f, equipment.GetMainWeaponDurabilityNormalized(), 3);
         }
 
