@@ -2,16 +2,17 @@ using System;
 using Core.Audio;
 using Core.Character;
 using Core.Character.AI;
+using IslandGeneration;
 using MiniMap;
-using Pathfinding;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.IslandToolsAndAnimalsTests;
 using static Game.Tests.IslandWorldTests;
 using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
-    // An animal that flees, on the first island of a new player's game as the host starts it.
+    // An animal that flees, spawned by the map of Island_1 in a new player's game as the host starts it.
     [Collection("Engine")]
     public class AnimalAITests : IDisposable
     {
@@ -20,28 +21,19 @@ namespace Game.Tests
             StopHost();
         }
 
-        // An animal that flees, at that distance behind the player and facing away:
-        // its components in place before it wakes, as a scene holds it.
-        private static SafetyInput CreateAnimalBehind(GameObject player, float distance)
+        // A new player's game taken on to Island_1 with the cheats panel: the goat its map puts 6 m behind the player, facing away.
+        private static SafetyInput SpawnedAnimal()
         {
-            var animal = new GameObject("Animal");
-            animal.SetActive(false);
-            animal.transform.position = player.transform.position - new Vector3(0f, 0f, distance);
-            animal.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-            animal.AddComponent<Animator>();
-            animal.AddComponent<AIPath>();
-            animal.AddComponent<AIDestinationSetter>();
-            var input = animal.AddComponent<SafetyInput>();
-            animal.SetActive(true);
-            return input;
+            StartNewPlayerOnHomeIsland();
+            CheatToScene("Island_1");
+            return UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentInChildren<SafetyInput>();
         }
 
         [Fact]
         public void AnAnimalRunsFromThePlayerWhoComesNearToAPointAndStopsThere()
         {
-            StartNewPlayerOnHomeIsland();
+            var animal = SpawnedAnimal();
             var player = GameObject.FindWithTag("Player");
-            var animal = CreateAnimalBehind(player, 6f);
             RunFrames(3);
             Assert.False(animal.GetFleed());
             Assert.Null(animal.GetDestSetter().target);
@@ -67,8 +59,7 @@ namespace Game.Tests
         [Fact]
         public void AnAnimalOutOfSightBeyondTheNearRadiusIsNotStartledUntilItTurnsToThePlayer()
         {
-            StartNewPlayerOnHomeIsland();
-            var animal = CreateAnimalBehind(GameObject.FindWithTag("Player"), 5f);
+            var animal = SpawnedAnimal();
             RunFrames(3);
             Assert.False(animal.GetFleed());
 
@@ -80,16 +71,12 @@ namespace Game.Tests
         [Fact]
         public void AKilledAnimalStopsThinkingAndMovingAndShowsDeadOnTheHudsMiniMap()
         {
-            StartNewPlayerOnHomeIsland();
+            var animal = SpawnedAnimal();
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<MiniMapMain>()._materialForMiniMapUnit);
-            var animal = CreateAnimalBehind(GameObject.FindWithTag("Player"), 20f);
             var body = animal.gameObject;
-            body.AddComponent<MiniMapReceiver>();
-            body.AddComponent<IslandObjectSoundController>();
-            var dieController = body.AddComponent<SafetyAnimalDieContorller>();
             RunFrames(2);
 
-            ((IDieController)dieController).Die();
+            body.GetComponent<IDieController>().Die();
             Assert.False(animal.enabled);
             Assert.False(animal.GetAIPath().enabled);
             Assert.False(body.GetComponent<IslandObjectSoundController>().enabled);

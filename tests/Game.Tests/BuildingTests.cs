@@ -113,14 +113,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnIslandsMobTakesItsKindFromTheMap()
+        public void AnIslandsMobsTakeTheirKindsFromTheMap()
         {
             IslandWorldTests.StartOnIsland1();
             var tool = Object.FindObjectOfType<IslandMapTool>();
 
-            var crab = tool.GetComponentsInChildren<IslandMob>().Single();
-            Assert.Equal("crab", crab.GetMobID());
-            Assert.Equal(Definitions.GetAll<MobsDef>().Single(m => m.Id == "crab").HP, crab.GetHealth());
+            // The crab, the shark, the goat that flees and the boar listed as an attacker.
+            var mobs = tool.GetComponentsInChildren<IslandMob>();
+            Assert.Equal(new[] { "boar", "crab", "goat", "shark" }, mobs.Select(m => m.GetMobID()).OrderBy(id => id));
+            Assert.All(mobs, m => Assert.Equal(Definitions.GetAll<MobsDef>().Single(d => d.Id == m.GetMobID()).HP, m.GetHealth()));
+            Assert.NotNull(mobs.Single(m => m.GetMobID() == "goat").GetComponent<Core.Character.AI.SafetyInput>());
+            Assert.NotNull(mobs.Single(m => m.GetMobID() == "boar").GetComponent<Core.Character.AI.UnSafetyInput>());
             Assert.Equal(5, tool.GetComponentsInChildren<InteractableIslandObject>().Length);
         }
 
