@@ -88,7 +88,7 @@ namespace Game.Tests
             Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
             EngineLoop.Frame();
             IslandWorldTests.PlaceWithTheBuildButton(IslandWorldTests.ChestEntry());
-            var near = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<FurnUnit>();
+            var near = IslandWorldTests.PlacedChest().GetComponent<FurnUnit>();
             Assert.Same(near.GetComponent<BoxInteraction>(), AbstractInteraction.CurrentSelected);
 
             // The building controls' removal tab.

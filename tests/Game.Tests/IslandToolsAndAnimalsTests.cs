@@ -1,11 +1,18 @@
 using System;
+using System.Linq;
+using ConcreteSharedLogic.src.Modules;
 using Core.Character.AI;
 using Core.Character.FirstPersonHands;
 using Core.Environments;
+using Core.Interactions;
+using Core.Interactions.Concrete;
 using CustomInput;
 using MiniMap;
 using Pathfinding;
+using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SimpleUI.Inventory;
+using SimpleUI.Inventory.Trading;
+using SimpleUI.Recipies;
 using UI.PlayerControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -16,7 +23,7 @@ using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
-    // The tool in hand and the island's animals, from a new player's start through the HUD and the cheats panel.
+    // The tool in hand, the island's animals and the raft's broken workbench, from a new player's start through the HUD and the cheats panel.
     [Collection("Engine")]
     public class IslandToolsAndAnimalsTests : IDisposable
     {
@@ -88,6 +95,48 @@ namespace Game.Tests
             Assert.False(boar.GetComponent<AIPath>().enabled);
             Assert.False(boar.GetComponent<Collider>().enabled);
             Assert.True(boar.GetComponent<MiniMapReceiver>()._mapUnit._isLockRotation);
+        }
+
+        [Fact]
+        public void TheRaftsBrokenWorkbenchTakesThePlanksItsTradeAsksAndThenOpensItsRecipes()
+        {
+            var core = StartNewPlayerOnHomeIsland();
+            CheatItems("plank", "_add20");
+            CheatToScene("Island_1");
+            var workbench = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<BoxInteraction>();
+            Assert.Equal(FabriqueState.Broken, core.Get<FabriquesModule>().GetConcreteFabriqueinfo(workbench.Id).StateOfFabrique);
+
+            // The player walks round the raft's base to the workbench standing on it and taps the attack button: its repair opens.
+            var player = GameObject.FindWithTag("Player");
+            Push(new Vector2(80f, 0f), () => player.transform.position.x >= 13f, 200);
+            Push(new Vector2(0f, -80f), () => player.transform.position.z <= workbench.transform.position.z, 200);
+            Push(new Vector2(-80f, 0f), () => AbstractInteraction.CurrentSelected == workbench, 200);
+            TapAttack();
+            var view = SimpleUI.SimpleUI.Instance.Get<InventoryView>();
+            var plank = view.GetComponentInChildren<CommonTradeREqurrementsController>().GetComponentsInChildren<CommonTradeElementWithCount>().Single();
+
+            // The planks it asks go from the inventory to the trade, and its complete button repairs it.
+            view.GetRectTransformByName("plank").GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+            plank.GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
+            EngineLoop.Frame();
+            view.GetComponentsInChildren<Button>(true).First(b => b.name == "_completeButton").onClick.Invoke();
+            Assert.Equal(6, core.Get<PlayerInventoryModule>().Count("plank"));
+            Assert.Equal(FabriqueState.Normal, core.Get<FabriquesModule>().GetConcreteFabriqueinfo(workbench.Id).StateOfFabrique);
+
+            // Repaired, it is a workbench: the attack button at it shows what it makes.
+            TapAttack();
+            var recipes = SimpleUI.SimpleUI.Instance.Get<ReciepesView>();
+            Assert.True(recipes.gameObject.activeInHierarchy);
+            Assert.Equal(2, recipes.GetComponentsInChildren<OneReciepeView>().Length);
+        }
+
+        private static void TapAttack()
+        {
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            EngineLoop.Frame();
+            attack.OnPointerUp(new PointerEventData());
+            EngineLoop.Frame();
         }
     }
 }

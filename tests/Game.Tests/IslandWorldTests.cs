@@ -385,7 +385,7 @@ namespace Game.Tests
             EngineLoop.Frame();
             PlaceWithTheBuildButton(ChestEntry());
             RunUntil(() => tutorial.GetStep() == TutorialStep.OpenPirateContainer, 5);
-            Assert.Equal(raft.Find("Deck").position, Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).transform.position);
+            Assert.Equal(raft.Find("Deck").position, PlacedChest().transform.position);
 
             // Back to the pirates' chest, opened with the attack button and emptied: the tutorial ends.
             var pirateChest = UnityEngine.Object.FindObjectsOfType<BoxInteraction>().Single(b => b.name.StartsWith("PirateChest"));
@@ -426,9 +426,9 @@ namespace Game.Tests
             PlaceWithTheBuildButton(chestEntry);
 
             Assert.Equal(0, inventory.Count("chest_wood"));
-            var placed = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
+            var placed = PlacedChest();
             Assert.Equal(raft.Find("Deck").position, placed.transform.position);
-            Assert.Single(core.Get<FurnitureModule>().GetContainers());
+            Assert.Single(core.Get<FurnitureModule>().GetContainers(), c => c.ID == (byte)FurnIDEnum.chest_wood);
             var position = placed.transform.position;
 
             // The player closes the game and starts it again.
@@ -437,7 +437,7 @@ namespace Game.Tests
             StartHost();
             RunUntilScene(SceneNames.HomeScene);
             EngineLoop.Frame();
-            var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"));
+            var loaded = PlacedChest();
             Assert.Equal(position, loaded.transform.position);
             Assert.NotNull(loaded.GetComponent<BoxInteraction>());
         }
@@ -453,6 +453,12 @@ namespace Game.Tests
             var head = player.GetComponent<FirstPersonControl>().CameraParent;
             Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 45f);
             return raft;
+        }
+
+        // The chest the player placed, beside the broken workbench that a new game's raft carries.
+        internal static GameObject PlacedChest()
+        {
+            return GameObject.FindGameObjectsWithTag("Furniture").Single(f => f.GetComponent<FurnUnit>().GetID() == "chest_wood");
         }
 
         // The chest's entry in the open building controls.

@@ -64,7 +64,11 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
 
         protected override void MakeDefaultStateProtected()
         {
-            State = new FabriquesState { Fabriques = new Dictionary<int, ConcreteFabriqueState>() };
+            // The broken workbench on a new game's raft (its prebuild's trade repairs it).
+            State = new FabriquesState { Fabriques = new Dictionary<int, ConcreteFabriqueState>
+            {
+                { 1, new ConcreteFabriqueState { StateOfFabrique = FabriqueState.Broken, FactoryId = "workbench" } }
+            } };
         }
     }
 }
