@@ -68,7 +68,7 @@ namespace Game.Tests
             UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
             EngineLoop.Frame();
             PlaceWithTheBuildButton(ChestEntry());
-            var chest = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<BoxInteraction>();
+            var chest = PlacedChest().GetComponent<BoxInteraction>();
             Assert.Same(chest, AbstractInteraction.CurrentSelected);
 
             // The attack button opens it: its own slots beside the inventory; the wood tapped, then the chest's first slot.
@@ -88,7 +88,7 @@ namespace Game.Tests
             StartHost();
             RunUntilScene(SceneNames.HomeScene);
             EngineLoop.Frame();
-            var loaded = Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<BoxInteraction>();
+            var loaded = PlacedChest().GetComponent<BoxInteraction>();
             Assert.Equal(1, UnitySharedLogic.Instance.SharedLogic.Get<StoragesModule>().Count(loaded.Id, "wood"));
         }
 
@@ -123,12 +123,11 @@ namespace Game.Tests
         {
             var core = StartNewPlayerOnHomeIsland();
             var player = GameObject.FindWithTag("Player");
-            var furniture = new[] { "oven_stone", "mail_box", "palm_decor", "workbench" };
+            var furniture = new[] { "workbench", "mail_box", "palm_decor", "oven_stone" };
             foreach (var id in furniture)
             {
                 CheatItem(id);
             }
-            CheatItem("workbench");
             WalkOntoTheRaftAndLookDown(player);
             UnityEngine.Object.FindObjectOfType<ShowHideBuildButton>().GetComponent<Button>().onClick.Invoke();
             EngineLoop.Frame();
@@ -142,12 +141,10 @@ namespace Game.Tests
                 Assert.Equal(id, UnityEngine.Object.FindObjectsOfType<FurnUnit>().Single(u => u.enabled).GetID());
             }
 
-            // The workbench is placed with the build button; at its limit, one, the second is refused.
-            var build = CustomButton.AllButtons1["Build"];
-            build.OnPointerDown(new PointerEventData());
-            build.OnPointerUp(new PointerEventData());
-            RunFrames(4);
-            Assert.Equal("workbench", Assert.Single(GameObject.FindGameObjectsWithTag("Furniture")).GetComponent<FurnUnit>().GetID());
+            // The stone oven is placed with the build button; the workbench, at its limit of one with the raft's own, is refused.
+            PlaceWithTheBuildButton(entries.Single(e => e.GetID() == "oven_stone"));
+            Assert.Single(GameObject.FindGameObjectsWithTag("Furniture"), f => f.GetComponent<FurnUnit>().GetID() == "oven_stone");
+            Assert.Equal(0, core.Get<PlayerInventoryModule>().Count("oven_stone"));
             PlaceWithTheBuildButton(entries.Single(e => e.GetID() == "workbench"));
             Assert.Equal(1, core.Get<PlayerInventoryModule>().Count("workbench"));
             var shown = SimpleUI.SimpleUI.Instance.Get<HUDView>().transform.Find("SmallNotifications")
@@ -163,7 +160,7 @@ namespace Game.Tests
             var player = GameObject.FindWithTag("Player");
 
             // The player turns round, walks up to the crab, looks down at it and holds the attack button until it dies.
-            var crab = UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<IslandMob>().Single();
+            var crab = UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<IslandMob>().Single(m => m.GetMobID() == "crab");
             var experience = core.Get<ExperienceModule>().GetXP();
             Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
             var at = crab.transform.position;
