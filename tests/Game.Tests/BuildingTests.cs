@@ -47,7 +47,7 @@ namespace Game.Tests
             Assert.Same(box, AbstractInteraction.CurrentSelected);
         }
 
-        private static void TapAttack()
+        internal static void TapAttack()
         {
             var attack = CustomButton.AllButtons1["Attack"];
             attack.OnPointerDown(new PointerEventData());

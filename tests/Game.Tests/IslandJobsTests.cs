@@ -20,6 +20,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.BuildingTests;
 using static Game.Tests.IslandWorldTests;
 using static Game.Tests.TestGame;
 
@@ -37,24 +38,12 @@ namespace Game.Tests
         // One of the item from the cheats panel: the item chosen in its list and its first add button tapped.
         private static void CheatItem(string itemId)
         {
-            var cheats = UnityEngine.Object.FindObjectOfType<CheatsManager>();
-            var list = cheats.transform.Find("_itemsDropdown").GetComponent<Dropdown>();
-            list.value = list.options.FindIndex(o => o.text == itemId);
-            TapChild(cheats, "_add10");
+            IslandToolsAndAnimalsTests.CheatItems(itemId, "_add10");
         }
 
         private static void Tap(Component item)
         {
             item.GetComponent<UIGameItemTouchHandler>().OnPointerClick(new PointerEventData());
-        }
-
-        private static void TapAttack()
-        {
-            var attack = CustomButton.AllButtons1["Attack"];
-            attack.OnPointerDown(new PointerEventData());
-            EngineLoop.Frame();
-            attack.OnPointerUp(new PointerEventData());
-            EngineLoop.Frame();
         }
 
         [Fact]

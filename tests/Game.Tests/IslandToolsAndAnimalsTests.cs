@@ -18,6 +18,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.BuildingTests;
 using static Game.Tests.IslandWorldTests;
 using static Game.Tests.TestGame;
 
@@ -128,15 +129,6 @@ namespace Game.Tests
             var recipes = SimpleUI.SimpleUI.Instance.Get<ReciepesView>();
             Assert.True(recipes.gameObject.activeInHierarchy);
             Assert.Equal(2, recipes.GetComponentsInChildren<OneReciepeView>().Length);
-        }
-
-        private static void TapAttack()
-        {
-            var attack = CustomButton.AllButtons1["Attack"];
-            attack.OnPointerDown(new PointerEventData());
-            EngineLoop.Frame();
-            attack.OnPointerUp(new PointerEventData());
-            EngineLoop.Frame();
         }
     }
 }
