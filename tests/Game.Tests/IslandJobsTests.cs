@@ -86,10 +86,8 @@ namespace Game.Tests
         {
             StartNewPlayerOnHomeIsland();
             var player = GameObject.FindWithTag("Player");
-            CheatItem("plank");
-            CheatItem("plank");
-            CheatItem("plank");
-            CheatItem("plank");
+            IslandToolsAndAnimalsTests.CheatItems("plank", "_add20");
+            IslandToolsAndAnimalsTests.CheatItems("stone", "_add20");
 
             // The builds' tab, a foundation beside the raft and the build button.
             var raft = ChooseAFoundationBesideTheRaft(player);
@@ -105,6 +103,11 @@ namespace Game.Tests
             Assert.Same(foundation.GetComponent<BuildInteraction>(), AbstractInteraction.CurrentSelected);
             var upgrade = UnityEngine.Object.FindObjectOfType<SimpleUI.BuildingShower>().UpgradeUI;
             Assert.Contains(GameLocalization.Localize("stone") + " x4", upgrade.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+
+            // Its upgrade button takes the cost and raises the foundation a level.
+            upgrade.transform.Find("UpgradeButton").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(2, foundation.GetLevel());
+            Assert.Equal(6, UnitySharedLogic.Instance.SharedLogic.Get<PlayerInventoryModule>().Count("stone"));
         }
 
         [Fact]

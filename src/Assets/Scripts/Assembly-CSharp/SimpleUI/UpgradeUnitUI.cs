@@ -1,5 +1,7 @@
 using System.Text;
 using ConcreteSharedLogic.src.Items;
+using Core.Interactions;
+using Core.Interactions.Concrete;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,6 +34,16 @@ namespace SimpleUI
 				}
 			}
 			_resourcesLabel.text = text.ToString();
+		}
+
+		// The upgrade button's call: the building chosen goes up a level for its cost.
+		public void Upgrade()
+		{
+			var building = AbstractInteraction.CurrentSelected as BuildInteraction;
+			if (building != null)
+			{
+				building.Upgrade();
+			}
 		}
 	}
 }
