@@ -163,9 +163,11 @@ namespace Game.Tests
             var logic = UnitySharedLogic.Instance;
             SaveToServer(logic);
             var money = logic.SharedLogic.Get<MoneyModule>().GetMoneyAmount();
-            logic.SharedLogic.Get<MoneyModule>().AddMoney(40);
+            logic.SharedLogic.Get<MoneyModule>().AddMoney(20);
+            logic.Save();
+            logic.SharedLogic.Get<MoneyModule>().AddMoney(20);
 
-            // The player closes the game, as the host does at its end.
+            // The player closes the game, as the host does at its end, while the server's answer to the save before is awaited.
             Application.Quit();
             EngineLoop.Frame();
 

@@ -367,9 +367,17 @@ namespace ConcreteSharedLogic.src
             }
         }
 
-        // The game is gone after this: the network stops once the save made on quitting is delivered.
+        // The game is gone after this: the server's answer to a save still on its way is awaited (a second at most), so
+        // that the save made on quitting follows it; the network stops once that one is delivered.
         private void OnApplicationQuit()
         {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (_saveSending && _network != null && clock.ElapsedMilliseconds < 1000)
+            {
+                _network.PollEvents();
+                System.Threading.Thread.Sleep(1);
+            }
+
             Save();
             StopNetwork();
         }
