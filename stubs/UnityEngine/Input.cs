@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Input. No keyboard, mouse or axes: axes are 0 and no key or button
-// is pressed. A plain touch screen: a caller puts a finger down, moves and lifts it, and each frame reports the
-// finger's touch as Unity does (Began, then Moved or Stationary, then Ended for one frame).
+// is pressed. A plain touch screen: a caller puts a finger down and lifts it, and each frame reports the finger's
+// touch as Unity does (Began, then Stationary, then Ended for one frame).
 using System;
 using System.Collections.Generic;
 
@@ -12,7 +12,6 @@ namespace UnityEngine
         {
             public int Id;
             public Vector2 Position;
-            public Vector2 Reported;
             public bool Began;
             public bool Lifted;
             public bool Ended;
@@ -48,13 +47,8 @@ namespace UnityEngine
         // A finger touches the screen at that point (pixels from the bottom left); its touch begins next frame.
         public static int PutFingerDown(Vector2 position)
         {
-            _fingers.Add(new Finger { Id = _nextFingerId, Position = position, Reported = position });
+            _fingers.Add(new Finger { Id = _nextFingerId, Position = position });
             return _nextFingerId++;
-        }
-
-        public static void MoveFinger(int fingerId, Vector2 position)
-        {
-            _fingers.Find(f => f.Id == fingerId).Position = position;
         }
 
         // The finger leaves the screen: its touch ends next frame.
@@ -70,12 +64,10 @@ namespace UnityEngine
             List<Touch> touches = new List<Touch>();
             foreach (Finger finger in _fingers)
             {
-                Vector2 delta = finger.Began ? finger.Position - finger.Reported : Vector2.zero;
-                TouchPhase phase = !finger.Began ? TouchPhase.Began : finger.Lifted ? TouchPhase.Ended : delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
-                touches.Add(new Touch(finger.Id, finger.Position, delta, phase));
+                TouchPhase phase = !finger.Began ? TouchPhase.Began : finger.Lifted ? TouchPhase.Ended : TouchPhase.Stationary;
+                touches.Add(new Touch(finger.Position, phase));
                 finger.Began = true;
                 finger.Ended = phase == TouchPhase.Ended;
-                finger.Reported = finger.Position;
             }
             _touches = touches.ToArray();
         }

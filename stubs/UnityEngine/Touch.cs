@@ -1,17 +1,14 @@
-// Stand-in for the Unity engine: UnityEngine.Touch.
+// Stand-in for the Unity engine: UnityEngine.Touch. A finger of the stand-in's touch screen does not move.
 namespace UnityEngine
 {
     public struct Touch
     {
-        internal Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase)
+        internal Touch(Vector2 position, TouchPhase phase)
         {
-            this.fingerId = fingerId;
             this.position = position;
-            this.deltaPosition = deltaPosition;
             this.phase = phase;
         }
 
-        public int fingerId { get; }
         public Vector2 position { get; }
         public Vector2 deltaPosition { get; }
         public TouchPhase phase { get; }

@@ -18,15 +18,12 @@ namespace Pathfinding
         // Where to go; none until a destination setter or a caller gives one.
         public Vector3 destination
         {
-            get { return _destination; }
             set
             {
                 _destination = value;
                 _hasDestination = true;
             }
         }
-
-        public bool reachedEndOfPath { get; private set; }
 
         public Vector3 velocity
         {
@@ -40,9 +37,9 @@ namespace Pathfinding
 
         private void Update()
         {
-            Vector3 toDestination = destination - transform.position;
+            Vector3 toDestination = _destination - transform.position;
             toDestination.y = 0f;
-            reachedEndOfPath = _hasDestination && toDestination.magnitude <= endReachedDistance;
+            bool reachedEndOfPath = toDestination.magnitude <= endReachedDistance;
             _desiredVelocity = _hasDestination && !reachedEndOfPath ? toDestination.normalized * maxSpeed : Vector3.zero;
             _velocity = canMove ? _desiredVelocity : Vector3.zero;
             if (_velocity == Vector3.zero || Time.deltaTime <= 0f)
