@@ -92,7 +92,10 @@ namespace Host
                 Placeholders.Create(typeof(EnergyManager));
                 GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/RandomIslandGenerator"));
                 GameObject.Instantiate(Resources.Load<GameObject>("GlobalMap/AreaManager"));
-                CreateTagged(typeof(Camera), "MainCamera");
+                // The camera looks down at the raft along its mover's offset, at the mover's resting field of view; the mover only moves it.
+                Camera camera = CreateTagged(typeof(Camera), "MainCamera").GetComponent<Camera>();
+                camera.transform.rotation = Quaternion.LookRotation(new Vector3(-10f, -102.1f, 135f));
+                camera.fieldOfView = 14f;
                 Placeholders.Create(typeof(Core.GlobalMap.CameraMover));
             }
             else

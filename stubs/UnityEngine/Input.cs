@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Input. No keyboard, mouse or axes: axes are 0 and no key or button
-// is pressed. A plain touch screen: a caller puts a finger down and lifts it, and each frame reports the finger's
-// touch as Unity does (Began, then Stationary, then Ended for one frame).
+// is pressed. A plain touch screen of Screen.width x Screen.height: a caller puts a finger down on it, moves it and
+// lifts it, and each frame reports the finger's touch as Unity does (Began, then Moved by its deltaPosition or
+// Stationary, then Ended for one frame).
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,7 @@ namespace UnityEngine
         {
             public int Id;
             public Vector2 Position;
+            public Vector2 Delta;
             public bool Began;
             public bool Lifted;
             public bool Ended;
@@ -45,16 +47,35 @@ namespace UnityEngine
         }
 
         // A finger touches the screen at that point (pixels from the bottom left); its touch begins next frame.
+        // Off the screen it makes no touch.
         public static int PutFingerDown(Vector2 position)
         {
-            _fingers.Add(new Finger { Id = _nextFingerId, Position = position });
+            if (position.x >= 0f && position.x < Screen.width && position.y >= 0f && position.y < Screen.height)
+            {
+                _fingers.Add(new Finger { Id = _nextFingerId, Position = position });
+            }
             return _nextFingerId++;
+        }
+
+        // The finger slides to that point: next frame its touch has moved by the difference.
+        public static void MoveFinger(int fingerId, Vector2 position)
+        {
+            Finger finger = _fingers.Find(f => f.Id == fingerId);
+            if (finger != null)
+            {
+                finger.Delta += position - finger.Position;
+                finger.Position = position;
+            }
         }
 
         // The finger leaves the screen: its touch ends next frame.
         public static void LiftFinger(int fingerId)
         {
-            _fingers.Find(f => f.Id == fingerId).Lifted = true;
+            Finger finger = _fingers.Find(f => f.Id == fingerId);
+            if (finger != null)
+            {
+                finger.Lifted = true;
+            }
         }
 
         // The touches of the new frame.
@@ -64,8 +85,10 @@ namespace UnityEngine
             List<Touch> touches = new List<Touch>();
             foreach (Finger finger in _fingers)
             {
-                TouchPhase phase = !finger.Began ? TouchPhase.Began : finger.Lifted ? TouchPhase.Ended : TouchPhase.Stationary;
-                touches.Add(new Touch(finger.Position, phase));
+                TouchPhase phase = !finger.Began ? TouchPhase.Began : finger.Lifted ? TouchPhase.Ended
+                    : finger.Delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary;
+                touches.Add(new Touch(finger.Position, finger.Delta, phase));
+                finger.Delta = Vector2.zero;
                 finger.Began = true;
                 finger.Ended = phase == TouchPhase.Ended;
             }

@@ -1,11 +1,12 @@
-// Stand-in for the Unity engine: UnityEngine.Touch. A finger of the stand-in's touch screen does not move.
+// Stand-in for the Unity engine: UnityEngine.Touch: a finger's touch in a frame.
 namespace UnityEngine
 {
     public struct Touch
     {
-        internal Touch(Vector2 position, TouchPhase phase)
+        internal Touch(Vector2 position, Vector2 deltaPosition, TouchPhase phase)
         {
             this.position = position;
+            this.deltaPosition = deltaPosition;
             this.phase = phase;
         }
 

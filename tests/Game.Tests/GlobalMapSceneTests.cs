@@ -78,14 +78,48 @@ namespace Game.Tests
             return TravelManager.instance.GetIslandByName(nameKey).GetSwimToPoint();
         }
 
-        // Once the screens (the fade of the scene's load) are gone, the player's finger taps the island on the map.
-        private static void TapIsland(string nameKey)
+        // Whether that point of the map is well within the screen.
+        private static bool OnScreen(Vector3 position)
+        {
+            var point = Camera.main.WorldToScreenPoint(position);
+            return point.z > 0f && point.x > 100f && point.x < Screen.width - 100f && point.y > 100f && point.y < Screen.height - 100f;
+        }
+
+        // A finger swipes across the middle of the screen away from that point of the map, dragging it toward the middle.
+        private static void DragTowards(Vector3 position)
+        {
+            var middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            var direction = ((Vector2)Camera.main.WorldToScreenPoint(position) - middle).normalized;
+            var finger = Input.PutFingerDown(middle + direction * 400f);
+            for (int step = 1; step <= 40; step++)
+            {
+                EngineLoop.Frame();
+                Input.MoveFinger(finger, middle + direction * (400f - step * 20f));
+            }
+            EngineLoop.Frame();
+            Input.LiftFinger(finger);
+            RunFrames(60);
+        }
+
+        // The map takes touches once the screens (the fade of the scene's load) are gone.
+        private static void UntilScreensAreGone()
         {
             for (int frame = 0; frame < 150 && SimpleUI.SimpleUI.Instance.IsActiveAny(); frame++)
             {
                 EngineLoop.Frame();
             }
-            var finger = Input.PutFingerDown(Camera.main.WorldToScreenPoint(TravelManager.instance.GetIslandTrans(nameKey).position));
+        }
+
+        // The player's finger drags the map until the island is on the screen and taps it.
+        private static void TapIsland(string nameKey)
+        {
+            UntilScreensAreGone();
+            var island = TravelManager.instance.GetIslandTrans(nameKey).position;
+            for (int swipe = 0; swipe < 6 && !OnScreen(island); swipe++)
+            {
+                DragTowards(island);
+            }
+            var finger = Input.PutFingerDown(Camera.main.WorldToScreenPoint(island));
             EngineLoop.Frame();
             Input.LiftFinger(finger);
             RunFrames(2);
@@ -152,6 +186,56 @@ namespace Game.Tests
 
             BoardTheRaft();
             Assert.Equal(IslandPosition("island_home"), RaftMover.instance.transform.position);
+        }
+
+        [Fact]
+        public void TheMapsCameraLooksDownAtTheRaftWithTheRisenMistyIslandInSightAndAFingerOnItOpensItsTrip()
+        {
+            StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "Island_1", 2));
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
+
+            var raft = Camera.main.WorldToScreenPoint(RaftMover.instance.transform.position);
+            Assert.Equal(Screen.width / 2f, raft.x, 1f);
+            Assert.Equal(Screen.height / 2f, raft.y, 1f);
+            Assert.True(OnScreen(IslandPosition("island_event_1")));
+            TapIsland("island_event_1");
+            var startTrip = OnMapUi<StartTripUI>();
+            Assert.True(Child(startTrip, "Panel").activeSelf);
+            Assert.Equal("20", Child(startTrip, "_energyNeeded").GetComponent<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void TwoFingersZoomWithinTheCamerasBoundsAndAFingerDragsTheMapWithinTheOpenRegionToThePalmIsland()
+        {
+            StartOnTheMap();
+            UntilScreensAreGone();
+            var camera = Camera.main;
+            var left = Input.PutFingerDown(new Vector2(860f, 540f));
+            var right = Input.PutFingerDown(new Vector2(1060f, 540f));
+            for (int step = 1; step <= 10; step++)
+            {
+                EngineLoop.Frame();
+                Input.MoveFinger(left, new Vector2(860f - step * 50f, 540f));
+                Input.MoveFinger(right, new Vector2(1060f + step * 50f, 540f));
+            }
+            EngineLoop.Frame();
+            Assert.InRange(camera.fieldOfView, 10f, 11f);
+            Input.LiftFinger(left);
+            Input.LiftFinger(right);
+            RunFrames(100);
+            Assert.Equal(14f, camera.fieldOfView, 0.2f);
+
+            // However far the finger drags, the camera comes back over the first region's edge, with the palm island in sight.
+            var palm = IslandPosition("island_palm");
+            Assert.False(OnScreen(palm));
+            for (int swipe = 0; swipe < 5; swipe++)
+            {
+                DragTowards(palm);
+            }
+            RunFrames(100);
+            Assert.Equal(50f, camera.transform.position.x - 10f, 1f);
+            ChooseAndStart("island_palm");
+            Assert.Equal("island_palm", UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetToTravel());
         }
 
         [Fact]
@@ -282,6 +366,10 @@ namespace Game.Tests
             RunFrames(40);
             Assert.False(shown.gameObject.activeSelf);
             Assert.True(Vector3.Distance(camera.position, lookAt) < distance / 2);
+            // Where "Show" leaves the camera, a finger chooses the island.
+            RunFrames(110);
+            TapIsland("island_event_1");
+            TapChild(OnMapUi<StartTripUI>(), "_closeButton");
             var timer = OnMapUi<OnIslandTimer>();
             Assert.Contains(Child(timer, "_timerText").GetComponent<TextMeshProUGUI>().text, new[] { "01:00:00", "00:59:59" });
             Assert.NotNull(OnMapUi<GlobalMapObjectPointer>());
@@ -328,19 +416,27 @@ namespace Game.Tests
             RunFrames(5);
             BoardTheRaft();
             Assert.True(TravelManager.instance.GetIslandByName("trader_island").CanTravel());
-            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
+            // "Show" takes the camera to the trader's island, where a finger chooses it.
+            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_showIsland");
+            RunFrames(150);
+            Assert.True(OnScreen(IslandPosition("trader_island")));
             ChooseAndStart("trader_island");
-            Assert.Equal(150f, UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetTimeLeft(), 1f);
+            Assert.Equal(42f, UnitySharedLogic.Instance.SharedLogic.Get<RaftTravelModule>().GetTimeLeft(), 1f);
 
             Application.Quit();
             EngineLoop.Frame();
             var travel = Restart().Get<RaftTravelModule>();
 
             Assert.Equal("trader_island", travel.GetToTravel());
-            Assert.InRange(travel.GetTimeLeft(), 140f, 150f);
+            Assert.InRange(travel.GetTimeLeft(), 32f, 42f);
             Assert.True(RaftMover.instance.IsMoving);
             FinishTrip(travel);
             GoAshore("trader_island", "TraderIsland");
+
+            // Back on the map, the player goes on from the trader's island to the palm island.
+            BoardTheRaft();
+            ChooseAndStart("island_palm");
+            Assert.Equal("island_palm", travel.GetToTravel());
         }
 
         [Fact]
