@@ -116,8 +116,11 @@ namespace Host
                 }
                 else if (loaded.name == "EventIsland_1")
                 {
-                    // The event island has no fixed map: its island is generated.
+                    // The event island has no fixed map: its island is generated. The player comes ashore near its south
+                    // shore and the raft lies on the water beside it.
                     Load("Island/GeneratedIsland");
+                    GameObject.FindWithTag("PlayerSpawn").transform.position = new Vector3(0f, 0f, -120f);
+                    GameObject.FindWithTag("RaftSpawn").transform.position = new Vector3(0f, 0f, -132f);
                 }
                 else if (loaded.name == "TraderIsland")
                 {

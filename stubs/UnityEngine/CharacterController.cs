@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.CharacterController. Move goes along each axis in turn until the
-// controller's box meets a solid collider, so it slides along walls, steps onto low edges and stands on the ground
-// (no slopes).
+// Stand-in for the Unity engine: UnityEngine.CharacterController. Move first pushes the controller's box out of the solid
+// colliders it overlaps, the shortest way (Unity's overlap recovery), then goes along each axis in turn until the box
+// meets a solid collider, so it slides along walls, steps onto low edges and stands on the ground (no slopes).
 namespace UnityEngine
 {
     public class CharacterController : Collider
@@ -32,6 +32,7 @@ namespace UnityEngine
                 velocity = Vector3.zero;
                 return;
             }
+            transform.position += Physics.OverlapRecovery(this);
             Vector3 start = transform.position;
             Vector3 down = new Vector3(0f, motion.y, 0f);
             float fall = Physics.FreeDistance(this, down);

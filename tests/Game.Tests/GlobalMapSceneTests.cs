@@ -5,6 +5,8 @@ using ConcreteSharedLogic.Modules;
 using ConcreteSharedLogic.src;
 using ConcreteSharedLogic.src.Modules;
 using Core;
+using Core.Interactions;
+using Core.Interactions.Concrete;
 using CustomInput;
 using SharedLogic.ConcreteSharedLogic.src.Modules;
 using SharedLogic.Core;
@@ -294,23 +296,41 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMistyIslandIsGeneratedWithItsPalmsAndItsRaftSailsBack()
+        public void TheMistyIslandIsGeneratedWithPalmsThePlayerStandsOnItBesideTheRaftAtItsShoreFellsAPalmAndSailsBack()
         {
-            StartOnTheMap(played => played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "Island_1", 2));
-            TapChild(SimpleUI.SimpleUI.Instance.Get<EventIslandShow>(), "_closeWindow");
-            ChooseAndStart("island_event_1", "_fastTravelButton");
-            EngineLoop.Frame();
+            var core = StartOnTheMap(played =>
+            {
+                played.Get<StatisticModule>().StoreStatitic(ActionType.Travel, "Island_1", 2);
+                Assert.True(played.Get<RaftTravelModule>().SetFastTravel(20));
+                Assert.True(played.Get<RaftTravelModule>().StartTravelTo("island_event_1"));
+            });
             GoAshore("island_event_1", "EventIsland_1");
 
             var island = UnityEngine.Object.FindObjectOfType<IslandGeneration.IslandGenerator>();
-            for (int frame = 0; frame < 1000 && !island.transform.Find("PalmsGenerator/Palms"); frame++)
-            {
-                EngineLoop.Frame();
-            }
+            IslandWorldTests.RunUntil(() => island.transform.Find("PalmsGenerator/Palms"), 1000);
             var palms = island.transform.Find("PalmsGenerator/Palms").Cast<Transform>().ToList();
             Assert.NotEmpty(palms);
             // Each palm is put down on the island (or a palm beside it), not left up where the generator looks down from.
             Assert.All(palms, palm => Assert.InRange(palm.position.y, 0f, 50f));
+            // The player stands on the island's top; the raft lies on the water at its shore, out of the island.
+            var top = island.GetComponent<MeshCollider>().bounds;
+            var player = GameObject.FindWithTag("Player").transform;
+            Assert.Equal(top.max.y, player.position.y, 0.01f);
+            var raft = UnityEngine.Object.FindObjectOfType<IslandRaft>().transform;
+            Assert.Equal(0f, raft.position.y);
+            Assert.False(top.Intersects(raft.GetComponentInChildren<BoxCollider>().bounds));
+            Assert.InRange(Vector3.Distance(raft.position, player.position), 0f, 15f);
+
+            // The player walks to the palms with the joystick and fells the one he reaches with the attack button.
+            var nearest = palms.OrderBy(palm => Vector3.Distance(palm.position, player.position)).First().position;
+            IslandWorldTests.Push(new Vector2(-80f, 0f), () => player.position.x <= nearest.x, 400);
+            IslandWorldTests.Push(new Vector2(0f, 80f), () => player.position.z >= nearest.z - 2f, 400);
+            var felled = ((ChopInteraction)AbstractInteraction.CurrentSelected).gameObject;
+            var attack = CustomButton.AllButtons1["Attack"];
+            attack.OnPointerDown(new PointerEventData());
+            IslandWorldTests.RunUntil(() => !felled.activeSelf, 300);
+            attack.OnPointerUp(new PointerEventData());
+            Assert.True(core.Get<PlayerInventoryModule>().Count("wood") > 0);
             BoardTheRaft();
         }
 

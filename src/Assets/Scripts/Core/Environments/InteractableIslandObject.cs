@@ -16,6 +16,14 @@ namespace Core.Environments
         private IslandObject _objectInfo;
         private int _chops;
 
+        // The row of an object that no island map places (a palm of the generated island).
+        [SerializeField] private string _configId;
+
+        private void Awake()
+        {
+            _config = Definitions.TryGet<IIslandSpawnable>(_configId);
+        }
+
         public void SetState(IslandObjectConfig data, IslandObject objectInfo)
         {
             _config = Definitions.GetIIslandSpawnable(data.ConfigID);
@@ -77,8 +85,11 @@ namespace Core.Environments
             }
 
             core.Get<StatisticModule>().StoreStatitic(ActionType.Interact, prefab.Id, 1);
-            _objectInfo.AlreadyInteracted = true;
-            core.Get<IslandObjectsModule>().UpdateObjectInfo(SceneNames.CurrentScene, _data.ObjectID, _objectInfo, false);
+            if (_data != null)
+            {
+                _objectInfo.AlreadyInteracted = true;
+                core.Get<IslandObjectsModule>().UpdateObjectInfo(SceneNames.CurrentScene, _data.ObjectID, _objectInfo, false);
+            }
             gameObject.SetActive(false);
         }
 
