@@ -158,10 +158,12 @@ namespace UnityEngine
         internal static Vector3 OverlapRecovery(Collider mover)
         {
             Bounds box = mover.bounds;
+            // Boxes that only touch do not overlap: the tests take the mover's box a hair smaller.
+            Bounds inner = new Bounds(box.center, box.size - Vector3.one * 0.02f);
             List<Bounds> solids = Candidates(AllLayers, QueryTriggerInteraction.Ignore)
                 .FindAll(c => !IsIn(c.transform, mover.transform)).ConvertAll(c => c.bounds);
             List<Vector3> pushes = new List<Vector3>();
-            foreach (Bounds solid in solids.FindAll(s => Overlaps(s, box)))
+            foreach (Bounds solid in solids.FindAll(s => s.Intersects(inner)))
             {
                 pushes.Add(new Vector3(solid.max.x - box.min.x, 0f, 0f));
                 pushes.Add(new Vector3(solid.min.x - box.max.x, 0f, 0f));
@@ -171,16 +173,8 @@ namespace UnityEngine
                 pushes.Add(new Vector3(0f, 0f, solid.min.z - box.max.z));
             }
             pushes.Sort((a, b) => a.magnitude.CompareTo(b.magnitude));
-            Vector3 push = pushes.Find(p => !solids.Exists(s => Overlaps(s, new Bounds(box.center + p, box.size))));
+            Vector3 push = pushes.Find(p => !solids.Exists(s => s.Intersects(new Bounds(inner.center + p, inner.size))));
             return push + push.normalized * 0.001f;
-        }
-
-        // Whether two boxes overlap by more than a hair (boxes that touch do not).
-        private static bool Overlaps(Bounds a, Bounds b)
-        {
-            return Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x) > 0.01f
-                && Math.Min(a.max.y, b.max.y) - Math.Max(a.min.y, b.min.y) > 0.01f
-                && Math.Min(a.max.z, b.max.z) - Math.Max(a.min.z, b.min.z) > 0.01f;
         }
 
         private static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, Vector3 half, float maxDistance, int layerMask,
