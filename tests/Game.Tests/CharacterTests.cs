@@ -45,12 +45,7 @@ namespace Game.Tests
             var health = crab.GetHealth();
 
             // The player turns round, walks along to the crab and up to it, looks down at it and holds the attack button.
-            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
-            var at = crab.transform.position;
-            Push(new Vector2(80f, 0f), () => player.transform.position.x <= at.x, 150);
-            Push(new Vector2(0f, 80f), () => player.transform.position.z - at.z <= 1.2f, 150);
-            var head = player.GetComponent<FirstPersonControl>().CameraParent;
-            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 35f);
+            WalkUpTo(player, crab);
             var attack = CustomButton.AllButtons1["Attack"];
             attack.OnPointerDown(new PointerEventData());
             RunUntil(() => crab.GetHealth() < health, 100);

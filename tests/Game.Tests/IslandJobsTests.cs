@@ -6,7 +6,6 @@ using ConcreteSharedLogic.src.Items;
 using ConcreteSharedLogic.src.Modules;
 using Core.Building;
 using Core.Character.AI;
-using Core.Character.FirstPersonHands;
 using Core.Environments;
 using Core.Interactions;
 using Core.Interactions.Concrete;
@@ -154,12 +153,7 @@ namespace Game.Tests
             // The player turns round, walks up to the crab, looks down at it and holds the attack button until it dies.
             var crab = UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<IslandMob>().Single(m => m.GetMobID() == "crab");
             var experience = core.Get<ExperienceModule>().GetXP();
-            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
-            var at = crab.transform.position;
-            Push(new Vector2(80f, 0f), () => player.transform.position.x <= at.x, 150);
-            Push(new Vector2(0f, 80f), () => player.transform.position.z - at.z <= 1.2f, 150);
-            var head = player.GetComponent<FirstPersonControl>().CameraParent;
-            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 35f);
+            WalkUpTo(player, crab);
             var attack = CustomButton.AllButtons1["Attack"];
             attack.OnPointerDown(new PointerEventData());
             RunUntil(() => crab.IsDead, 700);

@@ -97,6 +97,17 @@ namespace Game.Tests
             touchpad.OnPointerUp(new PointerEventData());
         }
 
+        // The player turns round, walks along to the mob and up to it, and looks down at it.
+        internal static void WalkUpTo(GameObject player, Component mob)
+        {
+            Swipe(new Vector2(40f, 0f), () => Math.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, 180f)) < 5f);
+            var at = mob.transform.position;
+            Push(new Vector2(80f, 0f), () => player.transform.position.x <= at.x, 150);
+            Push(new Vector2(0f, 80f), () => player.transform.position.z - at.z <= 1.2f, 150);
+            var head = player.GetComponent<FirstPersonControl>().CameraParent;
+            Swipe(new Vector2(0f, -40f), () => head.eulerAngles.x >= 35f);
+        }
+
         [Fact]
         public void TheIslandsObjectsSpawnFromItsMapAndAreRegisteredOnce()
         {
