@@ -150,14 +150,21 @@ namespace Game.Tests
             var core = UnitySharedLogic.Instance.SharedLogic;
             var player = GameObject.FindWithTag("Player");
 
-            // The player turns round, walks up to the crab, looks down at it and holds the attack button until it dies.
+            // The player turns round, walks up to the crab, looks down at it, strikes it and steps back.
             var crab = UnityEngine.Object.FindObjectOfType<IslandMapTool>().GetComponentsInChildren<IslandMob>().Single(m => m.GetMobID() == "crab");
             var experience = core.Get<ExperienceModule>().GetXP();
             WalkUpTo(player, crab);
+            TapAttack();
+            Push(new Vector2(0f, -80f), () => player.transform.position.z - crab.transform.position.z >= 2.5f, 150);
+
+            // Set on him, the crab comes to the player, who stands still and holds the attack button until it dies.
+            RunFrames(60);
+            var stand = player.transform.position;
             var attack = CustomButton.AllButtons1["Attack"];
             attack.OnPointerDown(new PointerEventData());
             RunUntil(() => crab.IsDead, 700);
             attack.OnPointerUp(new PointerEventData());
+            Assert.Equal(stand, player.transform.position);
             EngineLoop.Frame();
 
             var kind = Definitions.GetAll<MobsDef>().Single(m => m.Id == "crab");
