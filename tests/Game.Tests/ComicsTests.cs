@@ -35,5 +35,17 @@ namespace Game.Tests
             Assert.Equal("GameScene", LevelLoader.LevelToLoad);
             Assert.True(MySingleton.isNewGame);
         }
+
+        [Fact]
+        public void TheNextButtonTurnsTheFirstSlideOverBeforeItsTextIsShown()
+        {
+            OlderGameFlowTests.StartAt("Comics");
+            var view = Object.FindObjectOfType<ComicsUIView>();
+
+            EngineLoop.Frame();
+            view.Btn_next();
+
+            Assert.Equal(1, view.CurrentSlideID);
+        }
     }
 }

@@ -320,8 +320,8 @@ namespace GameUI.Comics
 
         private void ChangeSlide(NavigationType navigation)
         {
-            _activeTyper.CompleteImmediate();
-            StopCoroutine(_waitCoroutine);
+            if (_activeTyper != null) _activeTyper.CompleteImmediate();
+            if (_waitCoroutine != null) StopCoroutine(_waitCoroutine);
 
             _waitCoroutine = null;
 
