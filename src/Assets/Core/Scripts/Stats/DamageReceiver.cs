@@ -19,7 +19,7 @@ namespace Core.Stats
         public virtual void Damage(float value, GameObject sender)
         {
             // Eсли игрок мертв, то он не получает урон
-            if (_sharedLogicStats.IsDied())
+            if (_sharedLogicStats != null && _sharedLogicStats.IsDied())
             {
                 return;
             }
@@ -40,7 +40,7 @@ namespace Core.Stats
 
         public bool CanBeDamaged()
         {
-            return !_sharedLogicStats.IsDied();
+            return _sharedLogicStats == null || !_sharedLogicStats.IsDied();
         }
 
         public bool CanBeCritical()
