@@ -90,6 +90,14 @@ namespace SimpleUI.Craft
             _craftModule.OnReset += OnResetCraft;
         }
 
+        private void OnDestroy()
+        {
+            _inventoryModule.OnStorageChange -= OnStorageChanged;
+            _craftModule.OnOpenRecipe -= OnOpenRecipe;
+            _craftModule.OnCompleteCraft -= OnCompleteCraft;
+            _craftModule.OnReset -= OnResetCraft;
+        }
+
         private void OnStorageChanged()
         {
             Draw();
