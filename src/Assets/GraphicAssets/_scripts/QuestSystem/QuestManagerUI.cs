@@ -122,6 +122,7 @@ public class QuestManagerUI : MonoBehaviour
             _questInfo.DisableInfoPanel();
             _trackButton.gameObject.SetActive(false);
             _collectRewardButton.gameObject.SetActive(false);
+            _initialized = true;
             return;
         }
 
