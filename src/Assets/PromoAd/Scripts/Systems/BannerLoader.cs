@@ -52,6 +52,7 @@ namespace GALMEZA.CrossPromo
         {
             var config = _configLoader.Config;
             var sameVersion = ConfigurationVerify.CompareVersion(config.Version, config.Application_ID);
+            var allLoaded = true;
 
             foreach (var banner in config.Banners)
             {
@@ -70,13 +71,17 @@ namespace GALMEZA.CrossPromo
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     Debug.Log("Promo banner " + banner.Banner_ID + " is not loaded: " + www.error);
+                    allLoaded = false;
                     continue;
                 }
                 BannersCache.CacheImage(banner.Banner_ID, www.texture);
                 _loaded.Add(banner.Banner_ID);
             }
 
-            ConfigurationVerify.SaveConfiguration(config.Version, config.Application_ID);
+            if (allLoaded)
+            {
+                ConfigurationVerify.SaveConfiguration(config.Version, config.Application_ID);
+            }
             callback();
         }
     }
