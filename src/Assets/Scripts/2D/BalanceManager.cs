@@ -178,7 +178,10 @@ public static class BalanceManager
     public static Resource GetItemRes(int sourceId)
     {
         
-        Resource res = SourceBalance.FirstOrDefault((x) => { return (x.Id == sourceId); });
+        List<Resource> balance = SourceBalance;
+        if (balance == null)
+            return null;
+        Resource res = balance.FirstOrDefault((x) => { return (x.Id == sourceId); });
         if (res == null)
         {
             Debug.Log("sourceId");
