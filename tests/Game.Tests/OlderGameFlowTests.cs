@@ -195,6 +195,8 @@ namespace Game.Tests
                 EngineLoop.Frame();
             }
             Assert.True(pull.activeSelf);
+            // The rod equipped again while the fish bites.
+            GameEvents.EventManager.Instance.OnEquip((int)AllItems.FishingRod);
 
             Singleton<FishingSystem>.Instance.Pull();
             EngineLoop.Frame();
@@ -211,6 +213,15 @@ namespace Game.Tests
             Assert.InRange(caught, 1, 5);
             var log = canvas.transform.Find("ItemsLog").GetComponentsInChildren<LoggingSlot>().Single();
             Assert.Equal(caught.ToString(), log.countText.text);
+
+            // The next cast gets a bite of its own.
+            RunFrames(100);
+            PlayerAttack.instance.Attack(new Ray(player.transform.position, player.transform.forward));
+            for (int frame = 0; frame < 1000 && !pull.activeSelf; frame++)
+            {
+                EngineLoop.Frame();
+            }
+            Assert.True(pull.activeSelf);
         }
 
         [Fact]

@@ -153,6 +153,7 @@ namespace Fishing
             DevToDev.Analytics.CustomEvent("Rod throwing");
             pulled = false;
             isDeep = false;
+            isSkiped = false;
             Animator anim = player.GetComponent<Animator>();
             CorkCreating();
             _flying = Flying();
@@ -181,6 +182,8 @@ namespace Fishing
             if (isSkiped)
             {
                 isSkiped = false;
+                panelEduPull.SetActive(false);
+                panelEduSwipe.SetActive(false);
                 StartCoroutine(PlayerAttack.instance.FishingDelay());
                 GameEvents.EventManager.Instance.OnFinishFishing(false);
                 yield break;
