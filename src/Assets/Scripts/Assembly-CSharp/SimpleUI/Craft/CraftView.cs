@@ -176,7 +176,7 @@ namespace SimpleUI.Craft
 			CraftState state = _craftModule.GetState();
 			foreach (RecipeState recipeState in state.RecipeStates)
 			{
-				CraftRecipe recipe = GetRecipe(recipeState.RecipeId);
+				CraftRecipe recipe = _recipeCache.ContainsKey(recipeState.RecipeId) ? _recipeCache[recipeState.RecipeId] : null;
 				if (recipe == null)
 				{
 					UnityEngine.Debug.LogError("Not found def:" + recipeState.RecipeId);
