@@ -51,6 +51,8 @@ namespace Core.Character.InputSpace
         public void Init(Transform headTrans)
         {
             _headTrans = headTrans;
+            OnDisable();
+            OnEnable();
             _targetTrans = new GameObject("CharTarget").transform;
             _targetTrans.rotation = headTrans.root.rotation;
             _newTargetAngle = Vector3.zero;
