@@ -101,6 +101,9 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
             IStorage stfrom = GetById(storageindexFrom);
             IStorage stTo = GetById(storageIndexTo);
 
+            if (storageindexFrom == storageIndexTo && from == to)
+                return;
+
             var stackFrom = stfrom.GetAt(from);
             var stackTo = stTo.GetAt(to);
 
