@@ -87,11 +87,19 @@ namespace Core.Weapons
                     {
                         _anim.SetBool("IsRightChange", true);
                     }
+                    else
+                    {
+                        ChangeWeapon();
+                    }
                     break;
                 case HumanBodyBones.LeftHand:
                     if (_anim.ContainsParam(AnimatorHashes.IsLeftChange))
                     {
                         _anim.SetBool("IsLeftChange", true);
+                    }
+                    else
+                    {
+                        ChangeWeapon();
                     }
                     break;
             }
