@@ -222,6 +222,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARatingOfAPlayerNamedInCyrillicIsSavedAndReadBackUnderThatName()
+        {
+            GooglePlayConnection.SetConnectedByTest(true);
+            _network.AccountInfo.accountName = "Иван";
+            _network.AccountInfo.accountUid = "player-1";
+            var ratings = new GameObject("Ratings").AddComponent<RatingController>();
+            ratings.ApplyValue(RatingType.SURVIVAL, 7);
+            ChooseMenu(ratings, "save rt");
+            RunUntil(() => _network.RatingSaved);
+
+            GetRatingInfo[] list = null;
+            ratings.LoadRating(RatingType.SURVIVAL, data => list = data);
+            RunUntil(() => list != null);
+            Assert.Equal("Иван", list.Single().userName);
+            Assert.Equal(7, list.Single().score);
+        }
+
+        [Fact]
         public void NoRatingIsSavedOrLoadedWhileSignedOut()
         {
             var ratings = new GameObject("Ratings").AddComponent<RatingController>();

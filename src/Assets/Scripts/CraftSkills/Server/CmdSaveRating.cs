@@ -126,11 +126,11 @@ public class CmdSaveRating : CommandProcessor
         dataLength++;
         byte[] userUIDBytes = utf.GetBytes(userUid);
         dataLength += userUid.Length;
-        byte[] nameLengthBytes = new byte[] { (byte)userName.Length };
+        byte[] nameLengthBytes = new byte[] { (byte)utf.GetByteCount(userName) };
         dataLength++;
         byte[] nameBytes = utf.GetBytes(userName);
         dataLength += userName.Length;
-        byte[] countryLengthBytes = new byte[] { (byte)userCountry.Length };
+        byte[] countryLengthBytes = new byte[] { (byte)utf.GetByteCount(userCountry) };
         dataLength++;
         byte[] countryBytes = utf.GetBytes(userCountry);
         dataLength += userCountry.Length;
