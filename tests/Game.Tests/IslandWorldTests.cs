@@ -147,6 +147,9 @@ namespace Game.Tests
         {
             var player = StartOnHomeLocation();
             var start = player.transform.position;
+            // A finger held still where it touched the stick: the player stands.
+            Push(Vector2.zero, () => false, 5);
+            Assert.Equal(start, player.transform.position);
             // A finger on the stick, held and pulled down: the player walks back, away from the chest in front.
             Push(new Vector2(0f, -80f), () => false, 25);
 

@@ -87,7 +87,7 @@ namespace CustomInput
 
             var newTouchOffset = touchWorldPos - _joystickBase.position;
             var mag = newTouchOffset.magnitude;
-            var normalized = newTouchOffset / mag;
+            var normalized = newTouchOffset.normalized;
 
             var scaleFactor = SingletonMonoBehaviour<SimpleUI.SimpleUI>.Instance.GetCanvas().scaleFactor;
 
