@@ -142,8 +142,13 @@ public class EnvironmentItemSource : EnvironmentObject
     {
         get
         {
-            return _rb ??
-                   (_rb = gameObject.GetComponent<Rigidbody>() ?? gameObject.AddComponent<Rigidbody>());
+            if (_rb == null)
+            {
+                _rb = gameObject.GetComponent<Rigidbody>();
+                if (_rb == null)
+                    _rb = gameObject.AddComponent<Rigidbody>();
+            }
+            return _rb;
         }
     }
 
@@ -283,7 +288,9 @@ public class EnvironmentItemSource : EnvironmentObject
             if (_core != null)
                 return _core;
 
-            _core = GetComponent<DB_Core>() ?? gameObject.AddComponent<DB_Core>();
+            _core = GetComponent<DB_Core>();
+            if (_core == null)
+                _core = gameObject.AddComponent<DB_Core>();
 
             if (BalanceManager.GetItemRes(SourceName) != null)
                 _core.items = BalanceManager.Drops.getItems(BalanceManager.GetItemRes(SourceName).files.ToArray());
