@@ -35,7 +35,7 @@ namespace IslandGeneration
             calculateInThread.Priority = System.Threading.ThreadPriority.Lowest;
             calculateInThread.Start();
 
-            while (calculateInThread.ThreadState == ThreadState.Running)
+            while (calculateInThread.IsAlive)
             {
                 yield return null;
             }
@@ -44,7 +44,7 @@ namespace IslandGeneration
             multiplyInThread.Priority = System.Threading.ThreadPriority.Lowest;
             multiplyInThread.Start();
 
-            while (multiplyInThread.ThreadState == ThreadState.Running)
+            while (multiplyInThread.IsAlive)
             {
                 yield return null;
             }
