@@ -31,7 +31,7 @@ namespace IslandGeneration
             calculateInThread.Priority = System.Threading.ThreadPriority.Lowest;
             calculateInThread.Start();
 
-            while (calculateInThread.ThreadState == ThreadState.Running)
+            while (calculateInThread.IsAlive)
             {
                 yield return null;
             }
