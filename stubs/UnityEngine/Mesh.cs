@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Mesh (keeps its arrays).
+// Stand-in for the Unity engine: UnityEngine.Mesh (keeps its arrays; 16-bit indices take at most 65535 vertices).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +9,8 @@ namespace UnityEngine
         private Vector3[] _normals = new Vector3[0];
         private Vector2[] _uv = new Vector2[0];
         private List<int[]> _subMeshes = new List<int[]> { new int[0] };
+
+        public Rendering.IndexFormat indexFormat { get; set; }
 
         public bool isReadable
         {
@@ -23,7 +25,15 @@ namespace UnityEngine
         public Vector3[] vertices
         {
             get { return (Vector3[])_vertices.Clone(); }
-            set { _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
+            set
+            {
+                if (value != null && value.Length > ushort.MaxValue && indexFormat == Rendering.IndexFormat.UInt16)
+                {
+                    Debug.LogError("Mesh.vertices is too large. A mesh may not have more than 65535 vertices.");
+                    return;
+                }
+                _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0];
+            }
         }
 
         public Vector3[] normals

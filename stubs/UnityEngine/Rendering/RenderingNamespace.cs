@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine: the UnityEngine.Rendering namespace (nothing from it is used; the type lets `using` compile).
+// Stand-in for the Unity engine: the UnityEngine.Rendering namespace (IndexFormat, the size of a mesh's indices).
 namespace UnityEngine.Rendering
 {
-    internal static class RenderingNamespace
+    public enum IndexFormat
     {
+        UInt16 = 0,
+        UInt32 = 1
     }
 }
