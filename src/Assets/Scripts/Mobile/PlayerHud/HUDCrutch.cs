@@ -46,6 +46,17 @@ public class HUDCrutch : MonoBehaviour
         }
     }
 
+    private void OnEnable()
+    {
+        if (_detector == null)
+        {
+            return;
+        }
+
+        _detector.OnInterectionCatch.AddListener(ActiveUse);
+        _detector.OnInterectionLost.AddListener(UnActiveUse);
+    }
+
     private void OnDisable()
     {
         if (_detector == null)
