@@ -102,32 +102,32 @@ class CmdCreateNewAccount : CommandProcessor
         Encoding encoder = Encoding.UTF8;
         var size = 1;
 
-        var accNameSisCount = ConversionRules.ShortToBytes((Int16) accName.Length);
+        var accNameSisCount = ConversionRules.ShortToBytes((Int16) encoder.GetByteCount(accName));
         size += 1;
         var accNameBytes = encoder.GetBytes(accName);
         size += accName.Length;
 
-        var accLoginSisCount = ConversionRules.ShortToBytes((Int16) accLogin.Length);
+        var accLoginSisCount = ConversionRules.ShortToBytes((Int16) encoder.GetByteCount(accLogin));
         size += 1;
         var accLoginBytes = encoder.GetBytes(accLogin);
         size += accLoginBytes.Length;
 
-        var accPasswordSisCount = ConversionRules.ShortToBytes((Int16) accPassword.Length);
+        var accPasswordSisCount = ConversionRules.ShortToBytes((Int16) encoder.GetByteCount(accPassword));
         size += 1;
         var accPasswordBytes = encoder.GetBytes(accPassword);
         size += accPassword.Length;
 
-        var accEMailSisCount = ConversionRules.ShortToBytes((Int16) accEMail.Length);
+        var accEMailSisCount = ConversionRules.ShortToBytes((Int16) encoder.GetByteCount(accEMail));
         size += 1;
         var accEMailBytes = encoder.GetBytes(accEMail);
         size += accEMail.Length;
 
-        var accPhoneSisCount = ConversionRules.ShortToBytes((Int16) accPhone.Length);
+        var accPhoneSisCount = ConversionRules.ShortToBytes((Int16) encoder.GetByteCount(accPhone));
         size += 1;
         var accPhoneBytes = encoder.GetBytes(accPhone);
         size += accPhone.Length;
 
-        var accDeviceIdSisCount = ConversionRules.ShortToBytes((Int16) accDeviceId.Length);
+        var accDeviceIdSisCount = ConversionRules.ShortToBytes((Int16) encoder.GetByteCount(accDeviceId));
         size += 1;
         var accDeviceIdBytes = encoder.GetBytes(accDeviceId);
         size += accDeviceId.Length;
