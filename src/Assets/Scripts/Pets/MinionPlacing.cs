@@ -7,6 +7,7 @@ public class MinionPlacing : Singleton<MinionPlacing> {
     private const float MaxLegth = 10;
     public static bool isPlacing;
     GameObject minion;
+    Coroutine placingRoutine;
 	public GameObject friendlyArrow;
 
 	public void TurnOn (GameObject prefab)
@@ -15,13 +16,15 @@ public class MinionPlacing : Singleton<MinionPlacing> {
             PlacingItemSystem.Instance.TurnOff(true);
         isPlacing = true;
 
+        if (placingRoutine != null)
+            StopCoroutine(placingRoutine);
         if (minion)
 			SmartPool.Instance.Despawn(minion);
 
 		minion = SmartPool.Instance.Spawn(prefab);
 		minion.GetComponent<AI.SmartAI>().leader = null;
 		minion.GetComponent<AI.SmartAI>().SetActiveCreep(false);
-		StartCoroutine(Placing(minion.transform));
+		placingRoutine = StartCoroutine(Placing(minion.transform));
 	}
 
     IEnumerator Placing(Transform tr)
@@ -79,8 +82,12 @@ public class MinionPlacing : Singleton<MinionPlacing> {
 
 	public void TurnOff ()
     {
+		if (placingRoutine != null)
+			StopCoroutine(placingRoutine);
+		placingRoutine = null;
 		if (minion)
 			SmartPool.Instance.Despawn(minion);
+		minion = null;
 		isPlacing = false;
 	}
 }
