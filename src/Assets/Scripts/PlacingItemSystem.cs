@@ -275,6 +275,7 @@ public class PlacingItemSystem : MonoBehaviour {
             placingItem = null;
             TurnOff(false);
         } else {
+            if (_placing != null) { StopCoroutine(_placing); }
             InventoryDB.inventoryDB.RemoveItem(_placeData.items[0].id, 1);
             TurnOn(placingItem = SmartPool.Instance.Spawn(Resources.Load("Items/" + DB_Core.IdToName(_placeData.items[0].id)) as GameObject));
             _placeData = placingItem.GetComponent<PlaceItem>();
