@@ -31,6 +31,20 @@ public class DestinationTitleUI : MonoBehaviour
         ShowDestination(_travelModule.GetIsTravel());
     }
 
+    private void OnEnable()
+    {
+        if (_travelModule == null)
+        {
+            return;
+        }
+
+        GameLocalization.OnLocalizationChanged += Localize;
+        SingletonMonoBehaviour<UnitySharedLogic>.Instance.SharedLogic.EventManager
+           .SubscribeTo<RaftTravelStateChangedEvent>(TravelModuleStateChangedHandler);
+
+        ShowDestination(_travelModule.GetIsTravel());
+    }
+
     private void OnDisable()
     {
         if (_travelModule == null)
