@@ -290,6 +290,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACraftBrokenOffGivesBackTheIngredientsOfItsOwnRecipe()
+        {
+            StartMultiplayerScene();
+            string token = CreatePerson("Robin");
+            _network.RatingSever.SendCommand(new CmdGetCraftRecord().Data(token, NetworkController.DeviceIdentifier));
+            GiveItems(token, (int)AllItems.Plant, 2, (int)AllItems.FishingHook, 1);
+            InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 2, true);
+            InventoryDB.inventoryDB.AddItem((int)AllItems.FishingHook, 1, true);
+            RunUntil(() => InventoryDB.new_craftDB._connection.Table<CraftRecord>().Count(r => r.item_id == (int)AllItems.FishingRod) == 2);
+
+            // Plant goes into three recipes; the fishing rod's takes two of it.
+            _network.DoCraft((int)AllItems.FishingRod, 1);
+            RunUntil(() => InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count == 0);
+            CraftManager.instance.Cancel();
+            RunUntil(() => InventoryDB.inventoryDB.GetRecord((int)AllItems.FishingHook).count == 1);
+            Assert.Equal(2, InventoryDB.inventoryDB.GetRecord((int)AllItems.Plant).count);
+        }
+
+        [Fact]
         public void TheSourcesAndShopOfTheServerBecomeTheBalance()
         {
             StartMultiplayerScene();

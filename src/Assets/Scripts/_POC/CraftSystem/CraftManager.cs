@@ -413,9 +413,10 @@ namespace GameItems
 		}
 
 		public void CancelCraft (List<ItemDataInfo> breakItems) {
-			FinishCraft(NetworkController.Instance.CraftItemId);
+			var craftItemId = NetworkController.Instance.CraftItemId;
+			FinishCraft(craftItemId);
 			foreach (var item in breakItems) {
-				var craftRecord = craftTable.First(rec => rec.res_id == item.itemId);
+				var craftRecord = craftTable.First(rec => rec.item_id == craftItemId && rec.res_id == item.itemId);
 				InventoryDB.inventoryDB.AddItem (craftRecord.res_id, craftRecord.res_count * NetworkController.Instance.CraftMultipier, true);
 			}
 		}
