@@ -83,7 +83,7 @@ public class ArrowScript : MonoBehaviour {
             yield return null;
             newPos = selfTrans.position + (selfTrans.up * launchForce + Vector3.down * gravForce) * Time.deltaTime;
             speed = Vector3.Distance(newPos, selfTrans.position);
-            ray = new Ray(selfTrans.position, selfTrans.forward);
+            ray = new Ray(selfTrans.position, newPos - selfTrans.position);
             if (Physics.Raycast(ray, out hit, speed, Physics.AllLayers, QueryTriggerInteraction.Ignore))
             {
                 if (hit.transform.root != GameObject.FindGameObjectWithTag("Player").transform.root)
