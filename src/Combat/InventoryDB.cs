@@ -161,7 +161,7 @@ public class InventoryDB : Singleton<InventoryDB>
 				if(record.count <= 0)
 					continue; // do not generate empty items slots
 				ItemData data = BalanceManager.GetItemData(record.id);
-				if(itemTypeFilter != (int)ItemTypes.All && !data.CompareItemType((ItemTypes)itemTypeFilter))
+				if(itemTypeFilter != (int)ItemTypes.All && (data == null || !data.CompareItemType((ItemTypes)itemTypeFilter)))
 					continue;
 
 				TempSlot = SmartPool.Instance.Spawn(prafab, parent, Vector3.one);
