@@ -55,7 +55,7 @@ public static class GameLocalization
 		{
 			Initialize((LanguageType)(int)SettingsController.GetSettingsByType(SettingsController.SettingsType.LanguageNumber));
 			Debug.LogWarning($"Localization is not initializaed! {key}");
-			return string.Empty;
+			return Localize(key);
 		}
 
 		if (!_localizationMap.ContainsKey(key) || string.IsNullOrEmpty(_localizationMap[key]))
