@@ -52,5 +52,17 @@ namespace Game.Tests
             Assert.Equal(TutorialStep.OpenPirateContainer, tutorial.GetStep());
             Assert.False(FirstPersonControl.IsLockMove);
         }
+
+        [Fact]
+        public void TheMentorsDialogShownOverAnotherKeepsThePlayerStill()
+        {
+            StartNewPlayerOnHomeIsland();
+
+            SimpleUI.Dialog.Show("Mentor", "First");
+            SimpleUI.Dialog.Show("Mentor", "Second");
+            EngineLoop.Frame();
+
+            Assert.True(FirstPersonControl.IsLockMove);
+        }
     }
 }
