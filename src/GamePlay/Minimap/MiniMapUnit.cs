@@ -154,7 +154,7 @@ namespace MiniMap
 
 					Vector2 pointerPosition = normalized * (scale * _pointerRadius - magnitude);
 
-					_pointerTrans.anchoredPosition = pointerPosition;
+					_pointerTrans.anchoredPosition = Quaternion.Inverse(_rectTrans.localRotation) * pointerPosition;
 				}
 
 				_pointerColor.a = Mathf.Lerp(0, 1, (SqrMagnitude - _pointerSqrtRadius) / (_pointerSqrtRadius * 0.5f));
