@@ -73,7 +73,7 @@ namespace GALMEZA
 
             if (_activeContainer != null)
             {
-                if (_activeContainer.State.Equals(newState))
+                if (!forceSwitch && _activeContainer.State.Equals(newState))
                     return;
 
                 _activeContainer.SetActive(false);
