@@ -32,7 +32,7 @@ namespace IslandGeneration
 			calculateInThread.Priority = System.Threading.ThreadPriority.Lowest;
 			calculateInThread.Start();
 
-			while (calculateInThread.ThreadState == ThreadState.Running)
+			while (calculateInThread.IsAlive)
 			{
 				yield return null;
 			}
@@ -45,6 +45,7 @@ namespace IslandGeneration
 			Mesh islandMesh = new Mesh();
 
 			islandMesh.name = "Island";
+			islandMesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
 			islandMesh.vertices = meshVertsArray;
 			islandMesh.triangles = meshTris.ToArray();
 			islandMesh.uv = meshUVs.ToArray();
