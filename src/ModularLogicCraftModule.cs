@@ -138,6 +138,10 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
             {
                 return;
             }
+            if (!IsRecipeOpened(recipeId))
+            {
+                return;
+            }
             var craftRecipe = GetDefinitionById(recipeId);
             if (!CanPlaceInInventory(craftRecipe))
             {
