@@ -26,6 +26,7 @@ public class ReverseNormals : MonoBehaviour
                 mesh.SetTriangles(triangles, m);
             }
         }
-        GetComponent<MeshCollider>().sharedMesh = filter.mesh;
+        MeshCollider meshCollider = GetComponent<MeshCollider>();
+        if(meshCollider != null) meshCollider.sharedMesh = filter.mesh;
     }
 }
