@@ -88,6 +88,18 @@ namespace Game.Tests
             }
         }
 
+        // Reads the persons of an account as the command gets them.
+        private sealed class AccountPersonsReader : CmdGetPersonByAccountId
+        {
+            public PersonInfo[] Persons;
+
+            public override bool ProcessCommand(string str)
+            {
+                Persons = JsonUtility.FromJson<GetPersonByAccountIdView>(str).data;
+                return base.ProcessCommand(str);
+            }
+        }
+
         private string SignIn()
         {
             _network.Authorization();
@@ -162,6 +174,22 @@ namespace Game.Tests
             _network.RatingSever.SendCommand(person, person.MemoryData("Robin", 1, 2, 3, _network.AccountId));
             RunUntil(() => _network.PersonId > 0);
             Assert.NotEqual(_network.AccountId, _network.PersonId);
+        }
+
+        [Fact]
+        public void AnAccountAndAPersonNamedInCyrillicAreMadeInBinaryAndTheNameIsKept()
+        {
+            var account = new CmdCreateNewAccount();
+            _network.RatingSever.SendCommand(account, account.MemoryData("Иван", "ivan", "secret", "", "", "", 0, NetworkController.DeviceIdentifier));
+            RunUntil(() => _network.AccountTokenReady);
+
+            var person = new CmdCreateNewPerson();
+            _network.RatingSever.SendCommand(person, person.MemoryData("Иван", 1, 2, 3, _network.AccountId));
+            RunUntil(() => _network.PersonId > 0);
+            var reader = new AccountPersonsReader();
+            _network.RatingSever.SendCommand(reader.Data(_network.AccountId.ToString()));
+            RunUntil(() => reader.Persons != null);
+            Assert.Equal("Иван", reader.Persons.Single().personName);
         }
 
         [Fact]

@@ -80,7 +80,7 @@ public class CmdCreateNewPerson : CommandProcessor
         outputLength += accountIdByte.Length;
 
         // 3 -- длина имени
-        byte[] nameLength = ConversionRules.ShortToBytes((short)name.Length);
+        byte[] nameLength = ConversionRules.ShortToBytes((short)Encoding.UTF8.GetByteCount(name));
         outputLength += 1;
 
         // 4 -- имя
@@ -97,7 +97,7 @@ public class CmdCreateNewPerson : CommandProcessor
         _b = ConversionRules.ShortToBytes(face);
         peopleMap.Write(_b, 0, _b.Length);
         peopleMap.Close();
-        byte[] peopleMapBytes = peopleMap.GetBuffer();
+        byte[] peopleMapBytes = peopleMap.ToArray();
         byte[] peopleLength = ConversionRules.ShortToBytes((short)peopleMapBytes.Length);
 
         MemoryStream output = new MemoryStream(outputLength);
