@@ -143,7 +143,7 @@ public class Ftp
             _ftpResponse = (FtpWebResponse)_ftpRequest.GetResponse();
             _ftpStream = _ftpResponse.GetResponseStream();
             StreamReader ftpReader = new StreamReader(_ftpStream);
-            string fileInfo = null;
+            string fileInfo = _ftpResponse.ContentLength.ToString();
             try
             {
                 while (ftpReader.Peek() != -1)
