@@ -75,7 +75,7 @@ public class FSManager : MonoBehaviour
 				continue;
 			}
 			if (InventoryDB.inventoryDB.GetRecord(slot.items[0].id).count < 1)
-				slot.SetInteractive(true);
+				slot.SetInteractive(false);
 
 		}
 	}
