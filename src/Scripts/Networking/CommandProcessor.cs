@@ -23,6 +23,8 @@ namespace Networking
                     _errorHandlers[resp.Time](resp.Status);
                     _errorHandlers.Remove(resp.Time);
                 }
+                _callbacks.Remove(resp.Time);
+                return;
             }
 
             if (_callbacks.ContainsKey(resp.Time))
