@@ -7,7 +7,7 @@ namespace Networking
         public CommandResponseException(CommandsCodes commandCode, ResponseStatus code)
         {
             CommandCode = commandCode;
-            ResponseStatus = ResponseStatus.BadCommand;
+            ResponseStatus = code;
         }
 
         public CommandsCodes CommandCode { get; private set; }
