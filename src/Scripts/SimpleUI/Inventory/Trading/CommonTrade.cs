@@ -27,7 +27,7 @@ namespace SimpleUI.Inventory.Trading
         [SerializeField] private Image ImageOfTradeItem;
         [SerializeField] private TextMeshProUGUI TitleTExtOfTrade;
         [SerializeField] private TextMeshProUGUI DescriptionOfTrade;
-        private int _currentTradeIndex;
+        private int _currentTradeIndex = -1;
         private string _currentTradeName;
 
         
