@@ -133,6 +133,7 @@ namespace SimpleUI
         {
             DOTween.Kill(gameObject);
             _canvasGroup.DOKill();
+            _transformToMove.DOKill();
             _canvasGroup.DOFade(0, 0.27f);
             _transformToMove.DOLocalMove(_data.MovementStartPos, 0.27f).OnComplete(() =>
             {
@@ -147,6 +148,7 @@ namespace SimpleUI
             {
                 DOTween.Kill(gameObject);
                 _canvasGroup.DOKill();
+                _transformToMove.DOKill();
                 _transformToMove.localPosition = _data.MovementStartPos;
                 IsShowing = false;
                 gameObject.SetActive(false);
