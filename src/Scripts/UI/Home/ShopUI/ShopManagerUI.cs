@@ -215,7 +215,8 @@ public class ShopManagerUI : MonoBehaviour
             _shopRes2 = null;
             for (int j = i + 1; j < notPackShopItems.Count; j++)
             {
-                if (notPackShopItems[j].ShopType == _shopRes1.ShopType)
+                if (notPackShopItems[j].ShopType == _shopRes1.ShopType && notPackShopItems[j].Enabled
+                    && (_allProducts.Exists(x => x.definition.id == $"{notPackShopItems[j].InappID}".ToLower()) || notPackShopItems[j].Ads))
                 {
                     _shopRes2 = notPackShopItems[j];
                     break;
