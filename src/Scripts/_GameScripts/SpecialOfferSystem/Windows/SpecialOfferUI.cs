@@ -184,7 +184,7 @@ public class SpecialOfferUI : PopUp
             foreach (var item in dropList)
             {
                 var itemInfo = item;
-                lootDictionary.Add(itemInfo.Id, itemInfo.Count);
+                lootDictionary[itemInfo.Id] = lootDictionary.ContainsKey(itemInfo.Id) ? lootDictionary[itemInfo.Id] + itemInfo.Count : itemInfo.Count;
                 mailModule.AddItem(itemInfo.Id, itemInfo.Count, offerId, processRewards: false);
             }
         }
