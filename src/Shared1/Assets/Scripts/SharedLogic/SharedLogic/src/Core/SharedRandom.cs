@@ -15,6 +15,7 @@ namespace SharedLogic.SharedLogic.src.Core
     }
 
     public SharedRandom(int seed, ulong step)
+      : base(seed)
     {
       this.Seed = seed;
       this._state = (ulong) (uint) seed + step * SharedRandom.Gamma;
