@@ -25,7 +25,7 @@ namespace SharedLogic.Extensions
     public static int ComputeHash(this byte[] data, int offset, int length)
     {
       int num = -2128831035;
-      for (int index = offset; index < length; ++index)
+      for (int index = offset; index < offset + length; ++index)
         num = (num ^ (int) data[index]) * 16777619;
       num += num << 13;
       num ^= num >> 7;
