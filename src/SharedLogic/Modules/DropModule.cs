@@ -161,6 +161,10 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
             {
                 foreach (string slotTierName in itemDef.Slots)
                 {
+                    if (string.IsNullOrEmpty(slotTierName))
+                    {
+                        continue;
+                    }
                     if (!counts.ContainsKey(slotTierName))
                     {
                         counts[slotTierName] = 1;
@@ -374,6 +378,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
         internal List<DropResultItem> GetItems(BlockDiceTable[] tables)
         {
             List<DropResultItem> dropItems = new List<DropResultItem>();
+            var durabilityRandom = new SharedRandom(State.Seed, _step);
             for (int i = 0; i != tables.Length; i++)
             {
                 var diceUnit = tables[i].Dice();
@@ -384,7 +389,7 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
                 {
                     for (; count > 0; count--)
                     {
-                        dropItems.Add(new DropResultItem(diceUnit.Definition.Id, 1, _random.NextFloat(diceUnit.Definition.DurabilityMinMult, diceUnit.Definition.DurabilityMaxMult)));
+                        dropItems.Add(new DropResultItem(diceUnit.Definition.Id, 1, durabilityRandom.NextFloat(diceUnit.Definition.DurabilityMinMult, diceUnit.Definition.DurabilityMaxMult)));
                     }
                 }
                 else
