@@ -48,10 +48,11 @@ namespace ConcreteSharedLogic.Modules
         [SharedLogicCommand]
         internal void BuyEnergy(int energy)
         {
-            int newEnergy = State.CurrentEnergy.Value + energy;
+            int previousEnergy = GetCurrentEnergy();
+            int newEnergy = previousEnergy + energy;
             State.CurrentEnergy.Value = SomeUtils.Clamp(newEnergy, 0, State.MaxEnergy);
 
-            if (State.CurrentEnergy.Value < State.MaxEnergy)
+            if (previousEnergy >= State.MaxEnergy && State.CurrentEnergy.Value < State.MaxEnergy)
             {
                 State.StartEnergyRefreshTime = SharedTime.GetTimestamp();
             }
