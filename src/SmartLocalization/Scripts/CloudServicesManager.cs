@@ -91,7 +91,12 @@ public class CloudServicesManager : SingletonMonoBehaviour<CloudServicesManager>
         }
 
         Debug.Log("Load Saved Games... ");
-        GooglePlaySavedGamesManager.ActionGameSaveLoaded += callback;
+        Action<GP_SpanshotLoadResult> handler = null;
+        handler = (result) => {
+            GooglePlaySavedGamesManager.ActionGameSaveLoaded -= handler;
+            callback(result);
+        };
+        GooglePlaySavedGamesManager.ActionGameSaveLoaded += handler;
         GooglePlaySavedGamesManager.Instance.LoadSpanshotByName(name);
     }
 
