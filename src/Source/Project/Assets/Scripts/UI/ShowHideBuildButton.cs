@@ -36,7 +36,7 @@ public class ShowHideBuildButton : MonoBehaviour
 
         if (_buildingShower.GetBuildingUIState() == BuildingUIState.Hide && CheckPosition(false))
         {
-            ShowOrHideBuildUI();
+            ShowOrHideBuildUI(false);
         }
     }
 
