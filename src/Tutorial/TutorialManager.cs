@@ -102,6 +102,7 @@ namespace Tutorial
 
             if (state == TutorialStep.Completed || SceneNames.CurrentScene != "HomeLocation")
             {
+                enabled = false;
                 GameObject.Destroy(this);
                 return;
             }
