@@ -124,7 +124,7 @@ namespace GameUI.Misc
 
 			while(time > 0)
 			{
-				time -= Time.deltaTime;
+				time -= Time.unscaledDeltaTime;
 				yield return null;
 			}
 			foreach(Graphic view in _targetViews)
