@@ -13,6 +13,6 @@ public class SunController : MonoBehaviour
             Time.timeScale = scale;
             return;
         }
-        DOTween.To(() => Time.timeScale, value => Time.timeScale = value, scale, duration);
+        DOTween.To(() => Time.timeScale, value => Time.timeScale = value, scale, duration).SetUpdate(true);
     }
 }

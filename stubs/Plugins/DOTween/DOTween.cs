@@ -54,7 +54,7 @@ namespace DG.Tweening
             return ForEach(tween => Equals(tween.Target, target), tween => tween.Restart(includeDelay));
         }
 
-        internal static void Step(float deltaTime)
+        internal static void Step(float deltaTime, float unscaledDeltaTime)
         {
             var running = _tweens.ToArray();
             foreach (var tween in running)
@@ -73,7 +73,7 @@ namespace DG.Tweening
 
                 try
                 {
-                    tween.Update(deltaTime);
+                    tween.Update(tween.IsIndependentUpdate ? unscaledDeltaTime : deltaTime);
                 }
                 catch (Exception e)
                 {

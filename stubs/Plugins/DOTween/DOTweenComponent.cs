@@ -7,7 +7,7 @@ namespace DG.Tweening
     {
         private void Update()
         {
-            DOTween.Step(Time.deltaTime);
+            DOTween.Step(Time.deltaTime, Time.unscaledDeltaTime);
         }
     }
 }

@@ -15,6 +15,7 @@ namespace DG.Tweening
         private bool _started;
         private bool _completed;
         private bool _killed;
+        private bool _isIndependentUpdate;
 
         internal Tween(object target, float duration)
         {
@@ -37,6 +38,11 @@ namespace DG.Tweening
             get { return _killed; }
         }
 
+        internal bool IsIndependentUpdate
+        {
+            get { return _isIndependentUpdate; }
+        }
+
         public Tween SetEase(Ease ease)
         {
             _ease = ease;
@@ -46,6 +52,13 @@ namespace DG.Tweening
         public Tween SetDelay(float delay)
         {
             _delay = delay < 0f ? 0f : delay;
+            return this;
+        }
+
+        // A tween that is independent of the time scale runs on the unscaled time.
+        public Tween SetUpdate(bool isIndependentUpdate)
+        {
+            _isIndependentUpdate = isIndependentUpdate;
             return this;
         }
 
