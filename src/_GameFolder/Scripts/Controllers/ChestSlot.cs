@@ -44,7 +44,7 @@ public class ChestSlot : BaseSlot
             items[0].handlerId = handlerId;
             SetActiveCountText(true);
             countText.text = count.ToString();
-            image.sprite = DB_Core.GetItemSprite(items[0].id);
+            image.sprite = DB_Core.GetItemSprite(id);
 
             if (items[0].id != id)
             {
