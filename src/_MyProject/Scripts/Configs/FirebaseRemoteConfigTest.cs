@@ -43,7 +43,7 @@ public class FirebaseRemoteConfigTest : Singleton<FirebaseRemoteConfigTest>
             return;
 
         _fetch = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-        _fetch.ContinueWith(FetchComplete);
+        _fetch.ContinueWith(FetchComplete, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public static string GetString(string key)
