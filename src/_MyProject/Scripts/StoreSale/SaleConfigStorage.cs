@@ -56,12 +56,12 @@ namespace GALMEZA.StoreSale
             if (value.TotalDays >= 1)
             {
                 key = Localization.GetValueWithinCategory(FormatCategory, DayFormatKey);
-                return string.Format(key, Mathf.RoundToInt((float)value.TotalDays), value.Hours, value.Minutes);
+                return string.Format(key, value.Days, value.Hours, value.Minutes);
             }
             else
             {
                 key = Localization.GetValueWithinCategory(FormatCategory, HourFormatKey);
-                return string.Format(key, Mathf.RoundToInt((float)value.TotalHours), value.Minutes, value.Seconds);
+                return string.Format(key, value.Hours, value.Minutes, value.Seconds);
             }
         }
     }
