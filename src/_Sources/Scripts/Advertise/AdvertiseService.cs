@@ -47,8 +47,13 @@ namespace Advertise
                 return;
             }
 
-            Debug.LogFormat("Advertisement initialized to: {0}. Test mode is {1}", GAME_ID, TEST_MODE);
-            Advertisement.Initialize(GAME_ID, TEST_MODE);
+#if UNITY_IOS
+            const string gameId = GAME_ID_IOS;
+#else
+            const string gameId = GAME_ID;
+#endif
+            Debug.LogFormat("Advertisement initialized to: {0}. Test mode is {1}", gameId, TEST_MODE);
+            Advertisement.Initialize(gameId, TEST_MODE);
             Debug.LogFormat("Advertisement initialized {0} for {1}", Advertisement.isInitialized, Advertisement.gameId);
         }
 
