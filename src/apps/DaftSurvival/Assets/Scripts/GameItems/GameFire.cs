@@ -76,13 +76,23 @@ public class GameFire : GameItems.InteractableBase, GameItems.PlaceAble
 		}
 	}
 
+	private bool _lifeStarted;
+
+	private void OnEnable()
+	{
+		if (_lifeStarted)
+			StartCoroutine(Start());
+	}
+
 	private void OnDisable()
 	{
 		IsFire = false;
+		_radiateHeat = null;
 	}
 
 	private IEnumerator Start()
 	{
+		_lifeStarted = true;
 		while (true)
 		{
 			if (IsFire)
@@ -130,6 +140,8 @@ public class GameFire : GameItems.InteractableBase, GameItems.PlaceAble
 		while (true)
 		{
 			yield return _radiateRate;
+			if (!IsFire)
+				continue;
 			for (int i = 0; i < WarmableObjects.Count; i++)
 			{
 				WarmableObjects[i].Warm.CurrentValue += RADIATE_VALUE;
