@@ -212,5 +212,19 @@ namespace Game.Tests
             Assert.Equal(6, panel.Find("Image").GetComponent<Image>().sprite.texture.width);
             Assert.True(panel.Find("Close").gameObject.activeSelf);
         }
+
+        [Fact]
+        public void AnOlderPromoBannerWhoseImageFailsToLoadIsStillHandedOutWhenPickedAgain()
+        {
+            var address = StartContentServer();
+            _content.AddFile("Banners/BannersConfig", "{\"bannersData\": [{\"bundle\": \"com.example.pirates\", \"imageUrl\": \"" + address + "/missing.png\", \"ShowType\": 2}]}");
+            OlderGameFlowTests.StartMenu();
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BannerListener>() != null
+                && UnityEngine.Object.FindObjectOfType<BannerListener>().transform.Find("Panel").gameObject.activeSelf));
+
+            GALMEZA.Banners.Banner again = null;
+            GALMEZA.Banners.BannerController.Instance.GetRandomBanner(banner => again = banner);
+            Assert.True(RunUntil(() => again != null));
+        }
     }
 }

@@ -153,6 +153,7 @@ namespace GALMEZA.Banners
                 };
 
                 yield return Load(randomImageUrl, initBanner);
+                _banners[randomImageUrl].IsLoading = false;
 
             }
             callback(_banners[randomImageUrl]);
@@ -172,9 +173,9 @@ namespace GALMEZA.Banners
 
             if (imageUrlWWW.texture != null)
             {
-                _banners[url].sprite = Sprite.Create(imageUrlWWW.texture, new Rect(0, 0, 1280, 720), Vector2.zero);
-                _banners[url].IsLoaded = true;
-                _banners[url].IsLoading = false;
+                var sprite = Sprite.Create(imageUrlWWW.texture, new Rect(0, 0, 1280, 720), Vector2.zero);
+                if (callback != null)
+                    callback(sprite);
             }
         }
 
