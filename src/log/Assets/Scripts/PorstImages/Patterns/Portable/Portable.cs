@@ -58,7 +58,6 @@ namespace GALMEZA.Patterns
         protected virtual void OnDestroy()
         {
             _instance = null;
-            applicationIsQuitting = true;
         }
 
 
