@@ -11,7 +11,7 @@ public static class SingletonMonoBehaviours
     {
         foreach (var behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            if (GetSingletonType(behaviour.GetType()) != null)
+            if (behaviour != null && GetSingletonType(behaviour.GetType()) != null)
             {
                 UnityEngine.Object.DestroyImmediate(behaviour.gameObject);
             }
