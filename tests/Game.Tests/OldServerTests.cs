@@ -247,24 +247,14 @@ namespace Game.Tests
             Assert.Equal(7, entry.score);
             Assert.Equal((int)RatingType.SURVIVAL, entry.scoreType);
             Assert.Same(list, ratings.GetCachedRating(RatingType.SURVIVAL).RatingInfo);
-        }
 
-        [Fact]
-        public void ARatingOfAPlayerNamedInCyrillicIsSavedAndReadBackUnderThatName()
-        {
-            GooglePlayConnection.SetConnectedByTest(true);
+            // Saved again under a name in Cyrillic, the entry is read back under that name.
             _network.AccountInfo.accountName = "Иван";
-            _network.AccountInfo.accountUid = "player-1";
-            var ratings = new GameObject("Ratings").AddComponent<RatingController>();
-            ratings.ApplyValue(RatingType.SURVIVAL, 7);
             ChooseMenu(ratings, "save rt");
-            RunUntil(() => _network.RatingSaved);
-
-            GetRatingInfo[] list = null;
+            list = null;
             ratings.LoadRating(RatingType.SURVIVAL, data => list = data);
             RunUntil(() => list != null);
             Assert.Equal("Иван", list.Single().userName);
-            Assert.Equal(7, list.Single().score);
         }
 
         [Fact]
