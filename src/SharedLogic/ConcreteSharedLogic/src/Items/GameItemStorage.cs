@@ -137,7 +137,7 @@ namespace ConcreteSharedLogic.src.Items
                     continue;
                 }
 
-                var taken = Math.Min(count, (int)stack.Count);
+                var taken = Math.Min(count, stack.Count);
                 ((IGameItemStackInternal)stack).RemoveCount((byte)taken);
                 if (stack.Count == 0)
                 {
@@ -211,7 +211,7 @@ namespace ConcreteSharedLogic.src.Items
             }
 
             var half = stack.Count / 2;
-            var collected = (byte)Math.Min(half, (int)stack.CollectedCount);
+            var collected = (byte)Math.Min(half, stack.CollectedCount);
             SetAt(freeIndex, stack.ItemId, half, collected, stack.Durability);
             ((IGameItemStackInternal)stack).Set(stack.ItemId, stack.Count - half, (byte)(stack.CollectedCount - collected), stack.Durability);
             InvokeChange();

@@ -18,7 +18,7 @@ namespace SharedLogic.SharedLogic.src.Core
       : base(seed)
     {
       this.Seed = seed;
-      this._state = (ulong) (uint) seed + step * SharedRandom.Gamma;
+      this._state = (uint) seed + step * SharedRandom.Gamma;
     }
 
     public int Seed { get; private set; }
@@ -30,7 +30,7 @@ namespace SharedLogic.SharedLogic.src.Core
       z = (z ^ z >> 30) * 0xBF58476D1CE4E5B9UL;
       z = (z ^ z >> 27) * 0x94D049BB133111EBUL;
       z ^= z >> 31;
-      return (double) (z >> 11) * (1.0 / 9007199254740992.0);
+      return (z >> 11) * (1.0 / 9007199254740992.0);
     }
   }
 }
