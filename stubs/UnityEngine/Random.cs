@@ -45,9 +45,9 @@ namespace UnityEngine
             }
             if (max < min)
             {
-                return max + (int)((ulong)NextUInt() % (ulong)((long)min - max)) + 1;
+                return max + (int)(NextUInt() % (ulong)((long)min - max)) + 1;
             }
-            return min + (int)((ulong)NextUInt() % (ulong)((long)max - min));
+            return min + (int)(NextUInt() % (ulong)((long)max - min));
         }
 
         // A float in [min, max], both ends included.
