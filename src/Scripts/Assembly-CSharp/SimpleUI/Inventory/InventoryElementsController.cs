@@ -82,8 +82,7 @@ namespace SimpleUI.Inventory
             // A bag changes the capacity of the player's inventory.
             if (_storage.GetAllElements().Count != _elements.Count)
             {
-                InventoryStorage storage = _storage;
-                Init(storage, null, _view);
+                Init(_storage, null, _view);
                 return;
             }
 
