@@ -200,8 +200,7 @@ namespace UnityEngine
             bone = FindDescendant(transform, boneName);
             if (bone == null)
             {
-                GameObject boneObject = new GameObject(boneName);
-                bone = boneObject.transform;
+                bone = new GameObject(boneName).transform;
                 bone.SetParent(transform, false);
             }
             _bones[humanBoneId] = bone;

@@ -44,8 +44,7 @@ namespace UnityEngine
             }
             set
             {
-                Vector2 max = offsetMax;
-                SetEdges(value, max);
+                SetEdges(value, offsetMax);
             }
         }
 
@@ -58,8 +57,7 @@ namespace UnityEngine
             }
             set
             {
-                Vector2 min = offsetMin;
-                SetEdges(min, value);
+                SetEdges(offsetMin, value);
             }
         }
 
