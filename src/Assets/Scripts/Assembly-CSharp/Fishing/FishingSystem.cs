@@ -189,7 +189,7 @@ namespace Fishing
                 yield break;
             }
             float vertAxis = 0f;
-            float poquelinTime = 0f;
+            float biteTime = 0f;
             int fishNum = UnityEngine.Random.Range(0, fishTypes.Length);
             float swipeDelay = 0f;
             while (!isDeep)
@@ -239,18 +239,18 @@ namespace Fishing
                 }
                 else
                 {
-                    poquelinTime += deltaTime;
+                    biteTime += deltaTime;
                     corkTrans.position += Vector3.up * Mathf.Cos(Time.time * 20f) * 1.5f * deltaTime;
                     BendFunc(bendForce * 1.2f + Mathf.Sin(Time.time * 5f) * 2.5f);
                     if (isEdu)
                     {
-                        poquelinTime -= deltaTime;
+                        biteTime -= deltaTime;
                         if (OnTutorialWaitTap != null)
                         {
                             OnTutorialWaitTap();
                         }
                     }
-                    if (poquelinTime > 1f)
+                    if (biteTime > 1f)
                     {
                         isDeep = EndOfFishingBad();
                     }
