@@ -71,11 +71,11 @@ namespace Fishing
             [Header("Скорость рыбы:")]
             public float fishSpeed;
 
-            public FishType(string v1, int v2, float v3)
+            public FishType(string name, int mass, float speed)
             {
-                fishName = v1;
-                fishMass = v2;
-                fishSpeed = v3;
+                fishName = name;
+                fishMass = mass;
+                fishSpeed = speed;
             }
         }
 
