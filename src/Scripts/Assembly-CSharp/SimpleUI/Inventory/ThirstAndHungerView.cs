@@ -31,7 +31,7 @@ namespace SimpleUI.Inventory
             _cachedTextColor = _thirst.color;
         }
 
-        private void DoThings(int comparer, TextMeshProUGUI text)
+        private void FlashChange(int comparer, TextMeshProUGUI text)
         {
             var targetColor = comparer > 0 ? RaftColors.Green : RaftColors.Red;
 
@@ -50,11 +50,11 @@ namespace SimpleUI.Inventory
          
             var thirstComparer = curThirst.CompareTo(_cachedThirst);
             if (thirstComparer != 0)
-                DoThings(thirstComparer, _thirst);
+                FlashChange(thirstComparer, _thirst);
             
             var hungerComparer = curHunger.CompareTo(_cachedHunger);
             if (hungerComparer != 0)
-                DoThings(hungerComparer, _hunger);
+                FlashChange(hungerComparer, _hunger);
             
             _cachedHunger = curHunger;
             _cachedThirst = curThirst;
