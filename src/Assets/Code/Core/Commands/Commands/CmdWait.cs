@@ -13,13 +13,13 @@ namespace Core.Commands
         private Action OnFail;
         private Func<bool> FailCondition;
         private float _executionTime;
-        private float _tempExec;
+        private float _executedTime;
 
         private bool _destroyAfterComplete;
 
-        public float EstimateInSeconds => _executionTime - _tempExec;
-        public float ExecutedTime => _tempExec;
-        public float Progress => Mathf.Clamp01(_tempExec / _executionTime);
+        public float EstimateInSeconds => _executionTime - _executedTime;
+        public float ExecutedTime => _executedTime;
+        public float Progress => Mathf.Clamp01(_executedTime / _executionTime);
 
         public enum CMDState
         {
@@ -41,7 +41,7 @@ namespace Core.Commands
             FailCondition = _data.FailCondition;
             _executionTime = _data.ExecutionTime;
             _destroyAfterComplete = _data.DestroyAfterComplete;
-            _tempExec = 0;
+            _executedTime = 0;
 
             CurrentState = CMDState.Inited;
         }
@@ -68,14 +68,14 @@ namespace Core.Commands
 
         public void SetExecutedTime(float time)
         {
-            _tempExec = time;
+            _executedTime = time;
         }
 
         private IEnumerator WaitCoroutine()
         {
             CurrentState = CMDState.Running;
 
-            while (_tempExec < _executionTime)
+            while (_executedTime < _executionTime)
             {
                 if (FailCondition?.Invoke() == true)
                 {
@@ -84,7 +84,7 @@ namespace Core.Commands
 
                 OnExecute?.Invoke();
 
-                SetExecutedTime(_tempExec + Time.deltaTime);
+                SetExecutedTime(_executedTime + Time.deltaTime);
 
                 yield return null;
             }
@@ -100,7 +100,7 @@ namespace Core.Commands
         {
             StopAllCoroutines();
             CurrentState = CMDState.Inited;
-            _tempExec = 0;
+            _executedTime = 0;
         }
 
         public static CmdWait Get(CmdWaitData data)
