@@ -19,8 +19,8 @@ public class TravelManager : MonoBehaviour
     [SerializeField] private List<Island> _islandConfigs;
     [SerializeField] private List<RouteDistance> _allRoutes;
     
-    private Vector3 _hit;
-    private Vector3 _hit2;
+    private Vector3 _routeStart;
+    private Vector3 _routeEnd;
     
     private Path _path;
     private LineRenderer _lineRenderer;
@@ -289,9 +289,9 @@ public class TravelManager : MonoBehaviour
         {
             if (route.ShowLine)
             {
-                _hit = AstarData.active.GetNearest(_allIslands.Find(x => x.nameKey == route.From).transform.position).position;
-                _hit2 = AstarData.active.GetNearest(_allIslands.Find(x => x.nameKey == route.To).transform.position).position;
-                _seeker.StartPath(_hit, _hit2, ShowLineRendDone);
+                _routeStart = AstarData.active.GetNearest(_allIslands.Find(x => x.nameKey == route.From).transform.position).position;
+                _routeEnd = AstarData.active.GetNearest(_allIslands.Find(x => x.nameKey == route.To).transform.position).position;
+                _seeker.StartPath(_routeStart, _routeEnd, ShowLineRendDone);
                 break;
             }
         }
