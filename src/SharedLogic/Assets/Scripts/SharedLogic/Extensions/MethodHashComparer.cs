@@ -7,11 +7,11 @@ namespace SharedLogic.Extensions
   {
     public int Compare(MethodInfo x, MethodInfo y)
     {
-      int num1 = x.ComputeHash();
-      int num2 = y.ComputeHash();
-      if (num1 > num2)
+      int xHash = x.ComputeHash();
+      int yHash = y.ComputeHash();
+      if (xHash > yHash)
         return -1;
-      return num2 > num1 ? 1 : 0;
+      return yHash > xHash ? 1 : 0;
     }
   }
 }
