@@ -145,10 +145,10 @@ namespace Core
             SceneManager.activeSceneChanged += LoadResources;
         }
         
-        private void LoadResources(Scene arg0, Scene arg1)
+        private void LoadResources(Scene from, Scene to)
         {
             IslandMapTool.Materials.Clear();
-            if (arg1.name != "globalMap_1")
+            if (to.name != "globalMap_1")
             {
                 SimpleUI.SimpleUI.Instance.Show<HUDView>();
                 var player = Instantiate(Resources.Load(PlayerPrefab)) as GameObject;
@@ -192,7 +192,7 @@ namespace Core
             var unitySharedLogic = UnitySharedLogic.Instance;
             var sharedLogicCore = unitySharedLogic.SharedLogic;
             var dieInfo = sharedLogicCore.Get<IslandObjectsModule>().GetDieInfo();
-            if (dieInfo != null && dieInfo.IslandName == arg1.name)
+            if (dieInfo != null && dieInfo.IslandName == to.name)
             {
                 var player = Instantiate(Resources.Load(DeadPlayerPrefab)) as GameObject;
                 RaycastHit result;

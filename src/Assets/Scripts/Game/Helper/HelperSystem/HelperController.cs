@@ -143,7 +143,7 @@ namespace HelperSystem
             private set;
         }
 
-        private void OnActiveSceneChanged(Scene arg0, Scene arg1)
+        private void OnActiveSceneChanged(Scene from, Scene to)
         {
             ActiveSceneName = SceneManager.GetActiveScene().name;
 
