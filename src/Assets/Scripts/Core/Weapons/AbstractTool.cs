@@ -186,9 +186,9 @@ namespace Core.Weapons
             transform.localEulerAngles = _toolRot;
         }
 
-        private void CallInteractToSl(GameObject arg0)
+        private void CallInteractToSl(GameObject target)
         {
-            _equipModule.ProceedInteract(GetDurabilityCost(arg0));
+            _equipModule.ProceedInteract(GetDurabilityCost(target));
         }
 
         private int GetDurabilityCost(GameObject obj)
@@ -198,7 +198,7 @@ namespace Core.Weapons
             return interactable ? interactable.GetDurabilityCost() : 1;
         }
 
-        private void CallAttackToSl(GameObject arg0, float arg1)
+        private void CallAttackToSl(GameObject target, float damage)
         {
             _equipModule.ProccedAttack();
         }
