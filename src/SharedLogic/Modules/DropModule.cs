@@ -177,13 +177,13 @@ namespace SharedLogic.ConcreteSharedLogic.src.Modules
             }
 
             string tier = string.Empty;
-            int tend = 0;
+            int slotCount = 0;
             foreach (var pair in counts)
             {
-                if (pair.Value > tend)
+                if (pair.Value > slotCount)
                 {
                     tier = pair.Key;
-                    tend = pair.Value;
+                    slotCount = pair.Value;
                 }
             }
 
