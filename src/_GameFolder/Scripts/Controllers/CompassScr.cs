@@ -3,11 +3,11 @@ using UnityEngine;
 public class CompassScr : MonoBehaviour {
 
 	Transform playerTrans;
-	RectTransform links;
+	RectTransform rectTrans;
 
 	// Use this for initialization
 	void Start () {
-		links = GetComponent<RectTransform>();
+		rectTrans = GetComponent<RectTransform>();
 
 	}
 
@@ -34,7 +34,7 @@ public class CompassScr : MonoBehaviour {
             if (y > 180)
                 y -= 360;
 
-            links.localPosition = new Vector3(-y * 1.6f, 0, 0);
+            rectTrans.localPosition = new Vector3(-y * 1.6f, 0, 0);
         }
     }
 }
