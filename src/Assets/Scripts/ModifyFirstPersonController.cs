@@ -98,14 +98,14 @@ public class ModifyFirstPersonController : MonoBehaviour
 					_moveDir.y = 0f;
 			}
 
-			_previouslyGrounded = _characterController.isGrounded;
-			
 			if (!_previouslyGrounded && _characterController.isGrounded)
 			{
 					PlayLandingSound();
 					_moveDir.y = 0f;
 					_jumping = false;
 			}
+
+			_previouslyGrounded = _characterController.isGrounded;
 
 		if(!isLock){
 			_input = new Vector2(sideSpeed / walkSpeed, forwardSpeed / walkSpeed);
