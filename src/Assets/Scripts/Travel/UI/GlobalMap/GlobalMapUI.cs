@@ -29,7 +29,7 @@ public class GlobalMapUI : MonoBehaviour
     [SerializeField]
     private RectTransform _onMapUi;
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         TravelManager.instance.onTripCanStart -= ShowTripPanel;
     }
